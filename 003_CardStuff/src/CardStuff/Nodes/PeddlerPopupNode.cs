@@ -1,0 +1,18 @@
+using Base.Card;
+using Card.HackyInput;
+using CardStuff.Analytics;
+using CardStuff.Card;
+using Godot;
+using Entitas;
+using Base.Config;
+using Base.Analytics;
+using Core.Card;
+
+namespace CardStuff.Nodes {
+  public class PeddlerPopupNode : BaseBuyCardVendorPopupNode {
+    protected override (int, int) GetBuyCostRange(GameEntity card) {
+      // The range is the same for every card.
+      return (30, 80);
+    }
+  }
+}

@@ -1,0 +1,435 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CardStuff.Card;
+using Godot;
+using GDArray = Godot.Collections.Array;
+using CardStuff.Utils;
+using CardStuff.Base.Card;
+using CardStuff.Character.Player.Base;
+using Base.Board;
+using CardStuff.Popup;
+using Component;
+using SydaLix.Base.Enum;
+using Base.Floor;
+using GodotApiCallDispatcher;
+using CardStuff.Effect.Base;
+using Godot.Collections;
+using CardStuff.Effect.Trigger;
+using CardStuff.Item.Base;
+using Base.Gold;
+using Base.Card;
+
+namespace Core.Card
+{
+    public class Emerald50CardBehavior : BasicGoldLootCardBehavior
+    {
+        public override int Worth => 50;
+    }
+
+    public static class CardUtils
+    {
+        /// <summary>
+        /// Upgraded cards (any non-zero QualityModifier) never drop. Base IDs missing from the
+        /// repository table drop at rate 1 from floor 0 onward.
+        /// </summary>
+        public static IDropRate GetDropRate(CardDataID cardID)
+        {
+            if (cardID.QualityModifier != 0)
+            { return DropRateZero.Instance; }
+
+            var baseID = cardID.BaseID;
+            if (CardRepository.DropRates.TryGetValue(baseID, out IDropRate dropRate))
+            { return dropRate; }
+
+            return new DropRateRightOpenRectangle(0, 1f);
+        }
+
+        /// <summary>
+        /// Builds a fresh behavior for the ID on every call. Cards whose behavior is not tagged
+        /// yield an empty sequence.
+        /// </summary>
+        public static IEnumerable<CardTag> GetProvidedTags(CardDataID cardID)
+        {
+            if (CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(cardID) is ITaggedCardBehavior t)
+            {
+                foreach (var provided in t.ProvidesTags())
+                {
+                    yield return provided;
+                }
+            }
+        }
+
+        public static IEnumerable<CardTag> GetRequiredTags(CardDataID cardID)
+        {
+            if (CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(cardID) is ITaggedCardBehavior t)
+            {
+                foreach (var required in t.RequiresTags())
+                {
+                    yield return required;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Only "knight", "rogue" and "mage" are recognised; any other class string owns no gear.
+        /// </summary>
+        public static bool IsClassGear(string heroClass, CardDataID cardID)
+        =>
+        heroClass switch
+        {
+            "knight" => CardStuff.Card.CardRepository.KnightCards.Contains(cardID.BaseID),
+            "rogue" => CardStuff.Card.CardRepository.RogueCards.Contains(cardID.BaseID),
+            "mage" => CardStuff.Card.CardRepository.MageCards.Contains(cardID.BaseID),
+            _ => false,
+        };
+
+        public static IEnumerable<string> GetHeroClassesForGear(CardDataID cardID)
+        {
+            // Class gear lists hold base IDs, so the quality level is reset to 0 before the
+            // lookup.
+            var cardIDUnupgraded = new CardDataID(cardID.BaseID, 0);
+            foreach (var @class in new[] { "knight", "rogue", "mage" })
+            {
+                if (CardUtils.IsClassGear(@class, cardIDUnupgraded))
+                { yield return @class; }
+            }
+        }
+
+        public static CardType GetCardType(IGameOrSimEntity cardEntity)
+        {
+            var id = CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(cardEntity.card.data).CardType;
+            return id;
+        }
+
+        public static CardType GetCardType(CardDataID id)
+        {
+            return CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(id).CardType;
+        }
+
+        /// <summary>
+        /// Gives the pile a card returns to. Only QuestGluttony and QuestDreadship go to the
+        /// QuestDeck. Types that live off the piles throw, as do unlisted types.
+        /// </summary>
+        public static CardArea GetCorrectDrawPile(IGameOrSimEntity cardEntity)
+        =>
+        GetCardType(cardEntity) switch
+        {
+            CardType.Monster => CardArea.Deck,
+            CardType.HeroGear => CardArea.Deck,
+            CardType.HeroInventory => CardArea.Deck,
+            CardType.MonsterGear => CardArea.Deck,
+            CardType.Rashness => CardArea.Deck,
+            CardType.Dreadship => CardArea.Deck,
+            CardType.TimeBattleGear => CardArea.Deck,
+            CardType.QuestMindfulness => CardArea.Deck,
+            CardType.QuestRashness => CardArea.Deck,
+            CardType.QuestGluttony => CardArea.QuestDeck,
+            CardType.QuestDreadship => CardArea.QuestDeck,
+            CardType.GuildMaster => CardArea.Deck,
+            CardType.Laziness => CardArea.Deck,
+            CardType.MindScience => CardArea.Deck,
+
+            CardType.UninteractableBoardStuff => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.Buff => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.Shop => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.TrinketGear => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.HeroConstant => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.Event => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.Gem => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.QuestBoss => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.Infusion => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            _ => throw new Exception("Invalid CardType to return to draw pile"),
+        };
+
+        /// <summary>
+        /// True for cards that can sit in the draw piles and be interacted with. QuestRashness and
+        /// GuildMaster only count for specific behaviors.
+        /// </summary>
+        public static bool IsHeroGear(IGameOrSimEntity cardEntity)
+        =>
+        GetCardType(cardEntity) switch
+        {
+            CardType.HeroGear => true,
+            CardType.HeroInventory => true,
+            CardType.MonsterGear => true,
+            CardType.Monster => true,
+            CardType.Rashness => true,
+            CardType.Dreadship => true,
+            CardType.QuestMindfulness => true,
+            CardType.Laziness => true,
+            CardType.MindScience => true,
+
+            CardType.QuestRashness => CardRepository.GenerateCardBehaviorFromData(cardEntity.card.data) is BasicInCombatNPCCardBehavior,
+
+             CardType.TimeBattleGear => true,
+             CardType.GuildMaster => CardRepository.GenerateCardBehaviorFromData(cardEntity.card.data) is ClimbingRopeCardBehavior,
+            _ => false,
+        };
+
+        /// <summary>
+        /// MonsterGear shares HeroInventory with HeroInventory cards. Types that are not gear
+        /// throw.
+        /// </summary>
+        public static CardArea GetCorrectHeroGearArea(IGameOrSimEntity cardEntity)
+        =>
+        GetCardType(cardEntity) switch
+        {
+            CardType.HeroGear => CardArea.HeroGear,
+            CardType.HeroInventory => CardArea.HeroInventory,
+            CardType.MonsterGear => CardArea.HeroInventory,
+            _ => throw new Exception("Invalid CardType"),
+        };
+
+        private static void RemoveCardFromCurrentArea(IGameOrSimEntity cardEntity, IGameOrSimContext gameContext)
+        {
+            // Captured before the CardArea component is removed, so the pile the card leaves can
+            // be renumbered at the end.
+            var prevCardArea = cardEntity.hasCardArea ? (CardArea?)cardEntity.cardArea.Area : default;
+            EntitasUtils.RemoveComponentIfExists(cardEntity, GameComponentsLookup.CardArea);
+            if (cardEntity.hasBoardLocation)
+            {
+                if (cardEntity is GameEntity game)
+                {
+                    if (game.isUIMouseHovered)
+                    {
+                        // set another entity of the same location to be hovered instead
+                        var alternate = gameContext._GetCardsWithBoardLocation(cardEntity.boardLocation.location)
+                            .OfType<GameEntity>()
+                            .Where(c => c != cardEntity)
+                            .FirstOrDefault();
+                        if (alternate != null)
+                        {
+                            game.isUIMouseHovered = false;
+                            alternate.isUIMouseHovered = true;
+                        }
+                        else
+                        {
+                            // no alternate card in this location, so maybe one of the location holders
+                            var alternateLoc = gameContext._GetBoardLocationEntity(cardEntity.boardLocation.location) as GameEntity;
+                            // Casts the holder with "as" and uses it without a null check, so a
+                            // location with neither another card nor a GameEntity holder throws
+                            // here.
+                            game.isUIMouseHovered = false;
+                            alternateLoc.isUIMouseHovered = true;
+                        }
+                    }
+                }
+            }
+            EntitasUtils.RemoveComponentIfExists(cardEntity, GameComponentsLookup.BoardLocation);
+            EntitasUtils.RemoveComponentIfExists(cardEntity, GameComponentsLookup.CardInPileIndex);
+
+            // Closes the gap left in the old pile: a deck of indices 0,1,2 that loses index 1
+            // becomes 0,1.
+            if (prevCardArea != null) { RebalancePileIndices(prevCardArea.Value, gameContext); }
+        }
+
+        /// <summary>
+        /// Renumbers a pile to contiguous indices 0..n-1, keeping the current order; cards without
+        /// an index sort as 0. Board and Discard have no pile order and are left alone.
+        /// </summary>
+        private static void RebalancePileIndices(CardArea cardArea, IGameOrSimContext gameContext)
+        {
+            switch (cardArea)
+            {
+                case CardArea.Deck:
+                case CardArea.QuestDeck:
+                case CardArea.Trinket:
+                case CardArea.Quests:
+                case CardArea.HeroGear:
+                case CardArea.HeroInventory:
+                    var i = 0;
+                    // The list is materialised before indices are replaced, so the sort is not
+                    // re-evaluated while entries change.
+                    foreach (var card in gameContext._GetCardsWithCardArea(cardArea).OrderBy(c => c.hasCardInPileIndex ? c.cardInPileIndex.index : 0).ToList())
+                    {
+                        card.ReplaceCardInPileIndex(i++);
+                    }
+                    break;
+                case CardArea.Board:
+                case CardArea.Discard:
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The card is detached first so the old pile is rebalanced before the new one. A card of a
+        /// non-gear type is already removed from its area when this throws.
+        /// </summary>
+        public static void MoveCardToHeroGear(IGameOrSimEntity cardEntity, IGameOrSimContext gameContext, bool atBottom = false)
+        {
+            RemoveCardFromCurrentArea(cardEntity, gameContext);
+            // Sentinel indices: -1 sorts before every real index (top) and 9999999 after them
+            // (bottom); the rebalance below then turns either into a real position.
+            var bottom = atBottom ? 9999999 : -1;
+            switch (GetCardType(cardEntity))
+            {
+                case CardType.HeroGear:
+                    cardEntity.ReplaceCardArea(CardArea.HeroGear);
+                    cardEntity.ReplaceCardInPileIndex(bottom);
+                    RebalancePileIndices(CardArea.HeroGear, gameContext);
+                    break;
+                case CardType.HeroInventory:
+                    cardEntity.ReplaceCardArea(CardArea.HeroInventory);
+                    cardEntity.ReplaceCardInPileIndex(bottom);
+                    RebalancePileIndices(CardArea.HeroInventory, gameContext);
+                    break;
+                case CardType.MonsterGear:
+                    cardEntity.ReplaceCardArea(CardArea.HeroInventory);
+                    cardEntity.ReplaceCardInPileIndex(bottom);
+                    RebalancePileIndices(CardArea.HeroInventory, gameContext);
+                    break;
+                default: throw new Exception("Invalid CardType for moving to hero");
+            }
+        }
+
+        /// <summary>
+        /// Uses AddBoardLocation rather than Replace; this is valid because the removal step always
+        /// strips any previous location. Hover on the empty location passes to the new card.
+        /// </summary>
+        internal static void MoveCardToBoard(IGameOrSimEntity cardEntity, IGameOrSimContext gameContext, BoardLocation location)
+        {
+            RemoveCardFromCurrentArea(cardEntity, gameContext);
+
+            cardEntity.ReplaceCardArea(CardArea.Board);
+            cardEntity.AddBoardLocation(location);
+            if (gameContext._GetBoardLocationEntity(location) is GameEntity loc && loc.isUIMouseHovered)
+            {
+                loc.isUIMouseHovered = false;
+                (cardEntity as GameEntity).isUIMouseHovered = true;
+            }
+        }
+
+        /// <summary>
+        /// No pile index is set here, so the card sorts as 0 during the rebalance.
+        /// </summary>
+        internal static void MoveCardToTrinkets(IGameOrSimEntity cardEntity, IGameOrSimContext gameContext)
+        {
+            RemoveCardFromCurrentArea(cardEntity, gameContext);
+            cardEntity.ReplaceCardArea(CardArea.Trinket);
+            RebalancePileIndices(CardArea.Trinket, gameContext);
+        }
+
+        internal static void MoveCardToQuests(IGameOrSimEntity cardEntity, IGameOrSimContext gameContext)
+        {
+            RemoveCardFromCurrentArea(cardEntity, gameContext);
+            cardEntity.ReplaceCardArea(CardArea.Quests);
+            RebalancePileIndices(CardArea.Quests, gameContext);
+        }
+
+        public static void MoveCardToDrawPile(IGameOrSimEntity cardEntity, CardArea pile, IGameOrSimContext gameContext, bool atBottom)
+        {
+            RemoveCardFromCurrentArea(cardEntity, gameContext);
+            cardEntity.ReplaceCardArea(pile);
+            var index = atBottom ? 9999999 : -1;
+            cardEntity.ReplaceCardInPileIndex(index);
+            RebalancePileIndices(pile, gameContext);
+        }
+
+        /// <summary>
+        /// Discard keeps no pile order, so no index or rebalance is needed.
+        /// </summary>
+        public static void MoveCardToGraveyard(IGameOrSimEntity cardEntity, IGameOrSimContext gameContext)
+        {
+            RemoveCardFromCurrentArea(cardEntity, gameContext);
+            cardEntity.ReplaceCardArea(CardArea.Discard);
+        }
+
+        /// <summary>
+        /// New view entities start off-screen at (-100,-100) so they do not flash at the origin
+        /// before being placed.
+        /// </summary>
+        public static IGameOrSimEntity CreateCard(IGameOrSimContext context, CardDataID cardData)
+        {
+            var entity = context._CreateEntity();
+
+            if (entity is GameEntity game)
+            {
+                game.AddPosition(new Vector2(-100, -100));
+                game.AddScale(1);
+                game.AddRotation(Quat.Identity);
+            }
+
+            var cardBehavior = CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(cardData);
+            var actualID = cardData;
+            // While AllSinsAreRashnessBuff is active, every Monster card is created as "rashness"
+            // instead, and OnCreate runs for the replacement behavior.
+            if (context.FilterBuffs<AllSinsAreRashnessBuff>().Any() && cardBehavior.CardType == CardType.Monster)
+            {
+                actualID = new CardDataID("rashness");
+                cardBehavior = CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(actualID);
+            }
+            entity.AddCard(actualID);
+            cardBehavior.OnCreate(entity, context);
+            
+            return entity;
+        }
+
+        /// <summary>
+        /// Stable order: by card type, then base ID, then quality level.
+        /// </summary>
+        public static IEnumerable<CardDataID> InNaturalOrder(this IEnumerable<CardDataID> cards)
+            => cards
+            .OrderBy(c => GetCardType(c))
+            .ThenBy(c => c.BaseID)
+            .ThenBy(c => c.QualityModifier)
+            ;
+
+        public static IEnumerable<GameEntity> CardEntitiesInNaturalOrder(this IEnumerable<GameEntity> cards)
+            => cards
+            .OrderBy(c => GetCardType(c.card.data))
+            .ThenBy(c => c.card.data.BaseID)
+            .ThenBy(c => c.card.data.QualityModifier)
+            ;
+
+        public static IEnumerable<IGameOrSimEntity> CardEntitiesInNaturalOrder(this IEnumerable<IGameOrSimEntity> cards)
+            => cards
+            .OrderBy(c => GetCardType(c.card.data))
+            .ThenBy(c => c.card.data.BaseID)
+            .ThenBy(c => c.card.data.QualityModifier)
+            ;
+
+        public static IGameOrSimEntity CreateCardInDrawPile(GameContext context, CardDataID cardData, bool toBottom = false)
+        {
+            var entity = CardUtils.CreateCard(context, cardData);
+            var correctDrawPile = CardUtils.GetCorrectDrawPile(entity);
+            CardUtils.MoveCardToDrawPile(entity, correctDrawPile, context, toBottom);
+            return entity;
+        }
+        public static IGameOrSimEntity CreateCardOnBoard(GameContext context, CardDataID cardData, BoardLocation location)
+        {
+            var entity = CardUtils.CreateCard(context, cardData);
+            CardUtils.MoveCardToBoard(entity, context, location);
+            return entity;
+        }
+
+        /// <summary>
+        /// Placed directly on the board without MoveCardToBoard, so no hover hand-off or area
+        /// cleanup takes place.
+        /// </summary>
+        public static GameEntity CreateHero(GameContext context, int health, int baseHealth, string heroClass, BoardLocation location)
+        {
+            var heroEntity = (GameEntity)CardUtils.CreateCard(context, new CardDataID(heroClass));
+            heroEntity.ReplaceHealth(health, baseHealth);
+            heroEntity.AddBoardLocation(location);
+            heroEntity.AddCardArea(CardArea.Board);
+            return heroEntity;
+        }
+
+        public static IGameOrSimEntity CreateBoardLocation(GameContext context, BoardLocation l, BoardLocationEntityComponent.Type type)
+        {
+            var e = context._CreateEntity();
+            e.AddBoardLocation(l);
+            e.AddBoardLocationEntity(type);
+            return e;
+        }
+
+        /// <summary>
+        /// 20 gold plus 10 per quality level: level 0 costs 20, level 2 costs 40.
+        /// </summary>
+        public static int GetUpgradeCost(CardDataID id)
+        {
+            return 20 + (id.QualityModifier * 10);
+        }
+    }
+}

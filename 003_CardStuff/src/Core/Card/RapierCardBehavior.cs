@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using Action;
+using CardStuff.Card;
+using CardStuff.Utils;
+using Base.Card;
+
+namespace Core.Card {
+
+public class RapierCardBehavior : BasicWeaponCardBehavior {
+	public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) {
+		return "+{attackIncrease} Attack while no Armor is equipped";
+	}
+	
+	public override IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality) {
+		yield return ("attackIncrease", AttackIncrease(quality));
+	}
+	
+	public override IEnumerable<KeywordID> GenerateKeywords(IGameOrSimEntity card, IGameOrSimContext context) {
+		yield return KeywordID.Equip;
+	}
+    
+    int AttackIncrease(int quality) {
+		return 6 + quality*3;
+	}
+
+	public override (int, AttackType)? TryGetResolvedAttackValueAndType(IGameOrSimEntity card, IGameOrSimContext context) {
+		if (!card.hasCardArea || (card.cardArea.Area != CardArea.Hand && card.cardArea.Area != CardArea.Deck)) return (GetSimpleAttackValue(card), AttackType.Normal);
+		if (context._GetCardsWithCardArea(CardArea.Armor).Empty()) return (GetSimpleAttackValue(card) + AttackIncrease(card.card.data.QualityModifier), AttackType.Normal);
+		return (GetSimpleAttackValue(card), AttackType.Normal);
+	}
+
+	public override int GetSimpleAttackValue(IGameOrSimEntity card) {
+		return 6 + card.card.data.QualityModifier;
+	}
+}
+}

@@ -1,0 +1,6 @@
+using Entitas;
+
+[Game]
+[Sim]
+public sealed class CardFlippedComponent : IComponent, IPersistableComponent {
+}

@@ -1,0 +1,10 @@
+using Entitas;
+
+[Game]
+[Sim]
+public sealed class CardInPileIndexComponent : IComponent, IPersistableComponent {
+    /// <summary>
+    /// Also used to order interceptors inside an area.
+    /// </summary>
+    public int index;
+}

@@ -1,0 +1,23 @@
+namespace Base.Card
+{
+    /// <summary>
+    /// Where a card currently is, from piles and gear slots to shop screens.
+    /// </summary>
+    public enum CardArea
+    {
+        HeroDrawPile,
+        EnemyDrawPile,
+        Board,
+        Trinkets,
+        Quests,
+        Graveyard,
+        HeroGearArmor,
+        HeroGearWeapon,
+        OriginalDeck,
+        Choose,
+        Focus,
+        Buy,
+        Sell,
+        Upgrade,
+    }
+}

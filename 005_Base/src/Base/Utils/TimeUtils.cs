@@ -1,0 +1,8 @@
+namespace Base.Utils;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class TimeUtils
+{
+}

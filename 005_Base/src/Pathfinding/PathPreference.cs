@@ -1,0 +1,11 @@
+namespace Pathfinding
+{
+    /// <summary>
+    /// Tie-break rule for paths of equal cost.
+    /// </summary>
+    public enum PathPreference
+    {
+        PreferVisuallyShortest,
+        PreferVertical
+    }
+}

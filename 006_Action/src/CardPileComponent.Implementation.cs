@@ -1,0 +1,7 @@
+/// <summary>
+/// Marker for a pile entity.
+/// </summary>
+[Game]
+[Sim]
+public sealed class CardPileComponent : Entitas.IComponent, IPersistableComponent {
+}

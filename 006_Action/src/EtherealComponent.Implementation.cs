@@ -1,0 +1,7 @@
+/// <summary>
+/// Marker that is saved with the game.
+/// </summary>
+[Game]
+[Sim]
+public sealed class EtherealComponent : Entitas.IComponent, IPersistableComponent {
+}

@@ -1,0 +1,7 @@
+public interface IBuff
+{
+    /// <summary>
+    /// Entity that applied the buff.
+    /// </summary>
+    EntityID Source { get; }
+}

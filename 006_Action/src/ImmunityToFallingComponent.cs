@@ -1,0 +1,11 @@
+using Entitas;
+using Entitas.CodeGeneration.Attributes;
+
+/// <summary>
+/// Having no fields makes this an Entitas flag; FlagPrefix names it hasImmunityToFalling.
+/// </summary>
+[Game]
+[Sim]
+[FlagPrefix("has")]
+public sealed class ImmunityToFallingComponent : IComponent, IPersistableComponent {
+}

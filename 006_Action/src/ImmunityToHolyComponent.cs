@@ -1,0 +1,11 @@
+using Entitas;
+using Entitas.CodeGeneration.Attributes;
+
+/// <summary>
+/// Having no fields makes this an Entitas flag; FlagPrefix names it hasImmunityToHoly.
+/// </summary>
+[Game]
+[Sim]
+[FlagPrefix("has")]
+public sealed class ImmunityToHolyComponent : IComponent, IPersistableComponent {
+}

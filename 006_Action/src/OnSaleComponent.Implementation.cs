@@ -1,0 +1,4 @@
+[Game]
+[Sim]
+public sealed class OnSaleComponent : Entitas.IComponent {
+}

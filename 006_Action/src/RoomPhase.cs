@@ -1,0 +1,7 @@
+/// <summary>
+/// Room phases; Pre is value zero, the enum default.
+/// </summary>
+public enum RoomPhase {
+	Pre, 
+	Main
+}

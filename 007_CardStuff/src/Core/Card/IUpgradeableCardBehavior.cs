@@ -1,0 +1,10 @@
+namespace Core.Card
+{
+  public interface IUpgradeableCardBehavior: ICardBehavior
+  {
+    /// <summary>
+    /// The highest upgrade level this card supports.
+    /// </summary>
+    int MaxUpgrade { get; }
+  }
+}

@@ -1,0 +1,9 @@
+namespace Core.Card
+{
+  public enum RequestDropReason {
+    /// <summary>
+    /// Passed to OnDropRequest.
+    /// </summary>
+    Used, ForceDrop, EndOfRoom
+  }
+}
