@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using CardStuff.Utils;
-using CardStuff.Core.Utils;
 using CardStuff.Service;
 using Godot;
-using CardStuff.Core.Scene;
 using System.Linq;
 using Core.Utils;
 using CardStuff.Card;

@@ -1,8 +1,6 @@
 using Base.Board;
-using Base.Entity;
 using Base.Utils;
 using CardStuff.Utils;
-using CardStuff.Nodes.Utils;
 using System;
 using System.Linq;
 using Core.Card;
@@ -126,8 +124,8 @@ public class BaseCardPileNode : Godot.Control, ILinkable, IGameCardsInPileListen
             && availableSpell != null
         ) {
           var spellCard = CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(availableSpell.card.data);
-          var spellBehavior = spellCard as CardStuff.Card.ICantrippingCardBehavior;
-          if (spellBehavior != null && spellBehavior.IsCantripActive() && spellBehavior.GetCantripTrigger() == CardStuff.Card.ICantrippingCardBehavior.CantripTrigger.CastSpell) {
+          var spellBehavior = spellCard as Core.Card.ICantrippingCardBehavior;
+          if (spellBehavior != null && spellBehavior.IsCantripActive() && spellBehavior.GetCantripTrigger() == Core.Card.ICantrippingCardBehavior.CantripTrigger.CastSpell) {
             // Previews the first card in pile order that passes the draw filter; null when none
             // matches, which hides the preview.
             cantrippableEntity = this.cardEntities.FirstOrDefault(entity => {
@@ -138,8 +136,8 @@ public class BaseCardPileNode : Godot.Control, ILinkable, IGameCardsInPileListen
         }
         if (!spellCantripFound) {
           var mouseEntityCard = CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(mouseEntity.card.data);
-          var mouseEntityCantrip = mouseEntityCard as CardStuff.Card.ICantrippingCardBehavior;
-          if (mouseEntityCantrip != null && mouseEntityCantrip.IsCantripActive() && mouseEntityCantrip.GetCantripTrigger() == CardStuff.Card.ICantrippingCardBehavior.CantripTrigger.PlayCard) {
+          var mouseEntityCantrip = mouseEntityCard as Core.Card.ICantrippingCardBehavior;
+          if (mouseEntityCantrip != null && mouseEntityCantrip.IsCantripActive() && mouseEntityCantrip.GetCantripTrigger() == Core.Card.ICantrippingCardBehavior.CantripTrigger.PlayCard) {
             cantrippableEntity = this.cardEntities.FirstOrDefault(entity => {
               return mouseEntityCantrip.ApplyDrawFilter(entity);
             });

@@ -1,12 +1,8 @@
 using Godot;
 using System.Linq;
-using Base.Utils.Godot;
-using Base.Entity;
 using System;
-using Base.Signal;
 using Base.Board;
 using Base.Utils;
-using CardStuff.Nodes.Utils;
 using CardStuff.Nodes;
 
 /// <summary>

@@ -94,7 +94,7 @@ public class CampfireScene : Control {
 
 		Resize();
 
-		GetNode<CurtainsNode>("%Curtains").SetTargetOpen(open: true, screenCenterCurtainPeak: Invariants.SizeScreen / 2, shutterSizeY: 60, mode: CurtainsNode.Mode.Shutter);
+		GetNode<CurtainsNode>("%Curtains").SetTargetOpen(open: true, targetScreenPosition: Invariants.SizeScreen / 2, numTicks: 60, mode: CurtainsNode.Mode.Shutter);
 
 		GetNode<Button>("%Continue").GrabFocus();
 	}

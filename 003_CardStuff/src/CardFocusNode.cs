@@ -9,7 +9,6 @@ using CardStuff.Card;
 using CardStuff.Nodes;
 using CardStuff.Utils;
 using Core.Card;
-using Theme = CardStuff.Card.Theme;
 
 public class CardFocusNode : PopupPanel
 {
@@ -37,15 +36,15 @@ public class CardFocusNode : PopupPanel
     {
         // The popup works on a clone of the inspected entity so upgrade previews and destruction
         // on close never touch the original; the listed component indices are left off the clone.
-        gameEntity = Contexts.sharedInstance.game.MyCloneEntity(e, excludeComponents: new HashSet<int>
+        gameEntity = ((Entitas.IContext<GameEntity>)Contexts.sharedInstance.game).MyCloneEntity(e, exceptIndices: new HashSet<int>
         {
-            82,
-            23,
-            17,
-            150,
-            26,
-            39,
-            28,
+            GameComponentsLookup.Hero,
+            GameComponentsLookup.CardArea,
+            GameComponentsLookup.BoardLocation,
+            GameComponentsLookup.UIMouseHovered,
+            GameComponentsLookup.CardInPileIndex,
+            GameComponentsLookup.CurrentUIAction,
+            GameComponentsLookup.CardMove,
         });
         
         // Putting the clone in the DirectDraw area lets it be drawn inside this popup rather than
@@ -182,7 +181,7 @@ public class CardFocusNode : PopupPanel
             relatedCardContainer.Visible = true;
 
             // A fresh entity is created for the related card, so Close must destroy it as well.
-            relatedCardEntity = gameContext.CreateCard(relatedCardId);
+            relatedCardEntity = (GameEntity)gameContext.CreateCard(relatedCardId);
             relatedCardEntity.isCardFlipped = true;
             relatedCardEntity.AddCardArea(CardArea.DirectDraw);
 

@@ -1,4 +1,3 @@
-using Base.Board.CompletePath;
 using Base.Card;
 using Core.Card;
 using CardStuff.Nodes;

@@ -271,7 +271,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 
 		(description.RectPosition, description.RectSize) = ScreenPositionUtils.CalculateCardDescriptionPositionAndSize(
 			entity is { } && (entity.hasInscription && entity.card.data.BaseID == "wall" || cardType == CardType.Quest)
-			, CrispScale, marginsSet);
+			, CrispScale);
 
 		//Illegal move indicator
 		if (entity is { hasBoardLocation: true }) {
@@ -1128,16 +1128,16 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 				// pixels larger than the card, so it surrounds the card evenly.
 				DrawSetTransform(new Vector2(-3, -3) * normalPixel, 0, Vector2.One);
 				if (entity!.isSpellInteractable && glowTextureSpell != null) {
-					DrawNinePatch(glowTextureSpell, (Invariants.CardSizeScreen.x + 6 * Invariants.PixelartScale) * CrispScale, (Invariants.CardSizeScreen.y + 6 * Invariants.PixelartScale) * CrispScale, normalPixel, 6, 6, 6, 6);
+					this.DrawNinePatch(glowTextureSpell, (Invariants.CardSizeScreen.x + 6 * Invariants.PixelartScale) * CrispScale, (Invariants.CardSizeScreen.y + 6 * Invariants.PixelartScale) * CrispScale, normalPixel, 6, 6, 6, 6);
 				} else if (glowTexture != null) {
-					DrawNinePatch(glowTexture, (Invariants.CardSizeScreen.x + 6 * Invariants.PixelartScale) * CrispScale, (Invariants.CardSizeScreen.y + 6 * Invariants.PixelartScale) * CrispScale, normalPixel, 6, 6, 6, 6);
+					this.DrawNinePatch(glowTexture, (Invariants.CardSizeScreen.x + 6 * Invariants.PixelartScale) * CrispScale, (Invariants.CardSizeScreen.y + 6 * Invariants.PixelartScale) * CrispScale, normalPixel, 6, 6, 6, 6);
 				}
 			}
 			// While the glow is shown, the border without a shadow is used.
 			var usedPortraitTexture = ForceHideShadow || hasInteractibleGlow ? bgTextureNoShadow : bgTexture;
 			if (usedPortraitTexture != null) {
 				DrawSetTransform(Vector2.Zero, 0, Vector2.One);
-				DrawNinePatch(usedPortraitTexture, Invariants.CardSizeScreen.x * CrispScale + normalPixel, Invariants.CardSizeScreen.y * CrispScale + normalPixel, normalPixel, 3, 3, 3, 3, false, frontContainerModulate);
+				this.DrawNinePatch(usedPortraitTexture, Invariants.CardSizeScreen.x * CrispScale + normalPixel, Invariants.CardSizeScreen.y * CrispScale + normalPixel, normalPixel, 3, 3, 3, 3, false, frontContainerModulate);
 			}
 			
 			var baseTop = 24;
@@ -1168,19 +1168,19 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 				DrawSetTransform(new Vector2(-3, 2) * normalPixel, 0, Vector2.One);
 				// The header strip is three art pixels wider than the card on each side and is
 				// tinted by the card type's header colour.
-				DrawNinePatch(headerBGTexture, Invariants.CardSizeScreen.x * CrispScale + 6 * normalPixel, headerHeight + 2 * normalPixel, normalPixel, 4, 4, 4, 5, true, frontContainerModulate * CardResourcesAutoloader.HeaderColors[cardType]);
+				this.DrawNinePatch(headerBGTexture, Invariants.CardSizeScreen.x * CrispScale + 6 * normalPixel, headerHeight + 2 * normalPixel, normalPixel, 4, 4, 4, 5, true, frontContainerModulate * CardResourcesAutoloader.HeaderColors[cardType]);
 			}
 		} else if (!isVisuallyFlipped) {
 			//Background
 			if (ForceShowAsMissing) {
 				if (bgMissingTexture != null) {
-					DrawNinePatch(bgMissingTexture, Invariants.CardSizeScreen.x * CrispScale, Invariants.CardSizeScreen.y * CrispScale, normalPixel, 6, 6, 6, 6, true);
+					this.DrawNinePatch(bgMissingTexture, Invariants.CardSizeScreen.x * CrispScale, Invariants.CardSizeScreen.y * CrispScale, normalPixel, 6, 6, 6, 6, true);
 				}
 			} else {
 				DrawSetTransform(Vector2.Zero, 0, Vector2.One);
 				DrawTextureRect(whiteTexture, new Rect2(normalPixel, normalPixel, Invariants.CardSizeScreen * CrispScale - Vector2.One * 2 * normalPixel), false, CardResourcesAutoloader.BackBGColors[cardType]);
 				if (bgBackTexture != null) {
-					DrawNinePatch(bgBackTexture, Invariants.CardSizeScreen.x * CrispScale, Invariants.CardSizeScreen.y * CrispScale, normalPixel, 2, 2, 2, 2);
+					this.DrawNinePatch(bgBackTexture, Invariants.CardSizeScreen.x * CrispScale, Invariants.CardSizeScreen.y * CrispScale, normalPixel, 2, 2, 2, 2);
 				}
 			}
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Godot;
 using Base.Card;
-using Base.Effect;
 using Base.Utils;
 using CardStuff.Nodes;
 using CardStuff.Utils;

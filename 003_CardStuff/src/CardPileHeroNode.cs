@@ -1,6 +1,5 @@
 using Godot;
 using Base.Card;
-using Base.Effect;
 using Base.Utils;
 
 /// <summary>

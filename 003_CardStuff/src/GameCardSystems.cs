@@ -41,7 +41,7 @@ public class CardPileSystem : ReactiveSystem<GameEntity>
     readonly bool relyOnCardInPileOrdering;
     readonly IGroup<GameEntity> cardPileGroup;
 
-    public CardPileSystem(Contexts contexts, bool relyOnCardInPileOrdering) : base(contexts.game)
+    public CardPileSystem(Contexts contexts, bool relyOnCardInPileOrdering = false) : base(contexts.game)
     {
         this.contexts = contexts;
         this.relyOnCardInPileOrdering = relyOnCardInPileOrdering;

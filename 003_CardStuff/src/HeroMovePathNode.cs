@@ -13,6 +13,7 @@ public class HeroMovePathNode : Control
     private AtlasTexture dotTexture;
     private AtlasTexture dotLargeTexture;
 
+    public static bool ForceShow;
     private BoardLocation[] _pathLocations;
     public override void _Ready()
     {
@@ -30,7 +31,7 @@ public class HeroMovePathNode : Control
         if (
             hero != null &&
             hovered != null
-            && !ActionService.AreActionsExecuting(g)
+            && (ForceShow || !ActionService.AreActionsExecuting(g))
             && !Invariants.IsMobile()
         )
         {

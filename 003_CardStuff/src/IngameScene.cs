@@ -551,7 +551,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
 
         // Training shows a plain key, a boss floor shows a trophy, other run floors a key, and
         // every other mode a winged key.
-        var wku = gameState is PuzzleGameState ? WingedKeyIndicatorNode.Type.Key : gameState is DungeonRunState drsKey ? (DungeonRunBuilder.IsBossFloor(drsKey) ? WingedKeyIndicatorNode.Type.Trophy : WingedKeyIndicatorNode.Type.Key) : WingedKeyIndicatorNode.Type.WingedKey;
+        var wku = gameState is PuzzleGameState ? WingedKeyIndicatorNode.Type.Key : gameState is DungeonRunState drsKey ? (DungeonRunBuilder.IsBossFloor(drsKey) ? WingedKeyIndicatorNode.Type.Boss : WingedKeyIndicatorNode.Type.Key) : WingedKeyIndicatorNode.Type.WingedKey;
         wingedKeyIndicator.Init(wku);
 
         // Monsters are counted from a rebuilt deck, not from live cards, so the total stays the
@@ -685,7 +685,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 contexts.game.SetRunAccessibilityOptions(drs3.RunAccessibilityOptions);
                 contexts.game.isOnMezzanine = drs3.OnMezzanine;
 
-                Core.Card.CardUtils.CreateHero(contexts.game, drs3.Health, drs3.MaxHealth, drs3.HeroClass, BoardLocation.Create(BoardRow.Player1, BoardColumn.J));
+                Core.Card.CardUtils.CreateHero(contexts.game, drs3.Health, drs3.MaxHealth, drs3.HeroClass, BoardLocation.Create(2, 2));
 
                 // Hero deck cards are created in natural order. Each stored quest detail then
                 // attaches to the first quest card that matches it and has no details yet, so
@@ -1782,12 +1782,12 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             SceneUtils.SetMarginsAndAnchorsToFullRect(questsPopup);
 
             var overlayy = CardSizeScreen.y * 0.9f;
-            roomOverlay.RectPosition = new Vector2(bb.RectPosition.x + BoardMarginScreen.L, ScreenPositionUtils.CalculateBoardPositionScreen(BoardLocation.Create(BoardRow.Player2, BoardColumn.J)).y - overlayy / 2f);
+            roomOverlay.RectPosition = new Vector2(bb.RectPosition.x + BoardMarginScreen.L, ScreenPositionUtils.CalculateBoardPositionScreen(BoardLocation.Create(2, 2)).y - overlayy / 2f);
             // The right margin is subtracted as a negative, so it widens the overlay: with a 500
             // px border, L = 10 and R = 10, the width is 500 - 10 + 10 = 500.
             roomOverlay.RectSize = new Vector2(bb.RectSize.x - BoardMarginScreen.L - -BoardMarginScreen.R, overlayy);
 
-            clearedOverlay.RectPosition = new Vector2(bb.RectPosition.x + BoardMarginScreen.L, ScreenPositionUtils.CalculateBoardPositionScreen(BoardLocation.Create(BoardRow.Player2, BoardColumn.J)).y - overlayy / 2f);
+            clearedOverlay.RectPosition = new Vector2(bb.RectPosition.x + BoardMarginScreen.L, ScreenPositionUtils.CalculateBoardPositionScreen(BoardLocation.Create(2, 2)).y - overlayy / 2f);
             clearedOverlay.RectSize = new Vector2(bb.RectSize.x - BoardMarginScreen.L - -BoardMarginScreen.R, overlayy);
 
             floorInfo.RectPosition = ScreenPositionUtils.CalculateFloorInfoPositionScreen() - floorInfo.RectSize / 2;
@@ -1800,7 +1800,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 trinketsPopup.GetNode<GridContainer>("%TrinketsContainer").Columns = 4;
                 questsPopup.GetNode<Node>("%Margin").GetParent<Control>().RectMinSize = new Vector2((int)(CardSizeScreen.x * 3.5f), (int)((CardSizeScreen.y * 4.6f)));
                 questsPopup.GetNode<GridContainer>("%QuestsContainer").Columns = 4;
-                roomIndicator.RectPosition = new Vector2(ScreenPositionUtils.CalculateBoardPositionScreen(BoardLocation.Create(BoardRow.Player0, BoardColumn.J)).x - roomIndicator.RectSize.x / 2, floorInfo.RectPosition.y + floorInfo.RectSize.y + 2 * PixelartScale);
+                roomIndicator.RectPosition = new Vector2(ScreenPositionUtils.CalculateBoardPositionScreen(BoardLocation.Create(2, 2)).x - roomIndicator.RectSize.x / 2, floorInfo.RectPosition.y + floorInfo.RectSize.y + 2 * PixelartScale);
             }
             else
             {

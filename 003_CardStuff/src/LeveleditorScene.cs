@@ -94,7 +94,7 @@ public class LeveleditorScene : Control
         GetNode<Button>("%CopyToClipboardButton").Visible = !Invariants.IsMobile();
         GetNode<Button>("%PasteFromClipboardButton").Visible = !Invariants.IsMobile();
 
-        cardFocusHelperRightClick = new CardFocusHelper(this, CardFocusHelper.EnteringMode.RightClickOrLongTap, hideButtons: false, hideAfterDrag: false);
+        cardFocusHelperRightClick = new CardFocusHelper(this, CardFocusHelper.EnteringMode.RightClickOrLongTap);
 
 
         var linkingBoardLocationSystem = new LinkingBoardLocationSystem(contexts, (e) =>
@@ -180,7 +180,7 @@ public class LeveleditorScene : Control
         else
         {
             // A fresh level gets a random name limited to its first 25 characters.
-            levelName = NameGen.RandomRoomNameGenerator.Generate(new System.Random().Next()).Substr(0, 25);
+            levelName = Base.Utils.NameGen.RandomRoomNameGenerator.Generate(new System.Random().Next()).Substr(0, 25);
         }
 
         GetNode<CurtainsNode>("%Curtains").SetTargetOpen(true, Invariants.SizeScreen / 2, 30, CurtainsNode.Mode.Shutter);

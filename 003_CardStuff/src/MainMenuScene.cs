@@ -5,15 +5,12 @@ using Base.Card;
 using Base.Utils;
 using CardStuff.Analytics;
 using CardStuff.Base.Card;
-using CardStuff.Base.Utils;
 using CardStuff.Card;
 using CardStuff.Nodes;
 using CardStuff.Scene;
 using CardStuff.Service;
-using CardStuff.Sound;
 using CardStuff.Utils;
 using Core.Card;
-using Card = Core.Card.Card;
 using OptionsService = CardStuff.Utils.OptionsService;
 
 /// <summary>

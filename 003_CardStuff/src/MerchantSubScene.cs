@@ -7,7 +7,6 @@ using Core.Card;
 using Entitas;
 using Godot;
 using System.Linq;
-using Fractural.Utils;
 using System.Collections.Generic;
 using Base.Card;
 using Base.Utils;
@@ -45,7 +44,7 @@ public abstract class MerchantSubScene : Control
     
     gameState = GameStateService._GetDungeonRunOrDefault();
     
-    var cardFocusHelper = new CardFocusHelper(this, CardFocusHelper.EnteringMode.BothLeftAndRightClick, interceptClick: false);
+    var cardFocusHelper = new CardFocusHelper(this, CardFocusHelper.EnteringMode.BothLeftAndRightClick);
     
     // Each card entity placed in the hero draw pile gets a face-up card node inside the popup's
     // InDeck container. The entity does not control that node's position or scale.

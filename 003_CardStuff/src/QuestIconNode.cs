@@ -1,15 +1,12 @@
 using Godot;
 using System;
 using CardStuff.Base.Card;
-using CardStuff.Core.Utils;
 using CardStuff.Nodes;
 using CardStuff.Service;
 using CardStuff.Utils;
 using Object = Godot.Object;
 using System.Linq;
-using Base.Components;
 using Base.Utils;
-using Core.Scene;
 
 
 [Tool]

@@ -59,7 +59,7 @@ public class WingedKeyIndicatorNode : Control
         {
             this.key.Texture = ResourceLoader.Load<AtlasTexture>("res://assets/TexturePacker/pa.sprites/bossKey.tres");
         }
-        this.healthbar.SetType(type == Type.Boss ? HealthbarNode.Type.Boss : HealthbarNode.Type.Ordinary);
+        this.healthbar.SetType(type == Type.Boss ? HealthbarNode.Type.Boss : HealthbarNode.Type.Health);
     }
 
     public override void _Process(float delta)

@@ -6,11 +6,11 @@ using System.Collections.Generic;
 /// </summary>
 public sealed class ActionDataEventSystem : ReactiveSystem<GameEntity> {
 
-    private readonly List<IActionDataListener> _listenerBuffer;
+    private readonly List<IGameActionDataListener> _listenerBuffer;
 
     public ActionDataEventSystem(Contexts contexts) : base(contexts.game)
     {
-        _listenerBuffer = new List<IActionDataListener>();
+        _listenerBuffer = new List<IGameActionDataListener>();
     }
 
     protected override ICollector<GameEntity> GetTrigger(IContext<GameEntity> context) {
@@ -20,7 +20,7 @@ public sealed class ActionDataEventSystem : ReactiveSystem<GameEntity> {
     protected override bool Filter(GameEntity entity) {
         // Re-checking hasActionData drops entities whose component was removed again after being
         // collected.
-        return entity.hasActionData && entity.hasActionDataListener;
+        return entity.hasActionData && entity.hasGameActionDataListener;
     }
 
     protected override void Execute(List<GameEntity> entities) {
@@ -30,7 +30,7 @@ public sealed class ActionDataEventSystem : ReactiveSystem<GameEntity> {
             // Copying into a buffer lets a listener add or remove listeners during the callback
             // without breaking the loop.
             _listenerBuffer.Clear();
-            _listenerBuffer.AddRange(e.actionDataListener.value);
+            _listenerBuffer.AddRange(e.gameActionDataListener.value);
 
             foreach (var listener in _listenerBuffer)
             {

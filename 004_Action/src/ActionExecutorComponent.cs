@@ -108,7 +108,7 @@ public class ActionExecutor {
 
         // At most one queued stream is promoted per call, and it first runs on the next call.
         if (_parallelStreams.Empty()) {
-            if (_queuedStreams.Empty()) {
+            if (_queuedStreams.Count == 0) {
                 return true;
             }
 

@@ -11,18 +11,25 @@ public static class ActionService
     /// the Sim context. With addAsParallel set, the action is added as parallel instead of
     /// sequential.
     /// </summary>
-    public static GameEntity AddAction(GameContext gameContext, IGameOrSimContext gameOrSimContext, IActionData data, ActionQueueName queue, bool addAsParallel = false)
+    public static GameEntity AddAction(this GameContext gameContext, IGameOrSimContext gameOrSimContext, IActionData data, ActionQueueName queue = ActionQueueName.Game, bool addAsParallel = false)
     {
         GameEntity entity = gameContext.CreateEntity();
         entity.AddActionData(data, gameOrSimContext, queue, addAsParallel);
         return entity;
     }
 
+    public static IGameOrSimEntity AddAction(IGameOrSimContext gameOrSimContext, IActionData data, ActionQueueName queue = ActionQueueName.Game, bool addAsParallel = false)
+    {
+        var e = gameOrSimContext._CreateEntity();
+        ((IActionDataEntity)e).AddActionData(data, gameOrSimContext, queue, addAsParallel);
+        return e;
+    }
+
     /// <summary>
     /// An entity counts as executing if it has an executor, or if it has action data that has not
     /// yet been picked up.
     /// </summary>
-    public static bool AreActionsExecuting(GameContext context)
+    public static bool AreActionsExecuting(this GameContext context)
     {
         return context.GetGroup(GameMatcher.AnyOf(GameMatcher.ActionExecutor, GameMatcher.ActionData)).count > 0;
     }
@@ -40,7 +47,7 @@ public static class ActionService
     /// <summary>
     /// The check is true when any pending or executing entity requested the given queue.
     /// </summary>
-    public static bool AreQueueActionsExecuting(GameContext context, ActionQueueName queue)
+    public static bool AreQueueActionsExecuting(GameContext context, ActionQueueName queue = ActionQueueName.Game)
     {
         return context.GetGroup(GameMatcher.AnyOf(GameMatcher.ActionExecutor, GameMatcher.ActionData))
             .AsEnumerable()

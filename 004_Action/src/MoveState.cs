@@ -2,7 +2,7 @@ using System;
 using Godot;
 
 public class MoveState : IEquatable<MoveState> {
-    public MoveState(Vector2 position, float rotationY, float rotationZ, float scale) {
+    public MoveState(Vector2 position, float rotationY = 0, float rotationZ = 0, float scale = 1) {
         Position = position;
         Scale = scale;
         RotationY = rotationY;

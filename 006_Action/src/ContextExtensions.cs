@@ -18,6 +18,9 @@ public static class ContextExtensions
         return newEntity;
     }
 
+    public static GameEntity MyCloneEntity(this GameContext context, IEntity entity, int[] indices = null,
+        ISet<int> exceptIndices = null) => MyCloneEntity<GameEntity>(context, entity, indices, exceptIndices);
+
     /// <summary>
     /// This is the game-or-sim overload. It creates the entity through _CreateEntity so the result
     /// is typed as IGameOrSimEntity.

@@ -4,11 +4,9 @@ using System.Linq;
 using Action;
 using Base.Board;
 using Base.Card;
-using Base.Data;
 using Base.Utils;
 using Entitas;
 using Entitas.CodeGeneration.Attributes;
-using Utils;
 
 /// <summary>
 /// Common view over the live game context and the simulation context, so rules code can query

@@ -36,6 +36,6 @@ public static class GameOrSimContextExtensions
     /// The same floor, room and modifier always give the same seed. Pass a different modifier to
     /// get independent random streams within one room.
     /// </summary>
-    public static int GetRandomSeedForIngameRoom(int floorSeed, int room, int modifier = 0)
+    public static int GetRandomSeedForIngameRoom(this int floorSeed, int room, int modifier = 0)
         => MyRandom.DeriveSeed(floorSeed, room, modifier);
 }

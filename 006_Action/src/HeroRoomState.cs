@@ -7,4 +7,5 @@ public enum HeroRoomState
 	ExitRoom,
 	ExitFloor,
 	BossPhaseChange,
+	Regular, WalkingAwaySimple, None, HeroInTreasureRoom, Waiting, Alive, AtCampfire, GoToNextRoom, GoToPreviousRoom, Active
 }

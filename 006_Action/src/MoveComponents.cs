@@ -2,43 +2,6 @@ using Base.Board;
 using Entitas;
 using Entitas.CodeGeneration.Attributes;
 
-[Game]
-public class CardMoveComponent : IComponent
-{
-    public enum MoveName
-    {
-        // a smooth move across the board
-        BoardTravel,
-
-        // a teleport move along the board
-        BoardJump,
-    }
-    
-    /// <summary>
-    /// The move goes from start to end along interp and is done at moveDoneTick.
-    /// </summary>
-    public MoveState start;
-    public MoveState end;
-    public IInterpolation interp;
-    public int moveDoneTick;
-    /// <summary>
-    /// Selects a smooth board travel or a jump.
-    /// </summary>
-    public MoveName name;
-}
-
-[Game]
-public class CardMoveListenerComponent : IComponent
-{
-    public ICardMoveListener[] listeners;
-}
-
-[Game]
-public class CardMoveRemovedListenerComponent : IComponent
-{
-    public ICardMoveRemovedListener[] listeners;
-}
-
 public interface ICardMoveListener
 {
     /// <summary>

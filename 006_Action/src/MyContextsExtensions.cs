@@ -5,7 +5,7 @@ public static class MyContextsExtensions
     /// <summary>
     /// Fully reset the game after e.g. leaving a game and going to the main meny
     /// </summary>
-    public static void TeardownContextAndSystems(Systems systems)
+    public static void TeardownContextAndSystems(this Systems systems)
     {
         // This always resets the shared instance, whatever contexts the given systems were built
         // with.

@@ -13,5 +13,6 @@ public enum ProjectileType {
 	WingedKey,
 	BossKey,
 	RoomKey,
-	MageAttack
+	MageAttack,
+	ObjectiveIndicator, Emerald, SpendEmerald, Fireball, Axe, Fast, Normal, Gold, Consume, FlareBurst, FlareBurstCompanion, Mage, Wizard, Line, Thin, Beam, ScytheAttack, Bloom, BloomFire, BloomBlue, RayTop, RayLeft, RayRight, RayBottom
 }

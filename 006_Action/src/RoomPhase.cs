@@ -3,5 +3,6 @@
 /// </summary>
 public enum RoomPhase {
 	Pre, 
-	Main
+	Main,
+	FightPhase, EndFightPhase, Playing, Setup, Sim
 }

@@ -27,7 +27,7 @@ namespace Action {
         private readonly bool runDestroyTriggers;
         private readonly bool unanimated;
 
-        public DestroyCardAction(EntityID cardID, DestroyCardReason reason, bool silent = false,
+        public DestroyCardAction(EntityID cardID, DestroyCardReason reason = DestroyCardReason.Other, bool silent = false,
             bool runDestroyTriggers = true, bool unanimated = false) {
             this.cardID = cardID;
             this.reason = reason;

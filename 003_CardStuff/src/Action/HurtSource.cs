@@ -10,6 +10,15 @@ namespace Action
         Fire,
         BloodyChestTrigger,
         SarcophagusTrigger,
+        Burned,
+        CardSurvivedAndDecayed,
+        Collected,
+        DESTROYED_SILENT,
+        EndOfDay,
+        Expire,
+        HeroMoved,
+        Killed,
+        Solved,
     }
     
     /// <summary>

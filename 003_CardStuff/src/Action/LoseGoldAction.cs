@@ -14,7 +14,7 @@ namespace Action
         private readonly int amount;
         private readonly BoardLocation boardLocation;
 
-        public LoseGoldAction(int amount, BoardLocation? boardLocation)
+        public LoseGoldAction(int amount, BoardLocation? boardLocation = null)
         {
             this.amount = amount;
             // With no location given, the spend animation starts from board cell (6, 2).

@@ -36,7 +36,7 @@ namespace Action
             }
 
             // A face-down card travels turned 180 degrees so its back shows.
-            var rotationY = entity.isCardFlipped ? 0 : MathConstants.RadiansForAngleDegrees180;
+            var rotationY = entity.isCardFlipped ? 0 : Godot.Mathf.Pi;
 
             yield return new TriggerSoundAction("cardMove");
 

@@ -18,7 +18,7 @@ namespace Action
         private readonly int ticks;
         private readonly bool rotate;
 
-        public MoveCardToDrawPileAction(EntityID entityID, bool rotate, int ticks)
+        public MoveCardToDrawPileAction(EntityID entityID, bool rotate = true, int ticks = 20)
         {
             this.entityID = entityID;
             this.rotate = rotate;
@@ -44,7 +44,7 @@ namespace Action
                 yield return new VisualOnlyMoveCardAction(entityID,
                     new MoveState(
                         ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(pile) + new Vector2(0, -40),
-                        0, rotate ? MathConstants.RadiansForAngleDegrees180 : 0,
+                        0, rotate ? Mathf.Pi : 0,
                         0.5f), new FixedInterpolation(ticks, EasingFunction.EaseInOutCubic),
                     CardMoveComponent.MoveName.FromCurPosition);
                 // Flipped face-down after the animation starts, so it turns over while still

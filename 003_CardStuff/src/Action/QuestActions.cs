@@ -89,7 +89,7 @@ namespace Action
         public override IEnumerable<IActionData> Act(ActionExecutionContext context)
         {
             // Only the first card with a matching base ID is looked at, even if duplicates exist.
-            IGameOrSimEntity card = context.GameOrSimContext._GetCardsWithCardArea(CardArea.QUESTS)
+            IGameOrSimEntity card = context.GameOrSimContext._GetCardsWithCardArea(CardArea.Quests)
                 .FirstOrDefault(c => c.card.data.BaseID == questID);
             if (card == null || !card.hasQuestDetails)
             {
@@ -99,7 +99,7 @@ namespace Action
             IQuestDetails details = card.questDetails.details;
             // Only quests still in DEFAULT state change, so closing the same quest twice has no
             // further effect.
-            if (details.State != QuestState.DEFAULT)
+            if (details.State != QuestState.INACTIVE)
             {
                 yield break;
             }

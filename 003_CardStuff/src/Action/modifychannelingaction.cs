@@ -12,7 +12,7 @@ namespace Action {
         private readonly int value;
         private readonly bool absolute;
 
-        public ModifyChannelingAction(EntityID entityID, int value, bool absolute) {
+        public ModifyChannelingAction(EntityID entityID, int value, bool absolute = false) {
             this.entityID = entityID;
             this.value = value;
             this.absolute = absolute;

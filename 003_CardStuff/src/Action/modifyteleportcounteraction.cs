@@ -11,7 +11,7 @@ namespace Action {
         private readonly int value;
         private readonly bool absolute;
 
-        public ModifyTeleportCounterAction(EntityID entityID, int value, bool absolute) {
+        public ModifyTeleportCounterAction(EntityID entityID, int value, bool absolute = false) {
             this.entityID = entityID;
             this.value = value;
             this.absolute = absolute;

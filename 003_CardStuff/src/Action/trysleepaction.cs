@@ -10,7 +10,7 @@ namespace Action {
         private readonly EntityID entityID;
         public readonly int change;
 
-        public TrySleepAction(EntityID entityID, int change) {
+        public TrySleepAction(EntityID entityID, int change = 1) {
             this.entityID = entityID;
             this.change = change;
         }

@@ -204,7 +204,7 @@ namespace CardStuff
 						SaveSystem._LoadRaw(GameType.DungeonRun) : "";
 
 					// The lifeTime of 10000 is 10 seconds.
-					_ = await apiClient.SendUserSnapshot(this, meta, metaCompat, dungeonCompat, lifeTime:10000); // 10 sec lifetime for close on request
+					_ = await apiClient.SendUserSnapshot(this, meta, metaCompat, dungeonCompat, timeoutMilli:10000); // 10 sec lifetime for close on request
 				}
 				catch(Exception e)
 				{

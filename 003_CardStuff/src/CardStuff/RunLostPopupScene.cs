@@ -6,7 +6,6 @@ using CardStuff.Nodes;
 using CardStuff.Service;
 using static Base.Utils.StringFormatter;
 using Base.Utils;
-using static Base.Logic.RunEvaluator;
 using static CardStuff.Utils.LoopingUtils;
 
 namespace CardStuff
@@ -65,13 +64,13 @@ namespace CardStuff
 				var lang = OptionsService.GetOrDefault().Language;
 
 				// Floor/Room
-				var num = RomanNumerals.To(drs.NonLoopingFloor + 1, useLowerCase: false, lang: lang);
-				string floorText = MyFormat(
+				var num = RomanNumerals.To(drs.NonLoopingFloor + 1, applyI1Hack: false, lang: lang);
+				string floorText = StringFormatter.MyFormat(
 					Godot.TranslationServer.Translate("Floor {num}"),
 					("num", num)
 				);
-				num = RomanNumerals.To(room + 1, useLowerCase: false, lang: lang);
-				string roomText = MyFormat(
+				num = RomanNumerals.To(room + 1, applyI1Hack: false, lang: lang);
+				string roomText = StringFormatter.MyFormat(
 					Godot.TranslationServer.Translate("Room {num}"),
 					("num", num)
 				);
@@ -192,7 +191,7 @@ namespace CardStuff
 					/// Increase level for every enemy that has been beaten
 					foreach(var enemy in Contexts.sharedInstance.game.hasEnemiesDefeated ?
 						Contexts.sharedInstance.game.enemiesDefeated.enemies :
-						new Base.Card.CardDataID[0]
+						new global::Base.Card.CardDataID[0]
 					)
 					{
 						meta = meta.IncreaseCardLevel(enemy, state.HeroClass, 1);

@@ -14,6 +14,7 @@ namespace Action {
 		TurnPhaseIndicator,
 		HeroHurt,
 		ExtraProjectiles,
-		VideoControl
+		VideoControl,
+		Value, Main, Physical, PlayerActions, None, Visual, Video
 	}
 }

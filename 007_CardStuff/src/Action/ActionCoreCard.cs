@@ -4,7 +4,6 @@ using Base.Board;
 using Base.Card;
 using Base.Utils;
 using CardStuff.Action;
-using CardStuff.Extensions;
 using CardStuff.Utils;
 using Core.Action;
 using Core.Card;
@@ -98,11 +97,11 @@ namespace Action
         public readonly CardMoveComponent.MoveName Name;
         private readonly MoveState start;
 
-        public VisualOnlyMoveCardAction(EntityID card, MoveState target, IInterpolation inter, CardMoveComponent.MoveName name, MoveState start = null)
+        public VisualOnlyMoveCardAction(EntityID card, MoveState target, IInterpolation inter = null, CardMoveComponent.MoveName name = CardMoveComponent.MoveName.Linear, MoveState start = null)
         {
             Card = card;
             TargetState = target;
-            Inter = inter;
+            Inter = inter ?? new InstantInterpolation();
             Name = name;
             this.start = start;
         }
@@ -147,7 +146,7 @@ namespace Action
         public readonly EntityID entityID;
         public readonly bool flip;
 
-        public FlipCardAction(EntityID entityID, bool flip)
+        public FlipCardAction(EntityID entityID, bool flip = true)
         {
             this.entityID = entityID;
             this.flip = flip;
@@ -391,7 +390,7 @@ namespace Action
         private readonly bool hackToMakeItNeverBeOnBoard;
         private readonly System.Func<IGameOrSimEntity, IActionData> followUp;
 
-        public CreateCardInDrawPileStartingFromBoardAction(CardDataID cardDataID, BoardLocation location, bool preFlipped, int lingerTicks = 0, bool hackToMakeItNeverBeOnBoard = false, System.Func<IGameOrSimEntity, IActionData> followUp = null)
+        public CreateCardInDrawPileStartingFromBoardAction(CardDataID cardDataID, BoardLocation location, bool preFlipped = false, int lingerTicks = 0, bool hackToMakeItNeverBeOnBoard = false, System.Func<IGameOrSimEntity, IActionData> followUp = null)
         {
             this.cardDataID = cardDataID;
             this.location = location;
@@ -659,7 +658,7 @@ namespace Action
     {
         public override IEnumerable<IActionData> Act(ActionExecutionContext context)
         {
-            var cards = context.GameOrSimContext._GetCardsWithCardArea(CardArea.HeroDeck);
+            var cards = context.GameOrSimContext._GetCardsWithCardArea(CardArea.HeroDrawPile);
 
             foreach (var card in cards)
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Base.Board;
 using Base.Card;
 using Core.Action;
-using Core.Quest;
 using Core.Service;
 
 
@@ -19,7 +18,7 @@ public class DrawCardAction : SimpleAction
     private readonly EntityID? id;
     private readonly Func<IGameOrSimEntity, bool> filter;
 
-    public DrawCardAction(BoardLocation boardLocation, CardArea pile, EntityID? id = null, Func<IGameOrSimEntity, bool> filter = null)
+    public DrawCardAction(BoardLocation boardLocation, CardArea pile = CardArea.HeroDrawPile, EntityID? id = null, Func<IGameOrSimEntity, bool> filter = null)
     {
         this.boardLocation = boardLocation;
         this.pile = pile;

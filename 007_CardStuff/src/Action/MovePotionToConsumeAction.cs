@@ -31,7 +31,7 @@ public class MovePotionToConsumeAction : SimpleAction
 
         if (entity is GameEntity ge)
         {
-            var intermediateBoardLocation = targetLocation + BoardDirection.Down;
+            var intermediateBoardLocation = targetLocation + BoardDirection.South;
             var intermediateState = new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(intermediateBoardLocation),
                 0, (float)Mathf.Pi, 1);
             var targetState = new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(targetLocation),

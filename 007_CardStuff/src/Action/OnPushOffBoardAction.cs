@@ -3,6 +3,7 @@ using Base.Board;
 using Base.Utils;
 using CardStuff.Action;
 using CardStuff.Card;
+using CardStuff.Utils;
 using Core.Action;
 using Core.Card;
 using Godot;

@@ -4,7 +4,7 @@ using APIBase;
 using APIBase.DTO;
 using Xunit;
 
-namespace CardStuff.Tests.APIBase
+namespace APIBaseTests
 {
     public class APIBaseTests
     {

@@ -9,7 +9,7 @@ namespace Base.O11Y
 
         public override void _Ready()
         {
-            o11y.Init("1.42.1", OS.IsDebugBuild(),
+            o11y.Init("1.42.1", OS.IsDebugBuild(), CardStuff.Utils.ModLoader.LoadedMods.Count > 0,
                 new O11YSinglethreadedGodotBugsnagDelivery(this));
 
             // Each unhandled error is reported, then the game quits with exit code -1 after a

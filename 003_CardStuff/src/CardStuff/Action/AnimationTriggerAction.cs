@@ -12,6 +12,9 @@ namespace CardStuff.Action {
         private readonly EntityID targetID;
         private readonly AnimationTrigger trigger;
 
+        public TriggerAnimationAction(EntityID targetID, string trigger) : this(targetID, new AnimationTrigger(trigger)) {
+        }
+
         public TriggerAnimationAction(EntityID targetID, AnimationTrigger trigger) {
             this.targetID = targetID;
             this.trigger = trigger;

@@ -77,9 +77,9 @@ namespace CardStuff.Action {
     public class AnimateSpendEmeraldsAction : SimpleAction {
         private readonly int amount;
         private readonly Vector2 targetPosition;
-        private readonly System.Action<int> onCreatedParticleF;
+        private readonly global::System.Action<int> onCreatedParticleF;
 
-        public AnimateSpendEmeraldsAction(int amount, Vector2 targetPosition, System.Action<int> onCreatedParticleF) {
+        public AnimateSpendEmeraldsAction(int amount, Vector2 targetPosition, global::System.Action<int> onCreatedParticleF) {
             this.amount = amount;
             this.targetPosition = targetPosition;
             this.onCreatedParticleF = onCreatedParticleF;

@@ -1,12 +1,5 @@
 using Core;
-using Core.Asciis;
-using Core.Asciis.Elemental;
-using Core.Asciis.Symbols;
 using Core.Card;
-using Core.Game.Api;
-using Core.Game.Board;
-using Core.Game.Sim;
-using Core.Pathfinding;
 
 namespace CardStuff.Card
 {

@@ -27,7 +27,7 @@ namespace CardStuff.Card
 		/// </summary>
 		public virtual int MaxUpgrade => CardRepository.GlobalMaxUpgrade;
 
-		public virtual IEnumerable<(string Placeholder, object Value)> GenerateStaticDescriptionPlaceholders(int quality)
+		public virtual IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality)
 		{
 			yield break;
 		}
@@ -35,7 +35,7 @@ namespace CardStuff.Card
 		/// <summary>
 		/// Returns null rather than an empty sequence, so callers must accept null.
 		/// </summary>
-		public IEnumerable<(string Placeholder, object Value)> GenerateDynamicDescriptionPlaceholders(IGameOrSimEntity card, IGameOrSimContext context, string lang)
+		public IEnumerable<(string, object)> GenerateDynamicDescriptionPlaceholders(IGameOrSimEntity card, IGameOrSimContext context, string lang)
 		{
 			return null;
 		}

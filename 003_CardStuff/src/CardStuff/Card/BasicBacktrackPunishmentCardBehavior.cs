@@ -5,7 +5,6 @@ using Base.Board;
 using Base.Card;
 using Core.Action;
 using Core.Card;
-using Core.Player;
 using Godot;
 
 namespace CardStuff.Card
@@ -17,7 +16,7 @@ namespace CardStuff.Card
     /// </summary>
     public abstract class BasicBacktrackPunishmentCardBehavior : IUpgradeableCardBehavior
     {
-        public CardType CardType => CardType.HorseTalismanSin;
+        public CardType CardType => CardType.Punishment;
 
 
 
@@ -134,7 +133,7 @@ namespace CardStuff.Card
         /// </summary>
         public IEnumerable<IActionData> OnTryToRemoveFromBoard(IGameOrSimEntity card, IGameOrSimContext context, RemoveFromBoardReason reason)
         {
-            yield return new MoveCardToDrawPileAction(card.iD.value, true, CardType.HorseTalismanSin);
+            yield return new MoveCardToDrawPileAction(card.iD.value, true);
         }
 
         public IEnumerable<IActionData> OnAfterFlip(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)

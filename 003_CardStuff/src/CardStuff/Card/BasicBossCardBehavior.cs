@@ -3,7 +3,6 @@ using System.Linq;
 using Action;
 using Base.Board;
 using Base.Card;
-using Base.Service;
 using Base.Utils;
 using CardStuff.Action;
 using CardStuff.Utils;
@@ -69,7 +68,7 @@ namespace CardStuff.Card
 		public CardGlowType CardGlowType => CardGlowType.Attack;
 		
 		public bool ImmuneToBeingRemovedFromBoard => true;
-		public virtual AttackType AttackType => AttackType.Melee;
+		public virtual AttackType AttackType => AttackType.CloseRange;
 		public virtual ProjectileType ProjectileType => ProjectileType.Fireball;
 		public virtual MovementType MovementType => MovementType.None;
 
@@ -280,7 +279,7 @@ namespace CardStuff.Card
 			// Current and max health both start at the scaled value; ResetBossStats later heals up
 			// to this max.
 			e.AddHealth(modifiedHealth, modifiedHealth);
-			e.AddAttackValue(modifiedAttack, AttackType);
+			e.AddAttackValue(modifiedAttack, AttackType, false, false);
 			e.AddDefenseValue(modifiedDefense);
 			// Every boss starts in phase 0, which OnHPReducedToZero compares against NumPhases.
 			e.AddBossPhase(0);

@@ -8,10 +8,6 @@ using Core.Utils;
 using CardStuff.Action;
 using CardStuff.Utils;
 using Core.Card;
-using Core.Mod;
-using CardStuff.Mod;
-using Core.Pools;
-using Core.Translations;
 
 
 namespace CardStuff.Card {
@@ -92,7 +88,7 @@ namespace CardStuff.Card {
             CardDataID cardID = card.card.data;
             
             yield return new TriggerSoundAction("usePotion");
-            yield return new DestroyCardAction(card.iD.value, DestroyCardReason.Other, false, isProcessingActions: true);
+            yield return new DestroyCardAction(card.iD.value, DestroyCardReason.Other, false, runDestroyTriggers: true);
 
             
             // The effect runs after the destroy action, so it sees a board without the potion.
@@ -151,14 +147,14 @@ namespace CardStuff.Card {
         public IEnumerable<IActionData> OnTryToRemoveFromBoard(IGameOrSimEntity card, IGameOrSimContext context, RemoveFromBoardReason reason) {
             // Instead of leaving play, the potion goes back into the draw pile 20 cards below the
             // top.
-            yield return new MoveCardToDrawPileAction(card.iD.value, isBefore: true, depthFromTheVeryTop: 20);
+            yield return new MoveCardToDrawPileAction(card.iD.value, true, 20);
         }
 
         public IEnumerable<IActionData> OnAfterFlip(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context) {
             // Each earring buff gives one extra OnConsume. The potion is not destroyed or moved,
             // and no card is drawn. Activate and deactivate bracket each repeat.
             foreach (var _ in context.FilterBuffs<CeridwensEarringBuff>()) {
-                yield return new ActivateCardAction(card.iD.value, replaySound: true);
+                yield return new ActivateCardAction(card.iD.value, includingWiggle: true);
                 foreach (var action in OnConsume(hero, card.card.data, context)) {
                     yield return action;
                 }

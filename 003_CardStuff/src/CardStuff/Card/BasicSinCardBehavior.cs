@@ -7,7 +7,6 @@ using Base.Utils;
 using CardStuff.Action;
 using Core.Action;
 using Core.Card;
-using Core.Keywords;
 using Core.Service;
 
 namespace CardStuff.Card
@@ -152,7 +151,7 @@ namespace CardStuff.Card
             // Solved for every other reason.
             if (card.isEthereal)
             {
-                yield return new DestroyCardAction(card.iD.value, reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.EndOfRound : DestroyCardReason.Solved);
+                yield return new DestroyCardAction(card.iD.value, reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.EndOfRoom : DestroyCardReason.Solved);
             }
             else
             {

@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Action;
-using Base.Action;
 using Base.Board;
 using Base.Card;
-using Base.Serialization;
 using Core.Action;
 using Core.Card;
 using Core.Service;
 using CardStuff.Action;
-using CardStuff.Action.Condition;
-using CardStuff.Action.Orchestration;
 using CardStuff.Utils;
 
 // ReSharper disable ConvertToPrimaryConstructor
@@ -121,12 +117,12 @@ public abstract class BasicSpellCardBehavior: IUpgradeableCardBehavior, ICardBeh
             // EndOfRound maps to EndOfDay. Every other removal reason is recorded as HeroMoved.
             yield return new DestroyCardAction(card.iD.value,
                 reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.EndOfDay : DestroyCardReason.HeroMoved,
-                addToDiscardPile: true);
+                runDestroyTriggers: true);
         }
         else
         {
             // Non-ethereal cards are not destroyed. They are shuffled back into the draw pile.
-            yield return new MoveCardToDrawPileAction(card.iD.value, shuffle:true, 20);
+            yield return new MoveCardToDrawPileAction(card.iD.value, true, 20);
         }
     }
 
@@ -171,7 +167,7 @@ public abstract class BasicSpellCardBehavior: IUpgradeableCardBehavior, ICardBeh
         // it is destroyed.
         if (card.isEthereal)
         {
-            return new DestroyCardAction(card.iD.value, DestroyCardReason.Other, addToDiscardPile: true);
+            return new DestroyCardAction(card.iD.value, DestroyCardReason.Other, runDestroyTriggers: true);
         }
 
         return new DropCardAction(card.iD.value);

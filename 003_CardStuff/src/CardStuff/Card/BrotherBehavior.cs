@@ -40,7 +40,7 @@ namespace CardStuff.Card {
         yield return new CreateCardAtBoardLocationAction(
           new CardDataID("kidnapper"),
           card.boardLocation.location,
-          flip: true
+          flipUp: true
         );
         yield return new DestroyCardAction(card.iD.value,
           reason: DestroyCardReason.Other

@@ -1,4 +1,3 @@
-using LFSComponent;
 using System.Collections.Generic;
 
 namespace CardStuff.Card

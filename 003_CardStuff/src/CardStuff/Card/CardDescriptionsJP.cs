@@ -6,8 +6,8 @@ namespace CardStuff.Card
     /// </summary>
     public static class CardDescriptionsJP
     {
-        public static readonly System.Collections.Generic.IDictionary<string, string> Descriptions =
-            new System.Collections.Generic.Dictionary<string, string> {
+        public static readonly global::System.Collections.Generic.IDictionary<string, string> Descriptions =
+            new global::System.Collections.Generic.Dictionary<string, string> {
             { "helmet", "[b]高速装備[/b]" },
             { "capOfHealing", "[b]高速装備[/b]: [b]回復 {heal}[/b]" },
             { "boots", "[b]装備[/b]: [b]霊的[/b]がついたこのカードの複製を[b]装備[/b]" },

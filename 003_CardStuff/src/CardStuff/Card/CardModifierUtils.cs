@@ -17,17 +17,17 @@ namespace CardStuff.Card
 
             // Each flag is assigned either true or false, so an immunity that is missing from the
             // card is switched off rather than left as it was.
-            e.hasImmunityToWeaponAttacks = s.Contains(CardModifier.WeaponAttackImmunity);
-            e.hasImmunityToPoison = s.Contains(CardModifier.PoisonImmunity);
-            e.hasImmunityToTrinkets = s.Contains(CardModifier.TrinketImmunity);
-            e.hasImmunityToAuras = s.Contains(CardModifier.AuraImmunity);
-            e.hasImmunityToFire = s.Contains(CardModifier.FireImmunity);
-            e.hasImmunityToScrolls = s.Contains(CardModifier.ScrollImmunity);
-            e.hasImmunityToHoly = s.Contains(CardModifier.HolyImmunity);
-            e.hasImmunityToLightning = s.Contains(CardModifier.LightningAndHolyImmunity);
-            e.hasImmunityToPush = s.Contains(CardModifier.PushImmunity);
-            e.hasImmunityToSpells = s.Contains(CardModifier.SpellImmunity);
-            e.hasImmunityToSleep = s.Contains(CardModifier.SleepImmunity);
+            e.hasImmunityToWeaponAttacks = s.Contains(CardModifier.ImmunityToWeaponAttacks);
+            e.hasImmunityToPoison = s.Contains(CardModifier.ImmunityToPoison);
+            e.hasImmunityToTrinkets = s.Contains(CardModifier.ImmunityToTrinkets);
+            e.hasImmunityToAuras = s.Contains(CardModifier.ImmunityToAuras);
+            e.hasImmunityToFire = s.Contains(CardModifier.ImmunityToFire);
+            e.hasImmunityToScrolls = s.Contains(CardModifier.ImmunityToScrolls);
+            e.hasImmunityToHoly = s.Contains(CardModifier.ImmunityToHoly);
+            e.hasImmunityToLightning = s.Contains(CardModifier.ImmunityToLightning);
+            e.hasImmunityToPush = s.Contains(CardModifier.ImmunityToPush);
+            e.hasImmunityToSpells = s.Contains(CardModifier.ImmunityToSpells);
+            e.hasImmunityToSleep = s.Contains(CardModifier.ImmunityToSleep);
         }
     }
 }

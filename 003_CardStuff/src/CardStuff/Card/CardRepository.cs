@@ -2,14 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Base.Card;
 using Core.Card;
-using PlayerAction.Buff;
-using PlayerAction.Other;
-using PlayerAction.Passive;
-using PlayerAction.Quest;
-using PlayerAction.Room;
-using PlayerAction.Skill;
-using PlayerAction.Trinket;
 using CardStuff.Base.Card;
+using CardStuff.Utils;
 
 namespace CardStuff.Card
 {
@@ -137,29 +131,31 @@ namespace CardStuff.Card
         /// Each value is an (ID, name, behaviour) tuple keyed by card ID. These fields are public
         /// and not readonly, so any code can reassign or modify them.
         /// </summary>
-        public static IDictionary<CardDataID, (CardDataID, string, ICardBehavior)> TrinketCards;
-        public static IDictionary<CardDataID, (CardDataID, string, ICardBehavior)> EnemyCards;
-        public static IDictionary<CardDataID, (CardDataID, string, ICardBehavior)> OtherCards;
-        public static IDictionary<CardDataID, (CardDataID, string, ICardBehavior)> GearCards;
+        public static IDictionary<CardDataID, (CardDataID, string, ICardBehavior)> TrinketCards = new Dictionary<CardDataID, (CardDataID, string, ICardBehavior)>();
+        public static IDictionary<CardDataID, (CardDataID, string, ICardBehavior)> EnemyCards = new Dictionary<CardDataID, (CardDataID, string, ICardBehavior)>();
+        public static IDictionary<CardDataID, (CardDataID, string, ICardBehavior)> OtherCards = new Dictionary<CardDataID, (CardDataID, string, ICardBehavior)>();
+        public static IDictionary<CardDataID, (CardDataID, string, ICardBehavior)> GearCards = new Dictionary<CardDataID, (CardDataID, string, ICardBehavior)>();
 
-        public static IDictionary<CardDataID, (CardDataID, string, ICardBehavior)> HeroCards;
+        public static IDictionary<CardDataID, (CardDataID, string, ICardBehavior)> HeroCards = new Dictionary<CardDataID, (CardDataID, string, ICardBehavior)>();
 
         /// <summary>
         /// Keyed by (BaseID, QualityModifier), so each upgrade level of a card is a separate entry.
         /// For example, ("sword", 0) and ("sword", 2) are looked up independently.
         /// </summary>
-        private static IDictionary<(string, int), (CardDataID, string, ICardBehavior)> AllCards;
+        private static IDictionary<(string, int), (CardDataID, string, ICardBehavior)> AllCards = new Dictionary<(string, int), (CardDataID, string, ICardBehavior)>();
         #endregion
         
         #region フィルタリング用
-        public static readonly ISet<string> KnightCards;
-        public static readonly ISet<string> RogueCards;
-        public static readonly ISet<string> MageCards;
+        public static readonly ISet<string> KnightCards = new HashSet<string>();
+        public static readonly ISet<string> RogueCards = new HashSet<string>();
+        public static readonly ISet<string> MageCards = new HashSet<string>();
 
-        public static readonly IList<CardDataID> RegularPotions;
+        public static readonly IList<CardDataID> RegularPotions = new List<CardDataID>();
 
-        public static readonly IList<CardDataID> Shrines; 
-        public static Dictionary<string, IDropRate> DropRates;
+        public static readonly IList<CardDataID> Shrines = new List<CardDataID>();
+        public static readonly ISet<string> PreviewCards = new HashSet<string>();
+        public static readonly ISet<string> ModCards = new HashSet<string>();
+        public static Dictionary<string, IDropRate> DropRates = new Dictionary<string, IDropRate>();
 
         #endregion
         
@@ -184,12 +180,12 @@ namespace CardStuff.Card
         /// Unlike GetCardName, which returns null, this throws when the exact base ID and upgrade
         /// level are not registered.
         /// </summary>
-        public static ICardBehavior GenerateCardBehaviorFromData(CardDataID id)
+        public static ICardBehavior GenerateCardBehaviorFromData(this CardDataID id)
         {
             if(AllCards.TryGetValue((id.BaseID, id.QualityModifier), out var tuple))
                 return tuple.Item3;
 
-            throw new System.Exception($"Card with ID {id} does not exist");
+            throw new global::System.Exception($"Card with ID {id} does not exist");
         }
 
         /// <summary>
@@ -203,6 +199,125 @@ namespace CardStuff.Card
         }
 
         public static int GlobalMaxUpgrade => 9;
+
+        static CardRepository()
+        {
+            foreach (var d in new[]
+            {
+                new CardDefinition(new CardDataID("apprenticeRobe"), "Apprentice Robe", new ApprenticeRobeArmorCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("armingSword"), "Arming Sword", new ArmingSwordCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("bodyArmor"), "Body Armor", new BodyArmorCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("brother"), "Brother", new BrotherBehavior()),
+                new CardDefinition(new CardDataID("careless"), "Careless", new CarelessBacktrackPunishmentCardBehavior()),
+                new CardDefinition(new CardDataID("concealedRapier"), "Concealed Rapier", new ConcealedRapierCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("cunningRapier"), "Cunning Rapier", new CunningRapierCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("duelingRapier"), "Dueling Rapier", new DuelingRapierCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("emerald50"), "Emerald 50", new Emerald50CardBehavior()),
+                new CardDefinition(new CardDataID("fencingRapier"), "Fencing Rapier", new FencingRapierCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("forgedByFlames"), "Forged By Flames", new ForgedByFlamesScrollCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("fountainOfHealth"), "Fountain Of Health", new FountainOfHealthBehavior()),
+                new CardDefinition(new CardDataID("fountainOfVitality"), "Fountain Of Vitality", new FountainOfVitalityBehavior()),
+                new CardDefinition(new CardDataID("fragile"), "Fragile", new FragileBacktrackPunishmentCardBehavior()),
+                new CardDefinition(new CardDataID("hammer"), "Hammer", new HammerCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("hopliteSpear"), "Hoplite Spear", new HopliteSpearCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("infusedDagger"), "Infused Dagger", new InfusedDaggerCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("infusedSword"), "Infused Sword", new InfusedSwordCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("knife"), "Knife", new KnifeCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("kunai"), "Kunai", new KunaiCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("lightningRod"), "Lightning Rod", new LightningRodCardBehavior()),
+                new CardDefinition(new CardDataID("lostSword"), "Lost Sword", new LostSwordCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("masterShuriken"), "Master Shuriken", new MasterShurikenCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("missileBarrage"), "Missile Barrage", new MissileBarrageCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("morningstar"), "Morningstar", new MorningstarCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("movingWallDown"), "Moving Wall Down", new MovingWallDownBehavior()),
+                new CardDefinition(new CardDataID("movingWallLeft"), "Moving Wall Left", new MovingWallLeftBehavior()),
+                new CardDefinition(new CardDataID("movingWallRight"), "Moving Wall Right", new MovingWallRightBehavior()),
+                new CardDefinition(new CardDataID("movingWallUp"), "Moving Wall Up", new MovingWallUpBehavior()),
+                new CardDefinition(new CardDataID("myopic"), "Myopic", new MyopicBacktrackPunishmentCardBehavior()),
+                new CardDefinition(new CardDataID("oldKnife"), "Old Knife", new OldKnifeCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("oldWhip"), "Old Whip", new OldWhipCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("pairOfShuriken"), "Pair Of Shuriken", new PairOfShurikenScrollCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("rapier"), "Rapier", new RapierCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("reckless"), "Reckless", new RecklessBacktrackPunishmentCardBehavior()),
+                new CardDefinition(new CardDataID("spearOfLonginus"), "Spear Of Longinus", new SpearOfLonginusCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("spikedEmerald"), "Spiked Emerald", new SpikedEmeraldCardBehavior()),
+                new CardDefinition(new CardDataID("tired"), "Tired", new TiredBacktrackPunishmentCardBehavior()),
+                new CardDefinition(new CardDataID("wallOfIce"), "Wall Of Ice", new WallOfIceScrollCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("weirdRod"), "Weird Rod", new WeirdRodCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("wornBreastplate"), "Worn Breastplate", new WornBreastplateCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID("zweihaender"), "Zweihaender", new ZweihaenderCardBehavior()).SetDropRate(),
+                new CardDefinition(new CardDataID(TheThiefQuestTemplate.QuestIDStatic), "The Thief", new TheThiefQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(TheBrotherQuestTemplate.QuestIDStatic), "The Brother", new TheBrotherQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(HalfFullQuestTemplate.QuestIDStatic), "Half Full", new HalfFullQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(PropHaterQuestTemplate.QuestIDStatic), "Prop Hater", new PropHaterQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(AbstinenceQuestTemplate.QuestIDStatic), "Abstinence", new AbstinenceQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(KeyhoarderQuestTemplate.QuestIDStatic), "Keyhoarder", new KeyhoarderQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(UntouchedQuestTemplate.QuestIDStatic), "Untouched", new UntouchedQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(UnfinisherQuestTemplate.QuestIDStatic), "Unfinisher", new UnfinisherQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(TheRopeQuestTemplate.QuestIDStatic), "The Rope", new TheRopeQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(TacticalLendQuestTemplate.QuestIDStatic), "Tactical Lend", new TacticalLendQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(ThePilgrimQuestTemplate.QuestIDStatic), "The Pilgrim", new ThePilgrimQuestTemplate.Behavior()),
+                new CardDefinition(new CardDataID(TreadLightlyQuestTemplate.QuestIDStatic), "Tread Lightly", new TreadLightlyQuestTemplate.Behavior()),
+            })
+            {
+                Register(d.ID, d.Name, d.Behavior, d.DropRate, d.ForHeroes, d.IsRegularPotion);
+            }
+        }
+
+        public static void RegisterCard(global::CardStuff.Card.CardDefinition cd, bool isMod)
+        {
+            Register(cd.ID, cd.Name, cd.Behavior, cd.DropRate, cd.ForHeroes, cd.IsRegularPotion);
+            if (isMod) ModCards.Add(cd.ID.BaseID);
+            if (cd.IsPreview) PreviewCards.Add(cd.ID.BaseID);
+        }
+
+        private static void Register(CardDataID id, string name, ICardBehavior behavior, IDropRate dropRate, string[] forHeroes, bool isRegularPotion)
+        {
+            var entries = behavior is IUpgradeableCardBehavior u
+                ? MultiplyWithQualityModifiers((id, name, u))
+                : new[] { (id, name, behavior) };
+            var target = behavior.CardType switch
+            {
+                CardType.Weapon or CardType.Armor or CardType.Scroll or CardType.Spell or CardType.Potion => GearCards,
+                CardType.Trinket => TrinketCards,
+                CardType.Monster or CardType.Boss => EnemyCards,
+                CardType.Hero => HeroCards,
+                _ => OtherCards
+            };
+            foreach (var e in entries)
+            {
+                AllCards[(e.Item1.BaseID, e.Item1.QualityModifier)] = e;
+                target[e.Item1] = e;
+            }
+            if (forHeroes.Contains("knight")) KnightCards.Add(id.BaseID);
+            if (forHeroes.Contains("rogue")) RogueCards.Add(id.BaseID);
+            if (forHeroes.Contains("mage")) MageCards.Add(id.BaseID);
+            if (isRegularPotion) RegularPotions.Add(id);
+            if (behavior is BaseShrineBehavior) Shrines.Add(id);
+            DropRates[id.BaseID] = dropRate;
+        }
+
+        public static void UnregisterCard(string cardBaseID)
+        {
+            var toRemove = AllCards.Keys.Where(t => t.Item1 == cardBaseID).ToArray();
+            PreviewCards.Remove(cardBaseID);
+            ModCards.Remove(cardBaseID);
+            KnightCards.Remove(cardBaseID);
+            RogueCards.Remove(cardBaseID);
+            MageCards.Remove(cardBaseID);
+            foreach (var p in RegularPotions.Where(p => p.BaseID == cardBaseID).ToArray()) RegularPotions.Remove(p);
+            foreach (var p in Shrines.Where(p => p.BaseID == cardBaseID).ToArray()) Shrines.Remove(p);
+            DropRates.Remove(cardBaseID);
+            foreach (var key in toRemove) {
+                var cardDataID = new CardDataID(key.Item1, key.Item2);
+                GearCards.Remove(cardDataID);
+                TrinketCards.Remove(cardDataID);
+                EnemyCards.Remove(cardDataID);
+                OtherCards.Remove(cardDataID);
+                HeroCards.Remove(cardDataID);
+                AllCards.Remove(key);
+            }
+        }
 
         /// <summary>
         /// Expands one upgradeable card into one entry per level, from 0 through MaxUpgrade

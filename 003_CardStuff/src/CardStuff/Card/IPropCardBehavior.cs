@@ -13,6 +13,6 @@ namespace CardStuff.Card
         /// <summary>
         /// The last board location is nullable, so the card may have had no location.
         /// </summary>
-        IEnumerable<IActionData> OnAfterDestroy(Base.Board.BoardLocation? lastBoardLocation, DestroyCardReason reason, IGameOrSimContext context);
+        IEnumerable<IActionData> OnAfterDestroy(global::Base.Board.BoardLocation? lastBoardLocation, DestroyCardReason reason, IGameOrSimContext context);
     }
 }

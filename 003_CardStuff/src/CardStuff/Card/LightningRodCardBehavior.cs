@@ -1,6 +1,5 @@
 using Action;
 using Base.Card;
-using Base.Card.Traits;
 using Core.Card;
 using System.Collections.Generic;
 

@@ -16,6 +16,6 @@ namespace CardStuff.Card
     /// </summary>
     public class MovingWallDownBehavior : MovingWallBehavior
     {
-        protected override BoardDirection BoardDirection => BoardDirection.Down;
+        protected override BoardDirection BoardDirection => BoardDirection.South;
     }
 }

@@ -16,6 +16,6 @@ namespace CardStuff.Card
     /// </summary>
     public class MovingWallLeftBehavior : MovingWallBehavior
     {
-        protected override BoardDirection BoardDirection => BoardDirection.Left;
+        protected override BoardDirection BoardDirection => BoardDirection.West;
     }
 }

@@ -16,6 +16,6 @@ namespace CardStuff.Card
     /// </summary>
     public class MovingWallRightBehavior : MovingWallBehavior
     {
-        protected override BoardDirection BoardDirection => BoardDirection.Right;
+        protected override BoardDirection BoardDirection => BoardDirection.East;
     }
 }

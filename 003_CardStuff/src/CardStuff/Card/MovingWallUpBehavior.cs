@@ -16,6 +16,6 @@ namespace CardStuff.Card
     /// </summary>
     public class MovingWallUpBehavior : MovingWallBehavior
     {
-        protected override BoardDirection BoardDirection => BoardDirection.Up;
+        protected override BoardDirection BoardDirection => BoardDirection.North;
     }
 }

@@ -7,7 +7,6 @@ using CardStuff.Action;
 using CardStuff.Utils;
 using Core.Action;
 using Core.Card;
-using Core.Player;
 using Godot;
 
 namespace CardStuff.Card

@@ -232,7 +232,7 @@ namespace CardStuff.Nodes
                 
                 HideDeferred();
             }
-            catch (System.Exception)
+            catch (global::System.Exception)
             {
             }
         }

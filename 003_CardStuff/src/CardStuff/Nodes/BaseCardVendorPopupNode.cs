@@ -30,7 +30,7 @@ namespace CardStuff.Nodes {
             context = Contexts.sharedInstance.game;
             cardContainer = GetNode<ScrollableCardGridNode>("%Cards");
 
-            rightClickCardFocusHelper = new CardFocusHelper(GetTree().CurrentScene, CardFocusHelper.EnteringMode.RightClickOrLongTap, inputCatcherMouseIgnore: true, includeRightClickRelease: false, setupPopouts: true);
+            rightClickCardFocusHelper = new CardFocusHelper(GetTree().CurrentScene, CardFocusHelper.EnteringMode.RightClickOrLongTap);
         }
 
         /// <summary>

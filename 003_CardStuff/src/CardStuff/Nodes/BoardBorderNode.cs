@@ -54,7 +54,7 @@ namespace CardStuff.Nodes
 
             // BG
             DrawSetTransform(o, 0, Vector2.One);
-            DrawNinePatch(ninepatchTex, RectSize.x, RectSize.y, s, pad, pad, pad, pad);
+            this.DrawNinePatch(ninepatchTex, RectSize.x, RectSize.y, s, pad, pad, pad, pad);
         }
     }
 }

@@ -69,7 +69,7 @@ namespace CardStuff.Nodes
             float targetDarkening;
             switch (type)
             {
-                case STONE:
+                case Stone:
                     targetDarkening = isEven ? 0.3f : 0;
                     break;
                 case VISITED_EMPTY:
@@ -167,7 +167,7 @@ namespace CardStuff.Nodes
             
             switch (type)
             {
-                case GRAVEL:
+                case Gravel:
                 {
                     DrawSetTransform(new Vector2(0 * s, 0 * s), 0, Vector2.One);
                     DrawTextureRect(
@@ -177,24 +177,24 @@ namespace CardStuff.Nodes
                         finalModulateColor
                     );
 
-                    DrawNinePatch(bgTextureGravelBorder, RectSize.x, RectSize.y, s, 5, 5, 5, 5, false, finalModulateColor);
+                    this.DrawNinePatch(bgTextureGravelBorder, RectSize.x, RectSize.y, s, 5, 5, 5, 5, false, finalModulateColor);
                     break;
                 }
                 case VISITED_EMPTY:
                 {
                     DrawSetTransform(new Vector2(0 * s, 0 * s), 0, Vector2.One);
-                    DrawNinePatch(isEven ? bgTextureSand : bgTextureSand2, RectSize.x, RectSize.y, s, 16, 16, 16, 16, true, finalModulateColor);
+                    this.DrawNinePatch(isEven ? bgTextureSand : bgTextureSand2, RectSize.x, RectSize.y, s, 16, 16, 16, 16, true, finalModulateColor);
                     break;
                 }
                 case FOG_OF_WAR:
                 {
                     DrawSetTransform(new Vector2(0 * s, 0 * s), 0, Vector2.One);
-                    DrawNinePatch(bgTextureDark, RectSize.x, RectSize.y, s, 16, 16, 16, 16, true, finalModulateColor);
+                    this.DrawNinePatch(bgTextureDark, RectSize.x, RectSize.y, s, 16, 16, 16, 16, true, finalModulateColor);
                     break;
                 }
-                case STONE:
+                case Stone:
                     DrawSetTransform(new Vector2(0 * s, 0 * s), 0, Vector2.One);
-                    DrawNinePatch(bgTextureStone, RectSize.x, RectSize.y, s, 24, 24, 24, 24, true, finalModulateColor);
+                    this.DrawNinePatch(bgTextureStone, RectSize.x, RectSize.y, s, 24, 24, 24, 24, true, finalModulateColor);
                     break;
                 case GOLD:
                 {
@@ -311,10 +311,10 @@ namespace CardStuff.Nodes
                     
                     break;
                 }
-                case WOOD:
+                case Wood:
                 {
                     DrawSetTransform(new Vector2(0 * s, 0 * s), 0, Vector2.One);
-                    DrawNinePatch(bgTextureWood, RectSize.x, RectSize.y, s,  8, 8, 9, 9, false, finalModulateColor);
+                    this.DrawNinePatch(bgTextureWood, RectSize.x, RectSize.y, s,  8, 8, 9, 9, false, finalModulateColor);
 
                     // Plank rows of 8px between the 9px top and bottom borders, rounded up.
                     var splinters = Mathf.CeilToInt((RectSize.y / s - 9 - 9) / 8f);
@@ -330,13 +330,13 @@ namespace CardStuff.Nodes
                         var xRandomV22 = random.Range(3, 12);
                         
                         DrawSetTransform(new Vector2(0 * s, yOffset * s), 0, Vector2.One);
-                        DrawNinePatch(bgTextureWood, RectSize.x, 8 * s, s, 8, 8, 0, 0, true, new Rect2(0, 9, bgTextureWood.GetSize().x, 8), finalModulateColor);
+                        this.DrawNinePatch(bgTextureWood, RectSize.x, 8 * s, s, 8, 8, 0, 0, true, new Rect2(0, 9, bgTextureWood.GetSize().x, 8), finalModulateColor);
                         
                         DrawSetTransform(new Vector2(xRandom * s, (yOffset - 1) * s), 0, Vector2.One);
-                        DrawNinePatch(bgTextureWood, xRandom2 * s, 1 * s, s, 0, 0, 0, 0, true, new Rect2(4, 8, 4, 1), finalModulateColor);
+                        this.DrawNinePatch(bgTextureWood, xRandom2 * s, 1 * s, s, 0, 0, 0, 0, true, new Rect2(4, 8, 4, 1), finalModulateColor);
                         
                         DrawSetTransform(new Vector2(xRandomV2 * s, (yOffset - 1) * s), 0, Vector2.One);
-                        DrawNinePatch(bgTextureWood, xRandomV22 * s, 1 * s, s, 0, 0, 0, 0, true, new Rect2(5, 4, 4, 1), finalModulateColor);
+                        this.DrawNinePatch(bgTextureWood, xRandomV22 * s, 1 * s, s, 0, 0, 0, 0, true, new Rect2(5, 4, 4, 1), finalModulateColor);
                         
                         yOffset += 8;
                     }
@@ -346,10 +346,10 @@ namespace CardStuff.Nodes
             }
             
             // STONE tiles skip the per-edge fog blending and only get the uniform overlay.
-            var bg = this.type == STONE;
+            var bg = this.type == Stone;
 
             var fogOfWarBaseAlpha = 0.8f;
-            if (this.type == STONE)
+            if (this.type == Stone)
             {
                 fogOfWarBaseAlpha = 0.7f;
             }
@@ -357,11 +357,11 @@ namespace CardStuff.Nodes
             {
                 fogOfWarBaseAlpha = 0.6f;
             }
-            if (this.type == WOOD)
+            if (this.type == Wood)
             {
                 fogOfWarBaseAlpha = 0.6f;
             }
-            if (this.type == GRAVEL)
+            if (this.type == Gravel)
             {
                 fogOfWarBaseAlpha = 0.5f;
             }
@@ -385,7 +385,7 @@ namespace CardStuff.Nodes
                     currentReachableNeighbors[3],
                 }.Select(invertedAlpha => new Color(1, 1, 1, (1-invertedAlpha) * currentIsReachable * fogOfWarBaseAlpha)).ToArray();
 
-                DrawNinePatch(
+                this.DrawNinePatch(
                     bgTextureFogOfWarBorder,
                     RectSize.x, RectSize.y,
                     s,

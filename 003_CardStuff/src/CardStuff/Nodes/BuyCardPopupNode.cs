@@ -9,7 +9,6 @@ using CardStuff.Utils;
 using CardStuff.Service;
 using CardStuff.Analytics;
 using static Godot.Control;
-using CardStuff.Rendering;
 
 namespace CardStuff.Nodes {
 	/// <summary>

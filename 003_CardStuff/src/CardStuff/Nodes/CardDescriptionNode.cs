@@ -42,7 +42,7 @@ namespace CardStuff.Nodes {
 		}
 
 		/// d is BbCode
-		public void SetText(string d, int crispScale, bool forceLarge, bool forceVisible) {
+		public void SetText(string d, int crispScale, bool forceLarge = false, bool forceVisible = false) {
 			if (this.label != null) {
 				if (d != this.text) {
 					this.label.BbcodeText = d;

@@ -35,15 +35,15 @@ namespace CardStuff.Nodes
 
             // The layout is recomputed only when the global invariants or the badge visibility
             // change, not every frame.
-            int invHash = HashCode.Combine(Base.Utils.Invariants.Hash, plusIndicator.Visible);
+            int invHash = HashCode.Combine(global::Base.Utils.Invariants.Hash, plusIndicator.Visible);
             if (invariantHash != invHash)
             {
                 if (plusIndicator.Visible)
                 {
                     // Size and offset are in pixel-art units, scaled by the pixel-art factor and
                     // CrispScale.
-                    plusIndicator.RectSize = new Vector2(10f, 10f) * Base.Utils.Invariants.PixelartScale * CrispScale;
-                    plusIndicator.RectPosition = new Vector2(-11f, 1f) * Base.Utils.Invariants.PixelartScale * CrispScale;
+                    plusIndicator.RectSize = new Vector2(10f, 10f) * global::Base.Utils.Invariants.PixelartScale * CrispScale;
+                    plusIndicator.RectPosition = new Vector2(-11f, 1f) * global::Base.Utils.Invariants.PixelartScale * CrispScale;
                 }
 
                 invariantHash = invHash;

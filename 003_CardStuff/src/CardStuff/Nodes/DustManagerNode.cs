@@ -57,7 +57,7 @@ namespace CardStuff.Nodes
 
 					// EaseInQuint of a falling fraction makes particles move fastest at birth and
 					// then slow sharply.
-					dustParticle.pos += dustParticle.vel * easedFraction * Base.Utils.Invariants.PixelartScale * delta;
+					dustParticle.pos += dustParticle.vel * easedFraction * global::Base.Utils.Invariants.PixelartScale * delta;
 					if (dustParticle.type == DustParticleType.Move)
 					{
 						// In the first 10% of life (fraction 1 to 0.9) the particle grows from 0
@@ -122,7 +122,7 @@ namespace CardStuff.Nodes
 										float angle = Mathf.LerpAngle(baseAngle, baseAngle2, (float)j / (10 - 1));
 										Vector2 vel = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
 
-										Vector2 pos = referencePosition + (pointOffset - new Vector2(0.5f, 0.5f) + randomOffset) * Base.Utils.Invariants.CardSizeScreen;
+										Vector2 pos = referencePosition + (pointOffset - new Vector2(0.5f, 0.5f) + randomOffset) * global::Base.Utils.Invariants.CardSizeScreen;
 
 										float ttl = Mathf.RangeLerp((float)random.NextDouble(), 0, 1, 0.6f, 1f);
 
@@ -171,7 +171,7 @@ namespace CardStuff.Nodes
 							// Distance is measured in card slots (card size plus margin). A move
 							// across 3 slots emits 3 particles per chosen corner, and always at
 							// least 1.
-							float distance = ((entity.cardMove.End.Position - entity.cardMove.Start.Position) / (Base.Utils.Invariants.CardSizeScreen + Base.Utils.Invariants.CardMarginScreen)).Length();
+							float distance = ((entity.cardMove.End.Position - entity.cardMove.Start.Position) / (global::Base.Utils.Invariants.CardSizeScreen + global::Base.Utils.Invariants.CardMarginScreen)).Length();
 
 
 							Vector2 referencePosition = entity.position.value;
@@ -200,7 +200,7 @@ namespace CardStuff.Nodes
 										Vector2 travelOffset = j * dir * -0.2f;
 
 										Vector2 randomOffset = new Vector2((float)random.NextDouble() * 0.1f - 0.05f, (float)random.NextDouble() * 0.1f - 0.05f);
-										Vector2 pos = referencePosition + (pointOffset - new Vector2(0.5f, 0.5f) + randomOffset + travelOffset) * Base.Utils.Invariants.CardSizeScreen;
+										Vector2 pos = referencePosition + (pointOffset - new Vector2(0.5f, 0.5f) + randomOffset + travelOffset) * global::Base.Utils.Invariants.CardSizeScreen;
 										Vector2 vel = dir;
 
 										float ttl = Mathf.RangeLerp((float)random.NextDouble(), 0, 1, 0.6f, 1f);
@@ -245,7 +245,7 @@ namespace CardStuff.Nodes
 
 		public override void _Draw()
 		{
-			int pixelartScale = Base.Utils.Invariants.PixelartScale;
+			int pixelartScale = global::Base.Utils.Invariants.PixelartScale;
 
 			foreach (DustParticle p in dustParticles)
 			{

@@ -35,7 +35,7 @@ namespace CardStuff.Nodes
 
         private List<FallingCard> cards = new List<FallingCard>();
 
-        public void Start(Base.Card.CardDataID[] cardIDs)
+        public void Start(CardDataID[] cardIDs)
         {
             GameContext context = Contexts.sharedInstance.game;
             

@@ -128,7 +128,7 @@ namespace CardStuff.Nodes
             }
             else if (entity.hasBoardLocation)
             {
-                floatingNode.RectGlobalPosition = Base.Utils.ScreenPositionUtils.CalculateBoardPositionScreen(entity.boardLocation.location);
+                floatingNode.RectGlobalPosition = global::Base.Utils.ScreenPositionUtils.CalculateBoardPositionScreen(entity.boardLocation.location);
             }
             else
             {

@@ -5,7 +5,6 @@ using Base.Utils;
 using CardStuff.Utils;
 using Godot;
 using static Base.Utils.ScreenPositionUtils;
-using static Base.Utils.SmartPixels;
 using Error = Godot.Error;
 using Mathf = Godot.Mathf;
 using Math = System.Math;

@@ -6,10 +6,7 @@ using CardStuff.Utils;
 using Godot;
 using static Base.Utils.ControlExtensions;
 using static Base.Utils.ScreenPositionUtils;
-using static Base.Utils.SmartPixels;
-using static Base.Utils.DebugOut;
 using static CardStuff.Utils.SceneUtils;
-using static CardStuff.Utils.StringExtension;
 using Error = Godot.Error;
 using Mathf = Godot.Mathf;
 using NodePath = Godot.NodePath;
@@ -78,7 +75,7 @@ namespace CardStuff.Nodes
                 subtitle.Visible = SubTitle != "";
             }
 
-            int newHash = System.HashCode.Combine(Invariants.Hash, Text, SubTitle, DifficultySetting);
+            int newHash = global::System.HashCode.Combine(Invariants.Hash, Text, SubTitle, DifficultySetting);
             if (hash != newHash)
             {
                 // Layout runs on two frames in a row, because label and wrapper sizes may only
@@ -114,7 +111,7 @@ namespace CardStuff.Nodes
                 label.SetMargins(24, -24, 3, -8);
                 // Bitmap font sizes are in source pixels, so they are multiplied by scale. The
                 // width is measured on the translated text, which is what the label shows.
-                Vector2 stringSize = bitmapFont.GetStringSize(label.Text.Translate()) * scale;
+                Vector2 stringSize = bitmapFont.GetStringSize(TranslationServer.Translate(label.Text)) * scale;
                 // Padding is 48 source pixels of width and 8 of height. For example, a 60x10
                 // string at scale 3 gives a minimum size of 324x54.
                 RectMinSize = new Vector2(stringSize.x + scale * 48, stringSize.y + scale * 8);
@@ -126,7 +123,7 @@ namespace CardStuff.Nodes
             {
                 label.SetMargins(scale * 20, -scale * 20, scale * 6, -scale * 8);
                 DynamicFont font = GetFont("font") as DynamicFont;
-                Vector2 stringSize = FontUtils.GenerateTextSize(font, font.Size, label.Text.Translate());
+                Vector2 stringSize = FontUtils.GenerateTextSize(font, font.Size, TranslationServer.Translate(label.Text));
                 // Dynamic font sizes are already in screen pixels, so only the padding is scaled.
                 RectSize = RectMinSize = stringSize + new Vector2(scale * 40, scale * 14);
             }

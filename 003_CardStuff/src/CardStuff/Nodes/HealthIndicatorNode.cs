@@ -1,9 +1,7 @@
 using Base.Board;
 using Base.Utils;
 using Godot;
-using static Base.Utils.DebugOut;
 using static Base.Utils.Invariants;
-using static Base.Utils.SmartPixels;
 
 namespace CardStuff.Nodes
 {

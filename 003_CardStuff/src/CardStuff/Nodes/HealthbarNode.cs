@@ -6,7 +6,6 @@ using Godot;
 using static Base.Utils.ControlExtensions;
 using static Base.Utils.ScreenPositionUtils;
 using static Base.Utils.Invariants;
-using static Base.Utils.SmartPixels;
 using static System.Math;
 
 namespace CardStuff.Nodes
@@ -94,7 +93,7 @@ namespace CardStuff.Nodes
 
             // Visibility is part of the hash, so the size is recomputed when the bar is shown
             // again.
-            int newHash = System.HashCode.Combine(Invariants.Hash, type, IsVisibleInTree());
+            int newHash = global::System.HashCode.Combine(Invariants.Hash, type, IsVisibleInTree());
             if (invariantHash != newHash)
             {
                 switch (type)
@@ -161,16 +160,16 @@ namespace CardStuff.Nodes
 
             // The fill is never narrower than 2 scaled pixels, so a low value stays visible. It
             // only draws while curF > 0.
-            float baseX = scale * 4 + System.Math.Max(width * curF, 2 * scale);
+            float baseX = scale * 4 + global::System.Math.Max(width * curF, 2 * scale);
             if (bgTexture != null)
             {
-                this.DrawNinePatch(bgTexture, RectSize.x, barHeight * scale, scale: scale, marginLeft: 2, marginRight: 2, marginTop: 1, marginBottom: 1);
+                this.DrawNinePatch(bgTexture, RectSize.x, barHeight * scale, targetScale: scale, pml: 2, pmr: 2, pmt: 1, pmb: 1);
             }
             if (fgTexture != null)
             {
                 if (curF > 0)
                 {
-                    this.DrawNinePatch(fgTexture, baseX, barHeight * scale, scale: scale, marginLeft: 3, marginRight: 4, marginTop: 1, marginBottom: 1);
+                    this.DrawNinePatch(fgTexture, baseX, barHeight * scale, targetScale: scale, pml: 3, pmr: 4, pmt: 1, pmb: 1);
                 }
             }
             // The poison segment covers the tail of the fill, from cur-minus-poison up to the
@@ -185,7 +184,7 @@ namespace CardStuff.Nodes
                         float poisonLength = baseX - poisonBaseX;
 
                         DrawSetTransform(new Vector2(poisonBaseX, 0), 0, Vector2.One);
-                        this.DrawNinePatch(fgPoisonTexture, poisonLength, barHeight * scale, scale: scale, marginLeft: 3, marginRight: 4, marginTop: 1, marginBottom: 1);
+                        this.DrawNinePatch(fgPoisonTexture, poisonLength, barHeight * scale, targetScale: scale, pml: 3, pmr: 4, pmt: 1, pmb: 1);
                     }
                 }
             }
@@ -214,7 +213,7 @@ namespace CardStuff.Nodes
             if (text != null)
             {
                 Vector2 pos = new Vector2(RectSize.x * 0.5f, barHeight * scale) - font.GetStringSize(text) * scale * new Vector2(0.5f, 0) + new Vector2(0, 11 * scale);
-                DrawSetTransform(ScreenPositionUtils.RoundToPixelGridInternal(pos), 0, Vector2.One * scale);
+                DrawSetTransform(ScreenPositionUtils.RoundToPixelGrid(pos), 0, Vector2.One * scale);
                 DrawString(font, Vector2.Zero, text);
             }
         }
@@ -228,7 +227,7 @@ namespace CardStuff.Nodes
             }
         }
 
-        internal void Set(int cur, int max, int poison)
+        internal void Set(int cur, int max, int poison = 0)
         {
             if (max != Max || cur != Cur)
             {

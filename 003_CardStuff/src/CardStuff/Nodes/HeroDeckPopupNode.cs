@@ -2,9 +2,7 @@ using Base;
 using Base.Utils;
 using CardStuff.Utils;
 using Godot;
-using static Base.Utils.BaseUtils;
 using static Base.Utils.Invariants;
-using static Base.Utils.StateUtils;
 
 namespace CardStuff.Nodes
 {
@@ -144,15 +142,15 @@ namespace CardStuff.Nodes
             }
             GetNode<GridContainer>("%OriginalDeck").Columns = GetNode<GridContainer>("%InDeck").Columns = GetNode<GridContainer>("%OnBoard").Columns = numcolumns;
             
-            (this).SetGridSeparations("%InDeck", "%Margin", PortraitMode ? 8 : 16);
-            (this).SetGridSeparations("%OnBoard", "%Margin", PortraitMode ? 8 : 16);
-            (this).SetGridSeparations("%OriginalDeck", "%Margin", PortraitMode ? 8 : 16);
+            CardGridUtils.SetGridSeparations(this, "%InDeck", "%Margin", PortraitMode ? 8 : 16);
+            CardGridUtils.SetGridSeparations(this, "%OnBoard", "%Margin", PortraitMode ? 8 : 16);
+            CardGridUtils.SetGridSeparations(this, "%OriginalDeck", "%Margin", PortraitMode ? 8 : 16);
 
             // Focus neighbours depend on the column count, so they are reset after the columns
             // change.
-            GetNode<GridContainer>("%InDeck").SetFocusNeighbors(numcolumns);
-            GetNode<GridContainer>("%OnBoard").SetFocusNeighbors(numcolumns);
-            GetNode<GridContainer>("%OriginalDeck").SetFocusNeighbors(numcolumns);
+            CardGridUtils.SetFocusNeighbors(GetNode<GridContainer>("%InDeck"), numcolumns);
+            CardGridUtils.SetFocusNeighbors(GetNode<GridContainer>("%OnBoard"), numcolumns);
+            CardGridUtils.SetFocusNeighbors(GetNode<GridContainer>("%OriginalDeck"), numcolumns);
 
         }
 

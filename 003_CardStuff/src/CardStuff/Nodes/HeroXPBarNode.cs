@@ -1,6 +1,5 @@
 using System;
 using Godot;
-using Base.Presentation;
 using Base.Utils;
 using CardStuff.Utils;
 

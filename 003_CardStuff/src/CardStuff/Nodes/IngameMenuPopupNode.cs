@@ -1,4 +1,3 @@
-using Card.HackyInput;
 using Godot;
 
 namespace CardStuff.Nodes {

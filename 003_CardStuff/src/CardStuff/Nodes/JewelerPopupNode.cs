@@ -1,15 +1,11 @@
 using System;
-using Card.HackyInput;
 using CardStuff.Card;
 using Godot;
 using System.Collections.Generic;
 using System.Linq;
 using Base.Card;
-using Base.Config;
 using CardStuff.Analytics;
-using CardStuff.Core.Card;
 using Core;
-using I2.Loc;
 
 namespace CardStuff.Nodes {
   public class JewelerPopupNode : BaseCardVendorPopupNode {
@@ -18,7 +14,7 @@ namespace CardStuff.Nodes {
       
       // Only trinkets whose behavior is a BasicTrinketCardBehavior are offered, listed in natural
       // card order.
-      var cards = global::Core.Card.CardUtils.CardEntitiesInNaturalOrder(context._GetCardsWithCardArea((Base.Card.CardArea) CardArea.Trinket)).Cast<GameEntity>();
+      var cards = global::Core.Card.CardUtils.CardEntitiesInNaturalOrder(context._GetCardsWithCardArea((global::Base.Card.CardArea) CardArea.Trinket)).Cast<GameEntity>();
 
       foreach (GameEntity card in cards) {
         if (CardRepository.GenerateCardBehaviorFromData(card.card.data) is BasicTrinketCardBehavior basicItemCardBehavior) {

@@ -66,7 +66,7 @@ namespace CardStuff.Nodes {
       if (DotTexture != null && path != null) {
         int pixelart = 8;
 
-        System.Collections.Generic.HashSet<int> renderedPositions = new System.Collections.Generic.HashSet<int>();
+        global::System.Collections.Generic.HashSet<int> renderedPositions = new global::System.Collections.Generic.HashSet<int>();
         int i = 0;
 
         float maxOffset = float.MaxValue;

@@ -1,11 +1,8 @@
 using Base.Card;
-using Card.HackyInput;
 using CardStuff.Analytics;
 using CardStuff.Card;
 using Godot;
 using Entitas;
-using Base.Config;
-using Base.Analytics;
 using Core.Card;
 
 namespace CardStuff.Nodes {

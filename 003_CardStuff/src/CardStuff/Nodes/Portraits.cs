@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Base.Card;
 using Godot;
-using Utils;
 
 namespace CardStuff.Nodes {
   public class Portraits {

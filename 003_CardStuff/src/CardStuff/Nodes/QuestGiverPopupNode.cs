@@ -1,13 +1,10 @@
 using Godot;
 using Core.Card;
-using Core.Enums;
 using CardStuff.Card;
 using Base.Utils;
 using CardStuff.Analytics;
 using CardStuff.Utils;
-using static CardStuff.Card.ICardBehavior;
 using Base.Card;
-using Core.Component;
 using Core.Utils;
 using Core;
 

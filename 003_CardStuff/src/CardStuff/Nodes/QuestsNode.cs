@@ -1,6 +1,5 @@
 using Godot;
 using Core.Card;
-using Core.Component;
 using System.Collections.Generic;
 using System.Linq;
 using System;

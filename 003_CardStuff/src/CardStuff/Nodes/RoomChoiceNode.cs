@@ -18,7 +18,7 @@ namespace CardStuff.Nodes
     /// </summary>
     class RoomChoiceNode : Control
     {
-        Action onClickCard;
+        global::System.Action onClickCard;
         PackedScene cardScene;
 
         float readyAtTime;
@@ -28,14 +28,14 @@ namespace CardStuff.Nodes
         /// monster, hero and room entities without destroying the old ones. It returns the room
         /// entity so the caller can track that option.
         /// </summary>
-        public GameEntity Link(GameContext gameContext, RoomChoiceData data, RoomChoiceData otherRoomData, Action onClickCard, bool left)
+        public GameEntity Link(GameContext gameContext, RoomChoiceData data, RoomChoiceData otherRoomData, global::System.Action onClickCard, bool left)
         {
             this.onClickCard = onClickCard;
             this.cardScene = ResourceLoader.Load<PackedScene>("res://scenes/card.tscn");
             
             // monster card
             {
-                var entity = CardUtils.CreateCard(gameContext, new CardDataID("skeleton"));
+                var entity = (GameEntity)CardUtils.CreateCard(gameContext, new CardDataID("skeleton"));
                 entity.AddCardArea(CardArea.ClickableInNodes);
                 entity.isCardFlipped = false;
 
@@ -55,7 +55,7 @@ namespace CardStuff.Nodes
             // hero card
             GameEntity heroPlaceholderEntity = null;
             {
-                heroPlaceholderEntity = CardUtils.CreateCard(gameContext, new CardDataID("rogueCaptured"));
+                heroPlaceholderEntity = (GameEntity)CardUtils.CreateCard(gameContext, new CardDataID("rogueCaptured"));
                 heroPlaceholderEntity.AddCardArea(CardArea.ClickableInNodes);
                 heroPlaceholderEntity.isCardFlipped = false;
 
@@ -71,7 +71,7 @@ namespace CardStuff.Nodes
             // room card
             GameEntity roomEntity = null;
             {
-                var entity = CardUtils.CreateCard(gameContext, new CardDataID(data.BaseRoomConfig.ID));
+                var entity = (GameEntity)CardUtils.CreateCard(gameContext, new CardDataID(data.BaseRoomConfig.ID));
                 roomEntity = entity;
                 entity.AddCardArea(CardArea.ClickableInNodes);
                 // The room card is created flipped like the loot and door cards, while the monster
@@ -79,7 +79,7 @@ namespace CardStuff.Nodes
                 entity.isCardFlipped = true;
                 // The empty location array gives the room card the interactable component without
                 // any board target, so it glows as selectable.
-                entity.AddCardInteractable(Array.Empty<BoardLocation>());
+                entity.AddCardInteractable(Array.Empty<BoardLocation>(), false);
                 
                 var GodotNode = GetNode<CardNode>("%RoomCard");
                 GodotNode.PositionControlledByEntity = false;
@@ -119,7 +119,7 @@ namespace CardStuff.Nodes
             // children and is drawn on top.
             foreach (var lootEntityID in data.Loot.Reverse())
             {
-                var entity = CardUtils.CreateCard(gameContext, lootEntityID);
+                var entity = (GameEntity)CardUtils.CreateCard(gameContext, lootEntityID);
                 entity.AddCardArea(CardArea.ClickableInNodes);
                 entity.isCardFlipped = true;
 
@@ -157,7 +157,7 @@ namespace CardStuff.Nodes
             
             foreach (var doorsEntityID in doors)
             {
-                var entity = CardUtils.CreateCard(gameContext, doorsEntityID);
+                var entity = (GameEntity)CardUtils.CreateCard(gameContext, doorsEntityID);
                 entity.AddCardArea(CardArea.ClickableInNodes);
                 entity.isCardFlipped = true;
 

@@ -69,7 +69,7 @@ namespace CardStuff.Nodes
         string? text;
         bool smallText;
 
-        public void SetText(string text, bool smallText)
+        public void SetText(string text, bool smallText = false)
         {
             this.text = text;
             this.smallText = smallText;
@@ -175,7 +175,7 @@ namespace CardStuff.Nodes
                     int xxx = 0;
                     int yyy = 0;
                     AtlasTexture lockTexture;
-                    if (gameType == GameType.Legacy)
+                    if (gameType == GameType.DungeonRun)
                     {
                         if (hasBoss)
                         {

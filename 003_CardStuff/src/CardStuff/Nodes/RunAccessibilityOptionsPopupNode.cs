@@ -1,4 +1,3 @@
-using Base.Card.Attack;
 using Base.MyFont;
 using Base.Utils;
 using CardStuff.Utils;

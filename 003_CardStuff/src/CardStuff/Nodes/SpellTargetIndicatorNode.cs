@@ -64,7 +64,7 @@ namespace CardStuff.Nodes
 
             // Particle and tree visibility are part of the hash, so toggling an effect or showing
             // the node triggers placement again.
-            int newHash = System.HashCode.Combine(Invariants.Hash, quickParticles.Visible, slowParticles.Visible,
+            int newHash = global::System.HashCode.Combine(Invariants.Hash, quickParticles.Visible, slowParticles.Visible,
                 IsVisibleInTree());
             if (invariantHash != newHash)
             {

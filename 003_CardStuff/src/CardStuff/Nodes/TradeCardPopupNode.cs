@@ -1,11 +1,10 @@
 using System;
 using System.Linq;
 using Base.Board;
-using Base.Board.CombatMap;
 using Base.Card;
 using Base.Utils;
 using CardStuff.Analytics;
-using CardStuff.Core.Card;
+using Core.Card;
 using CardStuff.Utils;
 using Godot;
 

@@ -12,7 +12,7 @@ namespace CardStuff.Nodes
         {
             foreach (var child in new string[]{"%TL", "%TR", "%BL", "%BR"}.Select(s => GetNode<CPUParticles2D>(s)))
             {
-                child.ScaleAmount = Base.Utils.Invariants.PixelartScale;
+                child.ScaleAmount = global::Base.Utils.Invariants.PixelartScale;
                 child.Restart();
             }
         }

@@ -52,16 +52,16 @@ namespace CardStuff.Nodes
         {
             if (Visible)
             {
-                if (hash != Base.Utils.Invariants.Hash)
+                if (hash != global::Base.Utils.Invariants.Hash)
                 {
-                    int scale = ScaleOverride != -1 ? ScaleOverride : (CrispScale * Base.Utils.Invariants.PixelartScale);
+                    int scale = ScaleOverride != -1 ? ScaleOverride : (CrispScale * global::Base.Utils.Invariants.PixelartScale);
                     center.Scale = new Vector2(scale, scale);
                     tl.Scale = new Vector2(scale, scale);
                     tr.Scale = new Vector2(scale, scale);
                     bl.Scale = new Vector2(scale, scale);
                     br.Scale = new Vector2(scale, scale);
 
-                    hash = Base.Utils.Invariants.Hash;
+                    hash = global::Base.Utils.Invariants.Hash;
                 }
             }
         }

@@ -24,16 +24,16 @@ namespace CardStuff.Nodes
         {
             if (Visible)
             {
-                if (hash != Base.Utils.Invariants.Hash)
+                if (hash != global::Base.Utils.Invariants.Hash)
                 {
                     // Each corner is 34 art pixels, scaled to the current pixel-art scale.
-                    var size = new Vector2(Base.Utils.Invariants.PixelartScale, Base.Utils.Invariants.PixelartScale) * 34;
+                    var size = new Vector2(global::Base.Utils.Invariants.PixelartScale, global::Base.Utils.Invariants.PixelartScale) * 34;
                     tl.RectMinSize = size;
                     tr.RectMinSize = size;
                     bl.RectMinSize = size;
                     br.RectMinSize = size;
 
-                    hash = Base.Utils.Invariants.Hash;
+                    hash = global::Base.Utils.Invariants.Hash;
                 }
             }
         }

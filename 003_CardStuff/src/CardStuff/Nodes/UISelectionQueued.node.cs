@@ -31,11 +31,11 @@ namespace CardStuff.Nodes
 
         public override void _Process(float delta)
         {
-            if (hash != Base.Utils.Invariants.Hash)
+            if (hash != global::Base.Utils.Invariants.Hash)
             {
-                t1.RectMinSize = t2.RectMinSize = t3.RectMinSize = new Vector2(Base.Utils.Invariants.PixelartScale, Base.Utils.Invariants.PixelartScale) * 11;
+                t1.RectMinSize = t2.RectMinSize = t3.RectMinSize = new Vector2(global::Base.Utils.Invariants.PixelartScale, global::Base.Utils.Invariants.PixelartScale) * 11;
 
-                hash = Base.Utils.Invariants.Hash;
+                hash = global::Base.Utils.Invariants.Hash;
             }
         }
     }

@@ -105,11 +105,11 @@ namespace CardStuff.Nodes
             var metaSaveState = LoadOrDefault();
             foreach (var hero in new string[] { "knight", "rogue", "mage" })
             {
-                if (IsHeroUnlocked(metaSaveState, hero))
+                if (Service.MetaProgressionService.IsHeroUnlocked(metaSaveState, hero))
                 {
                     foreach (var tower in new string[] { "paltryTower", "gatheringTower", "cemeteryTower", "desertTower", "darkTower", "shiftingTower" })
                     {
-                        if (IsEmbarkTargetUnlocked(metaSaveState, hero, tower))
+                        if (Service.MetaProgressionService.IsEmbarkTargetUnlocked(metaSaveState, hero, tower))
                         {
                             // Every difficulty below the tower's maximum is marked as beaten.
                             for (int i = 0; i < Utils.DifficultyUtils.MaxUnlockableDifficulty(tower); ++i)
@@ -151,7 +151,7 @@ namespace CardStuff.Nodes
             // The knight is always raised. The rogue is raised only if unlocked, and the mage only
             // in the full version.
             metaSaveState = metaSaveState.EnsureHeroXPLevel("knight", Utils.HeroXPUtils.GetXPLevelThresholdForAllUnlocks("knight"));
-            if (IsHeroUnlocked(metaSaveState, "rogue"))
+            if (Service.MetaProgressionService.IsHeroUnlocked(metaSaveState, "rogue"))
             {
                 metaSaveState = metaSaveState.EnsureHeroXPLevel("rogue", Utils.HeroXPUtils.GetXPLevelThresholdForAllUnlocks("rogue"));
             }
@@ -208,11 +208,11 @@ namespace CardStuff.Nodes
 
             if (Visible)
             {
-                if (hash != Base.Utils.Invariants.Hash)
+                if (hash != global::Base.Utils.Invariants.Hash)
                 {
                     numInvariantUpdates = 2;
 
-                    hash = Base.Utils.Invariants.Hash;
+                    hash = global::Base.Utils.Invariants.Hash;
                 }
 
                 // The full-rect layout is reapplied on two frames after a metrics change so that

@@ -10,7 +10,6 @@ using CardStuff.Action;
 using CardStuff.Nodes;
 using CardStuff.Service;
 using CardStuff.System;
-using CardStuff.Tile;
 using CardStuff.Utils;
 using Entitas;
 using MoreLinq;

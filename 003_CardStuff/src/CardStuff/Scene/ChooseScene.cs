@@ -16,7 +16,6 @@ using Base.Card;
 using CardStuff.Action;
 using CardStuff.Base.Card;
 using CardStuff.Nodes;
-using CardStuff.Base.Target;
 using CardStuff.Analytics;
 using static Base.Utils.StringFormatter;
 
@@ -126,12 +125,12 @@ namespace CardStuff.Scene
             difficulty = DifficultyUtils.MaxUnlockedDifficulty(saveState, saveState.SelectedHero, saveState.SelectedTargetID);
             difficultyControl = GetNode<Control>("%Difficulty");
 
-            cardFocusHelper = new CardFocusHelper(this, stopHoverSoundWhenLeavingHand: false, listenToRightClick: true);
+            cardFocusHelper = new CardFocusHelper(this);
 
             // This creates one CardNode per stock card entity and places it inside the draw pile
             // popup. The hover signals carry the entity so that MouseEnteredOnCard can mark it as
             // hovered.
-            var linkSystem = new LinkingCardOnDrawPileSystem(contexts, CardArea.Stock, linkPosition: false,
+            var linkSystem = new LinkingCardOnDrawPileSystem(contexts, CardArea.Stock, deferred: false,
                 (e) =>
                 {
                     var card = cardScene.Instance<CardNode>();
@@ -155,7 +154,7 @@ namespace CardStuff.Scene
                 );
 
             systems = new Systems()
-                .Add(new CardPileSystem(contexts, enableLoooped: false))
+                .Add(new CardPileSystem(contexts, relyOnCardInPileOrdering: false))
                 .Add(new CardStuff.System.SpeechbubbleSystem(contexts.game, GetNode<Control>("%SpeechBubbles")))
                 .Add(linkSystem)
                 .Add(new ExecuteActionSystem(contexts))
@@ -421,7 +420,7 @@ namespace CardStuff.Scene
                 GetNode<HeaderFancyNode>("%TargetName").SetBannerBGFromGameType(GameType.DungeonRun);
             }
 
-            GetNode<Label>("%Subtext").Text = MyFormat(TranslationServer.Translate("{num} Floors"), ("num", DungeonRunBuilder.NumFloors(selectedEmbarkTarget.ID)));
+            GetNode<Label>("%Subtext").Text = StringFormatter.MyFormat(TranslationServer.Translate("{num} Floors"), ("num", DungeonRunBuilder.NumFloors(selectedEmbarkTarget.ID)));
 
             // The enemy card shows the tower's enemy. It is relinked so the node reflects the
             // replaced card.
@@ -433,8 +432,8 @@ namespace CardStuff.Scene
             GetNode<Control>("%Completed").Visible = false;
             GetNode<Label>("%Highscore").Visible = isBeat;
             GetNode<Label>("%Streak").Visible = isBeat;
-            GetNode<Label>("%Highscore").Text = MyFormat(TranslationServer.Translate("Highscore: {highscore}"), ("highscore", saveState.GetHighscore(saveState.SelectedTargetID, saveState.SelectedHero, difficulty)));
-            GetNode<Label>("%Streak").Text = MyFormat(TranslationServer.Translate("Win Streak: {winStreak}"), ("winStreak", saveState.GetStreak(saveState.SelectedTargetID, saveState.SelectedHero, difficulty)));
+            GetNode<Label>("%Highscore").Text = StringFormatter.MyFormat(TranslationServer.Translate("Highscore: {highscore}"), ("highscore", saveState.GetHighscore(saveState.SelectedTargetID, saveState.SelectedHero, difficulty)));
+            GetNode<Label>("%Streak").Text = StringFormatter.MyFormat(TranslationServer.Translate("Win Streak: {winStreak}"), ("winStreak", saveState.GetStreak(saveState.SelectedTargetID, saveState.SelectedHero, difficulty)));
 
             difficultyControl.Visible = true;
         }
@@ -984,7 +983,7 @@ namespace CardStuff.Scene
                 // Screenshot errors are ignored so a debug capture cannot interrupt the scene.
                 try
                 {
-                    ScreenshotUtils.Save(this, extraSmall: true);
+                    ScreenshotUtils.Save(this);
                 }
                 catch (Exception)
                 {

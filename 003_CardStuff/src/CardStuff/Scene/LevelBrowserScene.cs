@@ -57,7 +57,7 @@ namespace CardStuff.Scene
         private Button sortByRatingButton;
         private Button sortByCompletionsButton;
         private Button sortByDifficultyButton;
-        private LevelSortOrder levelSortOrder = LevelSortOrder.ByCreationDate;
+        private LevelSortOrder levelSortOrder = LevelSortOrder.CreationDate;
         private Control loadingOverlay;
         
         public override void _Ready()
@@ -129,33 +129,33 @@ namespace CardStuff.Scene
         private void SortByRating()
         {
             // Pressing the already active sort does nothing, avoiding a needless refetch.
-            if (levelSortOrder == LevelSortOrder.ByRating)
+            if (levelSortOrder == LevelSortOrder.RatingsOverall)
                 return;
-            levelSortOrder = LevelSortOrder.ByRating;
+            levelSortOrder = LevelSortOrder.RatingsOverall;
             RefreshList();
         }
         
         private void SortByCompletions()
         {
-            if (levelSortOrder == LevelSortOrder.ByCompletions)
+            if (levelSortOrder == LevelSortOrder.CompletionsOverall)
                 return;
-            levelSortOrder = LevelSortOrder.ByCompletions;
+            levelSortOrder = LevelSortOrder.CompletionsOverall;
             RefreshList();
         }
         
         private void SortByCreation()
         {
-            if (levelSortOrder == LevelSortOrder.ByCreationDate)
+            if (levelSortOrder == LevelSortOrder.CreationDate)
                 return;
-            levelSortOrder = LevelSortOrder.ByCreationDate;
+            levelSortOrder = LevelSortOrder.CreationDate;
             RefreshList();
         }
         
         private void SortByDifficulty()
         {
-            if (levelSortOrder == LevelSortOrder.ByDifficulty)
+            if (levelSortOrder == LevelSortOrder.DifficultyHighest)
                 return;
-            levelSortOrder = LevelSortOrder.ByDifficulty;
+            levelSortOrder = LevelSortOrder.DifficultyHighest;
             RefreshList();
         }
         

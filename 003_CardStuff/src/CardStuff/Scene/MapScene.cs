@@ -118,8 +118,8 @@ namespace CardStuff.Scene
 
 			// The camera settles on the best target of the earlier state. Cutscenes then pan from
 			// here toward the new unlock.
-			var (scale, target) = CalculateTargetZoomAndPan(GetNextBestTarget(mVolatile));
-			var setupTarget = target;
+			var (scale, zoomTarget) = CalculateTargetZoomAndPan(GetNextBestTarget(mVolatile));
+			var setupTarget = zoomTarget;
 			this.hoveredTargetID = GetNextBestTarget(mVolatile);
 			if (TmpMapSceneData.ComingFromTargetID != null)
 			{
@@ -560,7 +560,7 @@ namespace CardStuff.Scene
 				{
 					// Both centres are in map units. MinBy returns a sequence, so FirstOrDefault
 					// gives null when no target is unlocked.
-					var closestTarget = targets.Where(targetID => IsUnlocked(this.mTarget, targetID)).MinBy(targetID =>
+					var closestTarget = MoreLinq.MoreEnumerable.MinBy(targets.Where(targetID => IsUnlocked(this.mTarget, targetID)), targetID =>
 					{
 						var target = GetNode<Control>("%" + targetID);
 						var targetCenter = target.RectPosition + target.RectSize / 2f;

@@ -5,7 +5,6 @@ namespace CardStuff.Scene
     using global::Base.Board;
     using global::Base.Card;
     using global::Base.Utils;
-    using Blueprints.Animation.Trigger;
     using CardStuff.Action;
     using CardStuff.Analytics;
     using CardStuff.Base.Card;

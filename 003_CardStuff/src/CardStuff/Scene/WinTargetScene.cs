@@ -41,7 +41,7 @@ namespace CardStuff.Scene {
             m = MetaSaveSystem.LoadOrDefault();
             gameState = GameStateService._GetDungeonRunOrDefault();
             string tID = gameState.TargetID;
-            string difficulty = gameState.Difficulty;
+            var difficulty = gameState.Difficulty;
             t = EmbarkTarget.GetEmbarkTarget(m.SelectedHero, tID);
             VisualServer.SetDefaultClearColor(LevelClearColor.GetFromTargetID(tID));
 
@@ -72,7 +72,7 @@ namespace CardStuff.Scene {
             VisualServer.SetDefaultClearColor(LevelClearColor.GetFromTargetID(tID));
             // Ticks restart at zero for this scene, so delays count from scene entry.
             contexts.game.SetIngameTick(0);
-            contexts.game.SetUIActionQueue();
+            contexts.game.SetUIActionQueue(new global::Base.Board.BoardLocation[0]);
 
             heroCard = GetNode<CardNode>("%HeroCard");
             heroCard.ForceFlippedUp = true;

@@ -1,5 +1,4 @@
 using Base.Utils;
-using CardStuff.Persistence;
 using Entitas;
 using System.Collections.Generic;
 

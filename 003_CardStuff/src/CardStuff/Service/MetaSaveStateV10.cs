@@ -87,7 +87,7 @@ namespace CardStuff.Service
             return $"{targetName}{difficulty}";
         }
 
-        public bool IsBeat(string heroClass, string name, int difficulty)
+        public bool IsBeat(string heroClass, string name, int difficulty = 0)
         {
             // The key is checked first, so a hero class with no beats gives false without an
             // indexer lookup.
@@ -474,7 +474,7 @@ namespace CardStuff.Service
             return CardLevels.TryGetValue(encoded, out int level) ? level : -1;
         }
 
-        internal MetaSaveStateV10 EnsureCardLevel(IEnumerable<CardDataID> seenCardIDs, string heroClass, int level)
+        internal MetaSaveStateV10 EnsureCardLevel(IEnumerable<CardDataID> seenCardIDs, string heroClass, int level = 1)
         {
             // The work is done on a new Dictionary, so the CardLevels of this instance is left as
             // it was. An empty seenCardIDs yields a plain copy.
@@ -505,7 +505,7 @@ namespace CardStuff.Service
             );
         }
         
-        internal MetaSaveStateV10 IncreaseCardLevel(CardDataID cardID, string heroClass, int by)
+        internal MetaSaveStateV10 IncreaseCardLevel(CardDataID cardID, string heroClass, int by = 1)
         {
             var dictCopy = CardLevels.ToDictionary(kv => kv.Key, kv => kv.Value);
             string key = CardLevelKey(cardID, heroClass);

@@ -4,11 +4,11 @@ using System.Linq;
 using Base.Board;
 using Base.Pathfinding;
 using Base.Utils;
-using MoreLinq.Extensions;
 using Pathfinding;
 
 namespace CardStuff.Service
 {
+    using MoreLinq.Extensions;
     public static class PathService
     {
         public static void ResetReachableVia(IGameOrSimContext gameOrSimContext)
@@ -47,7 +47,7 @@ namespace CardStuff.Service
         }
 
         public static TilePathNode[] CalculatePath(
-            IGameOrSimContext gameOrSimContext,
+            this IGameOrSimContext gameOrSimContext,
             BoardLocation start, BoardLocation target,
             bool smooth, bool allowCardinals, bool allowDiagonals, PathPreference preference,
             params BoardLocation[] ignore
@@ -60,7 +60,7 @@ namespace CardStuff.Service
 
             // followRules is false here, unlike the reachability search, so single paths are not
             // bound by the same rules the reachable-tile pass uses.
-            var context = new PathfinderContext(start, target, followRules: false);
+            var context = new PathfinderContext(start, target, ignoreTargetNotTraversable: true);
             var path = solver.Search(
                 context.Start.Col, context.Start.Row,
                 context.Finish.Col, context.Finish.Row,
@@ -90,7 +90,7 @@ namespace CardStuff.Service
         /// run after any board change that moves cards.
         /// </summary>
         public static void RecalculateReachableVia(
-            IGameOrSimContext gameOrSimContext,
+            this IGameOrSimContext gameOrSimContext,
             TilePathNode[,] pathingGrid = null
             )
         {
@@ -110,7 +110,7 @@ namespace CardStuff.Service
             var cardinalSmoothPathMap = new Dictionary<BoardLocation, BoardLocation[]>();
             foreach (BoardLocation target in allLocations)
             {
-                var cardinalOnlyContext = new PathfinderContext(heroLocation, target, followRules: true);
+                var cardinalOnlyContext = new PathfinderContext(heroLocation, target, ignoreTargetNotTraversable: false);
                 var cardinalOnlyPath = solver.Search(
                     cardinalOnlyContext.Start.Col, cardinalOnlyContext.Start.Row,
                     cardinalOnlyContext.Finish.Col, cardinalOnlyContext.Finish.Row,
@@ -167,7 +167,7 @@ namespace CardStuff.Service
                         .Except(BoardUtils.Get4Neighbors(target))
                         .Select(c =>
                         {
-                            var context = new PathfinderContext(heroLocation, c, followRules: false);
+                            var context = new PathfinderContext(heroLocation, c, ignoreTargetNotTraversable: true);
                             var path = solver.Search(
                                 context.Start.Col, context.Start.Row,
                                 context.Finish.Col, context.Finish.Row,
@@ -323,7 +323,7 @@ namespace CardStuff.Service
             }
         }
 
-        public static TilePathNode[,] CreatePathGrid(IGameOrSimContext gameOrSimContext, BoardLocation[] ignore)
+        public static TilePathNode[,] CreatePathGrid(IGameOrSimContext gameOrSimContext, params BoardLocation[] ignore)
         {
             // An occupied tile is blocked unless it is listed in ignore; empty tiles are always
             // walkable.

@@ -41,6 +41,16 @@ namespace CardStuff.Service
         /// concrete type that can appear in saved state but is not registered cannot be restored
         /// from the discriminator when it is read back.
         /// </summary>
+        private static readonly List<Type> modInterceptors = new List<Type>();
+
+        public static void AddInterceptor<T>() where T : IActionInterceptor => modInterceptors.Add(typeof(T));
+
+        private static JsonSubtypesConverterBuilder RegisterModInterceptors(this JsonSubtypesConverterBuilder b)
+        {
+            foreach (var t in modInterceptors) b = b.RegisterSubtype(t, TypeName(t));
+            return b;
+        }
+
         private static JsonSerializerSettings BuildJsonSettings()
         {
             // Each converter writes a "JsonType" discriminator, and on read it uses that value to
@@ -57,7 +67,7 @@ namespace CardStuff.Service
                         .RegisterSubtype<PlayCustomLevelGameState>()
                         .SerializeDiscriminatorProperty()
                         .Build(),
-                    JsonSubtypesConverterBuilder.Of<Base.Utils.IQuestDetails>("JsonType")
+                    JsonSubtypesConverterBuilder.Of<global::Base.Utils.IQuestDetails>("JsonType")
                         .RegisterSubtype<Utils.TheRopeQuestTemplate.Details>()
                         .RegisterSubtype<Utils.TheThiefQuestTemplate.Details>()
                         .RegisterSubtype<Utils.TheBrotherQuestTemplate.Details>()
@@ -202,58 +212,14 @@ namespace CardStuff.Service
                         .SerializeDiscriminatorProperty()
                         .Build(),
                     JsonSubtypesConverterBuilder.Of<IActionInterceptor>("JsonType")
-                        .RegisterSubtype<Card.AttunedRobeActionInterceptor>()
                         .RegisterSubtype<Core.Card.InfusedSwordActionInterceptor>()
                         .RegisterSubtype<Core.Card.InfusedDaggerActionInterceptor>()
-                        .RegisterSubtype<Card.BreakMoraleActionInterceptor>()
-                        .RegisterSubtype<Card.DefianceAuraActionInterceptor>()
                         .RegisterSubtype<Utils.UnfinisherQuestTemplate.Behavior.Interceptor>()
                         .RegisterSubtype<Utils.UntouchedQuestTemplate.Behavior.Interceptor>()
                         .RegisterSubtype<Utils.AbstinenceQuestTemplate.Behavior.Interceptor>()
                         .RegisterSubtype<Utils.PropHaterQuestTemplate.Behavior.Interceptor>()
-                        .RegisterSubtype<Card.BristleRingTrinketActionInterceptor>()
-                        .RegisterSubtype<Card.CatnapRingTrinketActionInterceptor>()
-                        .RegisterSubtype<Card.BhimasRingTrinketActionInterceptor>()
-                        .RegisterSubtype<Card.SinnersMightTrinketActionInterceptor>()
-                        .RegisterSubtype<Card.ArthursPendantTrinketActionInterceptor>()
-                        .RegisterSubtype<Card.HotheadLocketTrinketActionInterceptor>()
-                        .RegisterSubtype<Card.ExtortionAmuletTrinketActionInterceptor>()
-                        .RegisterSubtype<Core.Card.PlagueDoctorCapeBehavior.Interceptor>()
-                        .RegisterSubtype<Core.Card.ReactiveArmorCardBehavior.Interceptor>()
-                        .RegisterSubtype<Card.ArchmagesCharmActionInterceptor>()
-                        .RegisterSubtype<Card.ThothsPendantActionInterceptor>()
-                        .RegisterSubtype<Card.PhoenixCharmActionInterceptor>()
-                        .RegisterSubtype<Card.RingOfFortitudeActionInterceptor>()
-                        .RegisterSubtype<Card.BloodyChestActionInterceptor>()
-                        .RegisterSubtype<Card.ThinkersHatActionInterceptor>()
-                        .RegisterSubtype<Card.VicariousShameActionInterceptor>()
-                        .RegisterSubtype<Card.AugustinsCharmActionInterceptor>()
-                        .RegisterSubtype<Card.SwordTradersRingActionInterceptor>()
-                        .RegisterSubtype<Card.ForceMultiplierBehaviorActionInterceptor>()
-                        .RegisterSubtype<Card.IntimidationRingActionInterceptor>()
-                        .RegisterSubtype<Card.StyxActionInterceptor>()
-                        .RegisterSubtype<Card.ChandrasEssenceActionInterceptor>()
-                        .RegisterSubtype<Card.ZapActionInterceptor>()
-                        .RegisterSubtype<Card.FlashHealRingActionInterceptor>()
-                        .RegisterSubtype<Card.RearrangementBehavior.Interceptor>()
-                        .RegisterSubtype<Card.NinjutsuPendantBehavior.Interceptor>()
-                        .RegisterSubtype<Card.TeslasPartingGiftBehavior.Interceptor>()
-                        .RegisterSubtype<Card.NivsPresenceBehavior.Interceptor>()
-                        .RegisterSubtype<Card.EquivalenceRingBehavior.Interceptor>()
-                        .RegisterSubtype<Card.LuckyCharmBehavior.Interceptor>()
-                        .RegisterSubtype<Card.SpellWandCardBehavior.Interceptor>()
-                        .RegisterSubtype<Card.BlinkWandCardBehavior.Interceptor>()
-                        .RegisterSubtype<Card.RenunciationBehavior.Interceptor>()
-                        .RegisterSubtype<Card.OrionsBlessingBehavior.Interceptor>()
-                        .RegisterSubtype<Card.RingOfPyromaniaBehavior.Interceptor>()
-                        .RegisterSubtype<Core.Card.SteadfastHammerCardBehavior.Interceptor>()
-                        .RegisterSubtype<Card.OgiersCollarBehavior.Interceptor>()
-                        .RegisterSubtype<Card.BattleMageRobeBehavior.Interceptor>()
-                        .RegisterSubtype<Card.TheEternalFlameCardBehavior.Interceptor>()
-                        .RegisterSubtype<Core.Card.HiddenBladeBehavior.Interceptor>()
                         .RegisterSubtype<Core.Card.HopliteSpearCardBehavior.Interceptor>()
-                        .RegisterSubtype<Card.RingOfExuberanceBehavior.Interceptor>()
-                        .RegisterSubtype<Card.StokeTheFlamesBehavior.Interceptor>()
+                        .RegisterModInterceptors()
                         .SerializeDiscriminatorProperty()
                         .Build()
                 }
@@ -345,17 +311,17 @@ namespace CardStuff.Service
             }
         }
 
-        public static void SaveDungeonRun(DungeonRunState gameState, IngameState ingameState, string name = null)
+        public static void SaveDungeonRun(DungeonRunState gameState, IngameState ingameState = null, string name = null)
         {
             Save(gameState, ingameState, name);
         }
 
-        public static void SavePuzzle(PuzzleGameState gameState, IngameState ingameState, string name = null)
+        public static void SavePuzzle(PuzzleGameState gameState, IngameState ingameState = null, string name = null)
         {
             Save(gameState, ingameState, name);
         }
 
-        public static void SaveVideo(VideoGameState gameState, IngameState ingameState, string name = null)
+        public static void SaveVideo(VideoGameState gameState, IngameState ingameState = null, string name = null)
         {
             Save(gameState, ingameState, name);
         }

@@ -1,6 +1,6 @@
 using System;
 using Base.Card;
-using CardStuff.Core.Card;
+using Core.Card;
 using Entitas;
 using Godot.Collections;
 
@@ -41,7 +41,7 @@ namespace CardStuff.System
         protected override bool InnerFilter(GameEntity e)
         {
             return e.cardArea.Area == CardArea.Outside ||
-                   e.cardArea.Area == CardArea.HeroDeck;
+                   e.cardArea.Area == CardArea.HeroDrawPile;
         }
     }
 }

@@ -9,7 +9,7 @@ namespace CardStuff.System
     /// </summary>
     public class LinkingCardInMonsterDeckSystem : LinkingSystem<CardNode>
     {
-        public LinkingCardInMonsterDeckSystem(Contexts contexts, Func<GameEntity, CardNode> createNodeF, Action onChange)
+        public LinkingCardInMonsterDeckSystem(Contexts contexts, Func<GameEntity, CardNode> createNodeF, global::System.Action onChange)
             : base(contexts, createNodeF, DefaultDestroy, alwaysRelink: true, deferred: false, onChange: onChange) { }
 
         protected override bool Filter(GameEntity entity)
@@ -32,8 +32,8 @@ namespace CardStuff.System
         {
             // Cards that leave these two areas fail this check and are unlinked by the base
             // system.
-            return e.cardArea.Area == Base.Card.CardArea.Monsterdeck
-                || e.cardArea.Area == Base.Card.CardArea.Boss;
+            return e.cardArea.Area == global::Base.Card.CardArea.EnemyDrawPile
+                || e.cardArea.Area == global::Base.Card.CardArea.Boss;
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using Base.Card;
 using Entitas;
-using GodotSharedUtils;
 using Array = Godot.Collections.Array;
 
 namespace CardStuff.System

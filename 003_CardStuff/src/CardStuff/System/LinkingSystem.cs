@@ -23,7 +23,7 @@ namespace CardStuff.System
         private readonly Func<GameEntity, N> createNodeF;
         private readonly Action<GameEntity, N> destroyNodeF;
         private readonly bool alwaysRelink;
-        private readonly Action onChange;
+        private readonly global::System.Action onChange;
         private readonly ICollector<GameEntity> collector;
 
         private readonly bool deferred;
@@ -39,14 +39,14 @@ namespace CardStuff.System
                 n.QueueFree();
             };
 
-        public static readonly Action DefaultOnChange = () => { };//Does nothing
+        public static readonly global::System.Action DefaultOnChange = () => { };//Does nothing
 
         protected abstract bool InnerFilter(GameEntity e);
 
         public LinkingSystem(Contexts contexts, Func<GameEntity, N> createNodeF, Action<GameEntity, N> destroyNodeF, bool alwaysRelink, bool deferred)
             : this(contexts, createNodeF, destroyNodeF, alwaysRelink, deferred, DefaultOnChange) { }
 
-        public LinkingSystem(Contexts contexts, Func<GameEntity, N> createNodeF, Action<GameEntity, N> destroyNodeF, bool alwaysRelink, bool deferred, Action onChange)
+        public LinkingSystem(Contexts contexts, Func<GameEntity, N> createNodeF, Action<GameEntity, N> destroyNodeF, bool alwaysRelink, bool deferred, global::System.Action onChange)
         {
             this.createNodeF = createNodeF;
             this.destroyNodeF = destroyNodeF;

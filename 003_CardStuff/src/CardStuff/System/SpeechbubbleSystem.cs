@@ -69,7 +69,7 @@ namespace CardStuff.System
 				// Anchors the bubble by its corner, for example right-anchored with shift
 				// (RectSize.x, 0) when the entity is not left of centre.
 				var shift = bubble.RectSize * new Vector2(isLeftOfCenterLine ? 0 : 1, isBottom ? 0 : 1);
-				var offset = Base.Utils.Invariants.CardSizeScreen.y * new Vector2(0, isBottom ? 0 : -0.25f);
+				var offset = global::Base.Utils.Invariants.CardSizeScreen.y * new Vector2(0, isBottom ? 0 : -0.25f);
 
 				bubble.RectPosition = entity.position.value + offset - shift;
 				bubble.Visible = true;

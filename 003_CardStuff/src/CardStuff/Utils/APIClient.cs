@@ -162,7 +162,7 @@ namespace CardStuff.Utils
                 {
                     username = m.FauxUsername;
                 }
-                userPlatform = UserPlatform.Apple;
+                userPlatform = UserPlatform.IOS;
             } else if (OS.GetName() == "HTML5")
             {
                 string id = m.FauxUserID;
@@ -182,7 +182,7 @@ namespace CardStuff.Utils
                     byte[] buff = new byte[4];
                     // The Steam ID is written as 4 little-endian bytes, so its base64 form is
                     // always 8 characters.
-                    System.Buffers.Binary.BinaryPrimitives.WriteInt32LittleEndian(buff, userId);
+                    global::System.Buffers.Binary.BinaryPrimitives.WriteInt32LittleEndian(buff, userId);
                     emptyOrBase64IDWithoutPlatform = Convert.ToBase64String(buff);
                     username = s.GetSteamPersonaName();
                     userPlatform = UserPlatform.Steam;
@@ -197,7 +197,7 @@ namespace CardStuff.Utils
                     {
                         username = m.FauxUsername;
                     }
-                    userPlatform = UserPlatform.WindowsNoSteam;
+                    userPlatform = UserPlatform.PC;
                 }
             }
 
@@ -272,7 +272,7 @@ namespace CardStuff.Utils
             return true;
         }
         
-        public async Task<bool> AddAttempt(Node root, MetaSaveStateV10 m, Guid levelID, int timeoutMilli)
+        public async Task<bool> AddAttempt(Node root, MetaSaveStateV10 m, Guid levelID, int timeoutMilli = 5000)
         {
             var (emptyOrBase64IDWithoutPlatform, username, userPlatform) = GetCurrentUser(root, m);
             string requestData = JsonConvert.SerializeObject(new AttemptedLevelRequest()

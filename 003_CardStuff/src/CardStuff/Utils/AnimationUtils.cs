@@ -8,11 +8,11 @@ namespace CardStuff.Utils
         /// <summary>
         /// Convenience extension for animating GameEntities.
         /// </summary>
-        public static IActionData StartAnimationAndWaitUntilFinished(this GameEntity entity, MoveState start, MoveState end, IInterpolation interpolation, CardMoveComponent.MoveName moveName, int startTick)
+        public static IActionData StartAnimationAndWaitUntilFinished(this GameEntity entity, MoveState start, MoveState end, IInterpolation interpolation, CardMoveComponent.MoveName moveName, long startTick)
         {
             // Starting a move resets its fraction to zero, so a fraction of 1 left over from an
             // earlier move cannot end the wait at once.
-            entity.ReplaceCardMove(start, end, interpolation, moveName, startTick);
+            entity.ReplaceCardMove(start, end, interpolation, moveName, (int)startTick);
             entity.ReplaceCardMoveFraction(0);
             // The wait also ends if the entity is null or its move component was removed, so a
             // dropped animation never blocks the queue.
@@ -22,9 +22,9 @@ namespace CardStuff.Utils
         /// <summary>
         /// Convenience extension for animating GameEntities.
         /// </summary>
-        public static void StartAnimation(this GameEntity entity, MoveState start, MoveState end, IInterpolation interpolation, CardMoveComponent.MoveName moveName, int startTick)
+        public static void StartAnimation(this GameEntity entity, MoveState start, MoveState end, IInterpolation interpolation, CardMoveComponent.MoveName moveName, long startTick)
         {
-            entity.ReplaceCardMove(start, end, interpolation, moveName, startTick);
+            entity.ReplaceCardMove(start, end, interpolation, moveName, (int)startTick);
             entity.ReplaceCardMoveFraction(0);
         }
 

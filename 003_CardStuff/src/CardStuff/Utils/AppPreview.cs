@@ -7,8 +7,6 @@ using Base.Card;
 using Base.Utils;
 using CardStuff.Action;
 using Core.Card;
-using CardStuff.Components;
-using CardStuff.Simulation;
 using Godot;
 
 namespace CardStuff.Utils

@@ -1,8 +1,6 @@
 using Action;
 using Base.Board;
 using Base.Card;
-using Base.Dict;
-using Base.Resource;
 using Base.Utils;
 using CardStuff.Action;
 using CardStuff.Card;
@@ -62,7 +60,7 @@ namespace CardStuff.Utils
     /// The shown floor is one-based, so a quest starting at floor 3 with a span of 2 reads as floor
     /// VI. With no quest details the default of 9 shows as X.
     /// </summary>
-    protected (string, object) GetQuestTargetPlaceholder(IGameOrSimEntity card, string lang, int questFloorSpan)
+    protected (string, object) GetQuestTargetPlaceholder(IGameOrSimEntity card, string lang, int questFloorSpan, int offset = 0)
     {
       var startFloor = 9;
       var qd = GetQuestDetails<IQuestDetails>(card);
@@ -70,7 +68,7 @@ namespace CardStuff.Utils
 
       // An empty string is used when the numeral conversion returns null, so the placeholder is
       // never null.
-      return ("targetFloor", RomanNumerals.To(startFloor + 1, false, lang) ?? "");
+      return ("targetFloor", RomanNumerals.To(startFloor + 1 + offset, false, lang) ?? "");
     }
 
     protected static D GetQuestDetails<D>(IGameOrSimEntity card) where D : class, IQuestDetails
@@ -80,7 +78,7 @@ namespace CardStuff.Utils
     }
 
     public IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality) { yield break; }
-    public IEnumerable<KeywordID> GenerateKeywords(IGameOrSimEntity card, IGameOrSimContext context) { yield break; }
+    public virtual IEnumerable<KeywordID> GenerateKeywords(IGameOrSimEntity card, IGameOrSimContext context) { yield break; }
     public virtual IEnumerable<CardDataID> GetRelatedCards(IGameOrSimEntity card, IGameOrSimContext context) { yield break; }
 
     public IEnumerable<IActionData> OnAfterMovedToPile(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context) { yield break; }
@@ -92,7 +90,7 @@ namespace CardStuff.Utils
     public IEnumerable<IActionData> OnInteraction(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context) { yield break; }
     public IEnumerable<IActionData> OnSlowInteraction(IGameOrSimEntity hero, EntityID cardID, BoardLocation heroLocationBeforeEnemyTurn, BoardLocation cardLocationBeforeInteraction, IGameOrSimContext context) { yield break; }
     public IEnumerable<IActionData> OnStartRoomOnBoardOrTrinket(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext gameOrSimContext) { yield break; }
-    public IEnumerable<IActionData> OnTryToRemoveFromBoard(IGameOrSimEntity card, IGameOrSimContext context, Core.Action.RemoveFromBoardReason reason) { yield break; }
+    public IEnumerable<IActionData> OnTryToRemoveFromBoard(IGameOrSimEntity card, IGameOrSimContext context, Core.Card.RemoveFromBoardReason reason) { yield break; }
     public IEnumerable<IActionData> OnTurnEndWhileOnBoardAndFlippedOrTrinket(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context) { yield break; }
     public bool RequiresAttention(IGameOrSimEntity card) => false; // move on its own, no colored indicator
 
@@ -111,7 +109,7 @@ namespace CardStuff.Utils
         if (!onMezzanine)
         {
           var interceptor = CreateActionInterceptor();
-          if (interceptor != null) card.AddActionInterceptorSource(interceptor);
+          if (interceptor != null) card.AddActionInterceptorSource(new[] { interceptor });
         }
       }
       yield break;

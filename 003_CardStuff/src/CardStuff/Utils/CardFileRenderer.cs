@@ -1,11 +1,11 @@
 using Godot;
 
 namespace CardStuff.Utils {
-    using System.Threading.Tasks;
+    using global::System.Threading.Tasks;
     using Card;
-    using Base.Utils;
+    using global::Base.Utils;
     using Nodes;
-    using Base.Card;
+    using global::Base.Card;
 
 
     public static class CardFileRenderer {

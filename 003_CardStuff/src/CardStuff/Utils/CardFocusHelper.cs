@@ -33,8 +33,8 @@ namespace CardStuff.Utils {
         // If you clicked with the mouse while moving just a bit, treat it as a click down.
         private Vector2 pressedPosition = new Vector2(0, 0);
 
-        public CardFocusHelper(Node root, EnteringMode enteringMode, bool forceFlippedUp, bool showRequirements,
-            bool showUpgradePreview) {
+        public CardFocusHelper(Node root, EnteringMode enteringMode = EnteringMode.RightClickOrLongTap, bool forceFlippedUp = false, bool showRequirements = false,
+            bool showUpgradePreview = false) {
             this.root = root;
             this.enteringMode = enteringMode;
             ffu = forceFlippedUp;

@@ -8,7 +8,7 @@ namespace CardStuff.Utils {
         /// Gaps are PixelartScale * scale and margins half that, e.g. scale 2 with the default 16
         /// gives 32 px gaps and 16 px margins.
         /// </summary>
-        public static void SetGridSeparations(Node root, string gridContainerName, string marginContainerName,
+        public static void SetGridSeparations(this Node root, string gridContainerName, string marginContainerName,
             int scale = 16) {
             var size = Invariants.PixelartScale * scale;
 
@@ -29,7 +29,7 @@ namespace CardStuff.Utils {
         /// <summary>
         /// Sets arrow-key focus over a row-major grid; columns must be positive.
         /// </summary>
-        internal static void SetFocusNeighbors(GridContainer cardContainer, int columns) {
+        internal static void SetFocusNeighbors(this GridContainer cardContainer, int columns) {
             var children = cardContainer.GetChildren<Control>().ToArray();
             var rows = Mathf.CeilToInt(children.Length / (float) columns);
 

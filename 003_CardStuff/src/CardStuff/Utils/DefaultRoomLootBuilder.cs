@@ -44,7 +44,7 @@ namespace CardStuff.Utils
                     new CardDataID("emerald20"),
                     new CardDataID("emerald20"),
                     new CardDataID("cellKey"),
-                    LootDropUtils.GetRandomChest(drs.FloorSeed.GetRandomSeedForIngameRoom(room, 0), numMonstersLeft)
+                    LootDropUtils.GetRandomChest(GameOrSimContextExtensions.GetRandomSeedForIngameRoom(drs.FloorSeed, room, 0), numMonstersLeft)
                 };
                 // Shuffled with a fixed per-floor seed, so rooms 0-3 each get a different item of
                 // the four. A room index of 4 or more throws.
@@ -68,8 +68,8 @@ namespace CardStuff.Utils
                 new CardDataID("emerald20"),
                 new CardDataID("cellKey"),
                 new CardDataID("cellKey"),
-                LootDropUtils.GetRandomChest(drs.FloorSeed.GetRandomSeedForIngameRoom(room, 1), numMonstersLeft),
-                LootDropUtils.GetRandomChest(drs.FloorSeed.GetRandomSeedForIngameRoom(room, 2), numMonstersLeft),
+                LootDropUtils.GetRandomChest(GameOrSimContextExtensions.GetRandomSeedForIngameRoom(drs.FloorSeed, room, 1), numMonstersLeft),
+                LootDropUtils.GetRandomChest(GameOrSimContextExtensions.GetRandomSeedForIngameRoom(drs.FloorSeed, room, 2), numMonstersLeft),
                 new CardDataID("fountainOfHealth"),
                 new CardDataID("fountainOfVitality"),
             };

@@ -18,7 +18,7 @@ namespace CardStuff.Utils {
 			{"darkTower", new TowerBuilderDark()}
 		};
 
-		private static ISpecificDungeonRunBuilder BuildBuilder(string targetID) => specificBuilders.GetOr(targetID);
+		private static ISpecificDungeonRunBuilder BuildBuilder(string targetID) => specificBuilders.GetOr(targetID, null);
 
 		public static IEnumerable<RoomChoiceData> BuildRoomChoices(DungeonRunState drs, int room,
 			int monstersLeftInDeck, int heroCardsInDeckWithoutAutoEquip, bool isFloorWon) {
@@ -96,7 +96,7 @@ namespace CardStuff.Utils {
 				//Last room rules
 				var finalMonsters = Math.Min(monstersLeftInDeck, monsterLimit);
 				var finalHeroCards = Math.Min(heroCardsInDeckWithoutAutoEquip, heroCardsPerSize);
-				yield return new RoomChoiceData(finalMonsters, finalHeroCards, baseLoot, roomConfigA, backtrackCard);
+				yield return new RoomChoiceData(finalMonsters, finalHeroCards, baseLoot, roomConfigA, backtrackCard, false);
 			}
 			else if (isXBeforeLastRoom) {
 				// Monsters beyond the limit must be used up here, so both options take more than
@@ -136,9 +136,9 @@ namespace CardStuff.Utils {
 					// clamped so that a small hero deck never goes negative.
 					var finalHeroCardsB = Math.Max(0, Math.Min(heroCardsInDeckWithoutAutoEquip, heroCardsPerSize) - 2);
 					yield return new RoomChoiceData(finalMonstersA, finalHeroCardsA, baseLoot,
-						roomConfigA, backtrackCard);
+						roomConfigA, backtrackCard, false);
 					yield return new RoomChoiceData(finalMonstersA, finalHeroCardsB, altLoot,
-						roomConfigB, backtrackCard);
+						roomConfigB, backtrackCard, false);
 				}
 			}
 			else {
@@ -197,9 +197,9 @@ namespace CardStuff.Utils {
 						return true;
 					})
 				);
-				var context = new PathfinderContext(heroLocation, primaryDoorLocation);
+				var context = new PathfinderContext(heroLocation, primaryDoorLocation, true);
 				var found = searcher.Search(context.Start.Col, context.Start.Row,
-					context.Finish.Col, context.Finish.Row, context, true, false, Pathfinding.PathPreference.ManhattanNormal);
+					context.Finish.Col, context.Finish.Row, context, true, false, Pathfinding.PathPreference.PreferVisuallyShortest);
 				if (found == null) {
 					return false;
 				}

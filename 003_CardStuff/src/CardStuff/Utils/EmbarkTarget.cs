@@ -31,7 +31,7 @@ namespace CardStuff.Utils
         /// Keyed by hero class. Each list is the class's own two opening forts followed by the
         /// towers, so a list has eight entries.
         /// </summary>
-        private static readonly System.Collections.Generic.IDictionary<string, EmbarkTarget[]> EmbarkTargets = new System.Collections.Generic.Dictionary<string, EmbarkTarget[]>
+        private static readonly global::System.Collections.Generic.IDictionary<string, EmbarkTarget[]> EmbarkTargets = new global::System.Collections.Generic.Dictionary<string, EmbarkTarget[]>
         {
             { "knight", new EmbarkTarget[]
                 {
@@ -64,6 +64,6 @@ namespace CardStuff.Utils
         /// </summary>
         public static EmbarkTarget GetEmbarkTarget(string heroClass, string targetID) => EmbarkTargets[heroClass].First(tt => tt.ID == targetID);
 
-        public static bool HasEmbarkTarget(string heroClass, string targetID) => System.Array.FindIndex(EmbarkTargets[heroClass], tt => tt.ID == targetID) != -1;
+        public static bool HasEmbarkTarget(string heroClass, string targetID) => global::System.Array.FindIndex(EmbarkTargets[heroClass], tt => tt.ID == targetID) != -1;
     }
 }

@@ -8,6 +8,8 @@ namespace CardStuff.Utils
 		DungeonRun,
 		Puzzle,
 		Video,
-		Level
+		Level,
+		Normal,
+		LeftBehind,
 	}
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Godot;
 using Array = Godot.Collections.Array;
 using Directory = Godot.Directory;
-using CardStuff.Base.Utils;
+using Base.Utils;
 
 namespace CardStuff.Utils
 {
@@ -16,7 +16,7 @@ namespace CardStuff.Utils
         private static Image mouseCursor = null;
         private static Rect2 crop;
         
-        private static readonly System.Collections.Generic.Queue<Image> imagePool = new System.Collections.Generic.Queue<Image>();
+        private static readonly global::System.Collections.Generic.Queue<Image> imagePool = new global::System.Collections.Generic.Queue<Image>();
         
         public static void Start(int skip = 2, Rect2 _crop = default)
         {
@@ -117,13 +117,13 @@ namespace CardStuff.Utils
 
         public static void RunConversionToGif(int width, int height, int delay = 3)
         {
-            var processStartInfo = new System.Diagnostics.ProcessStartInfo
+            var processStartInfo = new global::System.Diagnostics.ProcessStartInfo
             {
                 FileName = $"wsl",
                 Arguments =
                     $"-e bash -c \"convert -size {width}x{height} -delay {delay} -loop 0 '/mnt/c/Users/player/AppData/Roaming/Godot/app_userdata/Card Stuff/gif/*.png' '/mnt/c/Users/player/AppData/Roaming/Godot/app_userdata/Card Stuff/gif/output.gif'\"",
             };
-            var process = System.Diagnostics.Process.Start(processStartInfo);
+            var process = global::System.Diagnostics.Process.Start(processStartInfo);
             if (process != null)
                 while(!process.HasExited) {}
         }

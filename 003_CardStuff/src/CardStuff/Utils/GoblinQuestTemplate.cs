@@ -1,6 +1,5 @@
 using Base.Card;
 using Base.Utils;
-using Core.Component;
 
 namespace CardStuff.Utils
 {

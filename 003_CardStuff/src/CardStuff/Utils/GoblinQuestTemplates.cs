@@ -38,11 +38,11 @@ public class PropHaterQuestTemplate : GoblinQuestTemplate
 
         public override string QuestID => QUEST_ID;
         public override IQuestDetails Complete() {
-            return new Details(QuestState.COMPLETE, StartFloor, Current, Threshold);
+            return new Details(QuestState.Completed, StartFloor, Current, Threshold);
         }
 
         public override IQuestDetails Fail() {
-            return new Details(QuestState.FAILED, StartFloor, Current, Threshold);
+            return new Details(QuestState.Failed, StartFloor, Current, Threshold);
         }
 
         internal IQuestDetails Increase() {
@@ -107,7 +107,7 @@ public class PropHaterQuestTemplate : GoblinQuestTemplate
         public override QuestState ForceQuestStateCompletion(IQuestDetails qd, IGameOrSimContext context) {
             // Only a quest already marked COMPLETE by reaching Threshold succeeds; one still
             // INACTIVE at the forced check fails, so falling short of the count means failure.
-            return (qd.State == QuestState.COMPLETE) ? QuestState.COMPLETE : QuestState.FAILED;
+            return (qd.State == QuestState.Completed) ? QuestState.Completed : QuestState.Failed;
         }
 
         public class Interceptor : IActionInterceptor {
@@ -118,13 +118,13 @@ public class PropHaterQuestTemplate : GoblinQuestTemplate
             public IEnumerable<IActionData> OnEndAction(IActionData a, IGameOrSimEntity self, ActionExecutionContext context) {
                 AfterCardDestroyedPlaceholderAction ach = a as AfterCardDestroyedPlaceholderAction;
                 if (ach == null) yield break;
-                if (ach.cardType != CardType.PROP) yield break;
+                if (ach.cardType != CardType.Prop) yield break;
                 // Silent destructions are not counted toward the quest.
                 if (ach.reason == DestroyCardReason.DESTROYED_SILENT) yield break;
 
                 // The interceptor also runs for the quest card outside the quest area, so progress
-                // is only tracked while the card sits in CardArea.QUEST.
-                if (!self.hasCardArea || self.cardArea.Area != CardArea.QUEST) yield break;
+                // is only tracked while the card sits in CardArea.Quests.
+                if (!self.hasCardArea || self.cardArea.Area != CardArea.Quests) yield break;
 
                 Details qd = GetQuestDetails<Details>(self);
                 if (qd == null) yield break;
@@ -176,11 +176,11 @@ public class AbstinenceQuestTemplate : GoblinQuestTemplate
         public Details(QuestState state, int startFloor) : base(state, startFloor) { }
         public override string QuestID => QUEST_ID;
         public override IQuestDetails Complete() {
-            return new Details(QuestState.COMPLETE, StartFloor);
+            return new Details(QuestState.Completed, StartFloor);
         }
 
         public override IQuestDetails Fail() {
-            return new Details(QuestState.FAILED, StartFloor);
+            return new Details(QuestState.Failed, StartFloor);
         }
     }
     
@@ -223,7 +223,7 @@ public class AbstinenceQuestTemplate : GoblinQuestTemplate
         public override QuestState ForceQuestStateCompletion(IQuestDetails qd, IGameOrSimContext context) {
             // This quest passes by default: anything not explicitly FAILED, including a still
             // INACTIVE state, counts as COMPLETE at the forced check.
-            return (qd.State == QuestState.FAILED) ? QuestState.FAILED : QuestState.COMPLETE;
+            return (qd.State == QuestState.Failed) ? QuestState.Failed : QuestState.Completed;
         }
 
         public class Interceptor : IActionInterceptor {
@@ -233,7 +233,7 @@ public class AbstinenceQuestTemplate : GoblinQuestTemplate
 
             public IEnumerable<IActionData> OnEndAction(IActionData a, IGameOrSimEntity self, ActionExecutionContext context) {
                 if (a is CollectGoldAction) {
-                    if (!self.hasCardArea || self.cardArea.Area != CardArea.QUEST) yield break;
+                    if (!self.hasCardArea || self.cardArea.Area != CardArea.Quests) yield break;
 
                     Details qd = GetQuestDetails<Details>(self);
                     if (qd == null) yield break;
@@ -241,7 +241,7 @@ public class AbstinenceQuestTemplate : GoblinQuestTemplate
 
                     // Collecting while no enemy cards are on the board is allowed; only collection
                     // with at least one enemy present fails the quest.
-                    if (!context.GameOrSimContext._GetEnemyCardsOnBoard().Any()) {
+                    if (!context.GameOrSimContext._GetEnemyCardsOnBoard(false).Any()) {
                         yield break;
                     }
 
@@ -283,11 +283,11 @@ public class KeyhoarderQuestTemplate : GoblinQuestTemplate
         }
         public override string QuestID => QUEST_ID;
         public override IQuestDetails Complete() {
-            return new Details(QuestState.COMPLETE, StartFloor, Required);
+            return new Details(QuestState.Completed, StartFloor, Required);
         }
 
         public override IQuestDetails Fail() {
-            return new Details(QuestState.FAILED, StartFloor, Required);
+            return new Details(QuestState.Failed, StartFloor, Required);
         }
     }
     
@@ -336,9 +336,9 @@ public class KeyhoarderQuestTemplate : GoblinQuestTemplate
             Details d = qd as Details;
             // With no CollectedKeysEntity the key count cannot be read and the quest fails.
             if (d != null && context.CollectedKeysEntity != null && context.CollectedKeysEntity.collectedKeys.value >= d.Required) {
-                return QuestState.COMPLETE;
+                return QuestState.Completed;
             }
-            return QuestState.FAILED;
+            return QuestState.Failed;
         }
     }
 }
@@ -364,11 +364,11 @@ public class UntouchedQuestTemplate : GoblinQuestTemplate
         public Details(QuestState state, int startFloor) : base(state, startFloor) { }
         public override string QuestID => QUEST_ID;
         public override IQuestDetails Complete() {
-            return new Details(QuestState.COMPLETE, StartFloor);
+            return new Details(QuestState.Completed, StartFloor);
         }
 
         public override IQuestDetails Fail() {
-            return new Details(QuestState.FAILED, StartFloor);
+            return new Details(QuestState.Failed, StartFloor);
         }
     }
     
@@ -410,7 +410,7 @@ public class UntouchedQuestTemplate : GoblinQuestTemplate
 
         public override QuestState ForceQuestStateCompletion(IQuestDetails qd, IGameOrSimContext context) {
             // Passes by default unless a hero HP loss already marked it FAILED.
-            return (qd.State == QuestState.FAILED) ? QuestState.FAILED : QuestState.COMPLETE;
+            return (qd.State == QuestState.Failed) ? QuestState.Failed : QuestState.Completed;
         }
 
         public class Interceptor : IActionInterceptor {
@@ -430,7 +430,7 @@ public class UntouchedQuestTemplate : GoblinQuestTemplate
                     // Health changes to entities other than the hero do not affect the quest.
                     if (mha.entityID != hero.iD.value) yield break;
 
-                    if (!self.hasCardArea || self.cardArea.Area != CardArea.QUEST) yield break;
+                    if (!self.hasCardArea || self.cardArea.Area != CardArea.Quests) yield break;
 
                     Details qd = GetQuestDetails<Details>(self);
                     if (qd == null) yield break;
@@ -466,11 +466,11 @@ public class UnfinisherQuestTemplate : GoblinQuestTemplate
         public Details(QuestState state, int startFloor) : base(state, startFloor) { }
         public override string QuestID => QUEST_ID;
         public override IQuestDetails Complete() {
-            return new Details(QuestState.COMPLETE, StartFloor);
+            return new Details(QuestState.Completed, StartFloor);
         }
 
         public override IQuestDetails Fail() {
-            return new Details(QuestState.FAILED, StartFloor);
+            return new Details(QuestState.Failed, StartFloor);
         }
     }
     
@@ -512,7 +512,7 @@ public class UnfinisherQuestTemplate : GoblinQuestTemplate
 
         public override QuestState ForceQuestStateCompletion(IQuestDetails qd, IGameOrSimContext context) {
             // Passes by default unless a first-room monster defeat already marked it FAILED.
-            return (qd.State == QuestState.FAILED) ? QuestState.FAILED : QuestState.COMPLETE;
+            return (qd.State == QuestState.Failed) ? QuestState.Failed : QuestState.Completed;
         }
 
         public class Interceptor : IActionInterceptor {
@@ -527,9 +527,9 @@ public class UnfinisherQuestTemplate : GoblinQuestTemplate
                     if (!context.GameOrSimContext.IsFirstRoom) yield break;
                     // Unlike the prop quest, silent destructions are not excluded here, so any
                     // monster destruction in the first room fails the quest.
-                    if (ach.cardType != CardType.MONSTER) yield break;
+                    if (ach.cardType != CardType.Monster) yield break;
 
-                    if (!self.hasCardArea || self.cardArea.Area != CardArea.QUEST) yield break;
+                    if (!self.hasCardArea || self.cardArea.Area != CardArea.Quests) yield break;
 
                     Details qd = GetQuestDetails<Details>(self);
                     if (qd == null) yield break;

@@ -10,7 +10,6 @@ using CardStuff.Card;
 using CardStuff.Utils;
 using Core.Action;
 using Core.Card;
-using GameActions;
 using Godot;
 
 namespace CardStuff.Utils
@@ -24,7 +23,7 @@ namespace CardStuff.Utils
 
 		protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs)
 		{
-			return new Details(QuestState.New, drs.Floor);
+			return new Details(QuestState.INACTIVE, drs.Floor);
 		}
 
 		public class Details : BaseQuestDetails

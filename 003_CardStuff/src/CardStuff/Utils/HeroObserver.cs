@@ -1,11 +1,9 @@
-using CardStuff.Base.Utils;
+using Base.Utils;
 using CardStuff.Utils;
 using Core.Card;
 using Entitas;
 using Base.Board;
 using Base.Card;
-using Base.Puzzle;
-using Base.Run;
 
 namespace CardStuff.Utils
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Base.Utils;
 using CardStuff.Service;
 using Godot;
-using CardStuff.Base.Utils;
 
 namespace CardStuff.Utils
 {

@@ -117,7 +117,7 @@ namespace CardStuff.Utils
             }
         }
 
-        public async Task<( int, string )> Buy(string productID)
+        public async Task<( int code, string description )> Buy(string productID)
         {
             int statusCode;
             string statusMessage;

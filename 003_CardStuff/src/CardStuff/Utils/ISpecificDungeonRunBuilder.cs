@@ -10,7 +10,7 @@ namespace CardStuff.Utils
     {
         CardDataID[] BuildMonsterDeck(DungeonRunState drs);
         RoomSize GetRoomSize(DungeonRunState drs, int room);
-	    (bool went_out, bool went_in) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom);
+	    (bool, bool) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom);
 	    IRoomLootBuilder RoomLootBuilder { get; }
 	    int NumRooms(DungeonRunState drs);
         int NumFloors();
@@ -18,7 +18,7 @@ namespace CardStuff.Utils
         /// <summary>
         /// Mezzanines are drawn using the run-wide random source so that they can be reproduced.
         /// </summary>
-        System.Collections.Generic.IEnumerable<MezzanineData> GetPostMezzanines(MyRandom runRandom, DungeonRunState drs);
+        global::System.Collections.Generic.IEnumerable<MezzanineData> GetPostMezzanines(MyRandom runRandom, DungeonRunState drs);
         int LootLevel(int floor);
         int NumBossPhasesOnFloor(int floor);
     }

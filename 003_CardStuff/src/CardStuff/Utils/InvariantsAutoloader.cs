@@ -26,7 +26,7 @@ namespace CardStuff.Utils
         var lang = OptionsService.GetOrDefault().Language;
         Invariants.Update(OS.WindowSize, OS.WindowMaximized, OS.WindowFullscreen, OS.ScreenOrientation, lang);
       }
-      catch (System.Exception) { }
+      catch (global::System.Exception) { }
     }
   }
 }

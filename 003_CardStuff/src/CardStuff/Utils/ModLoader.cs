@@ -34,7 +34,7 @@ namespace CardStuff.Utils
 							// the extension so the matching .dll and .pck paths can be rebuilt.
 							if (!modsDir.CurrentIsDir() && fileName.EndsWith(".dll"))
 							{
-								var modName = System.IO.Path.GetFileNameWithoutExtension(fileName);
+								var modName = global::System.IO.Path.GetFileNameWithoutExtension(fileName);
 								modFilenames.Add(modName);
 							}
 

@@ -1,7 +1,6 @@
 using CardStuff.Card;
 using CardStuff.Service;
 using Core.Utils;
-using GameActions;
 
 namespace CardStuff.Utils
 {

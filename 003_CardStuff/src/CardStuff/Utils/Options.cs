@@ -155,7 +155,7 @@ namespace CardStuff.Utils
             var f = new File();
             if (f.Open("user://options" + fileNameVersion + ".json", File.ModeFlags.Read) != Error.Ok)
             {
-                throw new System.Exception("Could not open options file");
+                throw new global::System.Exception("Could not open options file");
             }
             var json = f.GetAsText();
             var jsonSettings = BuildJsonSettings();
@@ -169,7 +169,7 @@ namespace CardStuff.Utils
             try
             {
                 return Load<OptionsV3>("3");
-            } catch (System.Exception)
+            } catch (global::System.Exception)
             {
                 // No readable V3 file: migrate V2 with language "en" and save it as V3, so later
                 // loads skip this path. Throws if V2 is also missing.
@@ -186,7 +186,7 @@ namespace CardStuff.Utils
             {
                 return OptionsPersistence.Load();
             }
-            catch (System.Exception)
+            catch (global::System.Exception)
             {
                 // Defaults: SFX and master at 0 dB, music at -20 dB, fullscreen on,
                 // post-processing off on mobile only.
@@ -198,7 +198,7 @@ namespace CardStuff.Utils
                 {
                     OptionsPersistence.Save(optionsV3);
                 }
-                catch (System.Exception)
+                catch (global::System.Exception)
                 {
                     // just in case it somehow failed
                 }

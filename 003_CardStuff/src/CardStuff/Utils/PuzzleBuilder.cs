@@ -1,11 +1,8 @@
 using Base.Board;
 using Base.Card;
 using Base.Utils;
-using CardStuff.Base.Compounds;
 using Core;
-using Core.Board;
 using Core.Card;
-using Core.Compounds;
 using System;
 using System.Collections.Generic;
 using System.Linq;

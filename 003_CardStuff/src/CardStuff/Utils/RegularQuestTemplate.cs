@@ -2,7 +2,6 @@ using Base.Card;
 using Base.Utils;
 using CardStuff.Card;
 using CardStuff.Service;
-using CardStuff.UI;
 using System;
 using System.Linq;
 

@@ -6,8 +6,6 @@ using Base.Board;
 using Base.Card;
 using CardStuff.Action;
 using Core.Card;
-using CardStuff.Components;
-using CardStuff.Simulation;
 using Godot;
 
 namespace CardStuff.Utils

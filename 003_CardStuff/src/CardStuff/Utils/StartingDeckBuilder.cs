@@ -1,8 +1,8 @@
 namespace CardStuff.Utils
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
     using global::Base.Card;
     using Godot;
     using CardModifier = CardStuff.Base.Card.CardModifier;

@@ -1,7 +1,7 @@
 namespace CardStuff.Utils
 {
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
     using Godot;
 
     public class SteamAPI : Node
@@ -58,6 +58,7 @@ namespace CardStuff.Utils
             // The signal is connected before steamInitEx so that a stats callback raised during
             // init is not missed.
             steam.Connect("current_stats_received", this, "CurrentStatsReceived", null, 0);
+            steam.Connect("overlay_toggled", this, nameof(OverlayToggled));
 
             var response = steam.Call("steamInitEx", true, GetSteamAppID()) as Godot.Collections.Dictionary;
             var status = (int)response["status"];
@@ -102,6 +103,12 @@ namespace CardStuff.Utils
                 }
             }
         }
+
+        private bool overlayActive;
+
+        public void OverlayToggled(bool active, bool userInitiated, int appID) => overlayActive = active;
+
+        public bool IsOverlayActive() => overlayActive;
 
         public void AddAchievement(string name)
         {

@@ -1,7 +1,7 @@
 namespace CardStuff.Utils
 {
     using Godot;
-    using System;
+    using global::System;
 
     public static class SteamAchievements
     {

@@ -3,7 +3,7 @@ using Action;
 using Base.Board;
 using Base.Card;
 using CardStuff.Action;
-using CardStuff.Core.Card;
+using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 using Object = Godot.Object;

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using Base.Card;
 using Base.Utils;
-using Base.Card.Filter;
-using Global;
 using Core.Card;
 using System.Linq;
 using Base.Board;
 using Action;
-using Core.Board;
 using CardStuff.Service;
 using CardStuff.Card;
 using CardStuff.Base.Card;
@@ -30,7 +27,7 @@ namespace CardStuff.Utils
         protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs)
         {
             var lendedCard = ChooseCardToLend(drs);
-            return new Details(QuestState.NotStarted, drs.Floor, lendedCard);
+            return new Details(QuestState.INACTIVE, drs.Floor, lendedCard);
         }
 
         /// <summary>

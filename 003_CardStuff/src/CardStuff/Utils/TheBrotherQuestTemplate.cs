@@ -1,15 +1,9 @@
 using Action;
-using Base.Art;
 using Base.Card;
-using Base.Dict;
 using Base.Utils;
 using Core.Action;
-using Core.Component;
-using Core.Library;
-using Core.UI;
 using CardStuff.Action;
 using CardStuff.Service;
-using CardStuff.UI;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -46,7 +40,7 @@ namespace CardStuff.Utils
     {
       if (drs.Deck.Contains(new CardDataID(QuestIDStatic)))
       {
-        if (drs.Quests.Any(q => q is Details && q.State == QuestState.ACTIVE)) monsters = monsters.Append(new CardDataID("kidnapper")).ToArray();
+        if (drs.Quests.Any(q => q is Details && q.State == QuestState.Open)) monsters = monsters.Append(new CardDataID("kidnapper")).ToArray();
       }
       return monsters;
     }
@@ -56,8 +50,8 @@ namespace CardStuff.Utils
     {
       public Details(QuestState state, int startFloor) : base(state, startFloor) { }
       public override string QuestID => QuestIDStatic;
-      public override IQuestDetails Complete() => new Details(QuestState.COMPLETED, StartFloor);
-      public override IQuestDetails Fail() => new Details(QuestState.FAILED, StartFloor);
+      public override IQuestDetails Complete() => new Details(QuestState.Completed, StartFloor);
+      public override IQuestDetails Fail() => new Details(QuestState.Failed, StartFloor);
     }
 
     public class Behavior : BasicQuestCardBehavior

@@ -1,7 +1,6 @@
 using Base.Card;
 using Base.Utils;
 using CardStuff.Service;
-using Core.Component;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -37,8 +36,8 @@ namespace CardStuff.Utils
       /// <summary>
       /// StartFloor is carried over so the target floor stays the same after completion or failure.
       /// </summary>
-      public override IQuestDetails Complete() => new Details(QuestState.COMPLETED, StartFloor);
-      public override IQuestDetails Fail() => new Details(QuestState.FAILED, StartFloor);
+      public override IQuestDetails Complete() => new Details(QuestState.Completed, StartFloor);
+      public override IQuestDetails Fail() => new Details(QuestState.Failed, StartFloor);
     }
 
     public class Behavior : BasicQuestCardBehavior

@@ -22,8 +22,8 @@ namespace CardStuff.Utils
       /// </summary>
       public Details(QuestState state) : base(state, 0) { }
       public override string QuestID => QuestIDStatic;
-      public override IQuestDetails Complete() => new Details(QuestState.COMPLETED);
-      public override IQuestDetails Fail() => new Details(QuestState.FAILED);
+      public override IQuestDetails Complete() => new Details(QuestState.Completed);
+      public override IQuestDetails Fail() => new Details(QuestState.Failed);
     }
 
     public class Behavior : BasicQuestCardBehavior

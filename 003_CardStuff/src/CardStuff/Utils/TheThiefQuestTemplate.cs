@@ -1,10 +1,8 @@
 using Action;
 using Base.Card;
-using Base.Dict;
 using Base.Utils;
 using CardStuff.Action;
 using CardStuff.Service;
-using Core.Component;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -40,7 +38,7 @@ namespace CardStuff.Utils
       if (drs.Deck.Contains(new CardDataID(QuestIDStatic)))
       {
         // Append makes a new array, so the caller's array is left unchanged.
-        if (drs.Quests.Any(q => q is Details && q.State == QuestState.ACTIVE)) monsters = monsters.Append(new CardDataID("guardian")).ToArray();
+        if (drs.Quests.Any(q => q is Details && q.State == QuestState.Open)) monsters = monsters.Append(new CardDataID("guardian")).ToArray();
       }
       return monsters;
     }
@@ -49,8 +47,8 @@ namespace CardStuff.Utils
     {
       public Details(QuestState state, int startFloor) : base(state, startFloor) { }
       public override string QuestID => QuestIDStatic;
-      public override IQuestDetails Complete() => new Details(QuestState.COMPLETED, StartFloor);
-      public override IQuestDetails Fail() => new Details(QuestState.FAILED, StartFloor);
+      public override IQuestDetails Complete() => new Details(QuestState.Completed, StartFloor);
+      public override IQuestDetails Fail() => new Details(QuestState.Failed, StartFloor);
     }
 
     public class Behavior : BasicQuestCardBehavior

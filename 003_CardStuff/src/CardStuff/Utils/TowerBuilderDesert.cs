@@ -115,11 +115,11 @@ namespace CardStuff.Utils {
 		public RoomSize GetRoomSize(DungeonRunState drs, int room) {
 			var loopFloor = drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID));
 			if (loopFloor == 0) {
-				return room == 0 ? RoomSize.SMALL : RoomSize.MEDIUM;
+				return room == 0 ? RoomSize.Small : RoomSize.Medium;
 			} else if (loopFloor == NumFloors()-1) {
-				return RoomSize.LARGE;
+				return RoomSize.Large;
 			} else {
-				return room == 0 ? RoomSize.MEDIUM : RoomSize.LARGE;
+				return room == 0 ? RoomSize.Medium : RoomSize.Large;
 			}
 		}
 		public int MaxMonsters(DungeonRunState drs, int room) {
@@ -145,7 +145,7 @@ namespace CardStuff.Utils {
 		/// Loot only becomes an item when leaving room 0 on floors 1, 3 or 5. The trinket flag is
 		/// set for all of floor 3 whatever isItem is.
 		/// </summary>
-		public (bool isItem, bool isTrinket) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom) {
+		public (bool, bool) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom) {
 			var loopFloor = drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID));
 			var isItem = (loopFloor == 1 && roomFrom == 0) || (loopFloor == 3 && roomFrom == 0) || (loopFloor == 5 && roomFrom == 0);
 			return (isItem, loopFloor == 3);

@@ -118,14 +118,14 @@ namespace CardStuff.Utils {
 		public RoomSize GetRoomSize(DungeonRunState drs, int room) {
 			var loopFloor = drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID));
 			if (loopFloor == 0) {
-				return room == 0 ? RoomSize.SMALL : RoomSize.MEDIUM;
+				return room == 0 ? RoomSize.Small : RoomSize.Medium;
 			} else if (loopFloor == 1) {
 				// Unlike the desert tower, floor 1 keeps room 1 medium, and only room 2 is large.
-				return (room == 0 || room == 1) ? RoomSize.MEDIUM : RoomSize.LARGE;
+				return (room == 0 || room == 1) ? RoomSize.Medium : RoomSize.Large;
 			} else if (loopFloor == NumFloors()-1) {
-				return RoomSize.LARGE;
+				return RoomSize.Large;
 			} else {
-				return room == 0 ? RoomSize.MEDIUM : RoomSize.LARGE;
+				return room == 0 ? RoomSize.Medium : RoomSize.Large;
 			}
 		}
 		public int MaxMonsters(DungeonRunState drs, int room) {
@@ -146,7 +146,7 @@ namespace CardStuff.Utils {
 		   return drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID)) == NumFloors()-1 ? 1 : 3;
 		}
 		
-		public (bool isItem, bool isTrinket) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom) {
+		public (bool, bool) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom) {
 			var loopFloor = drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID));
 			// Item loot only comes when leaving room 0 on floors 1, 3 and 5. The trinket flag is
 			// true for any room on floor 3.

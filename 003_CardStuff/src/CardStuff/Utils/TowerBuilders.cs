@@ -2,8 +2,8 @@ namespace CardStuff.Utils
 {
     using global::Base.Board;
     using global::Base.Card;
-    using System.Collections.Generic;
-    using System.Linq;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
 
     /// <summary>
     /// The cemetery tower has eight floors, 0 to 7, and ends with the Styx boss floor. Every
@@ -239,7 +239,7 @@ namespace CardStuff.Utils
             return (drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID)) == NumFloors() - 1) ? 1 : 3;
         }
 
-        public (bool ConvertRoomOne, bool ConvertRoomTwo) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom)
+        public (bool, bool) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom)
         {
             int floor = drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID));
 
@@ -549,7 +549,7 @@ namespace CardStuff.Utils
             return (drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID)) == NumFloors() - 1) ? 1 : 3;
         }
 
-        public (bool ConvertRoomOne, bool ConvertRoomTwo) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom)
+        public (bool, bool) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom)
         {
             // With ten floors, room one converts when leaving room 0 on floors 1, 3, 5 and 7. Room
             // two converts on floor 5 whatever roomFrom is.

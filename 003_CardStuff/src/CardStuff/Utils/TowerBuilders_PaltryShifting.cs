@@ -1,5 +1,4 @@
 using Action;
-using Algorithms;
 using Base.Board;
 using Base.Card;
 using Entitas;
@@ -140,7 +139,7 @@ namespace CardStuff.Utils
             if (drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID)) == NumFloors() - 1) return 1;
             return 3;
         }
-        public (bool willHaveLootScreen, bool isTrinket) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom)
+        public (bool, bool) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom)
         {
             int LFloor = drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID));
             // The trailing false only terminates the OR chain so that cases can be added line by
@@ -407,7 +406,7 @@ namespace CardStuff.Utils
         /// Loot screens appear only after room 0 on floors 1, 3 and 5, and only floor 3's loot is a
         /// trinket.
         /// </summary>
-        public (bool willHaveLootScreen, bool isTrinket) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom)
+        public (bool, bool) RoomChangeLootIsTrinket(DungeonRunState drs, int roomFrom)
         {
             int LFloor = drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID));
             bool willHaveLootScreen =

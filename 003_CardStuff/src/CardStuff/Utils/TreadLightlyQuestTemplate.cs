@@ -6,7 +6,6 @@ using Base.Card;
 using CardStuff.Action;
 using CardStuff.Card;
 using Core.Action;
-using GameActions;
 using Base.Utils;
 using CardStuff.Utils;
 using Core.Card;
@@ -22,7 +21,7 @@ namespace CardStuff.Utils
 
 		protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs)
 		{
-			return new Details(QuestState.New, drs.Floor);
+			return new Details(QuestState.INACTIVE, drs.Floor);
 		}
 
 		public class Details : BaseQuestDetails
@@ -85,7 +84,7 @@ namespace CardStuff.Utils
 					{
 						// Counts only while the card is in the Quest area and its quest is still
 						// New, so a finished quest never closes a second time.
-						if (!self.hasCardArea || self.cardArea.Area != CardArea.Quest)
+						if (!self.hasCardArea || self.cardArea.Area != CardArea.Quests)
 							yield break;
 						
 						var qd = GetQuestDetails<Details>(self);
@@ -93,7 +92,7 @@ namespace CardStuff.Utils
 						if (qd == null)
 							yield break;
 
-						if (qd.State != QuestState.New)
+						if (qd.State != QuestState.INACTIVE)
 							yield break;
 				
 						// Monsters are counted as the room is exited; flipped ones are left out,
@@ -128,7 +127,7 @@ namespace CardStuff.Utils
 			public override QuestState ForceQuestStateCompletion(IQuestDetails qd, IGameOrSimContext context)
 			{
 				// A quest still New when forced to end fails; one already closed keeps its state.
-				if (qd.State == QuestState.New)
+				if (qd.State == QuestState.INACTIVE)
 					return QuestState.Failed;
 				
 				return qd.State;

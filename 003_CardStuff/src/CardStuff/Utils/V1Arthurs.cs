@@ -6,7 +6,6 @@ using CardStuff.Nodes;
 using Base.Utils;
 using Godot;
 using CardStuff.Action;
-using Utils;
 using Action;
 
 namespace CardStuff.Utils

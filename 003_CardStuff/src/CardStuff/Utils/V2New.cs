@@ -3,7 +3,7 @@ using Action;
 using Base.Board;
 using Base.Card;
 using CardStuff.Action;
-using CardStuff.Core.Card;
+using Core.Card;
 using Godot;
 using Godot.Collections;
 using Array = Godot.Collections.Array;
@@ -71,14 +71,14 @@ namespace CardStuff.Utils
             yield return WaitUntilTurnDone(context);
             // Holds until the scene clock reaches 5 seconds, which fixes where the first reveal
             // falls in the video.
-            yield return DelayUntilTime(context, 5f, beforeAction: 0);
+            yield return DelayUntilTime(context, 5f, minTicks: 0);
 
             yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(3, 3), 0.5f);
             
             
             // The second click lands at the 6 second mark, so the armor pickup keeps a steady
             // offset after the sword.
-            yield return DelayUntilTime(context, 6f, beforeAction: 0);
+            yield return DelayUntilTime(context, 6f, minTicks: 0);
 
             yield return new ClickMouseAction(viewport);
             

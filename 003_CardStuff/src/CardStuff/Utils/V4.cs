@@ -3,7 +3,7 @@ using Action;
 using Base.Board;
 using Base.Card;
 using CardStuff.Action;
-using CardStuff.Core.Card;
+using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 using Godot.Collections;
@@ -70,7 +70,7 @@ namespace CardStuff.Utils
 
             yield return new OBSStartRecording();
             
-            yield return DelayUntilTime(context, 5f, beforeAction: 0);
+            yield return DelayUntilTime(context, 5f, minTicks: 0);
             
             // This first click uses the hovered knife at (4, 1) from the warp above.
             yield return new ClickMouseAction(viewport);

@@ -4,7 +4,7 @@ using Base.Board;
 using Base.Card;
 using Core.Card;
 using CardStuff.Action;
-using CardStuff.Core.Card;
+using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 
@@ -36,14 +36,14 @@ public class VFlameDance : VideoInstanceBuilder
         yield return new OBSStartRecording();
 
         yield return WaitUntilTurnDone(context);
-        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(1, 2), delay: 0.2f);
+        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(1, 2), ttl: 0.2f);
         yield return new ClickMouseAction(viewport);
         yield return WaitUntilTurnDone(context);
         // (2,3) is clicked twice on purpose; each click is a separate turn on the same cell.
-        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 3), delay: 0.1f);
+        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 3), ttl: 0.1f);
         yield return new ClickMouseAction(viewport);
         yield return WaitUntilTurnDone(context);
-        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 3), delay: 0.1f);
+        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 3), ttl: 0.1f);
         yield return new ClickMouseAction(viewport);
         yield return WaitUntilTurnDone(context);
 

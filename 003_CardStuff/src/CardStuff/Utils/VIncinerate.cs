@@ -3,7 +3,7 @@ using Action;
 using Base.Board;
 using Base.Card;
 using CardStuff.Action;
-using CardStuff.Core.Card;
+using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 using Godot.Collections;
@@ -59,7 +59,7 @@ namespace CardStuff.Utils
             yield return new OBSStartRecording();
 
             // Waits for the 5 second mark so the clip opens on a still board.
-            yield return DelayUntilTime(context, 5f, beforeAction: 0);
+            yield return DelayUntilTime(context, 5f, minTicks: 0);
             yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 2), 1);
             // A short pause after arriving on the card shows the hover state before the click.
             yield return new DelayAction(10);

@@ -4,7 +4,7 @@ using Base.Board;
 using Base.Card;
 using Core.Card;
 using CardStuff.Action;
-using CardStuff.Core.Card;
+using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 using MoreLinq;

@@ -5,7 +5,7 @@ using Base.Card;
 using Core.Card;
 using Base.Utils;
 using CardStuff.Action;
-using CardStuff.Core.Card;
+using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 
@@ -82,13 +82,13 @@ public class VIntro : VideoInstanceBuilder
         // Cursor starts off the right edge of row 3 so it enters the frame during the first move.
         yield return new WarpMouseAction(viewport, GoodMouseHoverPositionForCard(3, 5));
         yield return WaitUntilTurnDone(context);
-        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 2), delay: 0.3f);
+        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 2), ttl: 0.3f);
         yield return new ClickMouseAction(viewport);
         yield return WaitUntilTurnDone(context, ticks: 5);
-        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 3), delay: 0.2f);
+        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 3), ttl: 0.2f);
         yield return new ClickMouseAction(viewport);
         yield return WaitUntilTurnDone(context, ticks: 5);
-        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 4), delay: 0.3f);
+        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 4), ttl: 0.3f);
         yield return new ClickMouseAction(viewport);
         yield return WaitUntilTurnDone(context, ticks: 5);
 

@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using Action;
-using Components.Ingame;
 using Base.Board;
 using Base.Card;
 using Core.Card;
 using CardStuff.Action;
-using CardStuff.Core.Card;
-using CardStuff.Nodes;
+using Core.Card;
 using Godot;
+using CardStuff.Nodes;
 
 namespace CardStuff.Utils;
 
@@ -19,14 +18,14 @@ public class VOutro : VideoInstanceBuilder
         // animate here.
         CardUtils.CreateCardOnBoard(context, new CardDataID("hammerAndAnvil"), BoardLocation.Create(0, 0));
         CardUtils.CreateCardOnBoard(context, new CardDataID("cellKey"), BoardLocation.Create(0, 4));
-        CardUtils.CreateCardOnBoard(context, new CardDataID("vainglory", count: 3), BoardLocation.Create(1, 2));
+        CardUtils.CreateCardOnBoard(context, new CardDataID("vainglory", qualityModifier: 3), BoardLocation.Create(1, 2));
         CardUtils.CreateCardOnBoard(context, new CardDataID("illusoryWall"), BoardLocation.Create(1, 4));
         CardUtils.CreateCardOnBoard(context, new CardDataID("illusoryWall"), BoardLocation.Create(4, 1));
-        CardUtils.CreateCardOnBoard(context, new CardDataID("fatigue", count: 2), BoardLocation.Create(2, 0));
+        CardUtils.CreateCardOnBoard(context, new CardDataID("fatigue", qualityModifier: 2), BoardLocation.Create(2, 0));
         CardUtils.CreateCardOnBoard(context, new CardDataID("wall"), BoardLocation.Create(2, 1));
         CardUtils.CreateCardOnBoard(context, new CardDataID("lockedWingDoor"), BoardLocation.Create(2, 2));
         CardUtils.CreateCardOnBoard(context, new CardDataID("bloodyChest"), BoardLocation.Create(3, 0));
-        CardUtils.CreateCardOnBoard(context, new CardDataID("majesticArmor", count: 1), BoardLocation.Create(3, 4));
+        CardUtils.CreateCardOnBoard(context, new CardDataID("majesticArmor", qualityModifier: 1), BoardLocation.Create(3, 4));
         CardUtils.CreateCardOnBoard(context, new CardDataID("stronghold"), BoardLocation.Create(4, 0));
         CardUtils.CreateCardOnBoard(context, new CardDataID("barrel"), BoardLocation.Create(4, 3));
         // Hero at (4,2) is next to the illusory wall at (4,1), which is clicked first.
@@ -64,7 +63,7 @@ public class VOutro : VideoInstanceBuilder
         // A longer 30-tick hold lets the first action's result show before the cursor moves.
         yield return WaitUntilTurnDone(context, ticks: 30);
 
-        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 2), delay: 0.5f);
+        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 2), ttl: 0.5f);
         yield return new ClickMouseAction(viewport);
         yield return WaitUntilTurnDone(context, ticks: 5);
 

@@ -4,7 +4,7 @@ using Base.Board;
 using Base.Card;
 using Core.Card;
 using CardStuff.Action;
-using CardStuff.Core.Card;
+using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 
@@ -36,14 +36,14 @@ public class VShuriken : VideoInstanceBuilder
         yield return new OBSStartRecording();
 
         yield return WaitUntilTurnDone(context);
-        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 2), delay: 0.1f);
+        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(2, 2), ttl: 0.1f);
         yield return new ClickMouseAction(viewport);
         yield return WaitUntilTurnDone(context);
         // (1,4) is the cell beside the hero at (1,3) after the shuriken pickup at (2,2).
-        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(1, 4), delay: 0.1f);
+        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(1, 4), ttl: 0.1f);
         yield return new ClickMouseAction(viewport);
         yield return WaitUntilTurnDone(context);
-        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(1, 1), delay: 0.1f);
+        yield return new MoveMouseAction(viewport, GoodMouseHoverPositionForCard(1, 1), ttl: 0.1f);
         yield return new ClickMouseAction(viewport);
         yield return WaitUntilTurnDone(context);
 

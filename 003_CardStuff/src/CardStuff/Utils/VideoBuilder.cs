@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Godot;
 using Action;
-using GColAB;
 namespace CardStuff.Utils
 {
     public static class VideoBuilder

@@ -7,7 +7,7 @@ using Base.Card;
 using Base.Utils;
 using Core.Card;
 using CardStuff.Action;
-using CardStuff.Core.Card;
+using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 using MoreLinq;
@@ -58,11 +58,11 @@ public abstract class VideoInstanceBuilder
         IEnumerable<IActionData> prepareProps = drawTargetsProps.Select(t => new CreateCardAtBoardLocationStartingFromPositionAction(
             t.Item1, ScreenPositionUtils.CalculateOffScreenDealCardPosition(), t.Item2
         ));
-        var drawDungeonCards = drawTargetsDungeonDeck.Select(t => new DrawCardAction(t.Item2, CardArea.DungeonDeck, t.Item1));
-        var drawHeroCards = drawTargetsHeroDeck.Select(t => new DrawCardAction(t.Item2, CardArea.HeroDeck, t.Item1));
+        var drawDungeonCards = drawTargetsDungeonDeck.Select(t => new DrawCardAction(t.Item2, CardArea.EnemyDrawPile, t.Item1));
+        var drawHeroCards = drawTargetsHeroDeck.Select(t => new DrawCardAction(t.Item2, CardArea.HeroDrawPile, t.Item1));
         // Stagger of 5 spaces each card's start after the previous one; with the shuffle, props
         // and deck cards interleave instead of arriving grouped by source.
-        yield return ActionService.CreateStaggeredParallelAction(prepareProps.Concat(drawDungeonCards).Concat(drawHeroCards).Shuffle(rand), stagger: 5);
+        yield return ActionService.CreateStaggeredParallelAction(prepareProps.Concat(drawDungeonCards).Concat(drawHeroCards).Shuffle(rand), staggerTicks: 5);
     }
 
     protected void AddCardFromHeroDeck(GameContext context, CardDataID id, BoardLocation t)
@@ -104,7 +104,7 @@ public abstract class VideoInstanceBuilder
     {
         // Completes once no actions are executing in the queue named None, i.e. the previous click
         // has fully resolved.
-        return new DelayUntilAction(() => !ActionService.AreQueueActionsExecuting(context, queueName: ActionQueueName.None));
+        return new DelayUntilAction(() => !ActionService.AreQueueActionsExecuting(context, queue: ActionQueueName.None));
     }
 
     protected IActionData WaitUntilTurnDone(GameContext context, int ticks)

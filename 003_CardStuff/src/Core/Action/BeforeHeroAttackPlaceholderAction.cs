@@ -13,7 +13,7 @@ namespace Core.Action
         public readonly EntityID targetID;
         public readonly EntityID? weaponID;
 
-        public BeforeHeroAttackPlaceholderAction(EntityID targetID, EntityID? weaponID)
+        public BeforeHeroAttackPlaceholderAction(EntityID targetID, EntityID? weaponID = null)
         {
             this.targetID = targetID;
             this.weaponID = weaponID;

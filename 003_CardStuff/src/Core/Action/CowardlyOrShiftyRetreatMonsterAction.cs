@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using Action;
 using Core.Action;
-using Core.Board;
 using Core.Card;
-using Core.Enemy;
 using Core.Utils;
 
 namespace Core.Action

@@ -19,9 +19,9 @@ namespace Core.Action
         {
             var card = context.GameOrSimContext._GetEntityWithID(cardID);
             // Assumes the card has a card area; a card in another area finishes without effect.
-            if (card == null || (card.cardArea.Area != Base.Card.CardArea.HeroWeapon &&
-                                 card.cardArea.Area != Base.Card.CardArea.HeroArmor &&
-                                 card.cardArea.Area != Base.Card.CardArea.HeroTrinkets))
+            if (card == null || (card.cardArea.Area != Base.Card.CardArea.HeroGearWeapon &&
+                                 card.cardArea.Area != Base.Card.CardArea.HeroGearArmor &&
+                                 card.cardArea.Area != Base.Card.CardArea.Trinkets))
             {
                 return ActionResultFinished.Simple;
             }

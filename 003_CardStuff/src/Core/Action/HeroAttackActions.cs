@@ -11,7 +11,6 @@ using Core.Service;
 using CardStuff.Action;
 using CardStuff.Card;
 using CardStuff.Utils;
-using Utils;
 
 namespace Core.Action
 {
@@ -66,7 +65,7 @@ namespace Core.Action
 
             // Only ranged weapons fire projectiles. A melee weapon produces no actions here, not
             // even OnAfterAttacksHaveHit.
-            if (attackType != AttackType.Range)
+            if (attackType != AttackType.Ranged)
             {
                 yield break;
             }
@@ -257,7 +256,7 @@ namespace Core.Action
                 yield return new ActivateCardAction(weapon.iD.value, true);
                 var attackType = wcb.GetAttackType();
 
-                if (attackType != AttackType.Range)
+                if (attackType != AttackType.Ranged)
                 {
                     yield return new VisualHeroMeleeAttackAction(heroID, targetID, NoopAction.Instance, true, VisualHeroMeleeAttackAction.Type.PreOnly);
                 }
@@ -278,9 +277,9 @@ namespace Core.Action
                     // equipped, the target is still on the board, and the hero is not sleeping.
                     var weaponStillExists = context.GameOrSimContext._GetEntityWithID(hero.attackingWithWeapon.withWeapon);
                     
-                    if (target is { hasCard: true, hasBoardLocation: true } && weaponStillExists != null && weaponStillExists.hasCardArea && weaponStillExists.cardArea.Area == CardArea.Blade && !hero.hasSleeping)
+                    if (target is { hasCard: true, hasBoardLocation: true } && weaponStillExists != null && weaponStillExists.hasCardArea && weaponStillExists.cardArea.Area == CardArea.HeroGearWeapon && !hero.hasSleeping)
                     {
-                        if (attackType == AttackType.Range)
+                        if (attackType == AttackType.Ranged)
                         {
                             // The projectile action is built by a delegate, so its hit logic runs
                             // when the ranged visual calls it, not now.
@@ -336,7 +335,7 @@ namespace Core.Action
                     // A slow attack only plays its wind-up and waits 20 ticks. The actual hit is
                     // left to HeroAttackSlowSpeed, which relies on the marker still being set.
                     yield return new TriggerAnimationAction(hero.iD.value, new AnimationTrigger("slowAttack"));
-                    yield return new DelayAction(totalTicksToDelay: 20);
+                    yield return new DelayAction(numTicks: 20);
                 }
             }
             else
@@ -398,7 +397,7 @@ namespace Core.Action
             // Positions are compared to the ones captured when the slow attack began. A target
             // pushed aside, or a hero that moved during the enemy turn, causes a miss. A hero back
             // on the same cell still counts as unmoved.
-            if (weaponToAttackWith.hasCardArea && weaponToAttackWith.cardArea.Area == CardArea.Blade &&
+            if (weaponToAttackWith.hasCardArea && weaponToAttackWith.cardArea.Area == CardArea.HeroGearWeapon &&
                 target != null && target.hasBoardLocation && target.boardLocation.location == targetLocationAtStartOfTurn &&
                 hero.hasBoardLocation && hero.boardLocation.location == heroLocationBeforeEnemyTurn && !hero.hasSleeping)
             {
@@ -406,7 +405,7 @@ namespace Core.Action
 
                 var attackType = behavior!.GetAttackType();
                 
-                if (attackType == AttackType.Range)
+                if (attackType == AttackType.Ranged)
                 {
                     yield return new VisualHeroRangedAttackAction(heroID, targetID, () =>
                     {
@@ -765,7 +764,7 @@ namespace Core.Action
                         // The wrapper looks up the entity at the target's cell only when it
                         // executes, so it targets whatever occupies that cell at that time.
                         yield return new WrapperAction((l, payload) => {
-                            return new TriggerAnimationAction(l.GameOrSimContext._GetBoardLocationEntity(targetV.boardLocation.location)!.iD.value, new AnimationTrigger("meleeAttack", new Dictionary<string, object>()
+                            return (IActionData)new TriggerAnimationAction(l.GameOrSimContext._GetBoardLocationEntity(targetV.boardLocation.location)!.iD.value, new AnimationTrigger("meleeAttack", new Dictionary<string, object>()
                             {
                                 {"direction", direction}
                             }));

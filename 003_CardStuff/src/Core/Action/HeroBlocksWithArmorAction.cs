@@ -31,7 +31,7 @@ namespace Core.Action {
 
                 // With 5 blocked and a top armor of 3, this card takes 3 and the next card takes
                 // the remaining 2.
-                var blockedByThisArmor = System.Math.Min(armor.finalDefenseValue.value, blockedDamageLeft);
+                var blockedByThisArmor = global::System.Math.Min(armor.finalDefenseValue.value, blockedDamageLeft);
                 blockedDamageLeft -= blockedByThisArmor;
 
                 context.GameOrSimContext.UpdateDungeonRunStats(old =>

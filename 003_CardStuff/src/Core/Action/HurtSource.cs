@@ -24,5 +24,6 @@ namespace Core.Action
         Spell,
         Loot,
         Potion,
+        Physical,
     }
 }

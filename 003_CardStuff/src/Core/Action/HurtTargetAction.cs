@@ -8,7 +8,6 @@ using CardStuff.Action;
 using CardStuff.Card;
 using Core;
 using Core.Card;
-using Core.Components;
 using Core.Service;
 using Godot;
 
@@ -24,7 +23,7 @@ namespace Core.Action {
         public readonly  HurtType    hurtType;
         private readonly bool ignoreArmor;
 
-        public HurtTargetAction(EntityID targetID, int amount, HurtSource source, HurtType hurtType,
+        public HurtTargetAction(EntityID targetID, int amount, HurtSource source, HurtType hurtType = HurtType.Regular,
             bool ignoreArmor = false) {
             this.targetID    = targetID;
             this.amount      = amount;
@@ -185,7 +184,7 @@ namespace Core.Action {
                                 {"amount", finalDamage}
                             }));
 
-                        if (hurtType == HurtType.Physical) {
+                        if (hurtType == HurtType.Regular) {
                             yield return new TriggerAnimationAction(target.iD.value,
                                 new AnimationTrigger("hurtRegular", null));
                         }
@@ -204,7 +203,7 @@ namespace Core.Action {
                                         new AnimationTrigger("heroHurt", null)));
                                 }
 
-                                gameContext.AddAction(gameContext, new SequenceAction(subActions), queueName:
+                                ActionService.AddAction(gameContext, gameContext, new SequenceAction(subActions),
                                     ActionQueueName.Visual);
                             }
                         } else if (target.isEnemy) {

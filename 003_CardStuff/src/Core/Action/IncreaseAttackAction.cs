@@ -12,7 +12,7 @@ namespace Core.Action
         private readonly int amount;
         private readonly bool positive;
 
-        public IncreaseAttackAction(EntityID targetID, int amount, bool positive)
+        public IncreaseAttackAction(EntityID targetID, int amount, bool positive = true)
         {
             this.targetID = targetID;
             this.amount = amount;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Action;
-using Base.Core;
 using CardStuff;
 using CardStuff.Card;
 using CardStuff.Utils;
@@ -28,9 +27,9 @@ namespace Core.Action
         {
             var card = context.GameOrSimContext._GetEntityWithID(cardID);
             if (card == null || !card.hasID || !card.hasCardArea ||
-                (card.cardArea.Area != Base.Card.CardArea.HeroWeapon &&
-                 card.cardArea.Area != Base.Card.CardArea.HeroArmor &&
-                 card.cardArea.Area != Base.Card.CardArea.HeroTrinkets))
+                (card.cardArea.Area != Base.Card.CardArea.HeroGearWeapon &&
+                 card.cardArea.Area != Base.Card.CardArea.HeroGearArmor &&
+                 card.cardArea.Area != Base.Card.CardArea.Trinkets))
             {
                 yield break;
             }

@@ -3,7 +3,6 @@ using Action;
 using CardStuff.Action;
 using CardStuff.Card;
 using Core.Card;
-using Core.SwordAndBoard;
 
 namespace Core.Action
 {

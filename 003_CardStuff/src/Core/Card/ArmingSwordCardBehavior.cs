@@ -5,7 +5,6 @@ using CardStuff.Action;
 using CardStuff.Card;
 using CardStuff.Utils;
 using Core.Action;
-using GameActions;
 
 namespace Core.Card
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GameActions;
 using Action;
 using Core.Card;
 using CardStuff.Card;

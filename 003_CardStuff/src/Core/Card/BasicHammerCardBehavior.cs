@@ -19,7 +19,7 @@ namespace Core.Card
             var bonus = context.FilterBuffs<HammerArtisanBuff>()
                 .Sum(b => b.Modifier);
             // The type is always Straight, whatever GetAttackType returns.
-            return (GetSimpleAttackValue(card) + bonus, AttackType.Straight);
+            return (GetSimpleAttackValue(card) + bonus, AttackType.CloseRange);
         }
 
         public override IEnumerable<CardTag> ProvidesTags()

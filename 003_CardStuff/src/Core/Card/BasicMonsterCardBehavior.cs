@@ -11,11 +11,11 @@ using CardStuff.Utils;
 using Core.Action;
 using Core.Card;
 using Core.Service;
-using MoreLinq.Extensions;
 using Pathfinding;
 
 namespace Core.Card
 {
+    using MoreLinq.Extensions;
     /// <summary>
     /// Shared base for enemy cards. It covers stat scaling, being attacked by the hero, attacking
     /// an adjacent hero, sleeping, path-based movement, retreat and death.
@@ -84,7 +84,7 @@ namespace Core.Card
 
         public virtual AttackType CalculateAttackType(IGameOrSimEntity card)
         {
-            return AttackType.Normal;
+            return AttackType.CloseRange;
         }
 
         public virtual ProjectileType ProjectileType => ProjectileType.Axe;
@@ -284,7 +284,7 @@ namespace Core.Card
                     // take, so a path shorter than two nodes yields no direction.
                     var path = context.CalculatePath(
                         card.boardLocation.location, hero.boardLocation.location,
-                        false, true, false, PathPreference.Closest, hero.boardLocation.location
+                        false, true, false, PathPreference.PreferVisuallyShortest, hero.boardLocation.location
                     );
                     if (path != null && path.Length >= 2)
                         return BoardUtils.GetCardinalDirection(
@@ -303,7 +303,7 @@ namespace Core.Card
                             .Where(l => !context._GetCardsWithBoardLocation(l).Any())
                             .Select(l => context.CalculatePath(
                                 card.boardLocation.location, l,
-                                false, false, true, PathPreference.Closest
+                                false, false, true, PathPreference.PreferVisuallyShortest
                             ))
                             .Where(p => p != null && p.Length > 1)
                             .MinBy(p => p.Length)
@@ -325,7 +325,7 @@ namespace Core.Card
                             .Where(l => !context._GetCardsWithBoardLocation(l).Any())
                             .Select(l => context.CalculatePath(
                                 card.boardLocation.location, l,
-                                false, false, true, PathPreference.Closest
+                                false, false, true, PathPreference.PreferVisuallyShortest
                             ))
                             .Where(p => p != null).Concat(new TilePathNode[][] {  new TilePathNode[]{ } })
                             .MinBy(p => BoardUtils.GetManhattenDistance(
@@ -349,7 +349,7 @@ namespace Core.Card
                             .Where(l => !context._GetCardsWithBoardLocation(l).Any())
                             .Select(l => context.CalculatePath(
                                 card.boardLocation.location, l,
-                                false, true, true, PathPreference.Closest
+                                false, true, true, PathPreference.PreferVisuallyShortest
                             ))
                             .Where(p => p != null && p.Length > 1)
                             .MinBy(p => p.Length)

@@ -8,25 +8,9 @@ using Core.Action;
 using Core.Service;
 using Base.Board;
 using Base.Card;
-using Base.Location;
-using Behavior;
-using CardStuff.Animation;
-using CardStuff.PurchasableItems;
 using CardStuff.Utils;
-using Core.Animation;
-using EntityIDs;
-using GDEntity;
-using Log;
-using MyGame.Utilities.Extensions;
-using Sim;
-using Utils;
 using Core.Utils;
-using Loot;
-using LootContext;
 using MoreLinq;
-using RandomNumbers;
-using Sounds;
-using Random = Utils.Random;
 
 namespace Core.Card
 {

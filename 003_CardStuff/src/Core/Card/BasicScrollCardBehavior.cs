@@ -8,22 +8,9 @@ using Core.Action;
 using Core.Service;
 using Base.Board;
 using Base.Card;
-using Base.Location;
-using Behavior;
-using CardStuff.PurchasableItems;
 using CardStuff.Utils;
-using EntityIDs;
-using GDEntity;
-using Log;
-using Sim;
-using Utils;
 using Core.Utils;
-using Loot;
-using LootContext;
 using MoreLinq;
-using RandomNumbers;
-using Sounds;
-using Random = Utils.Random;
 
 namespace Core.Card
 {
@@ -147,7 +134,7 @@ namespace Core.Card
             yield return new CastScrollPlaceholderAction();
             // Counted for every cast, including slow casts whose effect runs later in
             // OnSlowInteraction.
-            context.UpdateDungeonRunStats(old => old.Update("scrollsCast"));
+            context.UpdateDungeonRunStats(old => old.Update("scrollsCast", 1));
             
             
             // Slow casts defer the effect to OnSlowInteraction, which repeats this block. Keep the

@@ -4,7 +4,6 @@ using Action;
 using CardStuff.Action;
 using CardStuff.Card;
 using CardStuff.Utils;
-using GameActions;
 using Core.Action;
 using Base.Board;
 

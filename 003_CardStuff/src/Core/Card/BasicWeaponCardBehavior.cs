@@ -30,7 +30,23 @@ namespace Core.Card
         public virtual (int value, AttackType type)? TryGetResolvedAttackValueAndType(IGameOrSimEntity card,
             IGameOrSimContext context)
         {
-            return (GetSimpleAttackValue(card), GetAttackType());
+            var value = TryGetResolvedAttackValue(card, context);
+            return value == null ? null : (value.Value, GetResolvedAttackType(card, context));
+        }
+
+        public virtual int? TryGetResolvedAttackValue(IGameOrSimEntity card, IGameOrSimContext context)
+        {
+            return GetSimpleAttackValue(card);
+        }
+
+        public virtual AttackType GetResolvedAttackType(IGameOrSimEntity card, IGameOrSimContext context)
+        {
+            return GetSimpleAttackType();
+        }
+
+        public virtual AttackType GetSimpleAttackType()
+        {
+            return GetAttackType();
         }
 
         public virtual int AfterAttackModifiersModifier(IGameOrSimEntity card, IGameOrSimContext context,
@@ -46,7 +62,7 @@ namespace Core.Card
 
         public virtual AttackType GetAttackType()
         {
-            return AttackType.Straight;
+            return AttackType.CloseRange;
         }
 
         public virtual ProjectileType GetProjectileType()
@@ -83,11 +99,11 @@ namespace Core.Card
             // no path is needed.
             switch (GetAttackType())
             {
-                case AttackType.Straight:
+                case AttackType.CloseRange:
                     return target.hasReachableVia ? target.reachableVia.smoothed4NeighborPath : null;
                 case AttackType.Diagonal:
                     return target.hasApproachable8Neighbor ? target.approachable8Neighbor.smoothedPath : null;
-                case AttackType.Line:
+                case AttackType.Ranged:
                     return target.hasLineOfSightVia ? target.lineOfSightVia.smoothedPath : null;
                 case AttackType.Area:
                     throw new Exception("Not supported yet");
@@ -197,7 +213,7 @@ namespace Core.Card
             if (card.isEthereal)
             {
                 yield return new DestroyCardAction(card.iD.value,
-                    reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.EndOfRound : DestroyCardReason.Other,
+                    reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.EndOfRoom : DestroyCardReason.Other,
                     false);
             }
             else
@@ -273,7 +289,7 @@ namespace Core.Card
                 {
                     // The self-damage depends on the quality of the chosen buff, not on the
                     // weapon.
-                    var damage = SalvagingArmsBehavior.SelfDamage(buff.b.Quality);
+                    var damage = SalvagingArmsBuff.SelfDamage(buff.b.Quality);
                     return new SequenceAction(
                         new ActivateCardAction(buff.sourceCard.iD.value),
                         new MoveCardToHeroGearAction(card.iD.value), //assuming hero can always auto equip
@@ -317,9 +333,9 @@ namespace Core.Card
             // Certain attacks don't move the hero.
             yield return GetAttackType() switch
             {
-                AttackType.Straight => CombatService.MoveHeroNextToActions(hero, target),
+                AttackType.CloseRange => CombatService.MoveHeroNextToActions(hero, target),
                 AttackType.Diagonal => CombatService.MoveHeroNextTo8NeighborActions(hero, target),
-                AttackType.Line => CombatService.MoveHeroIntoLineOfSightActions(hero, target),
+                AttackType.Ranged => CombatService.MoveHeroIntoLineOfSightActions(hero, target),
                 AttackType.Certain => NoopAction.Instance,
                 AttackType.Area => throw new Exception("Not supported yet"),
                 _ => throw new Exception("Unknown attack type")
@@ -345,6 +361,12 @@ namespace Core.Card
             var attackValue = hero.attackValue.value;
             var hurtAction = CreateHurtTargetAction(target, attackValue, false, context);
             yield return hurtAction;
+        }
+
+        public virtual IEnumerable<IActionData> OnPostAttackHits(IGameOrSimEntity hero, IGameOrSimEntity weapon,
+            IGameOrSimEntity target, IGameOrSimContext context, AttackType attackType, BoardLocation? lastKnownTargetBoardLocation)
+        {
+            yield break;
         }
 
         protected virtual IActionData CreateHurtTargetAction(IGameOrSimEntity target, int attackValue, bool pierce,

@@ -6,18 +6,9 @@ using Godot;
 using GDArray = Godot.Collections.Array;
 using CardStuff.Utils;
 using CardStuff.Base.Card;
-using CardStuff.Character.Player.Base;
 using Base.Board;
-using CardStuff.Popup;
 using Component;
-using SydaLix.Base.Enum;
-using Base.Floor;
-using GodotApiCallDispatcher;
-using CardStuff.Effect.Base;
 using Godot.Collections;
-using CardStuff.Effect.Trigger;
-using CardStuff.Item.Base;
-using Base.Gold;
 using Base.Card;
 
 namespace Core.Card
@@ -33,7 +24,7 @@ namespace Core.Card
         /// Upgraded cards (any non-zero QualityModifier) never drop. Base IDs missing from the
         /// repository table drop at rate 1 from floor 0 onward.
         /// </summary>
-        public static IDropRate GetDropRate(CardDataID cardID)
+        public static IDropRate GetDropRate(this CardDataID cardID)
         {
             if (cardID.QualityModifier != 0)
             { return DropRateZero.Instance; }
@@ -49,7 +40,7 @@ namespace Core.Card
         /// Builds a fresh behavior for the ID on every call. Cards whose behavior is not tagged
         /// yield an empty sequence.
         /// </summary>
-        public static IEnumerable<CardTag> GetProvidedTags(CardDataID cardID)
+        public static IEnumerable<CardTag> GetProvidedTags(this CardDataID cardID)
         {
             if (CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(cardID) is ITaggedCardBehavior t)
             {
@@ -60,7 +51,7 @@ namespace Core.Card
             }
         }
 
-        public static IEnumerable<CardTag> GetRequiredTags(CardDataID cardID)
+        public static IEnumerable<CardTag> GetRequiredTags(this CardDataID cardID)
         {
             if (CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(cardID) is ITaggedCardBehavior t)
             {
@@ -84,7 +75,7 @@ namespace Core.Card
             _ => false,
         };
 
-        public static IEnumerable<string> GetHeroClassesForGear(CardDataID cardID)
+        public static IEnumerable<string> GetHeroClassesForGear(this CardDataID cardID)
         {
             // Class gear lists hold base IDs, so the quality level is reset to 0 before the
             // lookup.
@@ -96,13 +87,13 @@ namespace Core.Card
             }
         }
 
-        public static CardType GetCardType(IGameOrSimEntity cardEntity)
+        public static CardType GetCardType(this IGameOrSimEntity cardEntity)
         {
             var id = CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(cardEntity.card.data).CardType;
             return id;
         }
 
-        public static CardType GetCardType(CardDataID id)
+        public static CardType GetCardType(this CardDataID id)
         {
             return CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(id).CardType;
         }
@@ -111,7 +102,7 @@ namespace Core.Card
         /// Gives the pile a card returns to. Only QuestGluttony and QuestDreadship go to the
         /// QuestDeck. Types that live off the piles throw, as do unlisted types.
         /// </summary>
-        public static CardArea GetCorrectDrawPile(IGameOrSimEntity cardEntity)
+        public static CardArea GetCorrectDrawPile(this IGameOrSimEntity cardEntity)
         =>
         GetCardType(cardEntity) switch
         {
@@ -146,7 +137,7 @@ namespace Core.Card
         /// True for cards that can sit in the draw piles and be interacted with. QuestRashness and
         /// GuildMaster only count for specific behaviors.
         /// </summary>
-        public static bool IsHeroGear(IGameOrSimEntity cardEntity)
+        public static bool IsHeroGear(this IGameOrSimEntity cardEntity)
         =>
         GetCardType(cardEntity) switch
         {
@@ -171,7 +162,7 @@ namespace Core.Card
         /// MonsterGear shares HeroInventory with HeroInventory cards. Types that are not gear
         /// throw.
         /// </summary>
-        public static CardArea GetCorrectHeroGearArea(IGameOrSimEntity cardEntity)
+        public static CardArea GetCorrectHeroGearArea(this IGameOrSimEntity cardEntity)
         =>
         GetCardType(cardEntity) switch
         {
@@ -234,7 +225,7 @@ namespace Core.Card
             {
                 case CardArea.Deck:
                 case CardArea.QuestDeck:
-                case CardArea.Trinket:
+                case CardArea.Trinkets:
                 case CardArea.Quests:
                 case CardArea.HeroGear:
                 case CardArea.HeroInventory:
@@ -247,7 +238,7 @@ namespace Core.Card
                     }
                     break;
                 case CardArea.Board:
-                case CardArea.Discard:
+                case CardArea.Graveyard:
                     break;
             }
         }
@@ -287,7 +278,7 @@ namespace Core.Card
         /// Uses AddBoardLocation rather than Replace; this is valid because the removal step always
         /// strips any previous location. Hover on the empty location passes to the new card.
         /// </summary>
-        internal static void MoveCardToBoard(IGameOrSimEntity cardEntity, IGameOrSimContext gameContext, BoardLocation location)
+        internal static void MoveCardToBoard(this IGameOrSimEntity cardEntity, IGameOrSimContext gameContext, BoardLocation location)
         {
             RemoveCardFromCurrentArea(cardEntity, gameContext);
 
@@ -306,8 +297,8 @@ namespace Core.Card
         internal static void MoveCardToTrinkets(IGameOrSimEntity cardEntity, IGameOrSimContext gameContext)
         {
             RemoveCardFromCurrentArea(cardEntity, gameContext);
-            cardEntity.ReplaceCardArea(CardArea.Trinket);
-            RebalancePileIndices(CardArea.Trinket, gameContext);
+            cardEntity.ReplaceCardArea(CardArea.Trinkets);
+            RebalancePileIndices(CardArea.Trinkets, gameContext);
         }
 
         internal static void MoveCardToQuests(IGameOrSimEntity cardEntity, IGameOrSimContext gameContext)
@@ -317,7 +308,7 @@ namespace Core.Card
             RebalancePileIndices(CardArea.Quests, gameContext);
         }
 
-        public static void MoveCardToDrawPile(IGameOrSimEntity cardEntity, CardArea pile, IGameOrSimContext gameContext, bool atBottom)
+        public static void MoveCardToDrawPile(this IGameOrSimEntity cardEntity, CardArea pile, IGameOrSimContext gameContext, bool atBottom)
         {
             RemoveCardFromCurrentArea(cardEntity, gameContext);
             cardEntity.ReplaceCardArea(pile);
@@ -329,17 +320,17 @@ namespace Core.Card
         /// <summary>
         /// Discard keeps no pile order, so no index or rebalance is needed.
         /// </summary>
-        public static void MoveCardToGraveyard(IGameOrSimEntity cardEntity, IGameOrSimContext gameContext)
+        public static void MoveCardToGraveyard(this IGameOrSimEntity cardEntity, IGameOrSimContext gameContext)
         {
             RemoveCardFromCurrentArea(cardEntity, gameContext);
-            cardEntity.ReplaceCardArea(CardArea.Discard);
+            cardEntity.ReplaceCardArea(CardArea.Graveyard);
         }
 
         /// <summary>
         /// New view entities start off-screen at (-100,-100) so they do not flash at the origin
         /// before being placed.
         /// </summary>
-        public static IGameOrSimEntity CreateCard(IGameOrSimContext context, CardDataID cardData)
+        public static IGameOrSimEntity CreateCard(this IGameOrSimContext context, CardDataID cardData)
         {
             var entity = context._CreateEntity();
 

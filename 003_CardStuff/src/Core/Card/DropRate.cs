@@ -26,6 +26,13 @@ namespace Core.Card
             DistributionScale = distributionScale;
         }
 
+        public readonly bool DropInPaltry = true;
+
+        public DropRateRightOpenRectangle(int distributionStart, bool dropInPaltry = true) : this(distributionStart, 1f)
+        {
+            DropInPaltry = dropInPaltry;
+        }
+
         public int StartsAppearingOnFloor()
             => DistributionStart;
     }

@@ -1,6 +1,5 @@
 using Action;
 using Core.Action;
-using Core.Card.Behavior;
 using Core.Service;
 using Entitas;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Action;
 using Base.Card;
-using Base.Extension;
 using CardStuff.Action;
 using CardStuff.Card;
 using CardStuff.Utils;
@@ -45,7 +44,7 @@ namespace Core.Card
         public override void OnCreate(IGameOrSimEntity e, IGameOrSimContext context)
         {
             // The interceptor is bound to this card's ID, so any uses it grants go to this card.
-            e.AddActionInterceptorSource(new Interceptor(e.iD.value));
+            e.AddActionInterceptorSource(new IActionInterceptor[] { new Interceptor(e.iD.value) });
         }
 
         public class Interceptor : IActionInterceptor
@@ -71,7 +70,7 @@ namespace Core.Card
                     // Only acts while this card is in Gear, or is a flipped Trinket. Otherwise
                     // nothing happens.
                     if (!self.hasCardArea || self.cardArea.Area != CardArea.Gear &&
-                        (self.cardArea.Area != CardArea.Trinket || !self.isCardFlipped))
+                        (self.cardArea.Area != CardArea.Trinkets || !self.isCardFlipped))
                     {
                         yield break;
                     }

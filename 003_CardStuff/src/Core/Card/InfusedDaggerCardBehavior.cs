@@ -4,7 +4,6 @@ using CardStuff.Action;
 using CardStuff.Utils;
 using Core.Action;
 using Core.Card;
-using Core.Crewmates;
 using Core.Utils;
 using Entitas;
 using Base.Card;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Action;
 using CardStuff.Card;
-using Base.Action;
 using Base.Card;
 using Core.Action;
 

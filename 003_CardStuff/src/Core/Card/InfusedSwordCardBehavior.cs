@@ -27,7 +27,7 @@ namespace Core.Card
                 $@"+{{attackGain}} Attack when a Scroll is cast";
         }
 
-        public override IEnumerable<(string placeholder, object value)> GenerateStaticDescriptionPlaceholders(int quality)
+        public override IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality)
         {
             yield return ("attackGain", AttackPerScroll(quality));
         }

@@ -31,7 +31,7 @@ public class KunaiCardBehavior : BasicQuickWeaponCardBehavior {
 				nextCard = c;
 			}
 		}
-		return ((nextCard != null ? nextCard.finalAttackValue.value : 0) + this.GetSimpleAttackValue(card), AttackType.Normal);
+		return ((nextCard != null ? nextCard.finalAttackValue.value : 0) + this.GetSimpleAttackValue(card), AttackType.CloseRange);
 	}
 
 	

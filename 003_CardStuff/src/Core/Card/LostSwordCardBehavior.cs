@@ -1,6 +1,5 @@
 using Base.Card;
 using Core.Card;
-using Core.SwordAndBoard;
 using Core.Utils;
 using Entitas;
 

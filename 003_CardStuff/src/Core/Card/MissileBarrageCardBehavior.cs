@@ -1,6 +1,5 @@
 using Action;
 using Base.Card;
-using Core.Card.Behavior;
 using Core.Service;
 using Entitas;
 using System.Collections.Generic;

@@ -1,8 +1,6 @@
 using Action;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Utility;
-using Core.Utility.Interface;
 using CardStuff.Action;
 
 namespace Core.Card
@@ -37,7 +35,7 @@ namespace Core.Card
     {
       // Each armor card gets its own sequence, so the sound plays once per armor. With no armor
       // equipped, the outer sequence is empty.
-      var armorActions = context._GetCardsWithCardArea( Base.Card.CardArea.Armor ).Select(
+      var armorActions = context._GetCardsWithCardArea( Base.Card.CardArea.HeroGearArmor ).Select(
         c => new SequenceAction(
           new ModifyDefenseValueModifierAction( c.iD.value, ArmorIncrease( card.card.data.QualityModifier ) ),
           new TriggerSoundAction( new SoundTrigger( "heroUpgrade", 1f ) ),

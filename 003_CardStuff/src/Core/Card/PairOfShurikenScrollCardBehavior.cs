@@ -2,7 +2,6 @@ using Action;
 using Base.Board;
 using Base.Card;
 using Core.Action;
-using Core.Card.Behavior;
 using Core.Service;
 using Entitas;
 using System.Collections.Generic;

@@ -24,9 +24,9 @@ public class RapierCardBehavior : BasicWeaponCardBehavior {
 	}
 
 	public override (int, AttackType)? TryGetResolvedAttackValueAndType(IGameOrSimEntity card, IGameOrSimContext context) {
-		if (!card.hasCardArea || (card.cardArea.Area != CardArea.Hand && card.cardArea.Area != CardArea.Deck)) return (GetSimpleAttackValue(card), AttackType.Normal);
-		if (context._GetCardsWithCardArea(CardArea.Armor).Empty()) return (GetSimpleAttackValue(card) + AttackIncrease(card.card.data.QualityModifier), AttackType.Normal);
-		return (GetSimpleAttackValue(card), AttackType.Normal);
+		if (!card.hasCardArea || (card.cardArea.Area != CardArea.Hand && card.cardArea.Area != CardArea.Deck)) return (GetSimpleAttackValue(card), AttackType.CloseRange);
+		if (context._GetCardsWithCardArea(CardArea.HeroGearArmor).Empty()) return (GetSimpleAttackValue(card) + AttackIncrease(card.card.data.QualityModifier), AttackType.CloseRange);
+		return (GetSimpleAttackValue(card), AttackType.CloseRange);
 	}
 
 	public override int GetSimpleAttackValue(IGameOrSimEntity card) {

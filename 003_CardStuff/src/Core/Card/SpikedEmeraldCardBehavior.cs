@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Action;
-using APIBase.Util;
 using Base.Board;
 using CardStuff.Action;
 using Core.Action;
-using Core.Choice;
 using Godot;
-using Transaction;
 using Action = Core.Action;
 
 namespace Core.Card
@@ -20,7 +17,7 @@ namespace Core.Card
             return "Deal [b]{damage} damage[/b] to all Monsters, gain 1 Emerald";
         }
 
-        public override IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality, int loopIndex, string lang)
+        public override IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality)
         {
             yield return ("damage", Damage);
         }
@@ -39,7 +36,7 @@ namespace Core.Card
                 // affected.
                 var actions = BoardUtils.GetAll().OrderBy(l => BoardUtils.GetSortIndex(l)).Select(l => (AffectCardAndLocationAction) new AffectCardAndLocationAction(l, false,
                     e => e.hasHealth && e.isEnemy,
-                    e => new HurtTargetAction(e.iD.value, Damage, HurtSource.SpikedEmerald, HurtType.Normal, false),
+                    e => new HurtTargetAction(e.iD.value, Damage, HurtSource.Loot, HurtType.Regular, false),
                     e =>
                     {
                         // Direction runs from the card's own cell to the target cell. Its angle is
@@ -64,7 +61,7 @@ namespace Core.Card
                 yield return new CollectGoldAction(1, point);
             }
             // Destruction is queued last, after damage and reward.
-            yield return new DestroyCardAction(card.iD.value, DestroyCardReason.Collected, canTrigger: true, reward: true);
+            yield return new DestroyCardAction(card.iD.value, DestroyCardReason.Collected, runDestroyTriggers: true);
         }
     }
 }

@@ -5,8 +5,6 @@ using Base.Card;
 using CardStuff.Base.Card;
 using CardStuff.Card;
 using CardStuff.Utils;
-using EntityIDs;
-using GDEntity;
 
 namespace Core.Card
 {

@@ -36,7 +36,7 @@ public class ZweihaenderCardBehavior : BasicWeaponCardBehavior {
 		if (result == null) return null;
 		// Only armour whose behaviour is a BasicShieldCardBehavior cancels the bonus. Other armour
 		// leaves it.
-		IEnumerable<IGameOrSimEntity> armorsInDeck = context._GetCardsWithCardArea(CardArea.Armor)
+		IEnumerable<IGameOrSimEntity> armorsInDeck = context._GetCardsWithCardArea(CardArea.HeroGearArmor)
 			.Where(c => CardRepository.GenerateCardBehaviorFromData(c.card.data) is BasicShieldCardBehavior);
 		if (armorsInDeck.Any()) return (result.Value.Item1, result.Value.Item2);
 		return (result.Value.Item1 + Gain(card.card.data.QualityModifier), result.Value.Item2);

@@ -7,13 +7,13 @@ using Base.Card;
 using Base.Utils;
 using Core.Action;
 using Core.Card;
-using MoreLinq;
 using CardStuff.Action;
 using CardStuff.Card;
 using CardStuff.Service;
 using CardStuff.Utils;
 
 namespace Core.Service {
+    using MoreLinq;
   public static class CombatService {
     /// <summary>
     /// The top of a pile is the card with the lowest pile index. With mustBeTopmost, null is
@@ -22,15 +22,15 @@ namespace Core.Service {
     /// </summary>
     public static IGameOrSimEntity GetTopHeroWeapon(IGameOrSimContext gameContext, bool mustBeTopmost = true)
     {
-      var currentWeapons = gameContext._GetCardsWithCardArea(CardArea.HeroGearPile);
+      var currentWeapons = gameContext._GetCardsWithCardArea(CardArea.HeroGearWeapon);
       if (currentWeapons.Count == 0) return null;
       if (mustBeTopmost)
       {
         var topmost = currentWeapons.MinBy(c => c.cardInPileIndex.index).FirstOrDefault();
-        if (topmost == null || CardUtils.GetCardType(topmost) != CardType.HeroWeapon) return null;
+        if (topmost == null || CardUtils.GetCardType(topmost) != CardType.Weapon) return null;
         return topmost;
       }
-      return currentWeapons.Where(c => CardUtils.GetCardType(c) == CardType.HeroWeapon).MinBy(c => c.cardInPileIndex.index).FirstOrDefault();
+      return currentWeapons.Where(c => CardUtils.GetCardType(c) == CardType.Weapon).MinBy(c => c.cardInPileIndex.index).FirstOrDefault();
     }
     
     /// <summary>
@@ -39,15 +39,15 @@ namespace Core.Service {
     /// </summary>
     public static IGameOrSimEntity GetBottomHeroWeapon(IGameOrSimContext gameContext, bool mustBeBottommost = true)
     {
-      var currentWeapons = gameContext._GetCardsWithCardArea(CardArea.HeroGearPile);
+      var currentWeapons = gameContext._GetCardsWithCardArea(CardArea.HeroGearWeapon);
       if (currentWeapons.Count == 0) return null;
       if (mustBeBottommost)
       {
         var bottommost = currentWeapons.MaxBy(c => c.cardInPileIndex.index).FirstOrDefault();
-        if (bottommost == null || CardUtils.GetCardType(bottommost) != CardType.HeroWeapon) return null;
+        if (bottommost == null || CardUtils.GetCardType(bottommost) != CardType.Weapon) return null;
         return bottommost;
       }
-      return currentWeapons.Where(c => CardUtils.GetCardType(c) == CardType.HeroWeapon).MaxBy(c => c.cardInPileIndex.index).FirstOrDefault();
+      return currentWeapons.Where(c => CardUtils.GetCardType(c) == CardType.Weapon).MaxBy(c => c.cardInPileIndex.index).FirstOrDefault();
     }
     
     /// <summary>
@@ -56,20 +56,20 @@ namespace Core.Service {
     /// </summary>
     public static IGameOrSimEntity GetTopHeroSpell(IGameOrSimContext gameContext, bool mustBeTopmost = true)
     {
-      var currentSpells = gameContext._GetCardsWithCardArea(CardArea.HeroGearPile);
+      var currentSpells = gameContext._GetCardsWithCardArea(CardArea.HeroGearWeapon);
       if (currentSpells.Count == 0) return null;
       if (mustBeTopmost)
       {
         var topmost = currentSpells.MinBy(c => c.cardInPileIndex.index).FirstOrDefault();
-        if (topmost == null || CardUtils.GetCardType(topmost) != CardType.HeroSpell) return null;
+        if (topmost == null || CardUtils.GetCardType(topmost) != CardType.Spell) return null;
         return topmost;
       }
-      return currentSpells.Where(c => CardUtils.GetCardType(c) == CardType.HeroSpell).MinBy(c => c.cardInPileIndex.index).FirstOrDefault();
+      return currentSpells.Where(c => CardUtils.GetCardType(c) == CardType.Spell).MinBy(c => c.cardInPileIndex.index).FirstOrDefault();
     }
     
     public static IGameOrSimEntity GetTopHeroArmor(IGameOrSimContext gameContext)
     {
-      var currentArmor = gameContext._GetCardsWithCardArea(CardArea.HeroArmorPile);
+      var currentArmor = gameContext._GetCardsWithCardArea(CardArea.HeroGearArmor);
       if (currentArmor.Count == 0) return null;
       return currentArmor.MinBy(c => c.cardInPileIndex.index).FirstOrDefault();
     }
@@ -78,7 +78,7 @@ namespace Core.Service {
     /// The result is ordered top first. It holds fewer than n cards when the pile is smaller.
     /// </summary>
     public static IEnumerable<IGameOrSimEntity> GetTopNHeroArmor(IGameOrSimContext gameContext, int n) {
-      return gameContext._GetCardsWithCardArea(CardArea.HeroArmorPile).OrderBy(c => c.cardInPileIndex.index).Take(n);
+      return gameContext._GetCardsWithCardArea(CardArea.HeroGearArmor).OrderBy(c => c.cardInPileIndex.index).Take(n);
     }
 
     public static IGameOrSimEntity GetTopCardInPile(IGameOrSimContext context,
@@ -105,7 +105,7 @@ namespace Core.Service {
 
     public static IEnumerable<IGameOrSimEntity> GetTopNEquippedTrinkets(IGameOrSimContext context, int num, Func<IGameOrSimEntity, bool> filter = null)
     {
-      IEnumerable<IGameOrSimEntity> trinkets = context._GetCardsWithCardArea(CardArea.HeroTrinket);
+      IEnumerable<IGameOrSimEntity> trinkets = context._GetCardsWithCardArea(CardArea.Trinkets);
       if (filter != null)
       {
         trinkets = trinkets.Where(e => filter(e));
@@ -147,11 +147,11 @@ namespace Core.Service {
       // Gear weapons are sorted by descending pile index, so the top weapon (lowest index) is
       // processed last. The first, second and third sequences are the gear pile, board cards in
       // reverse sort order, and all remaining weapons.
-      var weaponsOnGear = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.HeroWeapon && e.hasCardInPileIndex && e.hasCardArea && e.cardArea.Area == CardArea.HeroGearPile)
+      var weaponsOnGear = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.Weapon && e.hasCardInPileIndex && e.hasCardArea && e.cardArea.Area == CardArea.HeroGearWeapon)
         .OrderByDescending(c => c.cardInPileIndex.index).ToList();
-      var weaponsOnBoard = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.HeroWeapon && e.hasCardArea && e.cardArea.Area == CardArea.Board)
+      var weaponsOnBoard = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.Weapon && e.hasCardArea && e.cardArea.Area == CardArea.Board)
         .OrderByDescending(e => BoardUtils.GetSortIndex(e.boardLocation.location));
-      var weaponsNotInOrderedPiles = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.HeroWeapon && !weaponsOnGear.Any(w => w.iD.value == e.iD.value) && !weaponsOnBoard.Any(w => w.iD.value == e.iD.value));
+      var weaponsNotInOrderedPiles = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.Weapon && !weaponsOnGear.Any(w => w.iD.value == e.iD.value) && !weaponsOnBoard.Any(w => w.iD.value == e.iD.value));
       var allOrderedWeapons = weaponsOnGear.Concat(weaponsOnBoard).Concat(weaponsNotInOrderedPiles);
       
       // This buff total is shared. It is added to every weapon, including weapons off the gear
@@ -205,7 +205,7 @@ namespace Core.Service {
 
         // A weapon outside the gear pile, board and unconscious area loses its attack modifier and
         // sticky offset. A GameEntity still moving keeps them until its move is over.
-        if (!weapon.hasCardArea || weapon.cardArea.Area != CardArea.HeroGearPile && weapon.cardArea.Area != CardArea.Board && weapon.cardArea.Area != CardArea.HeroUnconscious)
+        if (!weapon.hasCardArea || weapon.cardArea.Area != CardArea.HeroGearWeapon && weapon.cardArea.Area != CardArea.Board && weapon.cardArea.Area != CardArea.HeroUnconscious)
         {
           if (weapon.hasAttackValueModifier && weapon is not GameEntity {hasCardMove: true})
           {
@@ -253,15 +253,15 @@ namespace Core.Service {
         }
       }
       
-      var spellsOnGear = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.HeroSpell && e.hasCardInPileIndex && e.hasCardArea && e.cardArea.Area == CardArea.HeroGearPile)
+      var spellsOnGear = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.Spell && e.hasCardInPileIndex && e.hasCardArea && e.cardArea.Area == CardArea.HeroGearWeapon)
         .OrderByDescending(c => c.cardInPileIndex.index).ToList();
-      var spellsOnBoard = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.HeroSpell && e.hasCardArea && e.cardArea.Area == CardArea.Board)
+      var spellsOnBoard = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.Spell && e.hasCardArea && e.cardArea.Area == CardArea.Board)
         .OrderByDescending(e => BoardUtils.GetSortIndex(e.boardLocation.location));
-      var spellsNotInOrderedPiles = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.HeroSpell && !spellsOnGear.Any(w => w.iD.value == e.iD.value) && !spellsOnBoard.Any(w => w.iD.value == e.iD.value));
+      var spellsNotInOrderedPiles = context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.Spell && !spellsOnGear.Any(w => w.iD.value == e.iD.value) && !spellsOnBoard.Any(w => w.iD.value == e.iD.value));
 
       foreach (var spell in spellsOnGear.Concat(spellsOnBoard).Concat(spellsNotInOrderedPiles))
       {
-        if (!spell.hasCardArea || spell.cardArea.Area != CardArea.HeroGearPile && spell.cardArea.Area != CardArea.Board && spell.cardArea.Area != CardArea.HeroUnconscious)
+        if (!spell.hasCardArea || spell.cardArea.Area != CardArea.HeroGearWeapon && spell.cardArea.Area != CardArea.Board && spell.cardArea.Area != CardArea.HeroUnconscious)
         {
           if (spell.hasStickyOffset && spell is not GameEntity {hasCardMove: true})
           {
@@ -278,7 +278,7 @@ namespace Core.Service {
         
         // This mirrors the weapon rule: armor off the pile, board and unconscious area drops its
         // defense modifier unless it is a GameEntity still moving.
-        if (!armor.hasCardArea || armor.cardArea.Area != CardArea.HeroArmorPile && armor.cardArea.Area != CardArea.Board && armor.cardArea.Area != CardArea.HeroUnconscious)
+        if (!armor.hasCardArea || armor.cardArea.Area != CardArea.HeroGearArmor && armor.cardArea.Area != CardArea.Board && armor.cardArea.Area != CardArea.HeroUnconscious)
         {
           if (armor.hasDefenseValueModifier && armor is not GameEntity {hasCardMove: true})
           {
@@ -318,7 +318,7 @@ namespace Core.Service {
       if (context.HeroEntity.hasAttackingWithWeapon)
       {
         var attackingWithWeapon = context._GetEntityWithID(context.HeroEntity.attackingWithWeapon.withWeapon);
-        if (attackingWithWeapon != null && attackingWithWeapon.hasCardArea && attackingWithWeapon.cardArea.Area == CardArea.HeroGearPile)
+        if (attackingWithWeapon != null && attackingWithWeapon.hasCardArea && attackingWithWeapon.cardArea.Area == CardArea.HeroGearWeapon)
         {
           topWeapon = attackingWithWeapon;
         }
@@ -346,7 +346,7 @@ namespace Core.Service {
 
       // Every card in the armor pile is summed, not only the top one. Each must hold a final
       // defense value, which the armor loop only sets when its behavior resolves a value.
-      var defValue = context._GetCardsWithCardArea(CardArea.HeroArmorPile).Sum(c => c.finalDefenseValue.value);
+      var defValue = context._GetCardsWithCardArea(CardArea.HeroGearArmor).Sum(c => c.finalDefenseValue.value);
       if (!context.HeroEntity.hasDefenseValue || context.HeroEntity.defenseValue.value != defValue)
       {
         context.HeroEntity.ReplaceDefenseValue(defValue);
@@ -389,7 +389,7 @@ namespace Core.Service {
       }
       
       // This assumes every enemy has a card area, a defense value and an attack value.
-      foreach (var enemyCard in context._GetAllCards().Where(e => e.isEnemy && (e.cardArea.Area == CardArea.Board || e.cardArea.Area == CardArea.MonsterPile)))
+      foreach (var enemyCard in context._GetAllCards().Where(e => e.isEnemy && (e.cardArea.Area == CardArea.Board || e.cardArea.Area == CardArea.EnemyDrawPile)))
       {
         // defense stuff
         var baseClampedValue = 0;
@@ -461,7 +461,7 @@ namespace Core.Service {
     {
       // Every existing soaringShield in the gear pile is destroyed first, so repeated
       // recalculation replaces the copy instead of stacking copies.
-      var extraSoaringShields = context._GetCardsWithCardArea(CardArea.HeroGearPile)
+      var extraSoaringShields = context._GetCardsWithCardArea(CardArea.HeroGearWeapon)
         .Where(e => e.card.data.BaseID == "soaringShield");
       foreach (var e in extraSoaringShields) yield return new DestroyCardAction(e.iD.value, DestroyCardReason.Other, true, false, true);
 

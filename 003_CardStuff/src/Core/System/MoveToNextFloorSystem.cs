@@ -10,9 +10,9 @@ namespace Core.System
     public class MoveToNextFloorSystem : IExecuteSystem
     {
         private readonly Contexts contexts;
-        private readonly Action moveToNextFloorF;
+        private readonly global::System.Action moveToNextFloorF;
 
-        public MoveToNextFloorSystem(Contexts contexts, Action moveToNextFloorF)
+        public MoveToNextFloorSystem(Contexts contexts, global::System.Action moveToNextFloorF)
         {
             this.contexts = contexts;
             this.moveToNextFloorF = moveToNextFloorF;
@@ -32,14 +32,14 @@ namespace Core.System
     public class RunLostSystem : IExecuteSystem
     {
         private readonly Contexts contexts;
-        private readonly Action runLostF;
+        private readonly global::System.Action runLostF;
         /// <summary>
         /// Never reset, so the run-lost action fires at most once for this system's lifetime, even
         /// if the flag is cleared and set again.
         /// </summary>
         private bool called;
 
-        public RunLostSystem(Contexts contexts, Action runLostF)
+        public RunLostSystem(Contexts contexts, global::System.Action runLostF)
         {
             this.contexts = contexts;
             this.runLostF = runLostF;

@@ -12,6 +12,10 @@ namespace Base.Board
         South,
         SouthWest,
         West,
-        NorthWest
+        NorthWest,
+        Up = North,
+        Right = East,
+        Down = South,
+        Left = West,
     }
 }

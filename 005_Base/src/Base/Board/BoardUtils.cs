@@ -15,7 +15,7 @@ namespace Base.Board
         /// Yields only on-board orthogonal cells, in the order north, south, west, east, so a
         /// corner cell gives two and an edge cell three.
         /// </summary>
-        public static IEnumerable<BoardLocation> Get4Neighbors(BoardLocation location)
+        public static IEnumerable<BoardLocation> Get4Neighbors(this BoardLocation location)
         {
             if(IsValid(location.Row - 1, location.Col))
                 yield return BoardLocation.Create(location.Row - 1, location.Col);
@@ -187,7 +187,7 @@ namespace Base.Board
         /// <summary>
         /// Row-major index; on a 5-column board, row 2 and col 3 gives 13.
         /// </summary>
-        public static int GetSortIndex(BoardLocation l)
+        public static int GetSortIndex(this BoardLocation l)
         {
             return l.Col + l.Row * Invariants.BoardColumns;
         }
@@ -215,7 +215,7 @@ namespace Base.Board
         /// <summary>
         /// Points from a to b as (columns, rows), so the y axis grows southward.
         /// </summary>
-        public static Vector2 GetVectorDistance(BoardLocation a, BoardLocation b)
+        public static Vector2 GetVectorDistance(this BoardLocation a, BoardLocation b)
         {
             return new Vector2(b.Col - a.Col, b.Row - a.Row);
         }

@@ -7,6 +7,13 @@ namespace Base.Board
     {
         Small,
         Medium,
-        Large
+        Large,
+        Tiny,
+        XL,
+        OneByThree,
+        TwoByThree,
+        ThreeByThree,
+        Normal = Medium,
+        Big = Large,
     }
 }

@@ -10,5 +10,12 @@ namespace Base.Card
         Ranged,
         Omni,
         RangedDiagonal,
+        Area,
+        Certain,
+        Deadly,
+        Groundpound,
+        None,
+        Sweep,
+        Physical = CloseRange,
     }
 }

@@ -9,6 +9,12 @@ namespace Base.Card
         Health,
         Scroll,
         Hero,
-        Teleport
+        Teleport,
+        Other,
+        Monster = Health,
+        Nothing = Empty,
+        NearestScroll = Scroll,
+        NonHero = Hero,
+        AboveHeroMonster = Teleport,
     }
 }

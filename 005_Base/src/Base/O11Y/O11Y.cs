@@ -1,6 +1,7 @@
 using System;
 using Bugsnag;
 using Bugsnag.Payload;
+using Exception = System.Exception;
 using Godot;
 
 namespace Base.O11Y;

@@ -22,7 +22,7 @@ namespace Base.Utils
             float targetWidth, float targetHeight,
             float targetScale,
             int pml, int pmr, int pmt, int pmb,
-            bool drawCenter,
+            bool drawCenter = true,
             Color? modulate = null,
             Color[] outerPatchesModulate = null)
         {

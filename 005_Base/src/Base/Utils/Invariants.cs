@@ -30,6 +30,8 @@ namespace Base.Utils
     /// </summary>
     public static class Invariants
     {
+        public enum VSCanvasItemZIndex { UI = 4096 }
+
         public static OS.ScreenOrientationEnum StoredScreenOrientation;
         public static Vector2 CardSizeScreen { get; private set; } = new Vector2(1, 1);
         public static Margins BoardMarginScreen = new Margins(0, 0, 0, 0);

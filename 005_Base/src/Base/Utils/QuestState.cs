@@ -7,6 +7,10 @@ namespace Base.Utils
     {
         Open,
         Completed,
-        Failed
+        Failed,
+        INACTIVE,
+        Active = Open,
+        InProgress = Open,
+        Complete = Completed,
     }
 }

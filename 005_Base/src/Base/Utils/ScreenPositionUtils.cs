@@ -107,7 +107,7 @@ public static class ScreenPositionUtils
     /// screen. In portrait the rows are anchored to the bottom edge above the bottom board margin;
     /// in landscape they are centred vertically.
     /// </summary>
-    public static Vector2 CalculateBoardPositionScreen(BoardLocation location)
+    public static Vector2 CalculateBoardPositionScreen(this BoardLocation location)
     {
         var cardWidthWithMargin = Invariants.CardSizeScreen.x + Invariants.CardMarginScreen.x;
         var cardHeightWithMargin = Invariants.CardSizeScreen.y + Invariants.CardMarginScreen.y;
@@ -403,7 +403,7 @@ public static class ScreenPositionUtils
         return RoundToPixelGridInternal(x, Invariants.PixelartScale * additionalScale);
     }
 
-    public static Vector2 RoundToPixelGrid(Vector2 a, int additionalScale = 1)
+    public static Vector2 RoundToPixelGrid(this Vector2 a, int additionalScale = 1)
     {
         return RoundToPixelGridInternal(a, Invariants.PixelartScale * additionalScale);
     }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Action;
-using FSMShared.Context;
 using Base.Board;
 using Base.Card;
 using Base.Utils;
@@ -19,8 +18,7 @@ namespace CardStuff.Card {
     public abstract class BasicAuraCardBehavior : IUpgradeableCardBehavior, ITaggedCardBehavior {
         public abstract string GenerateBaseDescriptionEN(int quality, bool isEthereal);
 
-        public virtual IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(
-            int quality, int loopIndex, string lang) {
+        public virtual IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality) {
             yield break;
         }
 
@@ -108,7 +106,7 @@ namespace CardStuff.Card {
             IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context) => null;
 
         public virtual IEnumerable<IActionData> OnBeforeEnemyTurnWhileOnBoardAndFlipped(
-            IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context) => null;
+            GameEntity hero, IGameOrSimEntity card, GameContext context) => null;
 
         public virtual IEnumerable<IActionData> OnEnemyTurn(IGameOrSimEntity hero, IGameOrSimEntity card,
             IGameOrSimContext context) {

@@ -82,7 +82,7 @@ namespace CardStuff.Card
             yield break;
         }
 
-        public virtual IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality, int loopIndex, string lang = "en")
+        public virtual IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality)
         {
             yield break;
         }
@@ -109,7 +109,7 @@ namespace CardStuff.Card
             return null;
         }
 
-        public IEnumerable<IActionData> OnBeforeEnemyTurnWhileOnBoardAndFlipped(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
+        public IEnumerable<IActionData> OnBeforeEnemyTurnWhileOnBoardAndFlipped(GameEntity hero, IGameOrSimEntity card, GameContext context)
         {
             return null;
         }

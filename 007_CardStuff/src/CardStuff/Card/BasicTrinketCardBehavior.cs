@@ -19,7 +19,7 @@ namespace CardStuff.Card
         public abstract string GenerateBaseDescriptionEN(int quality, bool isEthereal);
         public abstract bool CanGetMultiple();
 
-        public virtual IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality, int loopIndex, string lang)
+        public virtual IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality)
         {
             yield break;
         }
@@ -84,7 +84,7 @@ namespace CardStuff.Card
             return null;
         }
 
-        public IEnumerable<IActionData> OnBeforeEnemyTurnWhileOnBoardAndFlipped(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
+        public IEnumerable<IActionData> OnBeforeEnemyTurnWhileOnBoardAndFlipped(GameEntity hero, IGameOrSimEntity card, GameContext context)
         {
             return null;
         }
@@ -115,7 +115,7 @@ namespace CardStuff.Card
 
         public IEnumerable<IActionData> OnTryToRemoveFromBoard(IGameOrSimEntity card, IGameOrSimContext context, RemoveFromBoardReason reason)
         {
-            yield return new MoveCardToDrawPileAction(card.iD.value, bottom: true);
+            yield return new MoveCardToDrawPileAction(card.iD.value, true);
         }
         public IEnumerable<IActionData> OnAfterMovedToPile(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
         {

@@ -4,7 +4,7 @@ namespace CardStuff.Service
 {
     public static class MetaProgressionService
     {
-        public static bool IsHeroUnlocked(MetaSaveStateV10 m, string heroClass)
+        public static bool IsHeroUnlocked(this MetaSaveStateV10 m, string heroClass)
         {
             // Knight needs no saved unlock and is always available.
             if (heroClass == "knight") return true;
@@ -12,7 +12,7 @@ namespace CardStuff.Service
             return m.UnlockedHeroes.Contains(heroClass);
         }
 
-        public static bool IsEmbarkTargetUnlocked(MetaSaveStateV10 m, string heroClass, string targetID)
+        public static bool IsEmbarkTargetUnlocked(this MetaSaveStateV10 m, string heroClass, string targetID)
         {
             // Each hero's own tutorial, and paltryTower for any hero, are open from the start.
             if ((heroClass == "knight" && targetID == "tutorialKnightA") ||

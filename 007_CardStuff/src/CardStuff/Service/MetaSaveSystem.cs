@@ -93,10 +93,10 @@ namespace CardStuff.Service
             new Dictionary<string, int>(),
             new Dictionary<string, int>(),
             new Dictionary<string, int>(),
-                      System.Guid.NewGuid().ToString(),
+                      global::System.Guid.NewGuid().ToString(),
                       "",
                       new Dictionary<string, int>(),
-                      new HashSet<System.Guid>(),
+                      new HashSet<global::System.Guid>(),
                       new Dictionary<string, string[]>())
             };
             for (int i = 0; i < loaderFunctions.Count; i++)
@@ -147,9 +147,9 @@ namespace CardStuff.Service
         {
             // Each upgraded version 8 save gets a new random id, so loading the same old file
             // twice yields different ids until the state is saved as version 10.
-            var guidString = System.Guid.NewGuid().ToString();
+            var guidString = global::System.Guid.NewGuid().ToString();
             var miscDictionary = new Dictionary<string, int>();
-            var completedLevels = new HashSet<System.Guid>();
+            var completedLevels = new HashSet<global::System.Guid>();
             return new MetaSaveStateV9(vMinus1.UnlockedTargets, vMinus1.BeatTargets, vMinus1.UnlockedHeroes, vMinus1.SelectedHero, vMinus1.SelectedTargetID, vMinus1.SelectedStartingDecks, vMinus1.MiscTriggers, vMinus1.Highscores, vMinus1.Streaks, vMinus1.CardLevels, guidString, miscDictionary, completedLevels);
         }
 
@@ -201,7 +201,7 @@ namespace CardStuff.Service
             string output;
             if (_ForceLoadingDecompressed())
             {
-                output = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
+                output = global::System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
             }
             else
             {

@@ -9,13 +9,13 @@ namespace CardStuff.Service
         /// <summary>
         /// False when the hero has no entry. The lookup is ordinal and case-sensitive.
         /// </summary>
-        public static bool Contains(IDictionary<string, string[]> haystack, string hero, string needle)
+        public static bool Contains(this IDictionary<string, string[]> haystack, string hero, string needle)
         {
             if (haystack.TryGetValue(hero, out string[] needles))
                 return needles.Contains(needle);
             return false;
         }
-        public static IDictionary<string, string[]> AddOrUpdate(IDictionary<string, string[]> haystack, string hero, string add)
+        public static IDictionary<string, string[]> AddOrUpdate(this IDictionary<string, string[]> haystack, string hero, string add)
         {
             // Returns the same dictionary unchanged when the value is already present, skipping
             // the update.
@@ -31,7 +31,7 @@ namespace CardStuff.Service
             });
         }
 
-        public static IDictionary<string, string[]> Remove(IDictionary<string, string[]> haystack, string hero, string remove)
+        public static IDictionary<string, string[]> Remove(this IDictionary<string, string[]> haystack, string hero, string remove)
         {
             if (haystack.TryGetValue(hero, out string[] needles))
             {
@@ -114,7 +114,7 @@ namespace CardStuff.Service
             {
                 if (output.TryGetValue(kv.Key, out int n))
                 {
-                    output[kv.Key] = System.Math.Max(n, kv.Value);
+                    output[kv.Key] = global::System.Math.Max(n, kv.Value);
                 }
                 else
                 {

@@ -36,6 +36,9 @@ namespace CardStuff.Utils
     LingeringFlame,
     Shield,
     Retreat,
-    Dagger
+    Dagger,
+    CanApplyPermaPoison,
+    CanApplyPoison,
+    Projectile,
   }
 }

@@ -248,7 +248,7 @@ namespace CardStuff.Utils
 
         public readonly Guid? ReleasedLevelID;
         
-        public PlayCustomLevelGameState(CardDataID[] cards, string heroClass, string name, Guid? releasedLevelID)
+        public PlayCustomLevelGameState(CardDataID[] cards, string heroClass, string name, Guid? releasedLevelID = null)
         {
             CardsOnBoard = cards;
             HeroClass = heroClass;
@@ -348,7 +348,7 @@ namespace CardStuff.Utils
             return LoopIndex(floor, numfloors);
         }
 
-        public static int LoopIndex(DungeonRunState drs)
+        public static int LoopIndex(this DungeonRunState drs)
         {
             return LoopIndex(drs.NonLoopingFloor, DungeonRunBuilder.NumFloors(drs.TargetID));
         }
@@ -431,6 +431,22 @@ namespace CardStuff.Utils
             // Each monster gets its own seed derived from the floor seed and its position, so the
             // same deck on the same floor always changes the same way.
             return monsters.Select((m,i) => ModifyMonsterCard(m, loopIndex, drs.HeroClass, MyRandom.DeriveSeed(drs.FloorSeed, i))).ToArray();
+        }
+
+        public static CardDataID ModifyMonsterCard(CardDataID monster, int loopIndex, string heroClass, int seed)
+        {
+            if (loopIndex <= 0)
+                return monster;
+
+            // Each loop adds one more immunity, picked by the seed among those the card lacks.
+            var have = monster.Modifiers ?? new global::CardStuff.Base.Card.CardModifier[0];
+            var options = new[]
+            {
+                global::CardStuff.Base.Card.CardModifier.ImmunityToPoison, global::CardStuff.Base.Card.CardModifier.ImmunityToFire,
+                global::CardStuff.Base.Card.CardModifier.ImmunityToSleep, global::CardStuff.Base.Card.CardModifier.ImmunityToPush
+            }.Except(have).ToList();
+            var added = options.Shuffle(new MyRandom(seed)).Take(loopIndex);
+            return new CardDataID(monster.BaseID, monster.QualityModifier, have.Concat(added).ToArray());
         }
         
     }

@@ -17,7 +17,7 @@ namespace Core.Action
             this.cardType = cardType;
         }
 
-        public override System.Collections.Generic.IEnumerable<global::Action.IActionData> Act(ActionExecutionContext context)
+        public override global::System.Collections.Generic.IEnumerable<global::Action.IActionData> Act(ActionExecutionContext context)
         {
             yield break;
         }

@@ -3,12 +3,10 @@ using System.Linq;
 using Action;
 using Base.Board;
 using Base.Card;
-using Base.SimpleData.Entity;
 using CardStuff.Card;
 using CardStuff.Utils;
 using Core.Action;
 using Core.Service;
-using Service;
 
 namespace Core.Card;
 
@@ -18,7 +16,7 @@ namespace Core.Card;
 /// </summary>
 public abstract class BasicArmorCardBehavior : ICardBehavior, IEquipableGearCardBehavior, ITaggedCardBehavior, IUpgradeableCardBehavior
 {
-	public virtual IEnumerable<(string placeholder, object valueToModel)> GenerateStaticDescriptionPlaceholders(int quality, int loopIndex, string lang)
+	public virtual IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality)
 	{
 		yield break;
 	}
@@ -44,7 +42,7 @@ public abstract class BasicArmorCardBehavior : ICardBehavior, IEquipableGearCard
 		return "";
 	}
 
-	public IEnumerable<(string placeholder, object valueToModel)>? GenerateDynamicDescriptionPlaceholders(IGameOrSimEntity card, IGameOrSimContext context, string lang)
+	public IEnumerable<(string, object)>? GenerateDynamicDescriptionPlaceholders(IGameOrSimEntity card, IGameOrSimContext context, string lang)
 	{
 		return null;
 	}
@@ -158,7 +156,7 @@ public abstract class BasicArmorCardBehavior : ICardBehavior, IEquipableGearCard
 	/// <summary>
 	/// Returns null despite the non-nullable signature; callers must tolerate null here.
 	/// </summary>
-	public IEnumerable<IActionData> OnBeforeEnemyTurnWhileOnBoardAndFlipped(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
+	public IEnumerable<IActionData> OnBeforeEnemyTurnWhileOnBoardAndFlipped(GameEntity hero, IGameOrSimEntity card, GameContext context)
 	{
 		return null;
 	}

@@ -13,7 +13,8 @@ namespace Core.Card
     public enum CantripTrigger
     {
       Interact,
-      CastSpell
+      CastSpell,
+      PlayCard
     }
     
     public enum CantripTarget

@@ -1,4 +1,3 @@
-using Filter;
 
 namespace Core.System.Input
 {

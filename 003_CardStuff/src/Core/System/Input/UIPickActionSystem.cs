@@ -13,10 +13,10 @@ using Entitas;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static MoreLinq.Extensions.MinByExtension;
 
 namespace Core.System.Input
 {
+    using static MoreLinq.Extensions.MinByExtension;
     /// <summary>
     /// Turns taps into actions. Taps made while actions run are queued and replayed one per frame
     /// once the board is idle.
@@ -342,10 +342,10 @@ namespace Core.System.Input
             // by BaseID. Enemies may heal, and the hero is flipped face down.
             if (hero.heroRoomState.state == HeroRoomState.AtCampfire || hero.heroRoomState.state == HeroRoomState.GoToNextRoom)
             {
-                List<IGameOrSimEntity> cardsOnBoardOrTrinkets = context._GetCardsWithCardArea(CardArea.Grid)
+                List<IGameOrSimEntity> cardsOnBoardOrTrinkets = context._GetCardsWithCardArea(CardArea.Board)
                     .Where(c => c.hasBoardLocation)
                     .OrderBy(c => c.boardLocation.location.GetSortIndex())
-                    .Concat(context._GetCardsWithCardArea(CardArea.Trinket)
+                    .Concat(context._GetCardsWithCardArea(CardArea.Trinkets)
                     .OrderBy(c => c.card.data.BaseID)).ToList();
                 foreach (var entity in cardsOnBoardOrTrinkets)
                 {
@@ -361,7 +361,7 @@ namespace Core.System.Input
                 int enemyHeal = CardStuff.Utils.DifficultyUtils.GetMonsterHealAtRoomExit(context);
                 if(enemyHeal > 0)
                 {
-                    var cardsOnBoard = context._GetCardsWithCardArea(CardArea.Grid)
+                    var cardsOnBoard = context._GetCardsWithCardArea(CardArea.Board)
                         .Where(c => c.hasBoardLocation && c.isEnemy && c.hasHealth)
                         .OrderBy(c => c.boardLocation.location.GetSortIndex()).ToList();
                     foreach(var enemy in cardsOnBoard)
@@ -581,7 +581,7 @@ namespace Core.System.Input
             {
                 List<IActionData> actions = new List<IActionData>();
                 // Unflipped reachable cards flip nearest-by-path first, 10 ticks apart.
-                var cardsOnBoard = context.GameOrSimContext._GetCardsWithCardArea(CardArea.Grid)
+                var cardsOnBoard = context.GameOrSimContext._GetCardsWithCardArea(CardArea.Board)
                     .Where(card => !card.isCardFlipped && card.hasReachableVia)
                     .OrderBy(c => c.reachableVia.unsmoothedOnTargetPath.Length);
                 foreach (var card in cardsOnBoard)
@@ -645,7 +645,7 @@ namespace Core.System.Input
                 }
 
                 // Only face-up cards on the grid can become interactable.
-                var cards = (context.GameOrSimContext as GameContext).GetEntitiesWithCardArea(CardArea.Grid).Where(e => e.hasCard && e.hasBoardLocation && e.isCardFlipped);
+                var cards = (context.GameOrSimContext as GameContext).GetEntitiesWithCardArea(CardArea.Board).Where(e => e.hasCard && e.hasBoardLocation && e.isCardFlipped);
                 IGameOrSimEntity equippedWeapon = CombatService.GetTopHeroWeapon(context.GameOrSimContext, true);
                 IGameOrSimEntity activeSpell = CombatService.GetTopHeroSpell(context.GameOrSimContext, true);
                 foreach (var card in cards)
@@ -719,7 +719,7 @@ namespace Core.System.Input
             {
                 // Each card data is counted once across the board's face-up cards and every pile,
                 // and the meta save is loaded and rewritten on each call.
-                var dataIds = context.GameOrSimContext._GetCardsWithCardArea(CardArea.Grid).Where(c => c.isCardFlipped).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Equipment)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.DiscardPile)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Trinket)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.HeroGear)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Inventory)).Select(c => c.card.data).Distinct();
+                var dataIds = context.GameOrSimContext._GetCardsWithCardArea(CardArea.Board).Where(c => c.isCardFlipped).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Equipment)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Graveyard)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Trinkets)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.HeroGear)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Inventory)).Select(c => c.card.data).Distinct();
                 MetaSaveSystem.Save(MetaSaveSystem.LoadOrDefault().EnsureCardLevel(dataIds, heroClass));
                 return ActionResultFinished.Simple;
             });
@@ -765,7 +765,7 @@ namespace Core.System.Input
 
         private static IEnumerable<IActionData> EnemyTurnCardActions(GameEntity hero, GameContext context)
         {
-            var cards = context._GetCardsWithCardArea(CardArea.Grid)
+            var cards = context._GetCardsWithCardArea(CardArea.Board)
                 .Where(c => c.hasBoardLocation && c.isCardFlipped)
                 .OrderBy(c => c.boardLocation.location.GetSortIndex()).ToList();
             foreach (var card in cards)
@@ -841,7 +841,7 @@ namespace Core.System.Input
                 // Equipment and discard cards run highest pile index first, with their effects
                 // staggered 4 ticks apart.
                 var gear = context._GetCardsWithCardArea(CardArea.Equipment).OrderByDescending(c => c.cardInPileIndex.index);
-                var loot = context._GetCardsWithCardArea(CardArea.DiscardPile).OrderByDescending(c => c.cardInPileIndex.index);
+                var loot = context._GetCardsWithCardArea(CardArea.Graveyard).OrderByDescending(c => c.cardInPileIndex.index);
                 var cardsEquippedOrTrinket = gear.Concat(loot);
 
                 IEnumerable<IActionData> parallel = new List<IActionData>();
@@ -858,11 +858,11 @@ namespace Core.System.Input
                 }
                 yield return ActionService.CreateStaggeredParallelAction(parallel, 4);
 
-                var cardsOnBoard = context._GetCardsWithCardArea(CardArea.Grid)
+                var cardsOnBoard = context._GetCardsWithCardArea(CardArea.Board)
                     .Where(c => c.hasBoardLocation && c.isCardFlipped)
                     .OrderBy(c => c.boardLocation.location.GetSortIndex());
                 var gearCardsOnBoardOrTrinkets = CardUtils.CardEntitiesInNaturalOrder(
-                    context._GetCardsWithCardArea(CardArea.Trinket))
+                    context._GetCardsWithCardArea(CardArea.Trinkets))
                     .Concat(cardsOnBoard)
                     .ToList();
                 // gear on board and trinkets
@@ -929,7 +929,7 @@ namespace Core.System.Input
                     {
                         gameContext.ReplaceRoomPhase(RoomPhase.EndFightPhase);
                     }
-                    var cardsOnBoard = context._GetCardsWithCardArea(CardArea.Grid)
+                    var cardsOnBoard = context._GetCardsWithCardArea(CardArea.Board)
                         .Where(c => c.hasBoardLocation)
                         .OrderBy(c => c.boardLocation.location.GetSortIndex()).ToList();
                     IEnumerable<IActionData> allActionsRemove = new List<IActionData>();
@@ -940,7 +940,7 @@ namespace Core.System.Input
                     yield return ActionService.CreateStaggeredParallelAction(allActionsRemove, 4);
 
                     var cards = context._GetCardsWithCardArea(CardArea.Equipment);
-                    var discards = context._GetCardsWithCardArea(CardArea.DiscardPile);
+                    var discards = context._GetCardsWithCardArea(CardArea.Graveyard);
                     var cardsDrawOrDiscard = cards.OrderBy(c => c.cardInPileIndex.index).Concat(discards.OrderBy(c => c.cardInPileIndex.index)).ToList();
 
                     IEnumerable<IActionData> allActionsRequest = new List<IActionData>();
@@ -996,7 +996,7 @@ namespace Core.System.Input
                             // dungeon run. Any other state ends the turn with an exception.
                             throw new Exception("unexpected room state");
                         }
-                        int lootPileCount = context._GetCardsWithCardArea(CardArea.DrawPile).Count;
+                        int lootPileCount = context._GetCardsWithCardArea(CardArea.HeroDrawPile).Count;
                         // Hero gear counts here unless its gear behaviour is auto-equip. Cards
                         // without gear behaviour count as well.
                         int numTrinkets = context._GetCardsWithCardArea(CardArea.HeroGear).Where(c =>
@@ -1059,7 +1059,7 @@ namespace Core.System.Input
                     if (!context._GetEnemyCardsOnBoard(false).Any() && !context.IsRoomCleared(context.RoomEntity.room.room))
                     {
                         context._CreateEntity().AddRoomCleared(context.RoomEntity.room.room);
-                        var unflippedLootOnBoard = context._GetCardsWithCardArea(CardArea.Grid)
+                        var unflippedLootOnBoard = context._GetCardsWithCardArea(CardArea.Board)
                             .Where(c => c.hasBoardLocation && !c.isCardFlipped && c.GetCardType() == CardType.Loot)
                             .OrderBy(c => c.boardLocation.location.GetSortIndex()).ToList();
                         yield return ActionService.CreateStaggeredParallelAction(unflippedLootOnBoard.Select(card =>
@@ -1075,7 +1075,7 @@ namespace Core.System.Input
                         // Flipped loot is collected automatically except on the mezzanine.
                         if (!drs.OnMezzanine)
                         {
-                            var flippedLoot = context._GetCardsWithCardArea(CardArea.Grid)
+                            var flippedLoot = context._GetCardsWithCardArea(CardArea.Board)
                                 .Where(c => c.hasBoardLocation && c.isCardFlipped && c.GetCardType() == CardType.Loot)
                                 .OrderBy(c => c.boardLocation.location.GetSortIndex());
 
@@ -1096,7 +1096,7 @@ namespace Core.System.Input
                         {
                             // These are grid entities with a location but no Card component. Each
                             // becomes an emerald that is collected on creation.
-                            var unusedHeroCardsOnBoard = context._GetCardsWithCardArea(CardArea.Grid)
+                            var unusedHeroCardsOnBoard = context._GetCardsWithCardArea(CardArea.Board)
                                 .Where(c => c.hasBoardLocation && !c.hasCard)
                                 .OrderBy(c => c.boardLocation.location.GetSortIndex()).Select(c => new CreateCardAtBoardLocationAction(new CardDataID("emerald01"), c.boardLocation.location, true, true, (card) =>
                                 {
@@ -1210,7 +1210,7 @@ namespace Core.System.Input
             if (!isMezzanine)
             {
                 yield return new ShufflePileCardAction(CardArea.HeroGear, false);
-                yield return new ShufflePileCardAction(CardArea.DrawPile, false);
+                yield return new ShufflePileCardAction(CardArea.HeroDrawPile, false);
             }
         }
 
@@ -1229,7 +1229,7 @@ namespace Core.System.Input
 
                 if (!drs.OnMezzanine)
                 {
-                    var decks = context._GetCardsWithCardArea(CardArea.DrawPile);
+                    var decks = context._GetCardsWithCardArea(CardArea.HeroDrawPile);
                     var bosses = decks.Where(e => e.isBoss).ToList();
                     var enemies = decks.Where(e => !e.isBoss).ToHashSet();
                     var heroCardsInDrawPile = context._GetCardsWithCardArea(CardArea.HeroGear).Count;
@@ -1244,7 +1244,7 @@ namespace Core.System.Input
                         var sortByDistToHero = BoardUtils.GetAll().OrderBy(l => BoardUtils.GetManhattenDistance(l, BoardLocation.Create(1, 2)));
                         foreach (var (loc, boss) in sortByDistToHero.Zip(bosses, (l, b) => (l, b)))
                         {
-                            bossDraws.Add((new DrawCardAction(loc, CardArea.DrawPile, boss.iD.value), loc));
+                            bossDraws.Add((new DrawCardAction(loc, CardArea.HeroDrawPile, boss.iD.value), loc));
                             availableLocations.Remove(loc);
                         }
                     }
@@ -1301,7 +1301,7 @@ namespace Core.System.Input
                         return true;
                     };
 
-                    var fillActionsEnemies = remainingEnemySpawnLocations.Select<BoardLocation, (IActionData, BoardLocation)>(l => (new DrawCardAction(l, CardArea.DrawPile, drawFilter: enemyDrawFilter), l)).ToList();
+                    var fillActionsEnemies = remainingEnemySpawnLocations.Select<BoardLocation, (IActionData, BoardLocation)>(l => (new DrawCardAction(l, CardArea.HeroDrawPile, filter: enemyDrawFilter), l)).ToList();
 
                     int maxHeroCards = Math.Min(heroCardsInDrawPile, roomData.MaxNumHeroCards);
                     var remainingHeroSpawnLocations = heroPositions.Concat(availableLocations).Take(maxHeroCards);
@@ -1343,10 +1343,10 @@ namespace Core.System.Input
         {
             IGameOrSimEntity hero = context.HeroEntity;
 
-            var cards = context._GetCardsWithCardArea(CardArea.Grid)
+            var cards = context._GetCardsWithCardArea(CardArea.Board)
                 .Where(c => c.hasBoardLocation)
                 .OrderBy(c => c.boardLocation.location.GetSortIndex()).Concat(
-                context._GetCardsWithCardArea(CardArea.Trinket)
+                context._GetCardsWithCardArea(CardArea.Trinkets)
                 .OrderBy(c => c.card.data.BaseID))
                 .ToList();
             var roomStartParallelActions = new List<IEnumerable<IActionData>>();

@@ -1,0 +1,6 @@
+namespace Core.System.Input
+{
+    public interface IMyInputEvent
+    {
+    }
+}
