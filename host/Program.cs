@@ -8,11 +8,60 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Godot;
+using Directory = System.IO.Directory;
+using File = System.IO.File;
 
 public class GameHost
 {
     public static readonly Dictionary<string, string> Scenes = new Dictionary<string, string>
     {
+        ["res://scenes/init.tscn"] = "CardStuff.Scene.InitScene",
+        ["res://scenes/main_menu.tscn"] = "MainMenuScene",
+        ["res://scenes/unlock.tscn"] = "CardStuff.Scene.UnlockScene",
+        ["res://scenes/choose_hero.tscn"] = "CardStuff.Scene.ChooseHeroScene",
+        ["res://scenes/training_cellar.tscn"] = "CardStuff.Scene.TrainingCellarScene",
+        ["res://scenes/map.tscn"] = "CardStuff.Scene.MapScene",
+        ["res://scenes/choose.tscn"] = "CardStuff.Scene.ChooseScene",
+        ["res://scenes/floor_transition.tscn"] = "FloorTransitionScene",
+        ["res://scenes/root.tscn"] = "IngameScene",
+        ["res://scenes/win_target.tscn"] = "CardStuff.Scene.WinTargetScene",
+        ["res://scenes/win.tscn"] = "CampfireScene",
+        ["res://scenes/add_cards.tscn"] = "AddCardsScene",
+        ["res://scenes/tax_collector.tscn"] = "CardStuff.Scene.TaxCollectorScene",
+        ["res://scenes/bestiary.tscn"] = "BestiaryScene",
+        ["res://scenes/arsenal.tscn"] = "ArsenalScene",
+        ["res://scenes/card_library.tscn"] = "CardLibraryScene",
+        ["res://scenes/options.tscn"] = "CardStuff.Scene.OptionsScene",
+        ["res://scenes/credits.tscn"] = "CreditsScene",
+        ["res://scenes/level_browser.tscn"] = "CardStuff.Scene.LevelBrowserScene",
+        ["res://scenes/leveleditor.tscn"] = "LeveleditorScene",
+        ["res://scenes/run_lost_popup.tscn"] = "CardStuff.Scene.RunLostPopupScene",
+        ["res://scenes/tutorial_lost_popup.tscn"] = "CardStuff.Scene.TutorialLostPopupScene",
+        ["res://scenes/username_popup.tscn"] = "CardStuff.Scene.UsernamePopupScene",
+        ["res://scenes/level_submit_popup.tscn"] = "CardStuff.Scene.LevelSubmitPopupScene",
+        ["res://scenes/level_feedback_popup.tscn"] = "CardStuff.Scene.LevelFeedbackPopupScene",
+        ["res://scenes/level_name_popup.tscn"] = "CardStuff.Scene.LevelNamePopupScene",
+        ["res://scenes/ingame_choose_room_popup.tscn"] = "IngameChooseRoomPopupScene",
+        ["res://scenes/ingame_add_cards_popup.tscn"] = "CardStuff.Nodes.IngameAddCardsPopupNode",
+        ["res://scenes/buy_card_popup.tscn"] = "CardStuff.Nodes.BuyCardPopupNode",
+        ["res://scenes/trade_card_popup.tscn"] = "CardStuff.Nodes.TradeCardPopupNode",
+        ["res://scenes/remove_card_popup.tscn"] = "CardStuff.Nodes.RemoveCardPopupNode",
+        ["res://scenes/upgrade_card_popup.tscn"] = "CardStuff.Nodes.UpgradeCardPopupNode",
+        ["res://scenes/collector_popup.tscn"] = "CardStuff.Nodes.CollectorPopupNode",
+        ["res://scenes/jeweler_popup.tscn"] = "CardStuff.Nodes.JewelerPopupNode",
+        ["res://scenes/apothecary_popup.tscn"] = "CardStuff.Nodes.ApothecaryPopupNode",
+        ["res://scenes/peddler_popup.tscn"] = "CardStuff.Nodes.PeddlerPopupNode",
+        ["res://scenes/quest_giver_popup.tscn"] = "CardStuff.Nodes.QuestGiverPopupNode",
+        ["res://scenes/card.tscn"] = "CardNode",
+        ["res://scenes/board_location.tscn"] = "BoardLocationNode",
+        ["res://scenes/projectile.tscn"] = "ProjectileNode",
+        ["res://scenes/keyword_info.tscn"] = "KeywordInfoNode",
+        ["res://scenes/card_focus.tscn"] = "CardFocusNode",
+        ["res://scenes/speech_bubble.tscn"] = "CardStuff.Nodes.SpeechbubbleNode",
+        ["res://scenes/telegraphed_move_indicator.tscn"] = "CardStuff.Nodes.TelegraphedMoveIndicatorNode",
+        ["res://scenes/quest_icon.tscn"] = "QuestIconNode",
+        ["res://scenes/floating_text.tscn"] = "CardStuff.Nodes.FloatingNode",
+        ["res://scenes/floating_damage_number.tscn"] = "CardStuff.Nodes.FloatingNode",
     };
 
     public readonly SceneTree Tree;
@@ -23,8 +72,8 @@ public class GameHost
         OS.ResourceDir = projectDir;
         OS.UserDataDir = userDir;
         Directory.CreateDirectory(userDir);
-        var types = System.Reflection.Assembly.Load("CardStuff").GetTypes();
-        Type Script(string name) => types.FirstOrDefault(t => t.Name == name && typeof(Node).IsAssignableFrom(t));
+        var types = System.Reflection.Assembly.Load("CardStuff").GetTypes().Concat(typeof(Node).Assembly.GetTypes()).ToList();
+        Type Script(string name) => types.FirstOrDefault(t => (t.FullName == name || t.Name == name) && typeof(Node).IsAssignableFrom(t));
         foreach (var (path, cls) in Scenes) if (Script(cls) is Type t) SceneTree.SceneTable[path] = t;
         Tree = new SceneTree();
         string section = "", mainScene = null;
@@ -108,8 +157,8 @@ public class GameHost
         output.AppendLine("scene: " + (scene?.GetType().Name ?? "none"));
         foreach (var n in Below(Tree.Root).OfType<Control>().Where(c => c.IsVisibleInTree()))
         {
-            var text = n is Button b ? "[" + b.Text + "]" : n is Label l ? l.Text : n is RichTextLabel r ? r.Text : null;
-            if (n is BaseButton && !(n is Button)) text = "[" + n.Name + "]";
+            var text = n is Label l ? l.Text : n is RichTextLabel r ? r.Text : null;
+            if (n is BaseButton) text = "[" + (n is Button b && b.Text != "" ? b.Text : n.Name) + "]";
             if (!string.IsNullOrWhiteSpace(text)) output.AppendLine(n.Name + ": " + text.Replace("\n", " "));
         }
     }
