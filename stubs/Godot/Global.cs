@@ -92,6 +92,7 @@ namespace Godot
     public static class StringExtensions
     {
         public static string Substr(this string instance, int from, int len) => instance.Substring(from, Math.Min(len, instance.Length - from));
+        public static bool Empty(this string instance) => instance.Length == 0;
         public static string[] Split(this string instance, string divisor, bool allowEmpty = true) => instance.Split(divisor, allowEmpty ? StringSplitOptions.None : StringSplitOptions.RemoveEmptyEntries);
     }
 }

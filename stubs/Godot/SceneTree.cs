@@ -102,13 +102,14 @@ namespace Godot
                 deleteQueue.Clear();
                 foreach (var n in q) n.Free();
             }
-            if (hasPending)
+            while (hasPending)
             {
                 hasPending = false;
-                CurrentScene?.Free();
-                CurrentScene = pendingScene;
-                if (pendingScene != null) Root.AddChild(pendingScene);
+                var next = pendingScene;
                 pendingScene = null;
+                CurrentScene?.Free();
+                CurrentScene = next;
+                if (next != null) Root.AddChild(next);
                 context.Run();
                 FlushDeferred();
             }
