@@ -17,8 +17,7 @@ namespace CardStuff.Utils {
 
 
         public override void _Ready() {
-            // Every CardType must appear in each switch; a new type left out throws here on
-            // startup.
+            // A CardType left out of a switch gets the grey of DuplicateOfActualCard.
             foreach (var type in Enum.GetValues(typeof(CardType)).Cast<CardType>()) {
                 var color = type switch {
                     CardType.Creature => new Color("5880d1"),
@@ -45,7 +44,7 @@ namespace CardStuff.Utils {
                     CardType.Rule => new Color("3acc96"),
                     CardType.DuplicateOfActualCard => new Color("757575"),
                     CardType.Deck => new Color("9d9c6a"),
-                    _ => throw new ArgumentOutOfRangeException(nameof(type))
+                    _ => new Color("757575")
                 };
                 // Front background is the base colour desaturated, less so for AltRule; the
                 // duplicate type is darkened instead.
@@ -82,7 +81,7 @@ namespace CardStuff.Utils {
                     CardType.DuplicateOfActualCard => new Color("3b3b3b").LinearInterpolate(Colors.Black, 0.2f),
                     CardType.Totem => new Color("29232d").LinearInterpolate(Colors.Black, 0.2f),
                     CardType.Deck => new Color("68694f").LinearInterpolate(Colors.Black, 0.2f),
-                    _ => throw new ArgumentOutOfRangeException(nameof(type))
+                    _ => new Color("3b3b3b").LinearInterpolate(Colors.Black, 0.2f)
                 };
                 BackBGColors[type] = bg2;
 
@@ -111,7 +110,7 @@ namespace CardStuff.Utils {
                     CardType.Rule => new Color("105a48"),
                     CardType.DuplicateOfActualCard => new Color("454545"),
                     CardType.Deck => new Color("67653c"),
-                    _ => throw new ArgumentOutOfRangeException(nameof(type))
+                    _ => new Color("454545")
                 };
                 HeaderColors[type] = headerColor;
             }
