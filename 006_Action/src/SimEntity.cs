@@ -3,7 +3,6 @@ using Action;
 using Base.Board;
 using Base.Card;
 using Base.Utils;
-using Godot;
 using L = SimComponentsLookup;
 
 public sealed partial class SimEntity : Entitas.Entity, IGameOrSimEntity, IDestroyableEntity {

@@ -191,12 +191,13 @@ namespace Godot
     public class TextureRect : Control
     {
         public TextureRect() { MouseFilter = MouseFilterEnum.Pass; }
-        public Texture Texture { get; set; }
+        // The scenes that would set these are not loaded, so nodes start with blank placeholder art.
+        public Texture Texture { get; set; } = new Texture();
     }
 
     public class NinePatchRect : Control
     {
-        public Texture Texture { get; set; }
+        public Texture Texture { get; set; } = new Texture();
         public Rect2 RegionRect { get; set; }
         public int PatchMarginLeft { get; set; }
         public int PatchMarginRight { get; set; }
@@ -284,7 +285,7 @@ namespace Godot
         public float Angle { get; set; }
         public Vector2 Gravity { get; set; } = new Vector2(0, 98);
         public Color Color { get; set; } = Colors.White;
-        public Texture Texture { get; set; }
+        public Texture Texture { get; set; } = new Texture();
         public void Restart() => Emitting = true;
     }
 
@@ -300,7 +301,7 @@ namespace Godot
 
     public class Sprite : Node2D
     {
-        public Texture Texture { get; set; }
+        public Texture Texture { get; set; } = new Texture();
         public Rect2 RegionRect { get; set; }
         public Vector2 Offset { get; set; }
     }
