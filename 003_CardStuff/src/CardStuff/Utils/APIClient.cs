@@ -50,7 +50,7 @@ namespace CardStuff.Utils
     public class APIClient
     {
         private readonly bool validateSSL = true;
-        private readonly string url = "https://levels.example";
+        private readonly string url = OS.GetEnvironment("LEVELS_API_URL") is var u && u != "" ? u : "https://levels.example";
 
         /// <summary>
         /// Sends a GET request and polls every 0.1 s until a result arrives. It returns null after
