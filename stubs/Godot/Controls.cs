@@ -10,7 +10,8 @@ namespace Godot
         readonly RID rid = new RID { id = ++nextRid };
         public bool Visible { get; set; } = true;
         public Color Modulate { get; set; } = Colors.White;
-        public Material Material { get; set; }
+        // The scenes that would set it are not loaded, so canvas items start with a blank shader material.
+        public Material Material { get; set; } = new ShaderMaterial();
         public virtual void _Draw() { }
         public void Show() => Visible = true;
         public void Hide() => Visible = false;

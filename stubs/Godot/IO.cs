@@ -11,7 +11,8 @@ namespace Godot
     {
         public enum ScreenOrientationEnum { Landscape, Portrait, ReverseLandscape, ReversePortrait, SensorLandscape, SensorPortrait, Sensor }
 
-        static readonly Stopwatch clock = Stopwatch.StartNew();
+        // Engine time follows the frames the SceneTree runs (the host runs them faster than the wall clock).
+        internal static double ticksMsec;
         // Where user:// and res:// point; the host may set them.
         public static string UserDataDir { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "godot", "app_userdata", "CardStuff");
         public static string ResourceDir { get; set; } = Environment.CurrentDirectory;
@@ -28,7 +29,7 @@ namespace Godot
         public static string GetEnvironment(string variable) => Environment.GetEnvironmentVariable(variable) ?? "";
         public static bool SetEnvironment(string variable, string value) { Environment.SetEnvironmentVariable(variable, value); return true; }
         public static ulong GetUnixTime() => (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        public static ulong GetTicksMsec() => (ulong)clock.ElapsedMilliseconds;
+        public static ulong GetTicksMsec() => (ulong)ticksMsec;
         public static string GetUserDataDir() => UserDataDir;
         public static string GetUniqueId() => Environment.MachineName;
         public static string GetProcessorName() => Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? "";
@@ -144,6 +145,7 @@ namespace Godot
 
         public bool DirExists(string path) => System.IO.Directory.Exists(Abs(path));
         public bool FileExists(string path) => System.IO.File.Exists(Abs(path));
+        public Error MakeDirRecursive(string path) { System.IO.Directory.CreateDirectory(Abs(path)); return Error.Ok; }
 
         public Error Remove(string path)
         {

@@ -74,6 +74,7 @@ namespace Godot
         public bool Iteration(float delta)
         {
             Init();
+            OS.ticksMsec += delta * 1000;
             EmitSignal("physics_frame");
             foreach (var n in Root.SelfAndBelow().ToList()) n.DoProcess(delta, true);
             EmitSignal("idle_frame");

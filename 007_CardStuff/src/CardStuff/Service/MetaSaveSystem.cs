@@ -50,6 +50,7 @@ namespace CardStuff.Service
 
             var writer = new File();
             var slot = "s0";
+            new Directory().MakeDirRecursive("user://" + slot);
             // Always writes slot s0 and the latest version, so older version files are left in
             // place and still reachable by the fallback loaders.
             writer.Open(GetSavegamePath(slot, LatestVersion, false), File.ModeFlags.Write);
