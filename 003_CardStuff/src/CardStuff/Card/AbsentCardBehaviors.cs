@@ -27,7 +27,6 @@ namespace CardStuff.Card
 
     public static class StyxBehavior { public const int NumPhasesStatic = 0; }
     public static class AvoozlBaseBehavior { public const int NumPhasesStatic = 0; }
-    public static class OrokCardBehavior { public const int NumPhasesStatic = 0; }
     public static class CoelescusCardBehavior { public const int NumPhasesStatic = 0; }
     public static class RahotepBehavior { public const int NumPhasesStatic = 0; }
     public static class BansheeCardBehavior { public const int NumPhasesStatic = 0; }

@@ -58,8 +58,7 @@ namespace CardStuff.Service
             var pathingGrid = CreatePathGrid(gameOrSimContext, new BoardLocation[] { start }.Concat(ignore).ToArray());
             var solver = new SpatialAStar<TilePathNode, PathfinderContext>(pathingGrid);
 
-            // followRules is false here, unlike the reachability search, so single paths are not
-            // bound by the same rules the reachable-tile pass uses.
+            // As in the reachability search, the target itself may be occupied.
             var context = new PathfinderContext(start, target, ignoreTargetNotTraversable: true);
             var path = solver.Search(
                 context.Start.Col, context.Start.Row,
@@ -110,7 +109,7 @@ namespace CardStuff.Service
             var cardinalSmoothPathMap = new Dictionary<BoardLocation, BoardLocation[]>();
             foreach (BoardLocation target in allLocations)
             {
-                var cardinalOnlyContext = new PathfinderContext(heroLocation, target, ignoreTargetNotTraversable: false);
+                var cardinalOnlyContext = new PathfinderContext(heroLocation, target, ignoreTargetNotTraversable: true);
                 var cardinalOnlyPath = solver.Search(
                     cardinalOnlyContext.Start.Col, cardinalOnlyContext.Start.Row,
                     cardinalOnlyContext.Finish.Col, cardinalOnlyContext.Finish.Row,

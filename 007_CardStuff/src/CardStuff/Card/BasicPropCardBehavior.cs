@@ -15,7 +15,7 @@ namespace CardStuff.Card
     /// Base for props: the hero attacks them, they have hit points, and by default they are
     /// destroyed at zero.
     /// </summary>
-    public abstract class BasicPropCardBehavior : IPropCardBehavior
+    public abstract class BasicPropCardBehavior : IPropCardBehavior, ICardBehaviorWithHP
     {
         public CardType CardType => CardType.Prop;
         public virtual InteractionType InteractionType => InteractionType.Attack;
