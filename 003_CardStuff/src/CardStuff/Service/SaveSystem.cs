@@ -218,6 +218,7 @@ namespace CardStuff.Service
                         .RegisterSubtype<Utils.UntouchedQuestTemplate.Behavior.Interceptor>()
                         .RegisterSubtype<Utils.AbstinenceQuestTemplate.Behavior.Interceptor>()
                         .RegisterSubtype<Utils.PropHaterQuestTemplate.Behavior.Interceptor>()
+                        .RegisterSubtype<Card.BloodyChestActionInterceptor>()
                         .RegisterSubtype<Core.Card.HopliteSpearCardBehavior.Interceptor>()
                         .RegisterModInterceptors()
                         .SerializeDiscriminatorProperty()
