@@ -147,5 +147,32 @@ namespace CardStuff.Tests.Cards
             Assert.Equal(BoardLocation.Create(2, 1), hero.boardLocation.location);
             Assert.Equal(BoardLocation.Create(1, 1), lackey.boardLocation.location);
         }
+    
+        [Fact]
+        public void DoorsOpenOnlyWhenTheirPriceIsThere()
+        {
+            var game = Room(out var hero);
+            var locked = Place(game, "lockedDoor", 0, 1);
+            Assert.False(CanInteract(game, locked));
+            game.isFloorWon = true;
+            Interact(game, hero, locked);
+            Assert.Equal(HeroRoomState.AtCampfire, hero.heroRoomState.state);
+            Assert.Equal(BoardLocation.Create(0, 1), hero.boardLocation.location);
+            Assert.True(game.SpentWingedKey);
+
+            var paywall = Place(game, "paywall", 1, 1);
+            game.ReplaceCollectedGold(29);
+            Assert.False(CanInteract(game, paywall));
+            game.ReplaceCollectedGold(35);
+            Interact(game, hero, paywall);
+            Assert.True(paywall.isDestroyed);
+            Assert.Equal(5, game.collectedGold.value);
+
+            var either = Place(game, "eitherDoor", 0, 2);
+            var other = Place(game, "eitherDoor", 3, 3);
+            Interact(game, hero, either);
+            Assert.True(either.isDestroyed && other.isDestroyed);
+            Assert.Equal("wall", At(game, 3, 3).card.data.BaseID);
+        }
     }
 }
