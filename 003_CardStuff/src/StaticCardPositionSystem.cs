@@ -38,10 +38,10 @@ public class StaticCardPositionSystem : IExecuteSystem
                     card.ReplacePosition(ScreenPositionUtils.CalculateBoardPositionScreen(card.boardLocation.location));
                     card.ReplaceScale(1);
                 }
-                else if (card.cardArea.Area == Card.CardArea.HeroGearTop)
+                else if (card.cardArea.Area == Card.CardArea.HeroGearArmor)
                 {
                     Vector2 topLeftGearPosition =
-                        ScreenPositionUtils.CalculateHeroGearPositionScreen(Card.CardArea.HeroGearTop);
+                        ScreenPositionUtils.CalculateHeroGearPositionScreen(Card.CardArea.HeroGearArmor);
                     // Only the first MaxFullSizeCardsInStack cards step by a full strip; later
                     // cards step by a thin border. With a max of 3, index 5 gives 2 full steps
                     // plus 3 border steps.
@@ -54,10 +54,10 @@ public class StaticCardPositionSystem : IExecuteSystem
                     card.ReplacePosition(topLeftGearPosition - cardPositionDelta - borderPositionDelta);
                     card.ReplaceScale(1);
                 }
-                else if (card.cardArea.Area == Card.CardArea.HeroGearBottom)
+                else if (card.cardArea.Area == Card.CardArea.HeroGearWeapon)
                 {
                     Vector2 bottomLeftGearPosition =
-                        ScreenPositionUtils.CalculateHeroGearPositionScreen(Card.CardArea.HeroGearBottom);
+                        ScreenPositionUtils.CalculateHeroGearPositionScreen(Card.CardArea.HeroGearWeapon);
                     Vector2 cardPositionDelta = Mathf.Min(card.cardInPileIndex.index,
                         Invariants.MaxFullSizeCardsInStack - 1) * cardDelta;
                     Vector2 borderPositionDelta = Mathf.Max(
@@ -66,14 +66,14 @@ public class StaticCardPositionSystem : IExecuteSystem
                     card.ReplacePosition(bottomLeftGearPosition - cardPositionDelta - borderPositionDelta);
                     card.ReplaceScale(1);
                 }
-                else if (card.cardArea.Area == Card.CardArea.DrawPile0)
+                else if (card.cardArea.Area == Card.CardArea.HeroDrawPile)
                 {
-                    card.ReplacePosition(ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(Card.CardArea.DrawPile0) + new Vector2(0, -40));
+                    card.ReplacePosition(ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(Card.CardArea.HeroDrawPile) + new Vector2(0, -40));
                     card.ReplaceScale(0.5f);
                 }
-                else if (card.cardArea.Area == Card.CardArea.DrawPile1)
+                else if (card.cardArea.Area == Card.CardArea.EnemyDrawPile)
                 {
-                    card.ReplacePosition(ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(Card.CardArea.DrawPile1) + new Vector2(0, -40));
+                    card.ReplacePosition(ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(Card.CardArea.EnemyDrawPile) + new Vector2(0, -40));
                     card.ReplaceScale(0.5f);
                 }
                 else if (card.cardArea.Area == Card.CardArea.Trinkets)
@@ -81,7 +81,7 @@ public class StaticCardPositionSystem : IExecuteSystem
                     card.ReplacePosition(ScreenPositionUtils.CalculateTrinketsBottomCenterPositionScreen() + new Vector2(0, -40));
                     card.ReplaceScale(1);
                 } 
-                else if (card.cardArea.Area == Card.CardArea.Quest)
+                else if (card.cardArea.Area == Card.CardArea.Quests)
                 {
                     card.ReplacePosition(ScreenPositionUtils.CalculateQuestsBottomCenterPositionScreen() + new Vector2(0, -40));
                     card.ReplaceScale(1);

@@ -24,9 +24,9 @@ public class DrawCardAction : SimpleAction
         this.pile = pile;
         this.id = id;
         this.filter = filter;
-        // Only the regular pile and the boss pile are valid sources; any other area throws at
+        // Only the hero and enemy draw piles are valid sources; any other area throws at
         // construction.
-        if (pile != CardArea.Pile && pile != CardArea.BossPile)
+        if (pile != CardArea.HeroDrawPile && pile != CardArea.EnemyDrawPile)
         {
             throw new Exception("Can only draw from a pile");
         }

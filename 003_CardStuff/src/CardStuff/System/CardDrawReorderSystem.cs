@@ -96,12 +96,12 @@ namespace CardStuff.System
                         adjustedZIndex = zInterleave * 11;
                     }
                     else if (entity.hasCardArea && (entity.cardArea.Area ==
-                                                    CardArea.Pile ||
+                                                    CardArea.HeroGearWeapon ||
                                                     entity.cardArea.Area ==
                                                     CardArea
-                                                        .ExpandedGearPile))
+                                                        .HeroGearArmor))
                     {
-                        // Pile cards rank by pile index: index 0 gives 30, index 10 or more gives
+                        // Gear pile cards rank by pile index: index 0 gives 30, index 10 or more gives
                         // 0, and +1 if the card is active. Example: index 2 and active gives 3*8+1
                         // = 25.
                         adjustedZIndex = zInterleave * global::System.Math.Max(0,
@@ -126,7 +126,7 @@ namespace CardStuff.System
                                      !Invariants.IsMobile() &&
                                      entity.isUIMouseHovered &&
                                      entity.hasCardArea &&
-                                     entity.cardArea.Area == CardArea.Outside &&
+                                     entity.cardArea.Area == CardArea.Board &&
                                      entity.hasCardInteractable &&
                                      !areActionsExecuting
                                  )
@@ -135,7 +135,7 @@ namespace CardStuff.System
                              )
                             )
                     {
-                        // On desktop, the hovered interactable outside card is raised while no
+                        // On desktop, the hovered interactable board card is raised while no
                         // actions run, and the hero is raised while it moves or any action runs.
                         adjustedZIndex = zInterleave;
                     }

@@ -7,7 +7,7 @@ using Godot.Collections;
 namespace CardStuff.System
 {
     /// <summary>
-    /// Links card nodes for hero gear, whether outside or in the hero deck.
+    /// Links card nodes for hero gear, whether on the board or in the hero deck.
     /// </summary>
     public class LinkingCardInHeroDeckSystem : LinkingSystem<CardNode>
     {
@@ -36,11 +36,11 @@ namespace CardStuff.System
         }
 
         /// <summary>
-        /// Movement is not checked, so hero gear outside can also match the play area system.
+        /// Movement is not checked, so hero gear on the board can also match the play area system.
         /// </summary>
         protected override bool InnerFilter(GameEntity e)
         {
-            return e.cardArea.Area == CardArea.Outside ||
+            return e.cardArea.Area == CardArea.Board ||
                    e.cardArea.Area == CardArea.HeroDrawPile;
         }
     }

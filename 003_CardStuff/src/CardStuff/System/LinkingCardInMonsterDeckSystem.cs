@@ -4,7 +4,7 @@ using Entitas;
 namespace CardStuff.System
 {
     /// <summary>
-    /// Links enemy cards in the monster deck or boss area to card nodes. Relinks on every matching
+    /// Links enemy cards in the monster deck or on the board to card nodes. Relinks on every matching
     /// change, so a card that moves within the pile gets a fresh node.
     /// </summary>
     public class LinkingCardInMonsterDeckSystem : LinkingSystem<CardNode>
@@ -33,7 +33,7 @@ namespace CardStuff.System
             // Cards that leave these two areas fail this check and are unlinked by the base
             // system.
             return e.cardArea.Area == global::Base.Card.CardArea.EnemyDrawPile
-                || e.cardArea.Area == global::Base.Card.CardArea.Boss;
+                || e.cardArea.Area == global::Base.Card.CardArea.Board;
         }
     }
 }

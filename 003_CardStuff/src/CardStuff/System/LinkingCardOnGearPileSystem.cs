@@ -6,7 +6,7 @@ using Godot.Collections;
 namespace CardStuff.System
 {
     /// <summary>
-    /// Links card nodes for cards resting in a pile or in the expanded gear pile.
+    /// Links card nodes for cards resting in the hero's weapon or armor gear pile.
     /// </summary>
     public class LinkingCardOnGearPileSystem : LinkingSystem<CardNode>
     {
@@ -37,8 +37,8 @@ namespace CardStuff.System
         /// </summary>
         protected override bool InnerFilter(GameEntity e)
         {
-            return (e.cardArea.Area == CardArea.ExpandedGearPile ||
-                    e.cardArea.Area == CardArea.Pile)
+            return (e.cardArea.Area == CardArea.HeroGearArmor ||
+                    e.cardArea.Area == CardArea.HeroGearWeapon)
                    && !e.hasCardMove;
         }
     }

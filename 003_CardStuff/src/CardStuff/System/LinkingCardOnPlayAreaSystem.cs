@@ -6,7 +6,7 @@ using Godot.Collections;
 namespace CardStuff.System
 {
     /// <summary>
-    /// Links card nodes for cards on the play area: cards outside, and any card that is moving.
+    /// Links card nodes for cards on the play area: cards on the board, and any card that is moving.
     /// </summary>
     public class LinkingCardOnPlayAreaSystem : LinkingSystem<CardNode>
     {
@@ -40,7 +40,7 @@ namespace CardStuff.System
         /// </summary>
         protected override bool InnerFilter(GameEntity e)
         {
-            return e.cardArea.Area == CardArea.Outside || e.hasCardMove;
+            return e.cardArea.Area == CardArea.Board || e.hasCardMove;
         }
     }
 }

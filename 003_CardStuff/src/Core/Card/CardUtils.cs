@@ -99,76 +99,69 @@ namespace Core.Card
         }
 
         /// <summary>
-        /// Gives the pile a card returns to. Only QuestGluttony and QuestDreadship go to the
-        /// QuestDeck. Types that live off the piles throw, as do unlisted types.
+        /// Gives the pile a card returns to: enemies go to the enemy draw pile, the hero's cards to
+        /// the hero draw pile. Types that live off the piles throw, as do unlisted types.
         /// </summary>
         public static CardArea GetCorrectDrawPile(this IGameOrSimEntity cardEntity)
         =>
         GetCardType(cardEntity) switch
         {
-            CardType.Monster => CardArea.Deck,
-            CardType.HeroGear => CardArea.Deck,
-            CardType.HeroInventory => CardArea.Deck,
-            CardType.MonsterGear => CardArea.Deck,
-            CardType.Rashness => CardArea.Deck,
-            CardType.Dreadship => CardArea.Deck,
-            CardType.TimeBattleGear => CardArea.Deck,
-            CardType.QuestMindfulness => CardArea.Deck,
-            CardType.QuestRashness => CardArea.Deck,
-            CardType.QuestGluttony => CardArea.QuestDeck,
-            CardType.QuestDreadship => CardArea.QuestDeck,
-            CardType.GuildMaster => CardArea.Deck,
-            CardType.Laziness => CardArea.Deck,
-            CardType.MindScience => CardArea.Deck,
+            CardType.Monster => CardArea.EnemyDrawPile,
+            CardType.Boss => CardArea.EnemyDrawPile,
+            CardType.Weapon => CardArea.HeroDrawPile,
+            CardType.Armor => CardArea.HeroDrawPile,
+            CardType.Scroll => CardArea.HeroDrawPile,
+            CardType.Spell => CardArea.HeroDrawPile,
+            CardType.Potion => CardArea.HeroDrawPile,
+            CardType.Trinket => CardArea.HeroDrawPile,
+            CardType.Aura => CardArea.HeroDrawPile,
+            CardType.NPC => CardArea.HeroDrawPile,
+            CardType.Sin => CardArea.HeroDrawPile,
+            CardType.Affliction => CardArea.HeroDrawPile,
+            CardType.Punishment => CardArea.HeroDrawPile,
+            CardType.Quest => CardArea.HeroDrawPile,
 
-            CardType.UninteractableBoardStuff => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
-            CardType.Buff => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
-            CardType.Shop => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
-            CardType.TrinketGear => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
-            CardType.HeroConstant => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
-            CardType.Event => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
-            CardType.Gem => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
-            CardType.QuestBoss => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
-            CardType.Infusion => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.Prop => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.Hero => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
+            CardType.Loot => throw new Exception("Must not put card of type " + GetCardType(cardEntity) + " into a draw pile"),
             _ => throw new Exception("Invalid CardType to return to draw pile"),
         };
 
         /// <summary>
-        /// True for cards that can sit in the draw piles and be interacted with. QuestRashness and
-        /// GuildMaster only count for specific behaviors.
+        /// True for cards that can sit in the hero draw pile and be interacted with. NPC and Loot
+        /// only count for specific behaviors.
         /// </summary>
         public static bool IsHeroGear(this IGameOrSimEntity cardEntity)
         =>
         GetCardType(cardEntity) switch
         {
-            CardType.HeroGear => true,
-            CardType.HeroInventory => true,
-            CardType.MonsterGear => true,
-            CardType.Monster => true,
-            CardType.Rashness => true,
-            CardType.Dreadship => true,
-            CardType.QuestMindfulness => true,
-            CardType.Laziness => true,
-            CardType.MindScience => true,
+            CardType.Weapon => true,
+            CardType.Armor => true,
+            CardType.Scroll => true,
+            CardType.Spell => true,
+            CardType.Potion => true,
+            CardType.Trinket => true,
+            CardType.Aura => true,
+            CardType.Sin => true,
+            CardType.Affliction => true,
+            CardType.Punishment => true,
 
-            CardType.QuestRashness => CardRepository.GenerateCardBehaviorFromData(cardEntity.card.data) is BasicInCombatNPCCardBehavior,
+            CardType.NPC => CardRepository.GenerateCardBehaviorFromData(cardEntity.card.data) is BasicInCombatNPCCardBehavior,
 
-             CardType.TimeBattleGear => true,
-             CardType.GuildMaster => CardRepository.GenerateCardBehaviorFromData(cardEntity.card.data) is ClimbingRopeCardBehavior,
+             CardType.Loot => CardRepository.GenerateCardBehaviorFromData(cardEntity.card.data) is ClimbingRopeCardBehavior,
             _ => false,
         };
 
         /// <summary>
-        /// MonsterGear shares HeroInventory with HeroInventory cards. Types that are not gear
-        /// throw.
+        /// Spells share the weapon pile with weapons. Types that are not gear throw.
         /// </summary>
         public static CardArea GetCorrectHeroGearArea(this IGameOrSimEntity cardEntity)
         =>
         GetCardType(cardEntity) switch
         {
-            CardType.HeroGear => CardArea.HeroGear,
-            CardType.HeroInventory => CardArea.HeroInventory,
-            CardType.MonsterGear => CardArea.HeroInventory,
+            CardType.Weapon => CardArea.HeroGearWeapon,
+            CardType.Armor => CardArea.HeroGearArmor,
+            CardType.Spell => CardArea.HeroGearWeapon,
             _ => throw new Exception("Invalid CardType"),
         };
 
@@ -223,12 +216,12 @@ namespace Core.Card
         {
             switch (cardArea)
             {
-                case CardArea.Deck:
-                case CardArea.QuestDeck:
+                case CardArea.HeroDrawPile:
+                case CardArea.EnemyDrawPile:
                 case CardArea.Trinkets:
                 case CardArea.Quests:
-                case CardArea.HeroGear:
-                case CardArea.HeroInventory:
+                case CardArea.HeroGearWeapon:
+                case CardArea.HeroGearArmor:
                     var i = 0;
                     // The list is materialised before indices are replaced, so the sort is not
                     // re-evaluated while entries change.
@@ -255,20 +248,16 @@ namespace Core.Card
             var bottom = atBottom ? 9999999 : -1;
             switch (GetCardType(cardEntity))
             {
-                case CardType.HeroGear:
-                    cardEntity.ReplaceCardArea(CardArea.HeroGear);
+                case CardType.Weapon:
+                case CardType.Spell:
+                    cardEntity.ReplaceCardArea(CardArea.HeroGearWeapon);
                     cardEntity.ReplaceCardInPileIndex(bottom);
-                    RebalancePileIndices(CardArea.HeroGear, gameContext);
+                    RebalancePileIndices(CardArea.HeroGearWeapon, gameContext);
                     break;
-                case CardType.HeroInventory:
-                    cardEntity.ReplaceCardArea(CardArea.HeroInventory);
+                case CardType.Armor:
+                    cardEntity.ReplaceCardArea(CardArea.HeroGearArmor);
                     cardEntity.ReplaceCardInPileIndex(bottom);
-                    RebalancePileIndices(CardArea.HeroInventory, gameContext);
-                    break;
-                case CardType.MonsterGear:
-                    cardEntity.ReplaceCardArea(CardArea.HeroInventory);
-                    cardEntity.ReplaceCardInPileIndex(bottom);
-                    RebalancePileIndices(CardArea.HeroInventory, gameContext);
+                    RebalancePileIndices(CardArea.HeroGearArmor, gameContext);
                     break;
                 default: throw new Exception("Invalid CardType for moving to hero");
             }

@@ -838,18 +838,18 @@ namespace Core.System.Input
         {
             if (!context.TurnEntity.isQuickTurn)
             {
-                // Equipment and discard cards run highest pile index first, with their effects
+                // Weapon and armor pile cards run highest pile index first, with their effects
                 // staggered 4 ticks apart.
-                var gear = context._GetCardsWithCardArea(CardArea.Equipment).OrderByDescending(c => c.cardInPileIndex.index);
-                var loot = context._GetCardsWithCardArea(CardArea.Graveyard).OrderByDescending(c => c.cardInPileIndex.index);
+                var gear = context._GetCardsWithCardArea(CardArea.HeroGearWeapon).OrderByDescending(c => c.cardInPileIndex.index);
+                var loot = context._GetCardsWithCardArea(CardArea.HeroGearArmor).OrderByDescending(c => c.cardInPileIndex.index);
                 var cardsEquippedOrTrinket = gear.Concat(loot);
 
                 IEnumerable<IActionData> parallel = new List<IActionData>();
                 foreach (var c in cardsEquippedOrTrinket)
                 {
                     var behavior = CardRepository.GenerateCardBehaviorFromData(c.card.data) as IEquipableGearCardBehavior;
-                    // This dereferences without a null check, so every card in Equipment and
-                    // DiscardPile must have gear behaviour.
+                    // This dereferences without a null check, so every card in the weapon and
+                    // armor piles must have gear behaviour.
                     var afterMoveBehaviors = behavior.OnEndTurnWhileEquipped(hero, c, context);
                     if (afterMoveBehaviors != null)
                     {
@@ -939,8 +939,8 @@ namespace Core.System.Input
                     }
                     yield return ActionService.CreateStaggeredParallelAction(allActionsRemove, 4);
 
-                    var cards = context._GetCardsWithCardArea(CardArea.Equipment);
-                    var discards = context._GetCardsWithCardArea(CardArea.Graveyard);
+                    var cards = context._GetCardsWithCardArea(CardArea.HeroGearWeapon);
+                    var discards = context._GetCardsWithCardArea(CardArea.HeroGearArmor);
                     var cardsDrawOrDiscard = cards.OrderBy(c => c.cardInPileIndex.index).Concat(discards.OrderBy(c => c.cardInPileIndex.index)).ToList();
 
                     IEnumerable<IActionData> allActionsRequest = new List<IActionData>();
@@ -996,10 +996,10 @@ namespace Core.System.Input
                             // dungeon run. Any other state ends the turn with an exception.
                             throw new Exception("unexpected room state");
                         }
-                        int lootPileCount = context._GetCardsWithCardArea(CardArea.HeroDrawPile).Count;
+                        int lootPileCount = context._GetCardsWithCardArea(CardArea.EnemyDrawPile).Count;
                         // Hero gear counts here unless its gear behaviour is auto-equip. Cards
                         // without gear behaviour count as well.
-                        int numTrinkets = context._GetCardsWithCardArea(CardArea.HeroGear).Where(c =>
+                        int numTrinkets = context._GetCardsWithCardArea(CardArea.HeroDrawPile).Where(c =>
                         {
                             var equippableBehavior = CardRepository.GenerateCardBehaviorFromData(c.card.data) as IEquipableGearCardBehavior;
                             if (equippableBehavior != null)
@@ -1178,14 +1178,13 @@ namespace Core.System.Input
             }
 
 
-            var cards = context._GetCardsWithCardArea(CardArea.HeroGear);
-            var active = cards.Where(c => c.GetCardType() == CardType.ActiveTrinket);
-            var passive = cards.Where(c => c.GetCardType() == CardType.PassiveTrinket);
-            var rest = cards.Where(c => c.GetCardType() != CardType.PassiveTrinket && !(c.GetCardType() == CardType.ActiveTrinket));
+            var cards = context._GetCardsWithCardArea(CardArea.HeroDrawPile);
+            var passive = cards.Where(c => c.GetCardType() == CardType.Trinket);
+            var rest = cards.Where(c => c.GetCardType() != CardType.Trinket);
             // The room's own seed makes the shuffle of the remaining hero gear repeat for the same
-            // room. Active and passive trinkets keep a fixed BaseID order ahead of it.
+            // room. Trinkets keep a fixed BaseID order ahead of it.
             MyRandom rng = new MyRandom(context.GetRandomSeedForIngameRoom());
-            var newOrder = active.OrderBy(c => c.card.data.BaseID).Concat(passive.OrderBy(c => c.card.data.BaseID)).Concat(rest.ToList().Shuffle(rng));
+            var newOrder = passive.OrderBy(c => c.card.data.BaseID).Concat(rest.ToList().Shuffle(rng));
             List<IEnumerable<IActionData>> trinketRoomStartActions = new List<IEnumerable<IActionData>>();
 
             foreach (var gear in newOrder)
@@ -1209,8 +1208,8 @@ namespace Core.System.Input
             // The piles are only reshuffled off the mezzanine.
             if (!isMezzanine)
             {
-                yield return new ShufflePileCardAction(CardArea.HeroGear, false);
                 yield return new ShufflePileCardAction(CardArea.HeroDrawPile, false);
+                yield return new ShufflePileCardAction(CardArea.EnemyDrawPile, false);
             }
         }
 
@@ -1229,10 +1228,10 @@ namespace Core.System.Input
 
                 if (!drs.OnMezzanine)
                 {
-                    var decks = context._GetCardsWithCardArea(CardArea.HeroDrawPile);
+                    var decks = context._GetCardsWithCardArea(CardArea.EnemyDrawPile);
                     var bosses = decks.Where(e => e.isBoss).ToList();
                     var enemies = decks.Where(e => !e.isBoss).ToHashSet();
-                    var heroCardsInDrawPile = context._GetCardsWithCardArea(CardArea.HeroGear).Count;
+                    var heroCardsInDrawPile = context._GetCardsWithCardArea(CardArea.HeroDrawPile).Count;
                     // Select locations
                     var availableLocations = BoardUtils.GetAll().ToList().ShuffleInPlace(rng);
                     availableLocations.Remove(hero.boardLocation.location);
@@ -1244,7 +1243,7 @@ namespace Core.System.Input
                         var sortByDistToHero = BoardUtils.GetAll().OrderBy(l => BoardUtils.GetManhattenDistance(l, BoardLocation.Create(1, 2)));
                         foreach (var (loc, boss) in sortByDistToHero.Zip(bosses, (l, b) => (l, b)))
                         {
-                            bossDraws.Add((new DrawCardAction(loc, CardArea.HeroDrawPile, boss.iD.value), loc));
+                            bossDraws.Add((new DrawCardAction(loc, CardArea.EnemyDrawPile, boss.iD.value), loc));
                             availableLocations.Remove(loc);
                         }
                     }
@@ -1301,13 +1300,13 @@ namespace Core.System.Input
                         return true;
                     };
 
-                    var fillActionsEnemies = remainingEnemySpawnLocations.Select<BoardLocation, (IActionData, BoardLocation)>(l => (new DrawCardAction(l, CardArea.HeroDrawPile, filter: enemyDrawFilter), l)).ToList();
+                    var fillActionsEnemies = remainingEnemySpawnLocations.Select<BoardLocation, (IActionData, BoardLocation)>(l => (new DrawCardAction(l, CardArea.EnemyDrawPile, filter: enemyDrawFilter), l)).ToList();
 
                     int maxHeroCards = Math.Min(heroCardsInDrawPile, roomData.MaxNumHeroCards);
                     var remainingHeroSpawnLocations = heroPositions.Concat(availableLocations).Take(maxHeroCards);
                     availableLocations = availableLocations.Except(remainingHeroSpawnLocations).ToList();
 
-                    IList<(IActionData, BoardLocation)> fillActionsHeroGear = remainingHeroSpawnLocations.Select<BoardLocation, (IActionData, BoardLocation)>(l => (new DrawCardAction(l, CardArea.HeroGear), l)).ToList().Shuffle(rng);
+                    IList<(IActionData, BoardLocation)> fillActionsHeroGear = remainingHeroSpawnLocations.Select<BoardLocation, (IActionData, BoardLocation)>(l => (new DrawCardAction(l, CardArea.HeroDrawPile), l)).ToList().Shuffle(rng);
                     // The stats count planned draws, not cards that actually arrive.
                     context.ReplaceRoomStats(fillActionsPropsAndLoot.Count, fillActionsEnemies.Count + bossDraws.Count, fillActionsHeroGear.Count);
 
