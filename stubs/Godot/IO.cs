@@ -33,7 +33,8 @@ namespace Godot
         public static string GetUserDataDir() => UserDataDir;
         public static string GetUniqueId() => Environment.MachineName;
         public static string GetProcessorName() => Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? "";
-        public static string GetLocaleLanguage() => "en";
+        // As the engine on Linux: LC_ALL, then LC_MESSAGES, then LANG ("ja_JP.UTF-8" gives "ja"); "en" where none is set.
+        public static string GetLocaleLanguage() => new[] { "LC_ALL", "LC_MESSAGES", "LANG" }.Select(Environment.GetEnvironmentVariable).FirstOrDefault(v => !string.IsNullOrEmpty(v))?.Split('_', '.', '@')[0] ?? "en";
         public static Rect2 GetWindowSafeArea() => new Rect2(Vector2.Zero, WindowSize);
         public static Error ShellOpen(string uri) => Error.Ok;
 

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using CardStuff.Utils;
+using Godot;
+using Xunit;
+
+namespace CardStuff.Tests.Scenes
+{
+    [Collection("ContextIDCreator")]
+    public class OptionsTests
+    {
+        static string Project()
+        {
+            var dir = AppContext.BaseDirectory;
+            while (!global::System.IO.File.Exists(Path.Combine(dir, "project.godot"))) dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        static string NewUserDir() => Path.Combine(Path.GetTempPath(), "cardstuff-options-" + Guid.NewGuid().ToString("N"));
+
+        [Theory]
+        [InlineData("ja_JP.UTF-8", "ja")]
+        [InlineData("de_DE.UTF-8", "en")]
+        public void FirstRunTakesTheLanguageFromTheLocale(string locale, string language)
+        {
+            var old = Environment.GetEnvironmentVariable("LC_ALL");
+            try
+            {
+                Environment.SetEnvironmentVariable("LC_ALL", locale);
+                var user = NewUserDir();
+                new GameHost(Project(), user).Run("tick 1");
+                Assert.Contains("\"Language\": \"" + language + "\"", global::System.IO.File.ReadAllText(Path.Combine(user, "options_3.json")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LC_ALL", old);
+            }
+        }
+    }
+}
