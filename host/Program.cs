@@ -1,7 +1,7 @@
 // Does the engine's part that Godot plays and no more: reads project.godot, creates the autoloads under /root, maps each
 // scene path to the script class of that scene (the .tscn files are not in the repository; Scenes stands in for them),
 // starts the main scene and runs frames. Commands come on standard input, one a line:
-// tick N, press NODE, click NODE, key NAME, action NAME, show, quit.
+// tick N, press NODE, click NODE, key NAME, action NAME, show (a pressed toggle as "[x] Name"), quit.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -158,7 +158,8 @@ public class GameHost
         foreach (var n in Below(Tree.Root).OfType<Control>().Where(c => c.IsVisibleInTree()))
         {
             var text = n is Label l ? l.Text : n is RichTextLabel r ? r.Text : null;
-            if (n is BaseButton) text = "[" + (n is Button b && b.Text != "" ? b.Text : n.Name) + "]";
+            var name = n is Button b && b.Text != "" ? b.Text : n.Name;
+            if (n is BaseButton bb) text = bb.Pressed ? "[x] " + name : "[" + name + "]";
             if (!string.IsNullOrWhiteSpace(text)) output.AppendLine(n.Name + ": " + text.Replace("\n", " "));
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using CardStuff.Scene;
 using CardStuff.Utils;
 using Godot;
 using Xunit;
@@ -35,6 +36,29 @@ namespace CardStuff.Tests.Scenes
             {
                 Environment.SetEnvironmentVariable("LC_ALL", old);
             }
+        }
+
+        static CheckBox OpenFullscreenBox()
+        {
+            SceneTree.SceneTable["res://scenes/options.tscn"] = typeof(OptionsScene);
+            var tree = new SceneTree();
+            tree.ChangeScene("res://scenes/options.tscn");
+            tree.Init();
+            return tree.CurrentScene.GetNode<CheckBox>("%CheckboxFullscreen");
+        }
+
+        [Fact]
+        public void FullscreenToggleIsSavedAndShownOnOpen()
+        {
+            OS.UserDataDir = NewUserDir();
+            OptionsService.Set(OptionsService.GetOrDefault().SetFullscreen(false));
+            var box = OpenFullscreenBox();
+            Assert.False(box.Pressed);
+
+            foreach (var down in new[] { true, false }) box.GetTree().Root.Input(new InputEventAction { Action = "ui_accept", Pressed = down }, box);
+            Assert.True(OptionsPersistence.LoadOrDefault().Fullscreen);
+            Assert.True(OS.WindowFullscreen);
+            Assert.True(OpenFullscreenBox().Pressed);
         }
     }
 }
