@@ -30,6 +30,9 @@ namespace Godot
             bool loopback = uri.IsLoopback || (IPAddress.TryParse(uri.Host.Trim('[', ']'), out var ip) && IPAddress.IsLoopback(ip));
             // Only this machine is reachable; any other host answers as unreachable.
             pending = loopback ? Send(uri, customHeaders, method, requestDataRaw) : Task.FromResult(Fail(Result.CantConnect));
+            // Engine time follows the frames, which the host runs faster than the wall clock: the loopback answer is
+            // awaited here (up to 10 s) so that it comes within the game's own timeouts, on the next frame as in Godot.
+            pending.Wait(TimeSpan.FromSeconds(10));
             return Error.Ok;
         }
 

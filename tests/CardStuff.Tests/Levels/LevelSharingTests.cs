@@ -55,11 +55,7 @@ namespace CardStuff.Tests.Levels
         // Runs frames, as the engine would, until the client's answer has come.
         T Wait<T>(Task<T> task)
         {
-            for (int i = 0; !task.IsCompleted && i < 5000; i++)
-            {
-                tree.Iteration(1 / 60f);
-                Thread.Sleep(1);
-            }
+            while (!task.IsCompleted) tree.Iteration(1 / 60f);
             return task.Result;
         }
 
