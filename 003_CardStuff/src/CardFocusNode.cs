@@ -47,9 +47,9 @@ public class CardFocusNode : PopupPanel
             GameComponentsLookup.CardMove,
         });
         
-        // Putting the clone in the DirectDraw area lets it be drawn inside this popup rather than
+        // Putting the clone in the Focus area lets it be drawn inside this popup rather than
         // at a board position.
-        gameEntity.AddCardArea(CardArea.DirectDraw);
+        gameEntity.AddCardArea(CardArea.Focus);
         // Taken from the source entity before any preview so Reset can always return to the level
         // the card was opened at.
         initialUpgrade = e.card.data.QualityModifier;
@@ -183,7 +183,7 @@ public class CardFocusNode : PopupPanel
             // A fresh entity is created for the related card, so Close must destroy it as well.
             relatedCardEntity = (GameEntity)gameContext.CreateCard(relatedCardId);
             relatedCardEntity.isCardFlipped = true;
-            relatedCardEntity.AddCardArea(CardArea.DirectDraw);
+            relatedCardEntity.AddCardArea(CardArea.Focus);
 
             relatedCard.PositionControlledByEntity = false;
             relatedCard.ScaleControlledByEntity = false;

@@ -204,13 +204,13 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			portrait.RectSize = Invariants.CardSizeScreen * CrispScale;
 			var cardDataId = entity.card.data.BaseID;
 			//Typefixes
-			if (cardType == CardType.Weapon || cardType == CardType.Armor || cardType == CardType.Arcana || cardType == CardType.Potion
+			if (cardType == CardType.Weapon || cardType == CardType.Armor || cardType == CardType.Trinket || cardType == CardType.Potion
 				|| cardDataId == "statue" || cardDataId == "sacredStatue" || cardDataId == "sarcophagus" || cardDataId == "potionShelf") {
 				portrait.MarginTop = Invariants.CardTopHeight * CrispScale - pixelartScale * 3;
-			} else if (cardType == CardType.Door || cardType == CardType.Debug || cardType == CardType.Acorn || cardType == CardType.UnlockedWingDoor 
+			} else if (cardType == CardType.Door || cardType == CardType.Hallway || cardType == CardType.Exit || cardType == CardType.LockedDoor 
 				|| cardDataId == "barredDoor" || cardDataId == "cellDoor" || cardDataId.StartsWith("shrine") || cardDataId.StartsWith("fountain") || cardDataId == "lightningRod" || cardDataId == "herotrap") {
 				portrait.MarginTop = Invariants.CardTopHeight * CrispScale - pixelartScale;
-			} else if (cardType == CardType.Monster || cardType == CardType.Boss || cardType == CardType.Hero || cardType == CardType.Merchant) {
+			} else if (cardType == CardType.Monster || cardType == CardType.Boss || cardType == CardType.Hero || cardType == CardType.NPC) {
 				portrait.MarginTop = Invariants.CardTopHeight * CrispScale - pixelartScale * 3;
 			} else if (cardDataId == "oBarrel") {
 				portrait.MarginTop = Invariants.CardTopHeight * CrispScale + pixelartScale;
@@ -225,19 +225,19 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			// The portrait stops at 60% of the card height, rounded to the pixel grid, leaving the
 			// bottom 40% for the description.
 			var cutoffDescriptionHeight = Invariants.CardSizeScreen.y * CrispScale - ScreenPositionUtils.RoundToPixelGrid(Invariants.CardSizeScreen.y * 0.4f) * CrispScale;
-			if (cardType == CardType.Backtrack || cardType == CardType.UnlockedBacktrack) {
+			if (cardType == CardType.Backtrack || cardType == CardType.Punishment) {
 				portrait.MarginBottom = cutoffDescriptionHeight;
-			} else if (cardType == CardType.Aura || cardType == CardType.Sin || cardType == CardType.Scroll || cardType == CardType.Spell || cardType == CardType.Contraption || cardType == CardType.Curse || cardType == CardType.Armor || cardType == CardType.Weapon) {
+			} else if (cardType == CardType.Aura || cardType == CardType.Sin || cardType == CardType.Scroll || cardType == CardType.Spell || cardType == CardType.Contraption || cardType == CardType.Affliction || cardType == CardType.Armor || cardType == CardType.Weapon) {
 				portrait.MarginBottom = cutoffDescriptionHeight;
-			} else if (cardType == CardType.WallPile || cardType == CardType.Loot) {
-				// Loot and wall piles, apart from the plain wall, leave room only when the
+			} else if (cardType == CardType.Prop || cardType == CardType.Loot) {
+				// Loot and props, apart from the plain wall, leave room only when the
 				// generated description is not empty.
 				portrait.MarginBottom = cardDataId != "wall" && CardStuff.Card.CardDescriptions.Generate(cardBehavior!, entity, context!).Length > 0 ? cutoffDescriptionHeight : Invariants.CardSizeScreen.y * CrispScale;
-			} else if (cardType == CardType.Monster || cardType == CardType.Boss || cardType == CardType.Hero || cardType == CardType.HeroCopy || cardType == CardType.Quest) {
+			} else if (cardType == CardType.Monster || cardType == CardType.Boss || cardType == CardType.Hero || cardType == CardType.CapturedHero || cardType == CardType.Quest) {
 				// Characters keep their portrait down to 85% of the height, so the description
 				// overlaps the art.
 				portrait.MarginBottom = Invariants.CardSizeScreen.y * CrispScale - ScreenPositionUtils.RoundToPixelGrid(Invariants.CardSizeScreen.y * 0.15f) * CrispScale;
-			} else if (cardType == CardType.Merchant) {
+			} else if (cardType == CardType.NPC) {
 				portrait.MarginBottom = CardStuff.Card.CardDescriptions.Generate(cardBehavior!, entity, context!).Length > 0 ? cutoffDescriptionHeight : Invariants.CardSizeScreen.y * CrispScale - ScreenPositionUtils.RoundToPixelGrid(Invariants.CardSizeScreen.y * 0.15f) * CrispScale;
 			} else {
 				portrait.MarginBottom = cutoffDescriptionHeight;
@@ -353,7 +353,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 		var done = false;
 		// A card whose stack or item-stack index is at or beyond MaxVisibleCardsInStack always
 		// shows its back, even when it is flipped. Index 0 is the top of the pile.
-		var isCantripDisabled = entity is {hasCardArea: true, cardArea: {Area: CardArea.Stack or CardArea.ItemStack}, hasCardInPileIndex: true} && entity.cardInPileIndex.index >= Invariants.MaxVisibleCardsInStack;
+		var isCantripDisabled = entity is {hasCardArea: true, cardArea: {Area: CardArea.HeroGearWeapon or CardArea.HeroGearArmor}, hasCardInPileIndex: true} && entity.cardInPileIndex.index >= Invariants.MaxVisibleCardsInStack;
 		isVisuallyFlipped = ForceFlippedUp || entity.isCardFlipped;
 		// Everything that moves or resizes the layout goes into this hash. It holds stack-position
 		// flags, particle nodes, global invariants, visibility, flip state, CrispScale and health.
@@ -517,8 +517,8 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			if (FocusMode == FocusModeEnum.All) {
 				showUISelectionHover = HasFocus();
 			} else {
-				if (entity is {hasCardArea: true, cardArea: {Area: CardArea.Hand}}) {
-					// For cards in hand, the hover is greyed when the card is neither interactable
+				if (entity is {hasCardArea: true, cardArea: {Area: CardArea.Board}}) {
+					// For cards on the board, the hover is greyed when the card is neither interactable
 					// nor spell-interactable. effectGreyHover marks this case so the centre icon
 					// can be cleared below.
 					var uiGreyHover = entity.isUIMouseHovered && !ForceHideUIElements;
@@ -526,12 +526,12 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 					effectGreyHover = true;
 					greyHover = uiGreyHoverSin;
 					showUISelectionHover = uiGreyHover;
-				} else if (entity is {hasCardArea: true, cardArea: {Area: CardArea.BottomLine}}) {
+				} else if (entity is {hasCardArea: true, cardArea: {Area: CardArea.Choose}}) {
 					var uiGreyHover = entity.isUIMouseHovered && !ForceHideUIElements;
 					greyHover = !entity.hasCardInteractable;
 					showUISelectionHover = uiGreyHover;
 				} else {
-					// Board cards show a hover only if they are not hidden deep in a stack.
+					// Other cards show a hover only if they are not hidden deep in a stack.
 					showUISelectionHover = entity.isUIMouseHovered && !isCantripDisabled;
 				}
 			}
@@ -564,7 +564,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 				selectHoverType = ForceSelectionInteractionType.Value;
 			} else if (effectGreyHover & greyHover) {
 				selectHoverType = InteractionType.None;
-			} else if (entity.hasCardArea && entity.cardArea.Area is CardArea.ItemStack or CardArea.Stack) {
+			} else if (entity.hasCardArea && entity.cardArea.Area is CardArea.HeroGearArmor or CardArea.HeroGearWeapon) {
 				selectHoverType = InteractionType.None;
 			} else {
 				if (entity.isSpellInteractable) {
@@ -612,14 +612,14 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 				// On a stack, cards at index 1 up to MaxFullSizeCardsInStack - 1 move the attack
 				// indicator to the stacked slot left of the card. Portrait mode and force-hidden
 				// UI keep the normal slot.
-				if (entity is { hasCardArea: true, cardArea: { Area: CardArea.Stack }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && !ForceHideUIElements && !Invariants.PortraitMode) {
+				if (entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearWeapon }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && !ForceHideUIElements && !Invariants.PortraitMode) {
 					if (entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack) {
 						attackIndicatorInStackPosition = true;
 						attackIndicator.SetShow(true);
 					} else {
 						attackIndicator.SetShow(true);
 					}
-				} else if (entity is { hasCardArea: true, cardArea: { Area: CardArea.Stack }, hasCardInPileIndex: true } && entity.cardInPileIndex.index >= Invariants.MaxFullSizeCardsInStack) {
+				} else if (entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearWeapon }, hasCardInPileIndex: true } && entity.cardInPileIndex.index >= Invariants.MaxFullSizeCardsInStack) {
 					attackIndicator.SetShow(false);
 				} else {
 					attackIndicator.SetShow(true);
@@ -655,21 +655,21 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			defenseIndicator.SetText(textualDefenseValue);
 			// The plus marker shows on item-stack armour at index 1 up to MaxFullSizeCardsInStack
 			// - 1. The dot marker shows only at exactly MaxFullSizeCardsInStack.
-			var addedToStackState = entity is { hasCardArea: true, cardArea: { Area: CardArea.ItemStack }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements;
+			var addedToStackState = entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearArmor }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements;
 			defenseIndicator.SetPlusIndicatorVisible(addedToStackState);
-			var exceedingStackState = entity is { hasCardArea: true, cardArea: { Area: CardArea.ItemStack }, hasCardInPileIndex: true } && entity.cardInPileIndex.index == Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements;
+			var exceedingStackState = entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearArmor }, hasCardInPileIndex: true } && entity.cardInPileIndex.index == Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements;
 			defenseIndicator.SetDotIndicatorVisible(exceedingStackState);
 			defenseIndicatorInStackPosition = false;
 			// Armour in the visible part of an item stack moves its defence indicator to the
 			// stacked slot right of the card. From MaxFullSizeCardsInStack onwards it is hidden.
-			if (entity is { hasCardArea: true, cardArea: { Area: CardArea.ItemStack }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && !ForceHideUIElements && !Invariants.PortraitMode) {
+			if (entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearArmor }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && !ForceHideUIElements && !Invariants.PortraitMode) {
 				if (entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack) {
 					defenseIndicatorInStackPosition = true;
 					defenseIndicator.SetShow(true);
 				} else {
 					defenseIndicator.SetShow(false);
 				}
-			} else if (entity is { hasCardArea: true, cardArea: { Area: CardArea.ItemStack }, hasCardInPileIndex: true } && entity.cardInPileIndex.index >= Invariants.MaxFullSizeCardsInStack) {
+			} else if (entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearArmor }, hasCardInPileIndex: true } && entity.cardInPileIndex.index >= Invariants.MaxFullSizeCardsInStack) {
 				defenseIndicator.SetShow(false);
 			} else {
 				defenseIndicator.SetShow(true);
@@ -735,9 +735,9 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 		if (this.AddRemoveIndicator(ref channelingIndicator, entity is {hasChannelling: true} && entity.channelling.value > 0, "channelling_indicator", channellingIndicatorPosition)) {
 			channelingIndicator.SetValue(entity.channelling.value);
 			channellingIndicatorInStackPosition = false;
-			if (entity is { hasCardArea: true, cardArea: { Area: CardArea.Stack }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements && !Invariants.PortraitMode) {
+			if (entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearWeapon }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements && !Invariants.PortraitMode) {
 				channellingIndicatorInStackPosition = true;
-			} else if (entity is { hasCardArea: true, cardArea: { Area: CardArea.ItemStack }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements && !Invariants.PortraitMode) {
+			} else if (entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearArmor }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements && !Invariants.PortraitMode) {
 				channellingIndicatorInStackPosition = true;
 			}
 		}
@@ -760,9 +760,9 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 		var activeEffectPosition = activeEffectIndicatorInStackPosition ? new Vector2(((cardType == CardType.Armor ? -5 : -16) * Invariants.PixelartScale) * CrispScale, inStackIndicatorY) : new Vector2(leftIndicatorX, topIndicatorY);
 		if (this.AddRemoveIndicator(ref activeEffectIndicator, cardBehavior is IActiveEffectCardBehavior, "active_effect_indicator", activeEffectPosition)) {
 			activeEffectIndicatorInStackPosition = false;
-			if (entity is { hasCardArea: true, cardArea: { Area: CardArea.Stack }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements && !Invariants.PortraitMode) {
+			if (entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearWeapon }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements && !Invariants.PortraitMode) {
 				activeEffectIndicatorInStackPosition = true;
-			} else if (entity is { hasCardArea: true, cardArea: { Area: CardArea.ItemStack }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements && !Invariants.PortraitMode) {
+			} else if (entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearArmor }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack && !ForceHideUIElements && !Invariants.PortraitMode) {
 				activeEffectIndicatorInStackPosition = true;
 			}
 		}
@@ -774,7 +774,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 		var addedInCardArea = entity is
 		{
 			hasCardArea: true,
-			cardArea: {Area: CardArea.ItemStack or CardArea.Stack},
+			cardArea: {Area: CardArea.HeroGearArmor or CardArea.HeroGearWeapon},
 			hasCardInPileIndex: true,
 			cardInPileIndex: {index: > 0}
 		};
@@ -798,7 +798,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 				stickyIndicatorInStackPosition = false;
 				// In portrait mode only the top stack card shows the sticky indicator. Otherwise
 				// the visible stack cards show it and cards past MaxFullSizeCardsInStack hide it.
-				if (entity is { hasCardArea: true, cardArea: { Area: CardArea.Stack }, hasCardInPileIndex: true }) {
+				if (entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearWeapon }, hasCardInPileIndex: true }) {
 					if (Invariants.PortraitMode) {
 						showIndicator = entity.cardInPileIndex.index == 0;
 					} else if (entity.cardInPileIndex.index < Invariants.MaxFullSizeCardsInStack) {
@@ -883,29 +883,29 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			portrait.CrispScale = CrispScale;
 			// Fill stretches the portrait over the art area for spell-like cards and for a few
 			// board props.
-			portrait.Fill = cardType == CardType.Sin || cardType == CardType.Aura || cardType == CardType.Scroll || cardType == CardType.Spell || cardType == CardType.Curse || cardType == CardType.UnlockedBacktrack
+			portrait.Fill = cardType == CardType.Sin || cardType == CardType.Aura || cardType == CardType.Scroll || cardType == CardType.Spell || cardType == CardType.Affliction || cardType == CardType.Punishment
 			        || cardType == CardType.Contraption && !(cardDataId == "barredDoor" || cardDataId == "cellDoor" || cardDataId.StartsWith("shrine"))
-			        || cardType == CardType.WallPile && (cardDataId == "wall" || cardDataId == "spikes" || cardDataId.StartsWith("movingWall"));
-			// The portrait is aligned at the top unless the card is loot or a character/wall card
+			        || cardType == CardType.Prop && (cardDataId == "wall" || cardDataId == "spikes" || cardDataId.StartsWith("movingWall"));
+			// The portrait is aligned at the top unless the card is loot or a character/prop card
 			// with no description text.
 			portrait.AlignAtTop = !(
 				cardType == CardType.Loot || (
 					cardType == CardType.Hero && text == ""
 				) || (
-					cardType == CardType.WallPile && text == ""
+					cardType == CardType.Prop && text == ""
 				) || (
 					cardType == CardType.Monster && text == ""
 				) || (
 					cardType == CardType.Boss && text == ""
 				) || (
-					cardType == CardType.Merchant && text == ""
+					cardType == CardType.NPC && text == ""
 				)
 			);
 			//Flipping
 			if (ForcePortraitFlip != null) {
 				portrait.SetFlipH((bool) ForcePortraitFlip);
 			} else {
-				if (cardType == CardType.Monster || cardType == CardType.Boss || cardType == CardType.HeroCopy) {
+				if (cardType == CardType.Monster || cardType == CardType.Boss || cardType == CardType.CapturedHero) {
 					// Flipped monsters and copies face the hero's column. When they share the
 					// column, the previous facing is kept.
 					if (heroObserver.IsActive && entity is { hasBoardLocation: true } && entity.isCardFlipped) {
@@ -941,9 +941,9 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 				} else if (cardType == CardType.Weapon) {
 					// Weapons and armour deep in their stack stop drawing the portrait once the
 					// index exceeds MaxFullSizeCardsInStack.
-					portrait.SetShow(!entity.hasCardArea || entity.cardArea.Area != CardArea.Stack || !entity.hasCardInPileIndex || entity.cardInPileIndex.index <= Invariants.MaxFullSizeCardsInStack || ForceHideUIElements || Invariants.PortraitMode);
+					portrait.SetShow(!entity.hasCardArea || entity.cardArea.Area != CardArea.HeroGearWeapon || !entity.hasCardInPileIndex || entity.cardInPileIndex.index <= Invariants.MaxFullSizeCardsInStack || ForceHideUIElements || Invariants.PortraitMode);
 				} else if (cardType == CardType.Armor) {
-					portrait.SetShow(!entity.hasCardArea || entity.cardArea.Area != CardArea.ItemStack || !entity.hasCardInPileIndex || entity.cardInPileIndex.index <= Invariants.MaxFullSizeCardsInStack || ForceHideUIElements || Invariants.PortraitMode);
+					portrait.SetShow(!entity.hasCardArea || entity.cardArea.Area != CardArea.HeroGearArmor || !entity.hasCardInPileIndex || entity.cardInPileIndex.index <= Invariants.MaxFullSizeCardsInStack || ForceHideUIElements || Invariants.PortraitMode);
 				}
 			}
 
@@ -951,7 +951,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 				var quick = scrollCardBehavior.IsQuickCast;
 				var slow = scrollCardBehavior.IsSlowCast;
 				portrait.SetQuickAndSlow(quick, slow);
-			} else if (cardBehavior is BasicArmorCardBehavior armorCardBehavior && entity is {hasCardArea: true} && entity.cardArea.Area != CardArea.ItemStack) {
+			} else if (cardBehavior is BasicArmorCardBehavior armorCardBehavior && entity is {hasCardArea: true} && entity.cardArea.Area != CardArea.HeroGearArmor) {
 				var quick = armorCardBehavior.IsQuickEquip;
 				var slow = armorCardBehavior.IsSlowEquip;
 				portrait.SetQuickAndSlow(quick, slow);
@@ -978,11 +978,11 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			if (ForceGreyedOut != null) {
 				greyed = (bool) ForceGreyedOut;
 			} else {
-				// A card is greyed in four cases. Hand cards that are not hero or boss and that
-				// cannot be reached or interacted with are greyed, and merchants are exempt.
+				// A card is greyed in four cases. Board cards that are not hero or boss and that
+				// cannot be reached or interacted with are greyed, and NPCs are exempt.
 				// Weapons and armour stacked under another card are greyed. Completed quests are
 				// greyed.
-				greyed = (entity is {hasCardArea: true, cardArea: {Area: CardArea.Hand}, isHero: false, isBoss: false} && !greyedForRemoteAbility && !ForceHideUIElements && cardType != CardType.Merchant || entity is { hasCardArea: true, cardArea: { Area: CardArea.Stack }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && cardType == CardType.Weapon && !ForceHideUIElements || entity is { hasCardArea: true, cardArea: { Area: CardArea.ItemStack }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && cardType == CardType.Armor && !ForceHideUIElements || (done && !ForceHideUIElements));
+				greyed = (entity is {hasCardArea: true, cardArea: {Area: CardArea.Board}, isHero: false, isBoss: false} && !greyedForRemoteAbility && !ForceHideUIElements && cardType != CardType.NPC || entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearWeapon }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && cardType == CardType.Weapon && !ForceHideUIElements || entity is { hasCardArea: true, cardArea: { Area: CardArea.HeroGearArmor }, hasCardInPileIndex: true, cardInPileIndex: {index: > 0} } && cardType == CardType.Armor && !ForceHideUIElements || (done && !ForceHideUIElements));
 			}
 			frontContainer.Modulate = greyed ? halfGreyColor : whiteColor;
 			if (hadGrey != greyed) {
@@ -990,7 +990,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			}			
 			// With the front up, the shine also covers ropes and the ForceSparkle option. With the
 			// back up, cards shown as missing never shine.
-			StartStopShine(cardType == CardType.Acorn || cardType == CardType.Loot || cardDataId is "lockedDoor" or "lockedWingDoor" && context.IsFloorWon || cardDataId is "unlockedDoor" or "rope" || ForceSparkle);
+			StartStopShine(cardType == CardType.Exit || cardType == CardType.Loot || cardDataId is "lockedDoor" or "lockedWingDoor" && context.IsFloorWon || cardDataId is "unlockedDoor" or "rope" || ForceSparkle);
 			if (auraParticles != null) {
 				auraParticles.Emitting = auraParticles.Visible = true;
 			}
@@ -1004,7 +1004,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 				constantHeartParticles.Emitting = constantHeartParticles.Visible = true;
 			}
 		} else {
-			StartStopShine(!ForceShowAsMissing && (cardType == CardType.Acorn || cardType == CardType.Loot || cardDataId is "lockedDoor" or "lockedWingDoor" && context.IsFloorWon || cardDataId is "unlockedDoor"));
+			StartStopShine(!ForceShowAsMissing && (cardType == CardType.Exit || cardType == CardType.Loot || cardDataId is "lockedDoor" or "lockedWingDoor" && context.IsFloorWon || cardDataId is "unlockedDoor"));
 			if (auraParticles != null) {
 				auraParticles.Emitting = auraParticles.Visible = false;
 			}
@@ -1223,7 +1223,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			topDecoRight = (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardDecoTopScrollRight.tres");
 		} else if (cardType == CardType.Aura) {
 			topDecoCenter = (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardDecoTopAuraCenter.tres");
-		} else if (cardType == CardType.Curse) {
+		} else if (cardType == CardType.Affliction) {
 			topDecoCenter = (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardDecoTopCurseCenter.tres");
 		} else if (cardType == CardType.Contraption) {
 			topDecoCenter = (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardDecoTopContraptionCenter.tres");
@@ -1279,33 +1279,33 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			CardType.Scroll => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemScrollAlt.tres"),
 			CardType.Spell => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemSpellAlt.tres"),
 			CardType.Contraption => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemContraptionAlt.tres"),
-			CardType.Curse => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemCurseAlt.tres"),
+			CardType.Affliction => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemCurseAlt.tres"),
 			CardType.Aura => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemAuraAlt.tres"),
 			CardType.Sin => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemSinAlt.tres"),
 			CardType.Weapon => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemWeaponAlt.tres"),
-			CardType.Arcana => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemTrinketAlt.tres"),
+			CardType.Trinket => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemTrinketAlt.tres"),
 			CardType.Monster => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemEnemyAlt.tres"),
 			CardType.Boss => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemEnemyAlt.tres"),
-			CardType.Debug => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemDoorAlt.tres"),
+			CardType.Hallway => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemDoorAlt.tres"),
 			CardType.Door => entity.card.data.BaseID == "lockedWingDoor" ? (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemWingedDoorAlt.tres") : (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemDoorAlt.tres"),
-			CardType.UnlockedWingDoor => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemDoorAlt.tres"),
+			CardType.LockedDoor => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemDoorAlt.tres"),
 			CardType.Backtrack => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemBacktrackAlt.tres"),
-			CardType.UnlockedBacktrack => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemBacktrackAlt.tres"),
-			CardType.Acorn => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemDoorAlt.tres"),
+			CardType.Punishment => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemBacktrackAlt.tres"),
+			CardType.Exit => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemDoorAlt.tres"),
 			CardType.Loot => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemLootAlt.tres"),
 			CardType.Hero => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemHeroAlt.tres"),
-			CardType.HeroCopy => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemHeroAlt.tres"),
+			CardType.CapturedHero => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemHeroAlt.tres"),
 			CardType.Quest => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemPropAlt.tres"),
 			CardType.Potion => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemPotionAlt.tres"),
-			CardType.WallPile => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemPropAlt.tres"),
-			CardType.Merchant => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemNPCAlt.tres"),
+			CardType.Prop => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemPropAlt.tres"),
+			CardType.NPC => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/cardEmblemNPCAlt.tres"),
 			_ => throw new ArgumentOutOfRangeException(nameof(cardType), cardType, null),
 		};
 
 		if (cardType == CardType.Aura) {
 			auraParticles = ((PackedScene)ResourceLoader.Load("res://scenes/particles_aura.tscn")).Instance<CPUParticles2D>();
 			AddChild(auraParticles);
-		} else if (cardType == CardType.Backtrack || cardType == CardType.UnlockedBacktrack) {
+		} else if (cardType == CardType.Backtrack || cardType == CardType.Punishment) {
 			deathParticles = ((PackedScene) ResourceLoader.Load("res://scenes/particles_death.tscn")).Instance<CPUParticles2D>();
 			AddChild(deathParticles);
 			if (ComplexZIndexHandling) {

@@ -46,9 +46,9 @@ public class CardPileEnemyNode : BaseCardPileNode, IAnyAnimationTriggerListener
 
     public void OnAnyAnimationTrigger(GameEntity e, ISet<AnimationTrigger> triggers)
     {
-        // Only enemies in the default enemy area react, so cards in any other area get no numbers
+        // Only enemies in the enemy draw pile react, so cards in any other area get no numbers
         // or particles.
-        if (e.isEnemy && e.hasCardArea && e.cardArea.Area == CardArea.ENEMIES_DEFAULT)
+        if (e.isEnemy && e.hasCardArea && e.cardArea.Area == CardArea.EnemyDrawPile)
         {
             // Counts floats for this entity within one trigger set, but it is never incremented,
             // so it stays zero.

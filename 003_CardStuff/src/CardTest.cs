@@ -10,7 +10,7 @@ public class CardTest : Control
         // One entity is linked to 1000 card nodes to exercise card rendering under load. The scene
         // is reloaded on each pass.
         var cardEntity = (GameEntity)Core.Card.CardUtils.CreateCard(context.game, new Base.Card.CardDataID("knight", 0));
-        cardEntity.AddCardArea(Base.Card.CardArea.board);
+        cardEntity.AddCardArea(Base.Card.CardArea.Board);
         cardEntity.AddBoardLocation(Base.Board.BoardLocation.Create(1, 1));
         // Flipped so that every node renders the card face.
         cardEntity.isCardFlipped = true;

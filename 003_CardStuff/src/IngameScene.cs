@@ -246,7 +246,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 cardFocusHelperElsewhere.Bind(cardNode, e);
                 cardNode.Link(e, contexts.game);
 
-                if (e.cardArea.Area == CardArea.MonsterDrawPile)
+                if (e.cardArea.Area == CardArea.EnemyDrawPile)
                 {
                     enemyDrawPilePopup.GetNode("%InDeck").AddChild(cardNode);
                 }
@@ -268,7 +268,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 }
             });
         var linkingCardInDrawPileSystemA =
-            new LinkingCardOnDrawPileSystem(contexts, CardArea.OriginalHeroDeck, false, e =>
+            new LinkingCardOnDrawPileSystem(contexts, CardArea.OriginalDeck, false, e =>
             {
                 var cardNode = cardScene.Instance<CardNode>();
                 cardNode.PositionControlledByEntity = false;
@@ -644,7 +644,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             var drawPileMonsterEntity = contexts.game.CreateEntity();
             drawPileMonsterEntity.isCardPile = true;
             drawPileMonsterEntity.AddCardsInPile(new EntityID[] { });
-            drawPileMonsterEntity.AddCardArea(CardArea.MonsterDrawPile);
+            drawPileMonsterEntity.AddCardArea(CardArea.EnemyDrawPile);
             var trinketsEntity = contexts.game.CreateEntity();
             trinketsEntity.isCardPile = true;
             trinketsEntity.AddCardsInPile(new EntityID[] { });
@@ -656,11 +656,11 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             var gearPileWeapons = contexts.game.CreateEntity();
             gearPileWeapons.isCardPile = true;
             gearPileWeapons.AddCardsInPile(new EntityID[] { });
-            gearPileWeapons.AddCardArea(CardArea.GearPileWeapons);
+            gearPileWeapons.AddCardArea(CardArea.HeroGearWeapon);
             var gearPileArmor = contexts.game.CreateEntity();
             gearPileArmor.isCardPile = true;
             gearPileArmor.AddCardsInPile(new EntityID[] { });
-            gearPileArmor.AddCardArea(CardArea.GearPileArmor);
+            gearPileArmor.AddCardArea(CardArea.HeroGearArmor);
 
             contexts.game.SetTurn(0);
             contexts.game.SetNumBacktracks(0);
@@ -734,7 +734,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                     {
                         actions.Add(new SequenceAction(
                             new ShufflePileCardAction(CardArea.HeroDrawPile, true),
-                            new ShufflePileCardAction(CardArea.MonsterDrawPile, true)));
+                            new ShufflePileCardAction(CardArea.EnemyDrawPile, true)));
                     }
                 }
 
@@ -744,7 +744,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 {
                     foreach (var cdi in Core.Card.CardUtils.InNaturalOrder(drs3.Deck))
                     {
-                        ((ICardAreaEntity)Core.Card.CardUtils.CreateCard(contexts.game, cdi)).ReplaceCardArea(CardArea.OriginalHeroDeck);
+                        ((ICardAreaEntity)Core.Card.CardUtils.CreateCard(contexts.game, cdi)).ReplaceCardArea(CardArea.OriginalDeck);
                     }
                 }
 
@@ -768,7 +768,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
 
                 void SetupRoomChoice()
                 {
-                    var numMonsterCardsInDungeon = contexts.game._GetCardsWithCardArea(CardArea.MonsterDrawPile).Count;
+                    var numMonsterCardsInDungeon = contexts.game._GetCardsWithCardArea(CardArea.EnemyDrawPile).Count;
                     // Auto-equipping gear does not count as a hero card when room choices are
                     // sized.
                     var numHeroCardsInDungeon = contexts.game._GetCardsWithCardArea(CardArea.HeroDrawPile).Where(c => !(CardRepository.GenerateCardBehaviorFromData(((ICardEntity)c).card.data) is IEquipableGearCardBehavior ec && ec.IsAutoEquip())).Count();
@@ -877,7 +877,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
         drawPileHero.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.HeroDrawPile), contexts.game);
         drawPileHero.GetNode<Control>("%InputCatcher").Connect("gui_input", this, nameof(InputOnDrawPileHero));
 
-        drawPileEnemy.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.MonsterDrawPile), contexts.game);
+        drawPileEnemy.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.EnemyDrawPile), contexts.game);
         drawPileEnemy.GetNode<Control>("%InputCatcher").Connect("gui_input", this, nameof(InputOnDrawPileEnemy));
 
         trinkets.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.Trinkets), contexts.game);
@@ -891,8 +891,8 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             quests.GetNode<Control>("%InputCatcher").Connect("gui_input", this, nameof(InputOnQuests));
         }
 
-        gearPileArmor.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.GearPileArmor), contexts.game);
-        gearPileWeapons.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.GearPileWeapons), contexts.game);
+        gearPileArmor.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.HeroGearArmor), contexts.game);
+        gearPileWeapons.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.HeroGearWeapon), contexts.game);
 
         if (gameState is DungeonRunState drs4)
         {
@@ -1610,7 +1610,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                     // Debug export of the original hero deck as C# source lines on the clipboard,
                     // one entry per card.
                     var clip = "";
-                    foreach (var c in contexts.game.GetEntitiesWithCardArea(CardArea.OriginalHeroDeck))
+                    foreach (var c in contexts.game.GetEntitiesWithCardArea(CardArea.OriginalDeck))
                     {
                         clip += $"Enumerable.Repeat(new CardDataID(\"{c.card.data.BaseID}\", {c.card.data.QualityModifier}), 1),\n";
                     }
@@ -1770,7 +1770,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             // Anchors the pile by its bottom centre: subtracting half the width and the full
             // height turns that point into the top-left RectPosition.
             drawPileHero.RectPosition = ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(CardArea.HeroDrawPile) + drawPileHero.RectSize * new Vector2(-0.5f, -1.0f);
-            drawPileEnemy.RectPosition = ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(CardArea.MonsterDrawPile) + drawPileEnemy.RectSize * new Vector2(-0.5f, -1.0f);
+            drawPileEnemy.RectPosition = ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(CardArea.EnemyDrawPile) + drawPileEnemy.RectSize * new Vector2(-0.5f, -1.0f);
             goldIndicator.RectPosition = ScreenPositionUtils.CalculateGoldIndicatorPositionScreen() - goldIndicator.RectSize / 2f;
             keyIndicator.RectPosition = ScreenPositionUtils.CalculateKeyIndicatorPositionScreen() - keyIndicator.RectSize / 2f;
             wingedKeyIndicator.RectPosition = ScreenPositionUtils.CalculateWingedKeyIndicatorPositionScreen() - wingedKeyIndicator.RectSize / 2f;

@@ -219,7 +219,7 @@ public class LeveleditorScene : Control
                                 .Concat(CardRepository.TrinketCards.Keys)
                                 .Concat(CardRepository.HeroCards.Keys)
                                 .Concat(CardRepository.EnemyCards.Keys)
-        .Concat(CardRepository.GetAllCardIDs().Where(c => CardUtils.GetCardType(c) == CardType.Room))
+        .Concat(CardRepository.GetAllCardIDs().Where(c => CardUtils.GetCardType(c) == CardType.Prop))
                                 .Where(c => !new string[] { "unidentifiedLoot", "deckInventory", "lostSword" }.Contains(c.BaseID))
                                 .Where(c => !c.BaseID.StartsWith("room"))
                                 .Concat(CardRepository.GetAllCardIDs().Where(c => c.BaseID == "lockedDoor"))
@@ -231,9 +231,9 @@ public class LeveleditorScene : Control
             var c = CardUtils.CreateCard(Contexts.sharedInstance.game, rawCard);
             c.isHero = false;
             c.isCardFlipped = true;
-            // Selector cards live in the Discard area, flipped, so they are kept apart from board
+            // Selector cards live in the Choose area, flipped, so they are kept apart from board
             // cards.
-            c.ReplaceCardArea(CardArea.Discard);
+            c.ReplaceCardArea(CardArea.Choose);
         }
         cardSelector.Populate(contexts.game);
     }

@@ -136,10 +136,11 @@ public class ActionExecutor {
             if (result.IsFinished) {
                 // The whole interceptor lookup is skipped for actions the prefilter rejects.
                 if (interceptorPrefilter(data.Current)) {
-                    // Fixed order: bosses first, then by area (Skill, Spirit, Spell, Board, Hand,
-                    // Resting, others), then by position, then by ID. Dividing the pile index by
-                    // 9999 keeps it below 1 so it never crosses into the next area, e.g. index 5
-                    // in Spell gives 2.0005.
+                    // Fixed order: bosses first, then by area as the screen shows them top to
+                    // bottom, left to right (Trinkets, HeroGearWeapon, HeroDrawPile, Board, Quests,
+                    // HeroGearArmor, others), then by position, then by ID. Dividing the pile index
+                    // by 9999 keeps it below 1 so it never crosses into the next area, e.g. index 5
+                    // in HeroDrawPile gives 2.0005.
                     var sortedInterceptors = data.Context.GameOrSimContext._GetEntitiesWithActionInterceptorSource()
                         .SelectMany(e => ((IActionInterceptorSourceEntity) e)
                             .actionInterceptorSource.Interceptors.Select(i => (e, i)))
@@ -148,15 +149,15 @@ public class ActionExecutor {
                         .ThenBy(t => !((ICardAreaEntity) t.e).hasCardArea
                             ? 99
                             : ((ICardAreaEntity) t.e).cardArea.Area switch {
-                                Base.Card.CardArea.Skill =>
+                                Base.Card.CardArea.Trinkets =>
                                     0 + (((ICardInPileIndexEntity) t.e).hasCardInPileIndex
                                         ? ((ICardInPileIndexEntity) t.e).cardInPileIndex.index / 9999f
                                         : 0),
-                                Base.Card.CardArea.Spirit =>
+                                Base.Card.CardArea.HeroGearWeapon =>
                                     1 + (((ICardInPileIndexEntity) t.e).hasCardInPileIndex
                                         ? ((ICardInPileIndexEntity) t.e).cardInPileIndex.index / 9999f
                                         : 0),
-                                Base.Card.CardArea.Spell =>
+                                Base.Card.CardArea.HeroDrawPile =>
                                     2 + (((ICardInPileIndexEntity) t.e).hasCardInPileIndex
                                         ? ((ICardInPileIndexEntity) t.e).cardInPileIndex.index / 9999f
                                         : 0),
@@ -165,11 +166,11 @@ public class ActionExecutor {
                                         ? Base.Board.BoardUtils.GetSortIndex0To1(
                                             ((IBoardLocationEntity) t.e).boardLocation.location)
                                         : 0),
-                                Base.Card.CardArea.Hand =>
+                                Base.Card.CardArea.Quests =>
                                     4 + (((ICardInPileIndexEntity) t.e).hasCardInPileIndex
                                         ? ((ICardInPileIndexEntity) t.e).cardInPileIndex.index / 9999f
                                         : 0),
-                                Base.Card.CardArea.Resting =>
+                                Base.Card.CardArea.HeroGearArmor =>
                                     5 + (((ICardInPileIndexEntity) t.e).hasCardInPileIndex
                                         ? ((ICardInPileIndexEntity) t.e).cardInPileIndex.index / 9999f
                                         : 0),

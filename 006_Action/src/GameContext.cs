@@ -133,18 +133,18 @@ public sealed class GameContext : Context<GameEntity>, IGameOrSimContext, IOnMez
   public void ResetTurns() => ((ITurnEntity)TurnEntity).ReplaceTurn(0);
 
   /// <summary>
-  /// Alive means any enemy card whose area is not Graveyard, Banish or Hero, so cards still in the
-  /// deck or hand count as alive as well as those on the board.
+  /// Alive means any enemy card whose area is not Graveyard, so cards still in the deck count as
+  /// alive as well as those on the board.
   /// </summary>
   public HashSet<IGameOrSimEntity> _GetAliveEnemyCards() => GetGroup(GameMatcher.AllOf(GameMatcher.Card, GameMatcher.CardArea, GameMatcher.Enemy))
       .AsEnumerable()
-      .Where(c => c.cardArea.Area != CardArea.Graveyard && c.cardArea.Area != CardArea.Banish && c.cardArea.Area != CardArea.Hero)
+      .Where(c => c.cardArea.Area != CardArea.Graveyard)
       .Cast<IGameOrSimEntity>()
       .ToHashSet();
 
   public HashSet<IGameOrSimEntity> _GetEnemyCardsInDungeonDeck() => GetGroup(GameMatcher.AllOf(GameMatcher.Card, GameMatcher.CardArea, GameMatcher.Enemy))
       .AsEnumerable()
-      .Where(c => c.cardArea.Area == CardArea.Deck)
+      .Where(c => c.cardArea.Area == CardArea.EnemyDrawPile)
       .Cast<IGameOrSimEntity>()
       .ToHashSet();
 

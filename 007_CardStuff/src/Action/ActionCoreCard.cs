@@ -345,7 +345,7 @@ namespace Action
     }
     
     /// <summary>
-    /// The new card is placed in DrawPileCaterpillar first, then snapped to screenPosition with a
+    /// The new card is placed in the Focus area first, then snapped to screenPosition with a
     /// 0-tick move and carried to the board from there.
     /// </summary>
     public class CreateCardAtBoardLocationStartingFromPositionAction : SimpleAction
@@ -365,7 +365,7 @@ namespace Action
         {
             var newCard = context.GameOrSimContext.CreateCard(cardDataID);
             // It starts outside the board and the hero deck.
-            newCard.AddCardArea(CardArea.DrawPileCaterpillar);
+            newCard.AddCardArea(CardArea.Focus);
             
             yield return new DelayAction(1);
             
@@ -475,7 +475,7 @@ namespace Action
         public override IEnumerable<IActionData> Act(ActionExecutionContext context)
         {
             var newCard = context.GameOrSimContext.CreateCard(cardDataID);
-            newCard.AddCardArea(CardArea.DrawPileCaterpillar);
+            newCard.AddCardArea(CardArea.Focus);
             newCard.isCardFlipped = flip;
 
             yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(screenPosition, 0, 0),
@@ -503,15 +503,15 @@ namespace Action
         public override IEnumerable<IActionData> Act(ActionExecutionContext context)
         {
             var newCard = context.GameOrSimContext.CreateCard(cardDataID);
-            newCard.AddCardArea(CardArea.DrawPileCaterpillar);
+            newCard.AddCardArea(CardArea.Focus);
             // Moves the card with no rotation and 0 ticks, so it appears in the pile at once.
             yield return new MoveCardToDrawPileAction(newCard.iD.value, false, 0);
         }
     }
 
     /// <summary>
-    /// Appends to the run deck, which is kept across rooms, and adds a matching DeckBuilder entity.
-    /// It does nothing outside a GameContext or when no run deck exists.
+    /// Appends to the run deck, which is kept across rooms, and adds a matching OriginalDeck
+    /// entity. It does nothing outside a GameContext or when no run deck exists.
     /// </summary>
     public class PermanentlyAddCardToDeckAction : SimpleAction
     {
@@ -530,7 +530,7 @@ namespace Action
                 g.ReplaceDungeonRunDeck(g.dungeonRunDeck.cards.Append(cardDataID).ToArray());
 
                 var card = context.GameOrSimContext.CreateCard(cardDataID);
-                card.ReplaceCardArea(CardArea.DeckBuilder);
+                card.ReplaceCardArea(CardArea.OriginalDeck);
             }
             
             yield break;
@@ -547,7 +547,7 @@ namespace Action
         }
 
         /// <summary>
-        /// Removes one copy from the run deck and destroys one matching DeckBuilder entity. The id
+        /// Removes one copy from the run deck and destroys one matching OriginalDeck entity. The id
         /// must match exactly, quality included.
         /// </summary>
         public override IEnumerable<IActionData> Act(ActionExecutionContext context)
@@ -556,7 +556,7 @@ namespace Action
             {
                 g.ReplaceDungeonRunDeck(RemoveCard(g.dungeonRunDeck.cards, cardDataID).ToArray());
 
-                var card = g.GetEntitiesWithCardArea(CardArea.DeckBuilder).FirstOrDefault(c => c.card.data == cardDataID);
+                var card = g.GetEntitiesWithCardArea(CardArea.OriginalDeck).FirstOrDefault(c => c.card.data == cardDataID);
                 if (card != null)
                 {
                     card.isDestroyed = true;

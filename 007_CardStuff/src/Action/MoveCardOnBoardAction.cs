@@ -54,7 +54,7 @@ public class MoveCardOnBoardAction : SimpleAction
         {
             yield return new TriggerSoundAction("enemyWalk");
         }
-        else if (CardUtils.GetCardType(entity) == CardType.Floor)
+        else if (CardUtils.GetCardType(entity) == CardType.NPC)
         {
             yield return new TriggerSoundAction("heroWalk");
         }

@@ -60,6 +60,20 @@ namespace CardStuff.Tests.Game
         }
 
         [Fact]
+        public void EndOfRoundSendsBoardCardsBackToTheirPiles()
+        {
+            var monster = CardUtils.CreateCardOnBoard(game, new CardDataID("pileMonster"), BoardLocation.Create(0, 0));
+            var weapon = CardUtils.CreateCardOnBoard(game, new CardDataID("knife"), BoardLocation.Create(0, 1));
+
+            World.Run(game, new TryToRemoveFromBoardAction(monster.iD.value, RemoveFromBoardReason.EndOfRound),
+                new TryToRemoveFromBoardAction(weapon.iD.value, RemoveFromBoardReason.EndOfRound));
+
+            Assert.Equal(CardArea.EnemyDrawPile, monster.cardArea.Area);
+            Assert.Equal(CardArea.HeroDrawPile, weapon.cardArea.Area);
+            Assert.False(monster.hasBoardLocation || weapon.hasBoardLocation);
+        }
+
+        [Fact]
         public void DrawingTakesTheTopCardOfTheNamedPile()
         {
             var monster = CardUtils.CreateCardInDrawPile(game, new CardDataID("pileMonster"));

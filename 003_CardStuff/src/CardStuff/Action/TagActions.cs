@@ -18,7 +18,7 @@ namespace CardStuff.Action {
                     // The door swap happens only on a dungeon run off the mezzanine; elsewhere
                     // only the won flag is set.
                     if (gs is DungeonRunState drs && !drs.OnMezzanine) {
-                        IGameOrSimEntity backtrackDoor = context.GameOrSimContext._GetCardsWithCardArea(CardArea.BoardSecondaryGraph).FirstOrDefault(c => (c.GetCardType()) == CardType.BacktrackDoor);
+                        IGameOrSimEntity backtrackDoor = context.GameOrSimContext._GetCardsWithCardArea(CardArea.Board).FirstOrDefault(c => (c.GetCardType()) == CardType.Backtrack);
                         if (backtrackDoor != null) {
                             // The location is read before destruction so the replacement can go in
                             // the same spot.

@@ -58,7 +58,7 @@ namespace CardStuff.Card {
         CardDataID brotherCard = new CardDataID("brother");
         if (!gameContext.dungeonRunDeck.cards.Contains(brotherCard)) {
           gameContext.ReplaceDungeonRunDeck(gameContext.dungeonRunDeck.cards.Append(brotherCard).ToArray());
-          CardUtils.CreateCard(context, brotherCard).ReplaceCardArea(CardArea.Deck);
+          CardUtils.CreateCard(context, brotherCard).ReplaceCardArea(CardArea.HeroDrawPile);
         }
       }
     }

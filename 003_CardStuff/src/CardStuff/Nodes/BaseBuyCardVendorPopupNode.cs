@@ -30,21 +30,21 @@ namespace CardStuff.Nodes
         {
             base.BeforeOpen();
 
-            // One Collecting-area entity per offered card ID, so duplicate IDs produce separate
+            // One Buy-area entity per offered card ID, so duplicate IDs produce separate
             // offers.
             foreach (var cardId in (openedTriggerEntity as IAffectedCardsEntity).affectedCards.cardIDs)
             {
                 var entity = context.CreateEntity();
                 entity.AddScale(1f);
                 entity.AddCard(cardId);
-                entity.AddCardArea(CardArea.Collecting);
+                entity.AddCardArea(CardArea.Buy);
             }
 
             var cardWithPriceScene = (PackedScene) ResourceLoader.Load("res://scenes/card_with_price.tscn");
             
-            // Builds one priced card control per Collecting entity; these same entities are
+            // Builds one priced card control per Buy entity; these same entities are
             // destroyed again on confirm.
-            foreach (var e in context._GetCardsWithCardArea(CardArea.Collecting).Cast<GameEntity>())
+            foreach (var e in context._GetCardsWithCardArea(CardArea.Buy).Cast<GameEntity>())
             {
                 var control = cardWithPriceScene.Instance<Control>();
                 var cardNode = control.GetNode<CardNode>("%Card");
@@ -212,14 +212,14 @@ namespace CardStuff.Nodes
                     return GetBuyPrice(card);
                 });
                 
-                // Card data is captured before the Collecting entities are destroyed below.
+                // Card data is captured before the Buy entities are destroyed below.
                 var selectedCardIds = selection.Select(node => node.Entity.card.data).ToArray();
                 foreach (var cardId in selectedCardIds)
                 {
                     GodotAnalyticsHelper.CardBuy(root, cardId);
                 }
                 
-                foreach (IGameOrSimEntity e in context._GetCardsWithCardArea(CardArea.Collecting))
+                foreach (IGameOrSimEntity e in context._GetCardsWithCardArea(CardArea.Buy))
                 {
                     ((IDestroyedEntity) e).isDestroyed = true;
                 }

@@ -12,7 +12,7 @@ using static Godot.Control;
 
 namespace CardStuff.Nodes {
 	/// <summary>
-	/// Shop popup: the opening trigger entity's affected card IDs become Options entities, the
+	/// Shop popup: the opening trigger entity's affected card IDs become Buy entities, the
 	/// player selects any subset, and confirming records the total spent and the chosen cards back
 	/// on that trigger entity.
 	/// </summary>
@@ -32,7 +32,7 @@ namespace CardStuff.Nodes {
 				var e = context.CreateEntity();
 				e.AddScale(1.0f);
 				e.AddCard(cardID);
-				e.AddCardArea(CardArea.Options);
+				e.AddCardArea(CardArea.Buy);
 				// Only the first ID in the trigger's list is marked on sale, which picks the lower
 				// cost range in GetBuyCostRange.
 				if (i == 0) {
@@ -42,9 +42,9 @@ namespace CardStuff.Nodes {
 
 			// display the cards
 			var scene = (PackedScene)ResourceLoader.Load("res://scenes/card_with_price.tscn");
-			// This reads every Options card in the context, not only the ones just created, so any
-			// Options entities left over would also show up here.
-			var cardsInOptions = this.context._GetCardsWithCardArea(CardArea.Options).Cast<GameEntity>();
+			// This reads every Buy card in the context, not only the ones just created, so any
+			// Buy entities left over would also show up here.
+			var cardsInOptions = this.context._GetCardsWithCardArea(CardArea.Buy).Cast<GameEntity>();
 			foreach (var card in cardsInOptions) {
 				var container = scene.Instance<Control>();
 				var cardNode = container.GetNode<CardNode>("%Card");
@@ -125,7 +125,7 @@ namespace CardStuff.Nodes {
 		/// more, and being on sale lowers both bounds.
 		/// </summary>
 		private (int min, int max) GetBuyCostRange(GameEntity card) {
-			if (CardUtils.GetCardType(card) == CardType.Gear) {
+			if (CardUtils.GetCardType(card) is CardType.Weapon or CardType.Armor) {
 				if (card.isOnSale) {
 					return (50, 80);
 				}
@@ -170,7 +170,7 @@ namespace CardStuff.Nodes {
 				}
 
 				// Clears every shop option, bought or not.
-				foreach (GameEntity c in context._GetCardsWithCardArea(CardArea.Options)) {
+				foreach (GameEntity c in context._GetCardsWithCardArea(CardArea.Buy)) {
 					c.isDestroyed = true;
 				}
 

@@ -42,7 +42,7 @@ namespace CardStuff.Nodes {
 
 			// Each collection card is placed in exactly one tab: hero gear first, then enemies,
 			// and everything else under Base.
-			foreach (var e in context._GetCardsWithCardArea(CardArea.Collection).Cast<GameEntity>()) {
+			foreach (var e in context._GetCardsWithCardArea(CardArea.Choose).Cast<GameEntity>()) {
 				var container = scene.Instance<CardNode>();
 				container.PositionControlledByEntity = false;
 				container.ScaleControlledByEntity = false;

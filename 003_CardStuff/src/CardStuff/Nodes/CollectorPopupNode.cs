@@ -17,12 +17,12 @@ namespace CardStuff.Nodes {
 			base.BeforeOpen();
 
 			// only display collection cards that are upgradable
-			foreach (var cardEntity in Core.Card.CardUtils.CardEntitiesInNaturalOrder(this.context._GetCardsWithCardArea(CardArea.Collection)).Cast<GameEntity>()) {
+			foreach (var cardEntity in Core.Card.CardUtils.CardEntitiesInNaturalOrder(this.context._GetCardsWithCardArea(CardArea.OriginalDeck)).Cast<GameEntity>()) {
 				var cardId = cardEntity.card.data;
 				var behavior = CardRepository.GenerateCardBehaviorFromData(cardId);
-				// Only upgradeable cards with a quality modifier above zero are listed, and gloves
-				// are excluded.
-				if (behavior is IUpgradeableCardBehavior && cardId.QualityModifier > 0 && Core.Card.CardUtils.GetCardType(cardEntity) != CardType.Gloves) {
+				// Only upgradeable cards with a quality modifier above zero are listed, and
+				// afflictions are excluded.
+				if (behavior is IUpgradeableCardBehavior && cardId.QualityModifier > 0 && Core.Card.CardUtils.GetCardType(cardEntity) != CardType.Affliction) {
 					var cardNode = this.BuildAndAddCard(cardEntity);
 					this.options.Add(cardNode);
 				}

@@ -84,9 +84,9 @@ namespace CardStuff.Nodes
                 NinePatchRect ninePatch = GetNode<NinePatchRect>("%NinePatchRect");
                 if (Invariants.PortraitMode)
                 {
-                    // Portrait layout uses horizontal backgrounds: the Hand area gets the weapons
+                    // Portrait layout uses horizontal backgrounds: the weapon pile gets the weapons
                     // one, every other area gets the armor one.
-                    AtlasTexture atlasTexture = entity.cardArea.Area == CardArea.Hand ? ResourceLoader.Load<AtlasTexture>("res://assets/TexturePacker/pa.sprites/gearPileWeaponsHorizontalBG.tres") : ResourceLoader.Load<AtlasTexture>("res://assets/TexturePacker/pa.sprites/gearPileArmorHorizontalBG.tres");
+                    AtlasTexture atlasTexture = entity.cardArea.Area == CardArea.HeroGearWeapon ? ResourceLoader.Load<AtlasTexture>("res://assets/TexturePacker/pa.sprites/gearPileWeaponsHorizontalBG.tres") : ResourceLoader.Load<AtlasTexture>("res://assets/TexturePacker/pa.sprites/gearPileArmorHorizontalBG.tres");
                     ninePatch.Texture = atlasTexture;
                     ninePatch.RegionRect = new Rect2(0, 0, atlasTexture.GetWidth(), atlasTexture.GetHeight());
                     ninePatch.PatchMarginLeft = ninePatch.PatchMarginRight = ninePatch.PatchMarginTop = ninePatch.PatchMarginBottom = 12;
@@ -120,7 +120,7 @@ namespace CardStuff.Nodes
 
             string title;
             string baseId = context.HeroEntity.card.data.BaseID;
-            if (entity.cardArea.Area == CardArea.Hand)
+            if (entity.cardArea.Area == CardArea.HeroGearWeapon)
             {
                 // The mage hero names its piles "magic" and "arcana". Every other hero uses
                 // "weapons" and "armor".

@@ -14,7 +14,7 @@ namespace CardStuff.Nodes {
       
       // Only trinkets whose behavior is a BasicTrinketCardBehavior are offered, listed in natural
       // card order.
-      var cards = global::Core.Card.CardUtils.CardEntitiesInNaturalOrder(context._GetCardsWithCardArea((global::Base.Card.CardArea) CardArea.Trinket)).Cast<GameEntity>();
+      var cards = global::Core.Card.CardUtils.CardEntitiesInNaturalOrder(context._GetCardsWithCardArea((global::Base.Card.CardArea) CardArea.Trinkets)).Cast<GameEntity>();
 
       foreach (GameEntity card in cards) {
         if (CardRepository.GenerateCardBehaviorFromData(card.card.data) is BasicTrinketCardBehavior basicItemCardBehavior) {

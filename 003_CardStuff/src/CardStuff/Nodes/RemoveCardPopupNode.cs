@@ -12,7 +12,7 @@ using CardStuff.Utils;
 namespace CardStuff.Nodes
 {
     /// <summary>
-    /// Vendor popup that removes chosen non-collectible cards from the own pile; the first removal
+    /// Vendor popup that removes chosen non-quest cards from the run deck; the first removal
     /// is free and each further one costs PricePerRemoval.
     /// </summary>
     public class RemoveCardPopupNode : BaseCardVendorPopupNode
@@ -20,11 +20,11 @@ namespace CardStuff.Nodes
         public override void BeforeOpen()
         {
             base.BeforeOpen();
-            IList<GameEntity> cards = context._GetCardsWithCardArea(CardArea.OwnPile).CardEntitiesInNaturalOrder().Cast<GameEntity>().ToList();
+            IList<GameEntity> cards = context._GetCardsWithCardArea(CardArea.OriginalDeck).CardEntitiesInNaturalOrder().Cast<GameEntity>().ToList();
             foreach (GameEntity it in cards)
             {
-                // Collectible cards are never offered for removal.
-                if (it.GetCardType() != CardType.Collectible)
+                // Quest cards are never offered for removal.
+                if (it.GetCardType() != CardType.Quest)
                 {
                     CardNode entity = BuildAndAddCard(it);
                     options.Add(entity);

@@ -36,7 +36,7 @@ namespace CardStuff.Nodes
             // monster card
             {
                 var entity = (GameEntity)CardUtils.CreateCard(gameContext, new CardDataID("skeleton"));
-                entity.AddCardArea(CardArea.ClickableInNodes);
+                entity.AddCardArea(CardArea.Choose);
                 entity.isCardFlipped = false;
 
                 // The monster and hero cards are placed by _Process, not by their entities, so
@@ -56,7 +56,7 @@ namespace CardStuff.Nodes
             GameEntity heroPlaceholderEntity = null;
             {
                 heroPlaceholderEntity = (GameEntity)CardUtils.CreateCard(gameContext, new CardDataID("rogueCaptured"));
-                heroPlaceholderEntity.AddCardArea(CardArea.ClickableInNodes);
+                heroPlaceholderEntity.AddCardArea(CardArea.Choose);
                 heroPlaceholderEntity.isCardFlipped = false;
 
                 var GodotNode = GetNode<CardNode>("%HeroCard");
@@ -73,7 +73,7 @@ namespace CardStuff.Nodes
             {
                 var entity = (GameEntity)CardUtils.CreateCard(gameContext, new CardDataID(data.BaseRoomConfig.ID));
                 roomEntity = entity;
-                entity.AddCardArea(CardArea.ClickableInNodes);
+                entity.AddCardArea(CardArea.Choose);
                 // The room card is created flipped like the loot and door cards, while the monster
                 // and hero cards are not.
                 entity.isCardFlipped = true;
@@ -120,7 +120,7 @@ namespace CardStuff.Nodes
             foreach (var lootEntityID in data.Loot.Reverse())
             {
                 var entity = (GameEntity)CardUtils.CreateCard(gameContext, lootEntityID);
-                entity.AddCardArea(CardArea.ClickableInNodes);
+                entity.AddCardArea(CardArea.Choose);
                 entity.isCardFlipped = true;
 
                 var GodotNode = cardScene.Instance<CardNode>();
@@ -158,7 +158,7 @@ namespace CardStuff.Nodes
             foreach (var doorsEntityID in doors)
             {
                 var entity = (GameEntity)CardUtils.CreateCard(gameContext, doorsEntityID);
-                entity.AddCardArea(CardArea.ClickableInNodes);
+                entity.AddCardArea(CardArea.Choose);
                 entity.isCardFlipped = true;
 
                 var GodotNode = cardScene.Instance<CardNode>();

@@ -23,14 +23,14 @@ namespace CardStuff.Nodes
             base.BeforeOpen();
 
             foreach ((GameEntity entity, _) in CardUtils.CardEntitiesInNaturalOrder(context
-                             ._GetCardsWithCardArea(CardArea.Deck)
+                             ._GetCardsWithCardArea(CardArea.OriginalDeck)
                              .Cast<IGameOrSimEntity>())
                          .Cast<GameEntity>()
                          .Select((x, i) => (x, i)))
             {
                 CardType type = CardUtils.GetCardType(entity);
-                // Start, Punish and Powered cards are never offered for trade.
-                if (type == CardType.Start || type == CardType.Punish || type == CardType.Powered)
+                // Quest, Punishment and Affliction cards are never offered for trade.
+                if (type == CardType.Quest || type == CardType.Punishment || type == CardType.Affliction)
                     continue;
 
                 CardNode node = BuildAndAddCard(entity);

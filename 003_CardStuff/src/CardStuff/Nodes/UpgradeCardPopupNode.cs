@@ -28,21 +28,21 @@ namespace CardStuff.Nodes
             {
                 var cardBehavior = CardRepository.GenerateCardBehaviorFromData(dungeonRunCard);
                 // A card is offered only if one more upgrade stays within its MaxUpgrade and it is
-                // not a Golem. A card already at MaxUpgrade is skipped.
+                // not an Affliction. A card already at MaxUpgrade is skipped.
                 if (cardBehavior is IUpgradeableCardBehavior upgradeableCardBehavior
                     && dungeonRunCard.QualityModifier + 1 <= upgradeableCardBehavior.MaxUpgrade
-                    && dungeonRunCard.GetCardType() != CardType.Golem)
+                    && dungeonRunCard.GetCardType() != CardType.Affliction)
                 {
                     var entity = context.CreateEntity();
                     entity.AddScale(1);
                     entity.AddCard(dungeonRunCard);
-                    entity.AddCardArea(CardArea.UpgradeableCard);
+                    entity.AddCardArea(CardArea.Upgrade);
                 }
             }
 
 
             // Reads back the entities created above, so each shown card node wraps one of them.
-            foreach (var randomCardEntity in context._GetCardsWithCardArea(CardArea.UpgradeableCard).Cast<GameEntity>() )
+            foreach (var randomCardEntity in context._GetCardsWithCardArea(CardArea.Upgrade).Cast<GameEntity>() )
             {
                 var randomCardNode = BuildAndAddCard(randomCardEntity);
 
@@ -114,7 +114,7 @@ namespace CardStuff.Nodes
 		        }
 
 		        // Every listed entity is destroyed, not just the selected ones.
-		        foreach (var cardEntity in context._GetCardsWithCardArea(CardArea.UpgradeableCard))
+		        foreach (var cardEntity in context._GetCardsWithCardArea(CardArea.Upgrade))
 		        {
 			        cardEntity.isDestroyed = true;
 		        }

@@ -130,7 +130,7 @@ namespace CardStuff.Scene
             // This creates one CardNode per stock card entity and places it inside the draw pile
             // popup. The hover signals carry the entity so that MouseEnteredOnCard can mark it as
             // hovered.
-            var linkSystem = new LinkingCardOnDrawPileSystem(contexts, CardArea.Stock, deferred: false,
+            var linkSystem = new LinkingCardOnDrawPileSystem(contexts, CardArea.Choose, deferred: false,
                 (e) =>
                 {
                     var card = cardScene.Instance<CardNode>();
@@ -187,15 +187,15 @@ namespace CardStuff.Scene
             GetNode<Button>("%RightDeckButton").Connect("pressed", this, "ChangeDeck", SignalUtils.BindParams(new object[] { new W(1) }));
 
             // The stock pile has to exist before the draw pile hero node links to it. First() on
-            // the next lines throws if no Stock pile entity is found.
+            // the next lines throws if no Choose pile entity is found.
             var stockPile = contexts.game.CreateEntity();
             stockPile.isCardPile = true;
             stockPile.AddCardsInPile(new EntityID[0]);
-            stockPile.AddCardArea(CardArea.Stock);
+            stockPile.AddCardArea(CardArea.Choose);
 
             heroDeck = GetNode<Control>("%HeroDeck");
             drawPileHero = GetNode<CardPileHeroNode>("%DrawPileHero");
-            drawPileHero.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.Stock), contexts.game);
+            drawPileHero.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.Choose), contexts.game);
             drawPileHero.GetNode<Control>("%InputCatcher").Connect("gui_input", this, "InputOnDrawPileHero");
 
             heroCard = GetNode<CardNode>("%HeroCard");
@@ -318,7 +318,7 @@ namespace CardStuff.Scene
             // Both sides are put in natural order before comparing. For example, the same three
             // cards in a different order count as unchanged, so the stock pile and its popup nodes
             // are not rebuilt.
-            var oldHeroCards = Contexts.sharedInstance.game.GetEntities(GameMatcher.AllOf(GameMatcher.Card, GameMatcher.CardArea)).Where(c => c.cardArea.Area == CardArea.Stock).ToArray();
+            var oldHeroCards = Contexts.sharedInstance.game.GetEntities(GameMatcher.AllOf(GameMatcher.Card, GameMatcher.CardArea)).Where(c => c.cardArea.Area == CardArea.Choose).ToArray();
             var newCards = StartingDeckBuilder.Build(saveState.SelectedHero, deckSelected, difficulty).InNaturalOrder().ToArray();
             var didDeckChange = oldHeroCards.Length != newCards.Length || !oldHeroCards.Select(e => e.card.data).InNaturalOrder().SequenceEqual(newCards);
 
@@ -334,7 +334,7 @@ namespace CardStuff.Scene
                 foreach (var item in newCards)
                 {
                     var card = Core.Card.CardUtils.CreateCard(Contexts.sharedInstance.game, item);
-                    card.ReplaceCardArea(CardArea.Stock);
+                    card.ReplaceCardArea(CardArea.Choose);
                     card.isCardFlipped = true;
                 }
             }

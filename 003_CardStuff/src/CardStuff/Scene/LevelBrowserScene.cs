@@ -34,7 +34,7 @@ namespace CardStuff.Scene
             var cards = LeveleditorScene.ParseLevelContentFromRawString(Encodings.DecodeLevelContent(levelResponse.ContentBase64));
             // Null slots on the board are skipped; the first player card chooses the hero for the
             // run.
-            var firstPlayerCard = cards.FirstOrDefault(c => c != default /* null */ && c.GetCardType() == CardType.Player);
+            var firstPlayerCard = cards.FirstOrDefault(c => c != default /* null */ && c.GetCardType() == CardType.Hero);
             // A level without a player card cannot be started, so the click is ignored.
             if (firstPlayerCard == default /* null */)
                 return;

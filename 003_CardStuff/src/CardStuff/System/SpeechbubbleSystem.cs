@@ -58,11 +58,11 @@ namespace CardStuff.System
 				bubble.FlipH = isLeftOfCenterLine;
 
 				var isBottom = true;
-				if(entity.hasCardArea && entity.cardArea.Area == CardArea.Boss)
+				if(entity.hasCardArea && entity.cardArea.Area == CardArea.Board)
 				{
 					isBottom = false;
-					// FlipV is changed only for boss cards. For other entities it keeps the value
-					// set when the bubble was created.
+					// FlipV is changed only for cards on the board. For other entities it keeps the
+					// value set when the bubble was created.
 					bubble.FlipV = isBottom;
 				}
 

@@ -31,13 +31,13 @@ namespace CardStuff.Utils
         }
 
         /// <summary>
-        /// Skips Quality, Fusion and Earring cards. Highest QualityModifier wins, and ties go to
+        /// Skips Quest, Affliction and Trinket cards. Highest QualityModifier wins, and ties go to
         /// the lowest BaseID, so the same deck always lends the same card.
         /// </summary>
         private CardDataID? ChooseCardToLend(DungeonRunState drs)
         {
             var cardID = drs.Deck
-                .Where(cd => CardUtils.GetCardType(cd) != CardType.Quality && CardUtils.GetCardType(cd) != CardType.Fusion && CardUtils.GetCardType(cd) != CardType.Earring)
+                .Where(cd => CardUtils.GetCardType(cd) != CardType.Quest && CardUtils.GetCardType(cd) != CardType.Affliction && CardUtils.GetCardType(cd) != CardType.Trinket)
                 .OrderByDescending(cd => cd.QualityModifier)
                 .ThenBy(cd => cd.BaseID)
                 .FirstOrDefault();

@@ -22,8 +22,8 @@ namespace Core.Action
         public override IEnumerable<IActionData> Act(ActionExecutionContext context)
         {
             var target = context.GameOrSimContext._GetEntityWithID(targetID);
-            // Only monsters on the board in the LeftHand area can retreat.
-            if (target == null || !target.hasID || !target.hasBoardLocation || !target.hasCardArea || target.cardArea.Area != Base.Card.CardArea.LeftHand) yield break;
+            // Only monsters on the board can retreat.
+            if (target == null || !target.hasID || !target.hasBoardLocation || !target.hasCardArea || target.cardArea.Area != Base.Card.CardArea.Board) yield break;
 
             // Monsters never retreat in the last regular room of a floor.
             if (context.GameOrSimContext.IsLastRegularRoomOfFloor) yield break;

@@ -92,7 +92,7 @@ namespace Core.Action {
                             context.GameOrSimContext.FilterBuffs<KindlingFlameBuff>().Any()) {
                             bool lingeringFlameIsOut =
                                 context.GameOrSimContext
-                                       ._GetCardsWithCardArea(CardArea.TableStash)
+                                       ._GetCardsWithCardArea(CardArea.Board)
                                        .Any(c => c.isCardFlipped && c.card.data.BaseID == "lingeringFlame");
 
                             if (lingeringFlameIsOut) {

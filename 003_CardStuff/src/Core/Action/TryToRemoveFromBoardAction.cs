@@ -25,8 +25,8 @@ namespace Core.Action
             var target = context.GameOrSimContext._GetEntityWithID(targetID);
             if (target != null && target.hasID && target.hasBoardLocation && target.hasCardArea)
             {
-                // Only cards in the LeftHand area can be removed; anything else is left alone.
-                if (target.cardArea.Area != Base.Card.CardArea.LeftHand)
+                // Only cards in the Board area can be removed; anything else is left alone.
+                if (target.cardArea.Area != Base.Card.CardArea.Board)
                 {
                     yield break;
                 }

@@ -46,9 +46,9 @@ namespace Core.Card
 				if (hero == null || !hero.hasBoardLocation)
 					yield break;
 		
-				// The card only reacts while it sits in Equipment, or in Storage when it is
-				// flipped; a missing ID or card area also skips it.
-				if (!self.hasID || !self.hasCardArea || (self.cardArea.Area != CardArea.Equipment && (self.cardArea.Area != CardArea.Storage || !self.isCardFlipped)))
+				// The card only reacts while it sits in the weapon pile, or on the board when it
+				// is flipped; a missing ID or card area also skips it.
+				if (!self.hasID || !self.hasCardArea || (self.cardArea.Area != CardArea.HeroGearWeapon && (self.cardArea.Area != CardArea.Board || !self.isCardFlipped)))
 					yield break;
 				
 				yield return new ActivateCardAction(self.iD.value, true);

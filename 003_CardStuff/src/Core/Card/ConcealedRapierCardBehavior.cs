@@ -21,7 +21,7 @@ public class ConcealedRapierCardBehavior : BasicWeaponCardBehavior {
 	}
 	
 	public override int AfterAttackModifiersModifier(IGameOrSimEntity card, IGameOrSimContext context, int attackValueWithModifiers) {
-		if (card.cardArea.Area != CardArea.Deck && card.cardArea.Area != CardArea.Hand) return attackValueWithModifiers;
+		if (card.cardArea.Area != CardArea.HeroGearWeapon && card.cardArea.Area != CardArea.Board) return attackValueWithModifiers;
 		if (context.HeroEntity != null && context.HeroEntity.hasStealth) return attackValueWithModifiers*5;
 		return attackValueWithModifiers;
 	}

@@ -15,8 +15,8 @@ public class CunningRapierCardBehavior : BasicWeaponCardBehavior {
 	}
 	
 	public override int AfterAttackModifiersModifier(IGameOrSimEntity card, IGameOrSimContext context, int attackValueWithModifiers) {
-		if (card.cardArea.Area != CardArea.Deck) return attackValueWithModifiers;
-		if (context._GetCardsWithCardArea(CardArea.Deck).Count > 1) return attackValueWithModifiers;
+		if (card.cardArea.Area != CardArea.HeroGearWeapon) return attackValueWithModifiers;
+		if (context._GetCardsWithCardArea(CardArea.HeroGearWeapon).Count > 1) return attackValueWithModifiers;
 		return attackValueWithModifiers*4;
 	}
 

@@ -13,8 +13,8 @@ namespace Core.Card
 
 		public override int AfterAttackModifiersModifier(IGameOrSimEntity card, IGameOrSimContext context, int attackValueWithModifiers)
 		{
-			// Outside Equipment and Storage the multiplier never applies.
-			if (card.cardArea.Area != CardArea.Equipment && card.cardArea.Area != CardArea.Storage)
+			// Outside the weapon pile and the board the multiplier never applies.
+			if (card.cardArea.Area != CardArea.HeroGearWeapon && card.cardArea.Area != CardArea.Board)
 				return attackValueWithModifiers;
 
 			// Counts every monster on the board, including flipped ones; an attack of 5 becomes 30

@@ -67,10 +67,10 @@ namespace Core.Card
             {
                 if (a is RequestEquipCardAction ra)
                 {
-                    // Only acts while this card is in Gear, or is a flipped Trinket. Otherwise
-                    // nothing happens.
-                    if (!self.hasCardArea || self.cardArea.Area != CardArea.Gear &&
-                        (self.cardArea.Area != CardArea.Trinkets || !self.isCardFlipped))
+                    // Only acts while this card is in the weapon pile, or flipped on the board.
+                    // Otherwise nothing happens.
+                    if (!self.hasCardArea || self.cardArea.Area != CardArea.HeroGearWeapon &&
+                        (self.cardArea.Area != CardArea.Board || !self.isCardFlipped))
                     {
                         yield break;
                     }

@@ -32,9 +32,9 @@ namespace Core.Card
 
         public IEnumerable<IActionData> OnEndAction(IActionData a, IGameOrSimEntity self, ActionExecutionContext context)
         {
-            // Only counts when the dagger is in the right hand, or flipped face up in the left
-            // hand. Otherwise casting a Scroll does nothing.
-            if (self.hasCardArea && (self.cardArea.Area == CardArea.RightHand || (self.cardArea.Area == CardArea.LeftHand && self.isCardFlipped)))
+            // Only counts when the dagger is in the weapon pile, or flipped face up on the
+            // board. Otherwise casting a Scroll does nothing.
+            if (self.hasCardArea && (self.cardArea.Area == CardArea.HeroGearWeapon || (self.cardArea.Area == CardArea.Board && self.isCardFlipped)))
             {
                 // The extra use is stored as a sticky offset on the card, so it stacks on top of
                 // StickyBase.

@@ -18,7 +18,7 @@ public class InfusedSwordActionInterceptor : IActionInterceptor {
 	}
 
 	public IEnumerable<IActionData> OnEndAction(IActionData a, IGameOrSimEntity self, ActionExecutionContext context) {
-		if (!self.hasCardArea || (self.cardArea.Area != CardArea.Deck && (self.cardArea.Area != CardArea.Hand || !self.isCardFlipped))) yield break;
+		if (!self.hasCardArea || (self.cardArea.Area != CardArea.HeroGearWeapon && (self.cardArea.Area != CardArea.Board || !self.isCardFlipped))) yield break;
 		InfusedSwordCardBehavior behavior = CardRepository.GenerateCardBehaviorFromData(self.card.data) as InfusedSwordCardBehavior;
 		yield return new IncreaseAttackAction(cardID, behavior.AttackPerScroll(self.card.data.QualityModifier), true);
 	}

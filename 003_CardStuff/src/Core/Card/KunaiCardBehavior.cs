@@ -22,9 +22,9 @@ public class KunaiCardBehavior : BasicQuickWeaponCardBehavior {
 	}
 	
 	public override (int, AttackType)? TryGetResolvedAttackValueAndType(IGameOrSimEntity card, IGameOrSimContext context) {
-		if (card.cardArea.Area != CardArea.Deck || !card.hasCardInPileIndex) return null;
+		if (card.cardArea.Area != CardArea.HeroGearWeapon || !card.hasCardInPileIndex) return null;
 		int pileIndex = card.cardInPileIndex.index;
-		HashSet<IGameOrSimEntity> cardsInStack = context._GetCardsWithCardArea(CardArea.Deck);
+		HashSet<IGameOrSimEntity> cardsInStack = context._GetCardsWithCardArea(CardArea.HeroGearWeapon);
 		IGameOrSimEntity nextCard = null;
 		foreach (IGameOrSimEntity c in cardsInStack) {
 			if (c.cardInPileIndex.index > pileIndex && (nextCard == null || nextCard.cardInPileIndex.index > c.cardInPileIndex.index)) {

@@ -39,7 +39,7 @@ namespace Core.Card
 		public override IEnumerable<IActionData> OnAfterEquip(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
 		{
 			// Equipped cards are handled in pile-index order; cards without an index sort as 0.
-			var cardsToChange = context._GetCardsWithCardArea(CardArea.Equipment).OrderBy(c => c.hasCardInPileIndex ? c.cardInPileIndex.index : 0).ToList();
+			var cardsToChange = context._GetCardsWithCardArea(CardArea.HeroGearWeapon).OrderBy(c => c.hasCardInPileIndex ? c.cardInPileIndex.index : 0).ToList();
 			
 			foreach (var c in cardsToChange)
 			{

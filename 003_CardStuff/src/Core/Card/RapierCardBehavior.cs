@@ -24,7 +24,7 @@ public class RapierCardBehavior : BasicWeaponCardBehavior {
 	}
 
 	public override (int, AttackType)? TryGetResolvedAttackValueAndType(IGameOrSimEntity card, IGameOrSimContext context) {
-		if (!card.hasCardArea || (card.cardArea.Area != CardArea.Hand && card.cardArea.Area != CardArea.Deck)) return (GetSimpleAttackValue(card), AttackType.CloseRange);
+		if (!card.hasCardArea || (card.cardArea.Area != CardArea.Board && card.cardArea.Area != CardArea.HeroGearWeapon)) return (GetSimpleAttackValue(card), AttackType.CloseRange);
 		if (context._GetCardsWithCardArea(CardArea.HeroGearArmor).Empty()) return (GetSimpleAttackValue(card) + AttackIncrease(card.card.data.QualityModifier), AttackType.CloseRange);
 		return (GetSimpleAttackValue(card), AttackType.CloseRange);
 	}

@@ -47,9 +47,9 @@ namespace Core.Card
             if (weapon.hasSoaringShieldReference)
             {
                 var entity = context._GetEntityWithID(weapon.soaringShieldReference.shield);
-                // A referenced shield only counts while it is still in the Deck area. Otherwise
+                // A referenced shield only counts while it is still in the armor pile. Otherwise
                 // this returns null.
-                if (entity != null && entity.hasCardArea && entity.cardArea.Area == CardArea.Deck)
+                if (entity != null && entity.hasCardArea && entity.cardArea.Area == CardArea.HeroGearArmor)
                 {
                     return entity;
                 }

@@ -30,8 +30,9 @@ public class ZweihaenderCardBehavior : BasicWeaponCardBehavior {
 	}
 
 	public override (int, AttackType)? TryGetResolvedAttackValueAndType(IGameOrSimEntity card, IGameOrSimContext context) {
-		// Outside Deck and Hand no resolved value is returned, so the bonus only counts there.
-		if (card.cardArea.Area != CardArea.Deck && card.cardArea.Area != CardArea.Hand) return null;
+		// Outside the weapon pile and the board no resolved value is returned, so the bonus only
+		// counts there.
+		if (card.cardArea.Area != CardArea.HeroGearWeapon && card.cardArea.Area != CardArea.Board) return null;
 		(int, AttackType)? result = base.TryGetResolvedAttackValueAndType(card, context);
 		if (result == null) return null;
 		// Only armour whose behaviour is a BasicShieldCardBehavior cancels the bonus. Other armour

@@ -203,9 +203,9 @@ namespace Core.Service {
         var behavior = CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(weapon.card.data) as IWeaponCardBehavior;
         var attackStats = behavior.TryGetResolvedAttackValueAndType(weapon, context);
 
-        // A weapon outside the gear pile, board and unconscious area loses its attack modifier and
+        // A weapon outside the gear pile, board and focus area loses its attack modifier and
         // sticky offset. A GameEntity still moving keeps them until its move is over.
-        if (!weapon.hasCardArea || weapon.cardArea.Area != CardArea.HeroGearWeapon && weapon.cardArea.Area != CardArea.Board && weapon.cardArea.Area != CardArea.HeroUnconscious)
+        if (!weapon.hasCardArea || weapon.cardArea.Area != CardArea.HeroGearWeapon && weapon.cardArea.Area != CardArea.Board && weapon.cardArea.Area != CardArea.Focus)
         {
           if (weapon.hasAttackValueModifier && weapon is not GameEntity {hasCardMove: true})
           {
@@ -261,7 +261,7 @@ namespace Core.Service {
 
       foreach (var spell in spellsOnGear.Concat(spellsOnBoard).Concat(spellsNotInOrderedPiles))
       {
-        if (!spell.hasCardArea || spell.cardArea.Area != CardArea.HeroGearWeapon && spell.cardArea.Area != CardArea.Board && spell.cardArea.Area != CardArea.HeroUnconscious)
+        if (!spell.hasCardArea || spell.cardArea.Area != CardArea.HeroGearWeapon && spell.cardArea.Area != CardArea.Board && spell.cardArea.Area != CardArea.Focus)
         {
           if (spell.hasStickyOffset && spell is not GameEntity {hasCardMove: true})
           {
@@ -276,9 +276,9 @@ namespace Core.Service {
         var behavior = CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(armor.card.data) as BasicArmorCardBehavior;
         var armorStats = behavior.TryGetResolvedDefenseValue(armor, context);
         
-        // This mirrors the weapon rule: armor off the pile, board and unconscious area drops its
+        // This mirrors the weapon rule: armor off the pile, board and focus area drops its
         // defense modifier unless it is a GameEntity still moving.
-        if (!armor.hasCardArea || armor.cardArea.Area != CardArea.HeroGearArmor && armor.cardArea.Area != CardArea.Board && armor.cardArea.Area != CardArea.HeroUnconscious)
+        if (!armor.hasCardArea || armor.cardArea.Area != CardArea.HeroGearArmor && armor.cardArea.Area != CardArea.Board && armor.cardArea.Area != CardArea.Focus)
         {
           if (armor.hasDefenseValueModifier && armor is not GameEntity {hasCardMove: true})
           {
@@ -365,9 +365,9 @@ namespace Core.Service {
         context.HeroEntity.RemoveFinalSpellTarget();
       }
 
-      // Only board and unconscious scrolls keep their sticky offset. Scrolls anywhere else,
+      // Only board and focus scrolls keep their sticky offset. Scrolls anywhere else,
       // including ones with no area, lose it unless they are a GameEntity still moving.
-      foreach (var scroll in context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.Scroll).Where(scroll => !scroll.hasCardArea || scroll.cardArea.Area != CardArea.Board && scroll.cardArea.Area != CardArea.HeroUnconscious)) {
+      foreach (var scroll in context._GetAllCards().Where(e => CardUtils.GetCardType(e) == CardType.Scroll).Where(scroll => !scroll.hasCardArea || scroll.cardArea.Area != CardArea.Board && scroll.cardArea.Area != CardArea.Focus)) {
         if (scroll.hasStickyOffset && scroll is not GameEntity {hasCardMove: true})
         {
           scroll.RemoveStickyOffset();

@@ -261,7 +261,7 @@ namespace CardStuff.Utils
         public int CalculateNumMonsters()
         {
             // Default entries are empty board slots and are skipped before the card type is read.
-            return CardsOnBoard.Count(c => c != default && (c.GetCardType() == CardType.Dragon || c.GetCardType() == CardType.Monster));
+            return CardsOnBoard.Count(c => c != default && (c.GetCardType() == CardType.Boss || c.GetCardType() == CardType.Monster));
         }
     }
 

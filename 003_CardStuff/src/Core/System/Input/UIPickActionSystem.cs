@@ -719,7 +719,7 @@ namespace Core.System.Input
             {
                 // Each card data is counted once across the board's face-up cards and every pile,
                 // and the meta save is loaded and rewritten on each call.
-                var dataIds = context.GameOrSimContext._GetCardsWithCardArea(CardArea.Board).Where(c => c.isCardFlipped).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Equipment)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Graveyard)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Trinkets)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.HeroGear)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Inventory)).Select(c => c.card.data).Distinct();
+                var dataIds = context.GameOrSimContext._GetCardsWithCardArea(CardArea.Board).Where(c => c.isCardFlipped).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.HeroGearWeapon)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.HeroGearArmor)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Trinkets)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.HeroDrawPile)).Concat(context.GameOrSimContext._GetCardsWithCardArea(CardArea.Quests)).Select(c => c.card.data).Distinct();
                 MetaSaveSystem.Save(MetaSaveSystem.LoadOrDefault().EnsureCardLevel(dataIds, heroClass));
                 return ActionResultFinished.Simple;
             });
