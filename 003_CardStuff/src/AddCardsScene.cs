@@ -37,7 +37,7 @@ public class AddCardsScene
         // saved run's health and class.
         var hero = contexts.game.CreateEntity();
         hero.AddHealth(this.gameState.Health, this.gameState.Health);
-        hero.AddHeroRoomState(HeroRoomState.Regular);
+        hero.AddHeroRoomState(HeroRoomState.InRoom);
         hero.AddCard(new CardDataID(this.gameState.HeroClass, 0, null));
         hero.isCardFlipped = true;
         hero.isHero = true;

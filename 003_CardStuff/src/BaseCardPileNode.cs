@@ -137,7 +137,7 @@ public class BaseCardPileNode : Godot.Control, ILinkable, IGameCardsInPileListen
         if (!spellCantripFound) {
           var mouseEntityCard = CardStuff.Card.CardRepository.GenerateCardBehaviorFromData(mouseEntity.card.data);
           var mouseEntityCantrip = mouseEntityCard as Core.Card.ICantrippingCardBehavior;
-          if (mouseEntityCantrip != null && mouseEntityCantrip.IsCantripActive() && mouseEntityCantrip.GetCantripTrigger() == Core.Card.ICantrippingCardBehavior.CantripTrigger.PlayCard) {
+          if (mouseEntityCantrip != null && mouseEntityCantrip.IsCantripActive() && mouseEntityCantrip.GetCantripTrigger() == Core.Card.ICantrippingCardBehavior.CantripTrigger.Interact) {
             cantrippableEntity = this.cardEntities.FirstOrDefault(entity => {
               return mouseEntityCantrip.ApplyDrawFilter(entity);
             });

@@ -36,13 +36,13 @@ public class BoardLocationNode : Godot.Control, ILinkable, IAnimationTriggerList
   public override void _Process(float delta) {
     if (this.entity == null || this.context == null) { return; }
     // Neighbors are looked up once and kept. A missing neighbor at the board edge is replaced by
-    // this tile itself, so the array always has four entries in Up, Right, Down, Left order.
+    // this tile itself, so the array always has four entries in North, East, South, West order.
     if (this.neighbors == null) {
       this.neighbors = new[] {
-        this.context._GetBoardLocationEntity(this.entity.boardLocation.location + BoardDirection.Up) as GameEntity ?? this.entity,
-        this.context._GetBoardLocationEntity(this.entity.boardLocation.location + BoardDirection.Right) as GameEntity ?? this.entity,
-        this.context._GetBoardLocationEntity(this.entity.boardLocation.location + BoardDirection.Down) as GameEntity ?? this.entity,
-        this.context._GetBoardLocationEntity(this.entity.boardLocation.location + BoardDirection.Left) as GameEntity ?? this.entity,
+        this.context._GetBoardLocationEntity(this.entity.boardLocation.location + BoardDirection.North) as GameEntity ?? this.entity,
+        this.context._GetBoardLocationEntity(this.entity.boardLocation.location + BoardDirection.East) as GameEntity ?? this.entity,
+        this.context._GetBoardLocationEntity(this.entity.boardLocation.location + BoardDirection.South) as GameEntity ?? this.entity,
+        this.context._GetBoardLocationEntity(this.entity.boardLocation.location + BoardDirection.West) as GameEntity ?? this.entity,
       };
     }
 

@@ -365,13 +365,13 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 
 		//Move information from move gameComponent
 		if (entity is { hasCardMove: true }) {
-			// While a push move runs, the visible face switches at the halfway point of the
-			// interpolation. PushFront shows the front once the fraction passes 0.5, and PushBack
+			// While a flip move runs, the visible face switches at the halfway point of the
+			// interpolation. Flip shows the front once the fraction passes 0.5, and Unflip
 			// shows it until then. This overrides the flip flag for the duration of the move.
-			if (entity.cardMove.Name == CardMoveComponent.MoveName.PushFront) {
+			if (entity.cardMove.Name == CardMoveComponent.MoveName.Flip) {
 				var value = entity.cardMove.Inter.CalculateFraction((int) context.ingameTick.tick, entity.cardMove.StartTick, entity.cardMove.Start, entity.cardMove.End);
 				isVisuallyFlipped = value > 0.5f;
-			} else if (entity.cardMove.Name == CardMoveComponent.MoveName.PushBack) {
+			} else if (entity.cardMove.Name == CardMoveComponent.MoveName.Unflip) {
 				var value = entity.cardMove.Inter.CalculateFraction((int) context.ingameTick.tick, entity.cardMove.StartTick, entity.cardMove.Start, entity.cardMove.End);
 				isVisuallyFlipped = value < 0.5f;
 			}
@@ -630,7 +630,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 				var slow = entity is {hasAttackValue: true} && entity.attackValue.slowAttack;
 				var attackValue = entity is {hasAttackValue: true} ? entity.attackValue.value : 0;
 				attackValue = entity is { hasFinalAttackValue: true } ? entity.finalAttackValue.value : attackValue;
-				var attackType = entity is {hasAttackValue: true} ? entity.attackValue.attackType : AttackType.Physical;
+				var attackType = entity is {hasAttackValue: true} ? entity.attackValue.attackType : AttackType.CloseRange;
 				attackType = entity is { hasFinalAttackValue: true } ? entity.finalAttackValue.attackType : attackType;
 				// The high/low tint compares the shown attack with the behaviour's base attack.
 				// Only monster and boss behaviours have one, so other cards show 0.
@@ -715,9 +715,9 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 		//Quest icon
 		if (questIcon.Visible && entity.hasQuestDetails) {
 			questIcon.SetDetails(entity.questDetails.details);
-			// A quest counts as done once it is no longer Active. Done quests are greyed out
+			// A quest counts as done once it is no longer Open. Done quests are greyed out
 			// further down.
-			done = entity.questDetails.details.State != QuestState.Active;
+			done = entity.questDetails.details.State != QuestState.Open;
 		}
 
 		// AddRemoveIndicator returns true only while the indicator exists, so its value is
@@ -831,11 +831,11 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 		if (this.AddRemoveIndicator(ref spellTargetIndicator, spellTarget != null, "spell_target_indicator", new Vector2(leftIndicatorX, bottomIndicatorY))) {
 			// Targets not listed here get no background texture.
 			spellTargetIndicator.SetBGTexture(spellTarget switch {
-				SpellTarget.Monster => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/indicatorSpellTargetHealth.tres"),
-				SpellTarget.Nothing => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/indicatorSpellTargetEmpty.tres"),
-				SpellTarget.NearestScroll => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/indicatorSpellTargetScroll.tres"),
-				SpellTarget.NonHero => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/indicatorSpellTargetHero.tres"),
-				SpellTarget.AboveHeroMonster => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/indicatorSpellTargetTeleport.tres"),
+				SpellTarget.Health => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/indicatorSpellTargetHealth.tres"),
+				SpellTarget.Empty => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/indicatorSpellTargetEmpty.tres"),
+				SpellTarget.Scroll => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/indicatorSpellTargetScroll.tres"),
+				SpellTarget.Hero => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/indicatorSpellTargetHero.tres"),
+				SpellTarget.Teleport => (AtlasTexture) ResourceLoader.Load("res://assets/TexturePacker/pa.sprites/indicatorSpellTargetTeleport.tres"),
 				_ => null,
 			});
 			spellTargetIndicator.SetQuick(isQuick);
@@ -861,7 +861,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			if (ForcePortrait != null) {
 				portrait.SetPortrait(ForcePortrait, "default");
 			} else if (cardType == CardType.Hero) {
-				var walk = entity is { hasCardMove: true, cardMove: { Name: CardMoveComponent.MoveName.Walking } };
+				var walk = entity is { hasCardMove: true, cardMove: { Name: CardMoveComponent.MoveName.MoveOnBoard } };
 				// For 800 ms after a cast trigger the hero plays the cheer animation. Die takes
 				// priority, then run.
 				var recentlyCast = Time.GetTicksMsec() - lastCastTime < 800;
@@ -918,21 +918,21 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 					if (entity.hasCardMove) {
 						// A walking hero faces the direction of travel. A zero horizontal distance
 						// keeps the previous facing.
-						if (entity.cardMove.Name == CardMoveComponent.MoveName.Walking) {
+						if (entity.cardMove.Name == CardMoveComponent.MoveName.MoveOnBoard) {
 							var sign = entity.cardMove.End.Position.x - entity.cardMove.Start.Position.x;
 							if (sign != 0) {
 								portrait.SetFlipH(sign < 0);
 							}
-						} else if (entity.cardMove.Name == CardMoveComponent.MoveName.ReverseWalking) {
+						} else if (entity.cardMove.Name == CardMoveComponent.MoveName.Combat) {
 							if (entity.cardMove.End.RotationZ != 0 && entity.cardMove.Inter is FixedInterpolation) {
 								portrait.SetFlipH(entity.cardMove.End.Position.x < entity.cardMove.Start.Position.x);
 							}
-						} else if (entity.cardMove.Name == CardMoveComponent.MoveName.JumpWalking) {
+						} else if (entity.cardMove.Name == CardMoveComponent.MoveName.PreCombat) {
 							if (entity.cardMove.Inter is FixedInterpolation) {
 								portrait.SetFlipH(entity.cardMove.End.Position.x > entity.cardMove.Start.Position.x);
 							}
 						}
-					} else if (entity.hasBoardLocation && context.uIMouseHoveredEntity is { hasBoardLocation: true } && !ActionService.AreQueueActionsExecuting(context, ActionQueueName.Value)) {
+					} else if (entity.hasBoardLocation && context.uIMouseHoveredEntity is { hasBoardLocation: true } && !ActionService.AreQueueActionsExecuting(context, ActionQueueName.Game)) {
 						var difference = context.uIMouseHoveredEntity.boardLocation.location.Col - entity.boardLocation.location.Col;
 						if (difference != 0) {
 							portrait.SetFlipH(difference < 0);
@@ -967,7 +967,7 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			// is null, the glow follows interactability, and is suppressed while queued actions
 			// are running.
 			hasInteractibleGlow =
-				((entity.hasCardInteractable || entity.isSpellInteractable) && !ActionService.AreQueueActionsExecuting(context, ActionQueueName.Value) || ForceInteractibleGlow == true) && ForceInteractibleGlow != false;
+				((entity.hasCardInteractable || entity.isSpellInteractable) && !ActionService.AreQueueActionsExecuting(context, ActionQueueName.Game) || ForceInteractibleGlow == true) && ForceInteractibleGlow != false;
 			// _Draw paints the glow and the grey tint, so a redraw is requested only when either
 			// one changes.
 			if (hadInteractibleGlow != hasInteractibleGlow) {

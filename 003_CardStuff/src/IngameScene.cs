@@ -611,7 +611,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
         {
             // A restored game skips setup and goes straight to the playing phase; only derived
             // state such as reachability, interactability and loss checks is rebuilt.
-            contexts.game.SetRoomPhase(RoomPhase.Playing);
+            contexts.game.SetRoomPhase(RoomPhase.Main);
 
             // On restore the undo button is assumed usable without touching the disk; a fresh room
             // instead clears any old undo state for this game type.
@@ -665,7 +665,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             contexts.game.SetTurn(0);
             contexts.game.SetNumBacktracks(0);
             contexts.game.SetRoomStats(0, 0, 0);
-            contexts.game.SetRoomPhase(RoomPhase.Setup);
+            contexts.game.SetRoomPhase(RoomPhase.Pre);
             contexts.game.SetGlobalBuffs(new IBuff[] { });
             contexts.game.SetEnemiesDefeated(new CardDataID[] { });
             // Each new room grants one undo.
@@ -839,9 +839,9 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             if (gameState is VideoGameState vgs2)
             {
                 // Video pre-run actions are put in front of the curtain opening. The scripted run
-                // goes on its own Video queue so it runs alongside the main queue.
+                // goes on its own VideoControl queue so it runs alongside the main queue.
                 actions.Insert(0, new SequenceAction(VideoBuilder.PreRunActions(vgs2, contexts.game, GetViewport())));
-                ActionService.AddAction(contexts.game, contexts.game, new SequenceAction(VideoBuilder.RunActions(vgs2, contexts.game, GetViewport())), ActionQueueName.Video);
+                ActionService.AddAction(contexts.game, contexts.game, new SequenceAction(VideoBuilder.RunActions(vgs2, contexts.game, GetViewport())), ActionQueueName.VideoControl);
             }
             if (gameState is PlayCustomLevelGameState lgs2)
             {
@@ -925,7 +925,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             // A training set whose first room has no monsters is treated as a tutorial by the room
             // indicator.
             var tut = numMonstersTo == 0;
-            roomIndicator.Init(Enumerable.Range(0, PuzzleBuilder.NumPuzzles(grp.TargetID)).Select(room => RoomSize.Normal).ToArray(), GameType.Puzzle, default, tut);
+            roomIndicator.Init(Enumerable.Range(0, PuzzleBuilder.NumPuzzles(grp.TargetID)).Select(room => RoomSize.Medium).ToArray(), GameType.Puzzle, default, tut);
             roomIndicator.SetCurrentRoom(grp.Index);
 
             trinkets.Visible = false;
@@ -940,7 +940,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             floorInfo.SetBannerBGFromGameType(GameType.DungeonRun);
 
             drawPileEnemy.Visible = true;
-            roomIndicator.Init(new[] { RoomSize.Normal, RoomSize.Big, RoomSize.Big }, GameType.DungeonRun, default, false);
+            roomIndicator.Init(new[] { RoomSize.Medium, RoomSize.Large, RoomSize.Large }, GameType.DungeonRun, default, false);
             roomIndicator.SetCurrentRoom(1);
             roomIndicator.Visible = true;
 
@@ -1325,7 +1325,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             // have no old entry and are skipped.
             if (oldQD != null && oldQD.State != qd.State)
             {
-                if (qd.State == QuestState.Complete)
+                if (qd.State == QuestState.Completed)
                 {
                     GodotAnalyticsHelper.CompleteQuest(this, qd.QuestID);
                 }
@@ -1442,22 +1442,22 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             if (e != null)
             {
                 var from = e.boardLocation.location;
-                var dir = BoardDirection.Right;
+                var dir = BoardDirection.East;
                 if (@event.IsActionReleased("ui_left"))
                 {
-                    dir = BoardDirection.Left;
+                    dir = BoardDirection.West;
                 }
                 if (@event.IsActionReleased("ui_right"))
                 {
-                    dir = BoardDirection.Right;
+                    dir = BoardDirection.East;
                 }
                 if (@event.IsActionReleased("ui_up"))
                 {
-                    dir = BoardDirection.Up;
+                    dir = BoardDirection.North;
                 }
                 if (@event.IsActionReleased("ui_down"))
                 {
-                    dir = BoardDirection.Down;
+                    dir = BoardDirection.South;
                 }
                 var trg = from + dir;
                 if (BoardUtils.IsValid(trg))
@@ -1548,7 +1548,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 else if (iek.Scancode == (int)KeyList.F6 && OS.IsDebugBuild())
                 {
                     ActionService.AddAction(contexts.game, contexts.game, new SequenceAction(
-                        new ModifyHeroRoomStateAction(contexts.game.heroEntity.iD.value, HeroRoomState.Active),
+                        new ModifyHeroRoomStateAction(contexts.game.heroEntity.iD.value, HeroRoomState.ExitRoom),
                         new SequenceAction(UIPickActionSystem.InteractWithCardActions(contexts.game.heroEntity, contexts.game.heroEntity, false, gameState, contexts.game))
                     ));
                 }
@@ -1695,7 +1695,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             // Gold already counted in collectedGold but still flying as a projectile is held back,
             // so the indicator only ticks up when each coin lands. With 12 collected and 3 in
             // flight, it shows 9.
-            var projectilesToGold = contexts.game.GetGroup(GameMatcher.Projectile).AsEnumerable().Where(e => e.projectile.type == ProjectileType.Gold).Count();
+            var projectilesToGold = contexts.game.GetGroup(GameMatcher.Projectile).AsEnumerable().Where(e => e.projectile.type == ProjectileType.EmeraldCollect).Count();
             var currentGold = contexts.game.collectedGold.value - projectilesToGold;
             goldIndicator.Set(currentGold);
 
@@ -1735,7 +1735,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 }
             }
 
-            var hasBossDieProjectiles = contexts.game.GetGroup(GameMatcher.Projectile).AsEnumerable().Where(e => e.projectile.type == ProjectileType.Consume || e.projectile.type == ProjectileType.FlareBurst || e.projectile.type == ProjectileType.FlareBurstCompanion).Any();
+            var hasBossDieProjectiles = contexts.game.GetGroup(GameMatcher.Projectile).AsEnumerable().Where(e => e.projectile.type == ProjectileType.Objective).Any();
             // The indicator is hidden on a mezzanine and when there is nothing to defeat. After
             // the floor is won it stays visible only until the boss-death projectiles finish or
             // the winged key is spent.

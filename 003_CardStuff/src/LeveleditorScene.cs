@@ -163,7 +163,7 @@ public class LeveleditorScene : Control
         // Every board location gets an entity up front, so every empty cell can be clicked or
         // navigated to.
         foreach (var a in BoardUtils.GetAll())
-            CardUtils.CreateBoardLocation(contexts.game, a, BoardLocationEntityComponent.Type.Normal);
+            CardUtils.CreateBoardLocation(contexts.game, a, BoardLocationEntityComponent.Type.Stone);
 
 
         FillCardSelector();
@@ -609,17 +609,17 @@ public class LeveleditorScene : Control
             {
                 var loc = hovered.boardLocation.location;
 
-                // Right is only a default. Exactly one of the checks below matches the released
+                // East is only a default. Exactly one of the checks below matches the released
                 // action.
-                BoardDirection dir = BoardDirection.Right;
+                BoardDirection dir = BoardDirection.East;
                 if (@event.IsActionReleased("ui_left"))
-                    dir = BoardDirection.Left;
+                    dir = BoardDirection.West;
                 if (@event.IsActionReleased("ui_right"))
-                    dir = BoardDirection.Right;
+                    dir = BoardDirection.East;
                 if (@event.IsActionReleased("ui_up"))
-                    dir = BoardDirection.Up;
+                    dir = BoardDirection.North;
                 if (@event.IsActionReleased("ui_down"))
-                    dir = BoardDirection.Down;
+                    dir = BoardDirection.South;
 
                 var targetLoc = loc + dir;
 

@@ -79,12 +79,12 @@ public class ProjectileNode : Control, ILinkable {
 				tailSizeY = 2;
 				tailRotationAdjust = 0;
 				break;
-			case ProjectileType.Mage:
+			case ProjectileType.MageAttack:
 				portrait.Texture = mageTex;
 				tailSizeY = 2;
 				tailRotationAdjust = 6;
 				break;
-			case ProjectileType.Wizard:
+			case ProjectileType.WizardBall:
 				portrait.Texture = wizardBallTex;
 				tailSizeY = 0;
 				tailRotationAdjust = 0;
@@ -101,8 +101,8 @@ public class ProjectileNode : Control, ILinkable {
 				tailRotationAdjust = 0;
 				hasMovementInProjectileDirection = false;
 				break;
-			case ProjectileType.Gold:
-			case ProjectileType.Emerald:
+			case ProjectileType.EmeraldCollect:
+			case ProjectileType.EmeraldSpend:
 				portrait.Texture = emeraldTex;
 				tailSizeY = 0;
 				tailRotationAdjust = 0;
@@ -152,11 +152,11 @@ public class ProjectileNode : Control, ILinkable {
 	}
 
 	/// <summary>
-	/// Emerald and Gold spawn coin particles at the last position; the particles are added to the
+	/// Collected and spent emeralds spawn coin particles at the last position; the particles are added to the
 	/// parent so they outlive this node.
 	/// </summary>
 	public GameEntity Unlink() {
-		if (entity.projectile.type == ProjectileType.Emerald || entity.projectile.type == ProjectileType.Gold) {
+		if (entity.projectile.type == ProjectileType.EmeraldCollect || entity.projectile.type == ProjectileType.EmeraldSpend) {
 			var particles = particlesCoin.Instance<CPUParticles2D>();
 			particles.Position = this.RectPosition;
 			// Speed scales with pixel-art scale; at scale 6 this is 1000 px/s, and damping at half

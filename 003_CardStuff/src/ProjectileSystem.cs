@@ -24,15 +24,15 @@ public class ProjectileSystem : IExecuteSystem
 
             switch (e.projectile.type)
             {
-                case ProjectileType.Line:
-                case ProjectileType.Thin:
-                case ProjectileType.Beam:
+                case ProjectileType.MageAttack:
+                case ProjectileType.WizardBall:
+                case ProjectileType.EnemyBuff:
                     // Moves a fixed screen distance per frame whatever the length, so progress per
                     // frame scales with 1/dist; a zero dist makes this infinite.
                     approach = Mathf.Clamp(approach + 1f / e.projectile.dist * 12 * Invariants.PixelartScale, 0, 1);
                     newPos = e.projectile.start + e.projectile.deltaUnit * e.projectile.dist * approach;
                     break;
-                case (ProjectileType.ScytheAttack):
+                case (ProjectileType.Shuriken):
                     approach = Mathf.Clamp(approach + 1f / e.projectile.dist * 20 * Invariants.PixelartScale, 0, 1);
                     newPos = e.projectile.start + e.projectile.deltaUnit * e.projectile.dist * approach;
                     break;
@@ -40,19 +40,19 @@ public class ProjectileSystem : IExecuteSystem
                     approach = Mathf.Clamp(approach + 1f / e.projectile.dist * 10 * Invariants.PixelartScale, 0, 1);
                     newPos = e.projectile.start + e.projectile.deltaUnit * e.projectile.dist * approach;
                     break;
-                case (ProjectileType.Bloom):
-                case (ProjectileType.BloomFire):
-                case (ProjectileType.BloomBlue):
+                case (ProjectileType.EmeraldSpend):
+                case (ProjectileType.EmeraldCollect):
+                case (ProjectileType.Objective):
                     // Seeded from the entity ID, so a bloom particle takes the same angle,
                     // distances and speed every frame instead of jittering.
                     var rBloom = new MyRandom(e.iD.value.ID * 23492112);
                     var rBloomProps = new MyRandom(rBloom.SpawnSeed() * 9123);
                     var angleBloom = rBloomProps.Range(0, 2 * Mathf.Pi);
                     
-                    // BloomFire swaps the start and end spreads, so its particles start loose and
+                    // Collected emeralds swap the start and end spreads, so they start loose and
                     // end tight.
-                    var minBuffer = e.projectile.type == ProjectileType.BloomFire ? 0.5f : 0.2f;
-                    var maxBuffer = e.projectile.type == ProjectileType.BloomFire ? 0.2f : 0.5f;
+                    var minBuffer = e.projectile.type == ProjectileType.EmeraldCollect ? 0.5f : 0.2f;
+                    var maxBuffer = e.projectile.type == ProjectileType.EmeraldCollect ? 0.2f : 0.5f;
                     var distStart = rBloomProps.Range(0f, minBuffer) * Invariants.CardSizeScreen.x;
                     var distEnd = rBloomProps.Range(0f, maxBuffer) * Invariants.CardSizeScreen.x;
                     var distCenter = rBloomProps.Range(0.7f, 2.6f) * Invariants.CardSizeScreen.x;
@@ -72,10 +72,10 @@ public class ProjectileSystem : IExecuteSystem
                         posEnd, (posEnd + posEnd2)/2f,    posEnd2);
                     break;
                 
-                case ProjectileType.RayTop:
-                case ProjectileType.RayLeft:
-                case ProjectileType.RayRight:
-                case ProjectileType.RayBottom:
+                case ProjectileType.Key:
+                case ProjectileType.WingedKey:
+                case ProjectileType.BossKey:
+                case ProjectileType.RoomKey:
                     approach += 0.025f;
                     newPos = e.projectile.start.LinearInterpolate(e.projectile.target,
                         EasingFunction.EaseOutQuad(0, 1, approach));

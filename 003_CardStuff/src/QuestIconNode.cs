@@ -82,11 +82,11 @@ public class QuestIconNode : Control {
             DrawSetTransform(trans, 0, locPixelScaleVec);
             // Greys out the background once the quest is no longer in progress. A missing details
             // object counts as in progress.
-            var modulate = this.details != null && this.details.State != QuestState.InProgress ? new Color(0.5f, 0.5f, 0.5f, 1f) : Colors.White;
+            var modulate = this.details != null && this.details.State != QuestState.Open ? new Color(0.5f, 0.5f, 0.5f, 1f) : Colors.White;
             DrawTexture(this.BGTexture, new Vector2(), modulate);
         }
 
-        QuestState state = this.details?.State ?? QuestState.InProgress;
+        QuestState state = this.details?.State ?? QuestState.Open;
         if (state == QuestState.Failed) {
             // The 12x12 badge is centred the same way with the same 2 pixel offset, so it sits
             // over the background.

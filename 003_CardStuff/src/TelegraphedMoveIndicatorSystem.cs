@@ -54,9 +54,9 @@ public class TelegraphedMoveIndicatorSystem : ReactiveSystem<GameEntity>
             c.QueueFree();
         }
 
-        // Old indicators are cleared before these checks, so outside the Sim phase or while the
+        // Old indicators are cleared before these checks, so outside the Main phase or while the
         // hero is unflipped no arrows stay on screen.
-        if(contexts.game.roomPhase.phase != RoomPhase.Sim) return;
+        if(contexts.game.roomPhase.phase != RoomPhase.Main) return;
         if(contexts.game.heroEntity == null || !contexts.game.heroEntity.isCardFlipped) return;
       
         foreach (var enemy in enemies.AsEnumerable())

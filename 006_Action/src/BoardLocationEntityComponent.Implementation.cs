@@ -12,8 +12,7 @@ public sealed class BoardLocationEntityComponent : Entitas.IComponent, IPersista
         Cellar,
         Gravel,
         Sand,
-        Dark,
-        Null, MONSTERS, DEFAULT, NPCS, TRAPS, DARKNESS, PROPS, Enemy1, Hidden, Dungeon, Hero, Deltaground, Delta2, Tunnel, Delta1, Ensorcelled, Enemy3, Pist, Shrine, Forest, Normal, GOLD, FOG_OF_WAR, VISITED_EMPTY
+        Dark
     }
 
     public Type type;

@@ -17,8 +17,7 @@ public class CardMoveComponent : Entitas.IComponent {
         Combat,
         PreCombat,
         Teleport,
-        Reposition,
-        Discard, Board, FromCurPosition, PushFront, PushBack, Walking, ReverseWalking, JumpWalking, Place, Move, Linear, ActiveCardLeft, ActiveCardRight, FlyingTo, FlyingOut, MeleeAttackTelegraph, MeleeAttackMain, None, VisualHeroAttack, VisualHeroAttackPre, FlipUp, FlipDown, FromDeckPile, OutToBoard, RepositionOnBoard, BoardLocation, Flying
+        Reposition
     }
 
     public MoveState Start;

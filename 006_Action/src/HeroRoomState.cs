@@ -7,5 +7,4 @@ public enum HeroRoomState
 	ExitRoom,
 	ExitFloor,
 	BossPhaseChange,
-	Regular, WalkingAwaySimple, None, HeroInTreasureRoom, Waiting, Alive, AtCampfire, GoToNextRoom, GoToPreviousRoom, Active
 }

@@ -13,6 +13,5 @@ public enum ProjectileType {
 	WingedKey,
 	BossKey,
 	RoomKey,
-	MageAttack,
-	ObjectiveIndicator, Emerald, SpendEmerald, Fireball, Axe, Fast, Normal, Gold, Consume, FlareBurst, FlareBurstCompanion, Mage, Wizard, Line, Thin, Beam, ScytheAttack, Bloom, BloomFire, BloomBlue, RayTop, RayLeft, RayRight, RayBottom
+	MageAttack
 }

@@ -3,6 +3,5 @@
 /// </summary>
 public enum RoomPhase {
 	Pre, 
-	Main,
-	FightPhase, EndFightPhase, Playing, Setup, Sim
+	Main
 }

@@ -121,7 +121,7 @@ namespace Action {
                         // value set to 2f.
                         var destination = new MoveState(card.position.value, 0f, 0f, 2f);
                         yield return new VisualOnlyMoveCardAction(cardID,
-                            destination, new FixedInterpolation(20, easingFunc), CardMoveComponent.MoveName.Discard,
+                            destination, new FixedInterpolation(20, easingFunc), CardMoveComponent.MoveName.MoveOffBoard,
                             null);
                     }
 

@@ -10,15 +10,6 @@ namespace Action
         Fire,
         BloodyChestTrigger,
         SarcophagusTrigger,
-        Burned,
-        CardSurvivedAndDecayed,
-        Collected,
-        DESTROYED_SILENT,
-        EndOfDay,
-        Expire,
-        HeroMoved,
-        Killed,
-        Solved,
     }
     
     /// <summary>

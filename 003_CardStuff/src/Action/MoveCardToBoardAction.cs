@@ -45,14 +45,14 @@ namespace Action
             var targetState = new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(boardLocation),
                 rotationY, 0, 1);
             yield return new VisualOnlyMoveCardAction(entityID, targetState, new FixedInterpolation(25, EasingFunction.EaseInQuad),
-                CardMoveComponent.MoveName.Board);
+                CardMoveComponent.MoveName.MoveToBoard);
 
             // Hovering starts an endless animation holding the card at its cell; it only exists in
             // the game context.
             if (entity is GameEntity gameEntity && keepCardHovering)
             {
                 AnimationUtils.StartAnimation(gameEntity, targetState, targetState, new InfiniteInterpolation(),
-                    CardMoveComponent.MoveName.Board, (int)context.GameOrSimContext.IngameTick);
+                    CardMoveComponent.MoveName.MoveToBoard, (int)context.GameOrSimContext.IngameTick);
             }
         }
     }

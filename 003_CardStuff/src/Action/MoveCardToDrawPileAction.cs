@@ -46,7 +46,7 @@ namespace Action
                         ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(pile) + new Vector2(0, -40),
                         0, rotate ? Mathf.Pi : 0,
                         0.5f), new FixedInterpolation(ticks, EasingFunction.EaseInOutCubic),
-                    CardMoveComponent.MoveName.FromCurPosition);
+                    CardMoveComponent.MoveName.MoveOffBoard);
                 // Flipped face-down after the animation starts, so it turns over while still
                 // moving.
                 entity.isCardFlipped = false;

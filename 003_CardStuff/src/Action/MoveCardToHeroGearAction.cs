@@ -32,7 +32,7 @@ namespace Action
             entity.isCardFlipped = true;
             yield return new VisualOnlyMoveCardAction(entityID,
                 new MoveState(ScreenPositionUtils.CalculateHeroGearPositionScreen(pile), 0, 0, 1),
-                new FixedInterpolation(20, EasingFunction.EaseInOutCubic), CardMoveComponent.MoveName.FromCurPosition);
+                new FixedInterpolation(20, EasingFunction.EaseInOutCubic), CardMoveComponent.MoveName.MoveOffBoard);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Action
                 new MoveState(ScreenPositionUtils.CalculateQuestsBottomCenterPositionScreen() -
                               new Vector2(0, 40),
                     0, 0, 0.5f),
-                new FixedInterpolation(ticks, EasingFunction.EaseInOutCubic), CardMoveComponent.MoveName.FromCurPosition);
+                new FixedInterpolation(ticks, EasingFunction.EaseInOutCubic), CardMoveComponent.MoveName.MoveOffBoard);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Action
                 new MoveState(ScreenPositionUtils.CalculateTrinketsBottomCenterPositionScreen() -
                               new Vector2(0, 40 + 16 * Invariants.PixelartScale),
                     0, 0, 1), new FixedInterpolation(ticks, EasingFunction.EaseInOutCubic),
-                CardMoveComponent.MoveName.FromCurPosition);
+                CardMoveComponent.MoveName.MoveOffBoard);
         }
     }
 }

@@ -97,9 +97,9 @@ namespace Action
             }
 
             IQuestDetails details = card.questDetails.details;
-            // Only quests still in DEFAULT state change, so closing the same quest twice has no
+            // Only quests still Open change, so closing the same quest twice has no
             // further effect.
-            if (details.State != QuestState.INACTIVE)
+            if (details.State != QuestState.Open)
             {
                 yield break;
             }

@@ -14,7 +14,6 @@ namespace Action {
 		TurnPhaseIndicator,
 		HeroHurt,
 		ExtraProjectiles,
-		VideoControl,
-		Value, Main, Physical, PlayerActions, None, Visual, Video
+		VideoControl
 	}
 }

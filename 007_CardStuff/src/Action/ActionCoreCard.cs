@@ -97,7 +97,7 @@ namespace Action
         public readonly CardMoveComponent.MoveName Name;
         private readonly MoveState start;
 
-        public VisualOnlyMoveCardAction(EntityID card, MoveState target, IInterpolation inter = null, CardMoveComponent.MoveName name = CardMoveComponent.MoveName.Linear, MoveState start = null)
+        public VisualOnlyMoveCardAction(EntityID card, MoveState target, IInterpolation inter = null, CardMoveComponent.MoveName name = CardMoveComponent.MoveName.Reposition, MoveState start = null)
         {
             Card = card;
             TargetState = target;
@@ -176,7 +176,7 @@ namespace Action
                 yield return AnimationUtils.StartAnimationAndWaitUntilFinished(g,
                     new MoveState(g.position.value, startAngle, 0), targetState,
                     new FixedInterpolation(20, EasingFunction.EaseInOutQuad),
-                    flip ? CardMoveComponent.MoveName.FlipUp : CardMoveComponent.MoveName.FlipDown,
+                    flip ? CardMoveComponent.MoveName.Flip : CardMoveComponent.MoveName.Unflip,
                     (int)context.GameOrSimContext.IngameTick);
             }
 
@@ -219,7 +219,7 @@ namespace Action
             // slot follows from the card's own gear area.
             yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(ScreenPositionUtils.CalculateHeroGearPositionScreen(a), 0, 0),
                 new InstantInterpolation(),
-                CardMoveComponent.MoveName.FromDeckPile);
+                CardMoveComponent.MoveName.Reposition);
             // The card is set face-up after the snap move is yielded, so that move starts from the
             // face-down angle.
             newCard.isCardFlipped = true;
@@ -334,7 +334,7 @@ namespace Action
                 // A 1-tick move to the card's own board slot.
                 yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(location), 0, 0),
                     new FixedInterpolation(1, EasingFunction.EaseInCirc),
-                    CardMoveComponent.MoveName.OutToBoard);
+                    CardMoveComponent.MoveName.MoveToBoard);
             }
 
             if (followUp != null)
@@ -371,7 +371,7 @@ namespace Action
             
             yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(screenPosition, 0, 0),
                 new FixedInterpolation(0, EasingFunction.EaseInOutCubic),
-                CardMoveComponent.MoveName.FromDeckPile);
+                CardMoveComponent.MoveName.Reposition);
 
             yield return new MoveCardToBoardAction(newCard.iD.value, location, false, false);
         }
@@ -410,7 +410,7 @@ namespace Action
                 newCard.MoveCardToDrawPile(drawPile, context.GameOrSimContext, true);
                 yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(location), 0, 0),
                     new FixedInterpolation(1, EasingFunction.EaseInCirc),
-                    CardMoveComponent.MoveName.OutToBoard);
+                    CardMoveComponent.MoveName.MoveToBoard);
             }
             else
             {
@@ -432,11 +432,11 @@ namespace Action
             {
                 yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(location), 0, 0),
                     new FixedInterpolation(1, EasingFunction.EaseInCirc),
-                    CardMoveComponent.MoveName.OutToBoard);
+                    CardMoveComponent.MoveName.MoveToBoard);
                 
                 yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(location), 0, 0),
                     new FixedInterpolation(lingerTicks, EasingFunction.Linear),
-                    CardMoveComponent.MoveName.OutToBoard);
+                    CardMoveComponent.MoveName.MoveToBoard);
             }
             
             // The card always ends in the draw pile with a 20-tick move, whichever path was taken
@@ -480,7 +480,7 @@ namespace Action
 
             yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(screenPosition, 0, 0),
                 new FixedInterpolation(1, EasingFunction.EaseInCirc),
-                CardMoveComponent.MoveName.FromDeckPile);
+                CardMoveComponent.MoveName.Reposition);
             
             yield return new MoveCardToDrawPileAction(newCard.iD.value, rotate, ticks);
 

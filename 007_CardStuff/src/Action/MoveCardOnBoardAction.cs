@@ -82,8 +82,8 @@ public class MoveCardOnBoardAction : SimpleAction
         else
         {
             var moveName = moveReason == MoveReason.Reposition
-                ? CardMoveComponent.MoveName.RepositionOnBoard
-                : CardMoveComponent.MoveName.BoardLocation;
+                ? CardMoveComponent.MoveName.Reposition
+                : CardMoveComponent.MoveName.MoveOnBoard;
             yield return new VisualOnlyMoveCardAction(entityID,
                 new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(boardLocation),
                     rotationY, 0, 1),

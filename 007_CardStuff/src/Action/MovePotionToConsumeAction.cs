@@ -37,16 +37,16 @@ public class MovePotionToConsumeAction : SimpleAction
             var targetState = new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(targetLocation),
                 0, (float)Mathf.Pi, 1);
             yield return new VisualOnlyMoveCardAction(entityID, intermediateState,
-                new FixedInterpolation(Mathf.FloorToInt(15), EasingFunction.EaseInOutQuad), CardMoveComponent.MoveName.Flying);
+                new FixedInterpolation(Mathf.FloorToInt(15), EasingFunction.EaseInOutQuad), CardMoveComponent.MoveName.MoveOffBoard);
             
             // Holds the card at the intermediate point so it does not snap away between the two
             // moves.
-            AnimationUtils.StartAnimation(ge, intermediateState, intermediateState, new InfiniteInterpolation(), CardMoveComponent.MoveName.Flying, (int)context.GameOrSimContext.IngameTick);
+            AnimationUtils.StartAnimation(ge, intermediateState, intermediateState, new InfiniteInterpolation(), CardMoveComponent.MoveName.MoveOffBoard, (int)context.GameOrSimContext.IngameTick);
             yield return new DelayAction(1);
             // The last argument starts this move from the intermediate state, continuing from
             // where the hover held it.
             yield return new VisualOnlyMoveCardAction(entityID, targetState,
-                new FixedInterpolation(Mathf.FloorToInt(10), EasingFunction.EaseInQuad), CardMoveComponent.MoveName.Flying, intermediateState);
+                new FixedInterpolation(Mathf.FloorToInt(10), EasingFunction.EaseInQuad), CardMoveComponent.MoveName.MoveOffBoard, intermediateState);
         }
     }
 }

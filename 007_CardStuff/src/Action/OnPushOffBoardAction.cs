@@ -54,13 +54,13 @@ public class OnPushOffBoardAction : SimpleAction
 
                 yield return new VisualOnlyMoveCardAction(id,
                     new MoveState(fallInterpolationTarget, 0, 0, 1),
-                    new FixedInterpolation(15, EasingFunction.EaseOutCirc), CardMoveComponent.MoveName.Flying);
+                    new FixedInterpolation(15, EasingFunction.EaseOutCirc), CardMoveComponent.MoveName.MoveOffBoard);
                 yield return new TriggerSoundAction("fall");
                 yield return new VisualOnlyMoveCardAction(id,
                     finalMoveState,
-                    new FixedInterpolation(30, EasingFunction.EaseInCirc), CardMoveComponent.MoveName.Flying);
+                    new FixedInterpolation(30, EasingFunction.EaseInCirc), CardMoveComponent.MoveName.MoveOffBoard);
                 // Holds the card at its fallen, half-scale state until the removal takes over.
-                AnimationUtils.StartAnimation(ge, finalMoveState, finalMoveState, new InfiniteInterpolation(), CardMoveComponent.MoveName.Flying, (int)context.GameOrSimContext.IngameTick);
+                AnimationUtils.StartAnimation(ge, finalMoveState, finalMoveState, new InfiniteInterpolation(), CardMoveComponent.MoveName.MoveOffBoard, (int)context.GameOrSimContext.IngameTick);
             }
         }
 

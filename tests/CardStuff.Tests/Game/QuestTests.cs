@@ -18,7 +18,7 @@ namespace CardStuff.Tests.Game
             World.Hero(game, 10);
             game.SetDungeonRunDeck(new CardDataID[0]);
             game.SetCollectedKeys(1);
-            var details = new KeyhoarderQuestTemplate.Details(QuestState.INACTIVE, 0, 3);
+            var details = new KeyhoarderQuestTemplate.Details(QuestState.Open, 0, 3);
 
             World.Run(game, new global::Action.StartQuestAction(details, BoardLocation.Create(2, 2)));
 

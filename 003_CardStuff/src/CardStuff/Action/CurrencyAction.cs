@@ -23,16 +23,16 @@ namespace CardStuff.Action {
             if (context.GameOrSimContext is GameContext gameContext) {
                 var projectileCreations = new List<IActionData>();
                 for (int i = 0; i < this.amount; i++) {
-                    GameEntity projectile = ProjectileUtils.CreateProjectile(ProjectileType.ObjectiveIndicator, this.startPosition,
+                    GameEntity projectile = ProjectileUtils.CreateProjectile(ProjectileType.Objective, this.startPosition,
                             ScreenPositionUtils.CalculateWingedKeyIndicatorPositionScreen(), context.GameOrSimContext as GameContext);
 
                     projectileCreations.Add(new SequenceAction(ProjectileUtils.WaitUntilFinished(projectile),
                             new TriggerSoundAction("objectivePop")));
                 }
 
-                // Queued on the Main queue instead of yielded, so this action finishes at once and
-                // does not wait for the projectiles.
-                ActionService.AddAction(gameContext, gameContext, new ParallelAction(projectileCreations), ActionQueueName.Main);
+                // Queued on the ExtraProjectiles queue instead of yielded, so this action finishes at
+                // once and does not wait for the projectiles.
+                ActionService.AddAction(gameContext, gameContext, new ParallelAction(projectileCreations), ActionQueueName.ExtraProjectiles);
             }
 
             yield break;
@@ -55,14 +55,14 @@ namespace CardStuff.Action {
                 // up to ten percent around 1.0.
                 var seedTwo = new MyRandom(0);
                 for (int i = 0; i < this.amount; i++) {
-                    GameEntity projectile = ProjectileUtils.CreateProjectile(ProjectileType.Emerald,
+                    GameEntity projectile = ProjectileUtils.CreateProjectile(ProjectileType.EmeraldCollect,
                             this.startPosition, ScreenPositionUtils.CalculateGoldIndicatorPositionScreen(), context.GameOrSimContext as GameContext);
 
                     projectileCreations.Add(new SequenceAction(ProjectileUtils.WaitUntilFinished(projectile),
                             new TriggerSoundAction(new SoundTrigger("coinCling", 1.0f + seedTwo.Range(-0.1f, 0.1f)))));
                 }
 
-                ActionService.AddAction(gameContext, gameContext, new ParallelAction(projectileCreations), ActionQueueName.Main);
+                ActionService.AddAction(gameContext, gameContext, new ParallelAction(projectileCreations), ActionQueueName.ExtraProjectiles);
             }
 
             yield break;
@@ -95,7 +95,7 @@ namespace CardStuff.Action {
                     int t = i;
                     projectileCreations.Add(new SequenceAction(
                             new WrapperAction((d, payload) => {
-                                GameEntity projectile = ProjectileUtils.CreateProjectile(ProjectileType.SpendEmerald,
+                                GameEntity projectile = ProjectileUtils.CreateProjectile(ProjectileType.EmeraldSpend,
                                         ScreenPositionUtils.CalculateGoldIndicatorPositionScreen(), this.targetPosition,
                                         d.GameOrSimContext as GameContext);
                                 this.onCreatedParticleF(t);

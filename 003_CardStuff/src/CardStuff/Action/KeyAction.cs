@@ -18,7 +18,7 @@ namespace CardStuff.Action
             if (context.GameOrSimContext is GameContext g) {
                 GameEntity projectile = ProjectileUtils.CreateProjectile(ProjectileType.Key, this.startPosition, ScreenPositionUtils.CalculateKeyIndicatorPositionScreen(), context.GameOrSimContext as GameContext);
                 // Queued rather than yielded; the action returns before the key arrives.
-                ActionService.AddAction(g, g, ProjectileUtils.WaitUntilFinished(projectile), ActionQueueName.Main);
+                ActionService.AddAction(g, g, ProjectileUtils.WaitUntilFinished(projectile), ActionQueueName.ExtraProjectiles);
             }
 
             yield break;

@@ -69,7 +69,7 @@ namespace CardStuff.Card
 		
 		public bool ImmuneToBeingRemovedFromBoard => true;
 		public virtual AttackType AttackType => AttackType.CloseRange;
-		public virtual ProjectileType ProjectileType => ProjectileType.Fireball;
+		public virtual ProjectileType ProjectileType => ProjectileType.WizardBall;
 		public virtual MovementType MovementType => MovementType.None;
 
 		public BasicBossCardBehavior(int baseHealth, int baseAttack, int baseDefense = 0)
@@ -375,7 +375,7 @@ namespace CardStuff.Card
 				var hero = context.HeroEntity;
 				if (hero != null)
 				{
-					yield return new ModifyHeroRoomStateAction(hero.iD.value, HeroRoomState.WalkingAwaySimple);
+					yield return new ModifyHeroRoomStateAction(hero.iD.value, HeroRoomState.BossPhaseChange);
 				}
 				
 				yield return new SetQuickTurnAction(true);

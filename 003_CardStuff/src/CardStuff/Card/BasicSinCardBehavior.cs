@@ -148,10 +148,10 @@ namespace CardStuff.Card
         public IEnumerable<IActionData> OnTryToRemoveFromBoard(IGameOrSimEntity card, IGameOrSimContext context, RemoveFromBoardReason reason)
         {
             // Ethereal sins are destroyed; the reason is EndOfRound only for end-of-round removal,
-            // Solved for every other reason.
+            // Other for every other reason.
             if (card.isEthereal)
             {
-                yield return new DestroyCardAction(card.iD.value, reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.EndOfRoom : DestroyCardReason.Solved);
+                yield return new DestroyCardAction(card.iD.value, reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.EndOfRoom : DestroyCardReason.Other);
             }
             else
             {

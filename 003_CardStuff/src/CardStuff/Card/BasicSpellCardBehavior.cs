@@ -114,9 +114,9 @@ public abstract class BasicSpellCardBehavior: IUpgradeableCardBehavior, ICardBeh
     {
         if (card.isEthereal)
         {
-            // EndOfRound maps to EndOfDay. Every other removal reason is recorded as HeroMoved.
+            // EndOfRound maps to EndOfRoom. Every other removal reason is recorded as Other.
             yield return new DestroyCardAction(card.iD.value,
-                reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.EndOfDay : DestroyCardReason.HeroMoved,
+                reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.EndOfRoom : DestroyCardReason.Other,
                 runDestroyTriggers: true);
         }
         else

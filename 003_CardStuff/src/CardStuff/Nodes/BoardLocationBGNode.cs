@@ -16,7 +16,7 @@ namespace CardStuff.Nodes
     [Tool]
     public class BoardLocationBGNode : Control
     {
-        public BoardLocationEntityComponent.Type type = VISITED_EMPTY;
+        public BoardLocationEntityComponent.Type type = Sand;
         internal bool isEven;
 
         private int hash;
@@ -72,7 +72,7 @@ namespace CardStuff.Nodes
                 case Stone:
                     targetDarkening = isEven ? 0.3f : 0;
                     break;
-                case VISITED_EMPTY:
+                case Sand:
                     targetDarkening = 0.3f;
                     break;
                 default:
@@ -180,13 +180,13 @@ namespace CardStuff.Nodes
                     this.DrawNinePatch(bgTextureGravelBorder, RectSize.x, RectSize.y, s, 5, 5, 5, 5, false, finalModulateColor);
                     break;
                 }
-                case VISITED_EMPTY:
+                case Sand:
                 {
                     DrawSetTransform(new Vector2(0 * s, 0 * s), 0, Vector2.One);
                     this.DrawNinePatch(isEven ? bgTextureSand : bgTextureSand2, RectSize.x, RectSize.y, s, 16, 16, 16, 16, true, finalModulateColor);
                     break;
                 }
-                case FOG_OF_WAR:
+                case Dark:
                 {
                     DrawSetTransform(new Vector2(0 * s, 0 * s), 0, Vector2.One);
                     this.DrawNinePatch(bgTextureDark, RectSize.x, RectSize.y, s, 16, 16, 16, 16, true, finalModulateColor);
@@ -196,11 +196,11 @@ namespace CardStuff.Nodes
                     DrawSetTransform(new Vector2(0 * s, 0 * s), 0, Vector2.One);
                     this.DrawNinePatch(bgTextureStone, RectSize.x, RectSize.y, s, 24, 24, 24, 24, true, finalModulateColor);
                     break;
-                case GOLD:
+                case Cellar:
                 {
                     
                     
-                    // Inner 16px cells of the GOLD frame after removing 16px borders on both
+                    // Inner 16px cells of the Cellar frame after removing 16px borders on both
                     // sides, rounded up; the source region 17,17,14,14 skips the edge pixels.
                     var tilesX = Mathf.CeilToInt((RectSize.x / s - 32) / 16f);
                     var tilesY = Mathf.CeilToInt((RectSize.y / s - 32) / 16f);
@@ -353,7 +353,7 @@ namespace CardStuff.Nodes
             {
                 fogOfWarBaseAlpha = 0.7f;
             }
-            if (this.type == GOLD)
+            if (this.type == Cellar)
             {
                 fogOfWarBaseAlpha = 0.6f;
             }

@@ -100,7 +100,7 @@ namespace CardStuff.Nodes
 						// last move name comes from cardMovements, recorded on earlier frames.
 						if (entity.hasID && cardMovements.TryGetValue(entity.iD.value, out CardMoveComponent.MoveName moveName))
 						{
-							if (entity.hasPosition && moveName == CardMoveComponent.MoveName.Place)
+							if (entity.hasPosition && moveName == CardMoveComponent.MoveName.MoveToBoard)
 							{
 								Vector2 referencePosition = entity.position.value;
 
@@ -156,7 +156,7 @@ namespace CardStuff.Nodes
 							// the move component is removed.
 							cardMovements[entity.iD.value] = moveName;
 						}
-						if (entity.hasPosition && moveName == CardMoveComponent.MoveName.Move)
+						if (entity.hasPosition && moveName == CardMoveComponent.MoveName.MoveOnBoard)
 						{
 							float fraction = entity.cardMove.Inter.CalculateFraction((int)context.ingameTick.tick, entity.cardMove.StartTick, entity.cardMove.Start, entity.cardMove.End);
 							// No trail is emitted in the last 10% of a move.

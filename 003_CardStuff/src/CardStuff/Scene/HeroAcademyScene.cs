@@ -67,7 +67,7 @@ namespace CardStuff.Scene
             // Hero must exist before the curtain action, which looks it up via
             // contexts.game.heroEntity.
             hero = contexts.game.CreateEntity();
-            hero.AddHeroRoomState(HeroRoomState.None);
+            hero.AddHeroRoomState(HeroRoomState.InRoom);
             hero.AddCard(new CardDataID(save.SelectedHero));
             hero.isCardFlipped = true;
             hero.isHero = true;
@@ -173,7 +173,7 @@ namespace CardStuff.Scene
         {
             // With any run save the player returns to the main menu; otherwise to the map, tagged
             // so it knows the origin.
-            if (SaveSystem.HasSave(GameType.Normal) || SaveSystem.HasSave(GameType.LeftBehind))
+            if (SaveSystem.HasSave(GameType.DungeonRun) || SaveSystem.HasSave(GameType.Puzzle))
             {
                 GetTree().ChangeScene("res://scenes/main_menu.tscn");
             }

@@ -81,7 +81,7 @@ namespace CardStuff.Scene
             var heroData = new CardDataID(saveState.SelectedHero, 0);
             this.hero = contexts.game.CreateEntity();
             this.hero.AddHealth(10, 10);
-            this.hero.AddHeroRoomState(HeroRoomState.HeroInTreasureRoom);
+            this.hero.AddHeroRoomState(HeroRoomState.InRoom);
             this.hero.AddCard(heroData);
             this.hero.isCardFlipped = true;
             // isHero makes this entity contexts.game.heroEntity, which the curtain action reads
@@ -213,9 +213,9 @@ namespace CardStuff.Scene
                     }))));
             }
 
-            // Everything runs as one sequence on the Physical queue, so the curtain opens before
+            // Everything runs as one sequence on the Game queue, so the curtain opens before
             // the dialogue starts.
-            ActionService.AddAction(contexts.game, contexts.game, new SequenceAction(actions), ActionQueueName.Physical);
+            ActionService.AddAction(contexts.game, contexts.game, new SequenceAction(actions), ActionQueueName.Game);
         }
 
         public override void _Notification(int what)
@@ -320,7 +320,7 @@ namespace CardStuff.Scene
 
                     // Contexts.sharedInstance is used because the contexts local from _Ready is
                     // out of scope here.
-                    ActionService.AddAction(Contexts.sharedInstance.game, Contexts.sharedInstance.game, success, ActionQueueName.Physical);
+                    ActionService.AddAction(Contexts.sharedInstance.game, Contexts.sharedInstance.game, success, ActionQueueName.Game);
                 }
                 else
                 {
@@ -337,7 +337,7 @@ namespace CardStuff.Scene
                             { "ttl", 3f },
                         })));
 
-                    ActionService.AddAction(Contexts.sharedInstance.game, Contexts.sharedInstance.game, error, ActionQueueName.Physical);
+                    ActionService.AddAction(Contexts.sharedInstance.game, Contexts.sharedInstance.game, error, ActionQueueName.Game);
                 }
             }
             catch (global::System.Exception e)

@@ -59,7 +59,7 @@ namespace CardStuff.Scene {
 			heroCard.ForceInteractibleGlow = true;
 
 			hero = contexts.game.CreateEntity();
-			hero.AddHeroRoomState(HeroRoomState.Waiting);
+			hero.AddHeroRoomState(HeroRoomState.InRoom);
 			hero.AddCard(new CardDataID(metaState.SelectedHero));
 			hero.isCardFlipped = true;
 			hero.isHero = true;
@@ -107,7 +107,7 @@ namespace CardStuff.Scene {
 			ActionService.AddAction(
 					contexts.game, contexts.game,
 					new SequenceAction(openingActions),
-					ActionQueueName.PlayerActions
+					ActionQueueName.Game
 			);
 		}
 
@@ -249,7 +249,7 @@ namespace CardStuff.Scene {
 				ActionService.AddAction(
 						Contexts.sharedInstance.game, Contexts.sharedInstance.game,
 						new SequenceAction(CreateEnterTargetActions(basicID)),
-						ActionQueueName.PlayerActions);
+						ActionQueueName.Game);
 			}
 		}
 
@@ -261,7 +261,7 @@ namespace CardStuff.Scene {
 				ActionService.AddAction(
 						Contexts.sharedInstance.game, Contexts.sharedInstance.game,
 						new SequenceAction(CreateEnterTargetActions(advancedID)),
-						ActionQueueName.PlayerActions);
+						ActionQueueName.Game);
 			}
 		}
 

@@ -152,7 +152,7 @@ namespace CardStuff.Scene {
                 new VisualOnlyMoveCardAction(hero.iD.value, outPosition, new FixedInterpolation(13, EasingFunction.EaseInOutCubic)),
                 new TriggerSoundAction("heroAttack"),
                 new DelayAction(10),
-                new VisualOnlyMoveCardAction(hero.iD.value, new MoveState(enterPosition), new FixedInterpolation(7, EasingFunction.EaseInCubic), CardMoveComponent.MoveName.Linear, outPosition),
+                new VisualOnlyMoveCardAction(hero.iD.value, new MoveState(enterPosition), new FixedInterpolation(7, EasingFunction.EaseInCubic), CardMoveComponent.MoveName.Reposition, outPosition),
                 new TriggerSoundAction("enemyDie"),
                 new VisualOnlyMoveCardAction(enemy.iD.value, new MoveState(exitPosition, 0, -10), new FixedInterpolation(60, EasingFunction.Linear)),
                 new TriggerSoundAction("floorWon"),

@@ -85,17 +85,7 @@ namespace CardStuff.System
                     }
 
                     var adjustedZIndex = 0;
-                    // Handle active card shot animation
-                    if (entity.hasCardMove && (entity.cardMove.Name ==
-                                               CardMoveComponent.MoveName.ActiveCardLeft
-                                               || entity.cardMove.Name ==
-                                               CardMoveComponent.MoveName.ActiveCardRight))
-                    {
-                        // Active card shot animation: 33, above piled cards whose highest value is
-                        // 31.
-                        adjustedZIndex = zInterleave * 11;
-                    }
-                    else if (entity.hasCardArea && (entity.cardArea.Area ==
+                    if (entity.hasCardArea && (entity.cardArea.Area ==
                                                     CardArea.Pile ||
                                                     entity.cardArea.Area ==
                                                     CardArea
@@ -113,8 +103,8 @@ namespace CardStuff.System
                                 : 0);
                     }
                     else if (entity.hasCardMove &&
-                             (entity.cardMove.Name == CardMoveComponent.MoveName.FlyingTo
-                              || entity.cardMove.Name == CardMoveComponent.MoveName.FlyingOut
+                             (entity.cardMove.Name == CardMoveComponent.MoveName.MoveOffBoard
+                              || entity.cardMove.Name == CardMoveComponent.MoveName.MoveToBoard
                              ))
                     {
                         // Cards flying to or out of a pile get 6.

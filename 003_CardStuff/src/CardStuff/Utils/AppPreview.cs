@@ -76,8 +76,7 @@ namespace CardStuff.Utils
 
 		internal override BoardLocationEntityComponent.Type BoardLocationType()
 		{
-			// Null here, against Dungeon and Hero in the screenshot scenes.
-			return BoardLocationEntityComponent.Type.Null;
+			return BoardLocationEntityComponent.Type.Stone;
 		}
 
 		public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Viewport viewport)

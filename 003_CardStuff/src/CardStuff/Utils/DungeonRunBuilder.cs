@@ -43,10 +43,10 @@ namespace CardStuff.Utils {
 			var roomSize = GetRoomSize(drs, room);
 			//for the last room, special rules for size 
 			if (isLastRoom && !isBossFloor) {
-				// Shrink the final room to fit what is left: 0 or 1 monsters gives Tiny, 2 to 4
+				// Shrink the final room to fit what is left: 0 or 1 monsters gives Small, 2 to 4
 				// gives Medium, more keeps the tower's size.
 				if (monstersLeftInDeck <= 1) {
-					roomSize = RoomSize.Tiny;
+					roomSize = RoomSize.Small;
 				}
 				else if (monstersLeftInDeck <= 4) {
 					roomSize = RoomSize.Medium;
@@ -55,7 +55,7 @@ namespace CardStuff.Utils {
 			var (roomConfigA, roomConfigB) = BaseRoomConfigs.Take2(roomSize, random);
 
 			var heroCardsPerSize = roomSize switch {
-				RoomSize.Tiny => 7,
+				RoomSize.Small => 7,
 				RoomSize.Medium => 9,
 				RoomSize.Large => 10,
 				_ => 0
@@ -257,7 +257,7 @@ namespace CardStuff.Utils {
 				numSpecialFeaturesLeft = Math.Max(0, maxSpecialFeatures - numPropsPlaced);
 			}
 			else {
-				// Tiny rooms always allow exactly one feature, however many props they hold.
+				// Small rooms always allow exactly one feature, however many props they hold.
 				numSpecialFeaturesLeft = 1;
 			}
 

@@ -8,8 +8,6 @@ namespace CardStuff.Utils
 		DungeonRun,
 		Puzzle,
 		Video,
-		Level,
-		Normal,
-		LeftBehind,
+		Level
 	}
 }

@@ -24,7 +24,7 @@ public class PropHaterQuestTemplate : GoblinQuestTemplate
 
     protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs) {
         // Starts at 0 destroyed props with a target of 8.
-        return new Details(QuestState.INACTIVE, drs.Floor, 0, 8);
+        return new Details(QuestState.Open, drs.Floor, 0, 8);
     }
 
     public class Details : BaseQuestDetails
@@ -106,7 +106,7 @@ public class PropHaterQuestTemplate : GoblinQuestTemplate
 
         public override QuestState ForceQuestStateCompletion(IQuestDetails qd, IGameOrSimContext context) {
             // Only a quest already marked COMPLETE by reaching Threshold succeeds; one still
-            // INACTIVE at the forced check fails, so falling short of the count means failure.
+            // Open at the forced check fails, so falling short of the count means failure.
             return (qd.State == QuestState.Completed) ? QuestState.Completed : QuestState.Failed;
         }
 
@@ -119,8 +119,8 @@ public class PropHaterQuestTemplate : GoblinQuestTemplate
                 AfterCardDestroyedPlaceholderAction ach = a as AfterCardDestroyedPlaceholderAction;
                 if (ach == null) yield break;
                 if (ach.cardType != CardType.Prop) yield break;
-                // Silent destructions are not counted toward the quest.
-                if (ach.reason == DestroyCardReason.DESTROYED_SILENT) yield break;
+                // Props removed at the end of the room are not counted toward the quest.
+                if (ach.reason == DestroyCardReason.EndOfRoom) yield break;
 
                 // The interceptor also runs for the quest card outside the quest area, so progress
                 // is only tracked while the card sits in CardArea.Quests.
@@ -128,9 +128,9 @@ public class PropHaterQuestTemplate : GoblinQuestTemplate
 
                 Details qd = GetQuestDetails<Details>(self);
                 if (qd == null) yield break;
-                // Only INACTIVE quests count progress, so destructions after the quest has been
+                // Only Open quests count progress, so destructions after the quest has been
                 // completed or failed never change Current.
-                if (qd.State != QuestState.INACTIVE) yield break;
+                if (qd.State != QuestState.Open) yield break;
 
                 yield return new ActivateCardAction(self.iD.value);
 
@@ -142,7 +142,7 @@ public class PropHaterQuestTemplate : GoblinQuestTemplate
 
                 // Reaching Threshold closes the quest as a success right away. Example: with
                 // Threshold 8, the eighth non-silent prop destruction moves Current from 7 to 8
-                // and closes it; later destructions are ignored once the state leaves INACTIVE.
+                // and closes it; later destructions are ignored once the state leaves Open.
                 if (badd.Current >= badd.Threshold) {
                     yield return new TryCloseQuestAction(badd.QuestID, true);
                 }
@@ -168,7 +168,7 @@ public class AbstinenceQuestTemplate : GoblinQuestTemplate
     public override string QuestID => QuestIDStatic;
 
     protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs) {
-        return new Details(QuestState.INACTIVE, drs.Floor);
+        return new Details(QuestState.Open, drs.Floor);
     }
 
     public class Details : BaseQuestDetails
@@ -222,7 +222,7 @@ public class AbstinenceQuestTemplate : GoblinQuestTemplate
 
         public override QuestState ForceQuestStateCompletion(IQuestDetails qd, IGameOrSimContext context) {
             // This quest passes by default: anything not explicitly FAILED, including a still
-            // INACTIVE state, counts as COMPLETE at the forced check.
+            // Open state, counts as COMPLETE at the forced check.
             return (qd.State == QuestState.Failed) ? QuestState.Failed : QuestState.Completed;
         }
 
@@ -237,7 +237,7 @@ public class AbstinenceQuestTemplate : GoblinQuestTemplate
 
                     Details qd = GetQuestDetails<Details>(self);
                     if (qd == null) yield break;
-                    if (qd.State != QuestState.INACTIVE) yield break;
+                    if (qd.State != QuestState.Open) yield break;
 
                     // Collecting while no enemy cards are on the board is allowed; only collection
                     // with at least one enemy present fails the quest.
@@ -272,7 +272,7 @@ public class KeyhoarderQuestTemplate : GoblinQuestTemplate
     protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs) {
         // The required key count is the current keys plus 2, with a floor of 3. Example: 0 keys
         // gives 3, 1 key gives 3, 4 keys gives 6.
-        return new Details(QuestState.INACTIVE, drs.Floor, Math.Max(drs.Keys + 2, 3));
+        return new Details(QuestState.Open, drs.Floor, Math.Max(drs.Keys + 2, 3));
     }
 
     public class Details : BaseQuestDetails
@@ -330,9 +330,9 @@ public class KeyhoarderQuestTemplate : GoblinQuestTemplate
         }
 
         public override QuestState ForceQuestStateCompletion(IQuestDetails qd, IGameOrSimContext context) {
-            // States already settled are kept; only an INACTIVE quest is judged by the key count
+            // States already settled are kept; only an Open quest is judged by the key count
             // at check time.
-            if (qd.State != QuestState.INACTIVE) return qd.State;
+            if (qd.State != QuestState.Open) return qd.State;
             Details d = qd as Details;
             // With no CollectedKeysEntity the key count cannot be read and the quest fails.
             if (d != null && context.CollectedKeysEntity != null && context.CollectedKeysEntity.collectedKeys.value >= d.Required) {
@@ -356,7 +356,7 @@ public class UntouchedQuestTemplate : GoblinQuestTemplate
     public override string QuestID => QuestIDStatic;
 
     protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs) {
-        return new Details(QuestState.INACTIVE, drs.Floor);
+        return new Details(QuestState.Open, drs.Floor);
     }
 
     public class Details : BaseQuestDetails
@@ -434,7 +434,7 @@ public class UntouchedQuestTemplate : GoblinQuestTemplate
 
                     Details qd = GetQuestDetails<Details>(self);
                     if (qd == null) yield break;
-                    if (qd.State != QuestState.INACTIVE) yield break;
+                    if (qd.State != QuestState.Open) yield break;
 
                     yield return new ActivateCardAction(self.iD.value);
                     yield return new TryCloseQuestAction(qd.QuestID, false);
@@ -458,7 +458,7 @@ public class UnfinisherQuestTemplate : GoblinQuestTemplate
     public override string QuestID => QuestIDStatic;
 
     protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs) {
-        return new Details(QuestState.INACTIVE, drs.Floor);
+        return new Details(QuestState.Open, drs.Floor);
     }
 
     public class Details : BaseQuestDetails
@@ -533,7 +533,7 @@ public class UnfinisherQuestTemplate : GoblinQuestTemplate
 
                     Details qd = GetQuestDetails<Details>(self);
                     if (qd == null) yield break;
-                    if (qd.State != QuestState.INACTIVE) yield break;
+                    if (qd.State != QuestState.Open) yield break;
 
                     yield return new ActivateCardAction(self.iD.value);
                     yield return new TryCloseQuestAction(qd.QuestID, false);

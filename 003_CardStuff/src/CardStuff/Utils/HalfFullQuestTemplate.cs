@@ -23,7 +23,7 @@ namespace CardStuff.Utils
 
 		protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs)
 		{
-			return new Details(QuestState.INACTIVE, drs.Floor);
+			return new Details(QuestState.Open, drs.Floor);
 		}
 
 		public class Details : BaseQuestDetails

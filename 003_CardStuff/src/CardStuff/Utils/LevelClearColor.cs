@@ -11,16 +11,16 @@ namespace CardStuff.Utils
   {
     public static BoardLocationEntityComponent.Type GetBoardLocationTypeFromTargetID(string fauxTargetID)
     {
-      // Unlisted IDs, including null, use DEFAULT and therefore the default colour.
+      // Unlisted IDs, including null, use Stone and therefore the default colour.
       return fauxTargetID switch {
-        "paltryTower" => BoardLocationEntityComponent.Type.MONSTERS,
-        "shiftingTower" => BoardLocationEntityComponent.Type.MONSTERS,
-        "gatheringTower" => BoardLocationEntityComponent.Type.DEFAULT,
-        "cemeteryTower" => BoardLocationEntityComponent.Type.NPCS,
-        "desertTower" => BoardLocationEntityComponent.Type.TRAPS,
-        "darkTower" => BoardLocationEntityComponent.Type.DARKNESS,
-        "tutorialKnightA" or "fortOfChange" or "tutorialRogueA" or "tutorialRogueB" or "tutorialMageA" or "tutorialMageB" => BoardLocationEntityComponent.Type.PROPS,
-        _ => BoardLocationEntityComponent.Type.DEFAULT,
+        "paltryTower" => BoardLocationEntityComponent.Type.Wood,
+        "shiftingTower" => BoardLocationEntityComponent.Type.Wood,
+        "gatheringTower" => BoardLocationEntityComponent.Type.Stone,
+        "cemeteryTower" => BoardLocationEntityComponent.Type.Gravel,
+        "desertTower" => BoardLocationEntityComponent.Type.Sand,
+        "darkTower" => BoardLocationEntityComponent.Type.Dark,
+        "tutorialKnightA" or "fortOfChange" or "tutorialRogueA" or "tutorialRogueB" or "tutorialMageA" or "tutorialMageB" => BoardLocationEntityComponent.Type.Cellar,
+        _ => BoardLocationEntityComponent.Type.Stone,
       };
     }
 
@@ -32,27 +32,27 @@ namespace CardStuff.Utils
     public static Color GetFromBoardLocationType(BoardLocationEntityComponent.Type blType)
     {
       return blType switch {
-        BoardLocationEntityComponent.Type.MONSTERS => new Color(
+        BoardLocationEntityComponent.Type.Wood => new Color(
           r: 0.14f,
           g: 0.12f,
           b: 0.0f,
           a: 1),
-        BoardLocationEntityComponent.Type.NPCS => new Color(
+        BoardLocationEntityComponent.Type.Gravel => new Color(
           r: 0.1f,
           g: 0.1f,
           b: 0.14f,
           a: 1f),
-        BoardLocationEntityComponent.Type.TRAPS => new Color(
+        BoardLocationEntityComponent.Type.Sand => new Color(
           r: 0.14f,
           g: 0.09f,
           b: 0.0f,
           a: 1f),
-        BoardLocationEntityComponent.Type.PROPS => new Color(
+        BoardLocationEntityComponent.Type.Cellar => new Color(
           r: 0.0f,
           g: 0.08f,
           b: 0.0f,
           a: 1f),
-        BoardLocationEntityComponent.Type.DARKNESS => new Color(
+        BoardLocationEntityComponent.Type.Dark => new Color(
           r: 0.0625f,
           g: 0.025f,
           b: 0.09f,

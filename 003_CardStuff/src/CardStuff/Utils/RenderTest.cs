@@ -96,7 +96,7 @@ namespace CardStuff.Utils
 
         internal override BoardLocationEntityComponent.Type BoardLocationType()
         {
-            return BoardLocationEntityComponent.Type.Hidden;
+            return BoardLocationEntityComponent.Type.Dark;
         }
 
         /// <summary>

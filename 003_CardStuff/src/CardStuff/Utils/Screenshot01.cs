@@ -79,7 +79,7 @@ namespace CardStuff.Utils
 
 		internal override BoardLocationEntityComponent.Type BoardLocationType()
 		{
-			return BoardLocationEntityComponent.Type.Dungeon;
+			return BoardLocationEntityComponent.Type.Stone;
 		}
 
         public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Viewport viewport)

@@ -78,9 +78,7 @@ namespace CardStuff.Utils
 
 		internal override BoardLocationEntityComponent.Type BoardLocationType()
 		{
-			// Screenshot01 returns Dungeon here and AppPreview returns Null; the choice is per
-			// scene.
-			return BoardLocationEntityComponent.Type.Hero;
+			return BoardLocationEntityComponent.Type.Stone;
 		}
 
         public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Viewport viewport)

@@ -32,7 +32,7 @@ namespace CardStuff.Utils
         
         internal override BoardLocationEntityComponent.Type BoardLocationType()
         {
-            return BoardLocationEntityComponent.Type.Enemy1;
+            return BoardLocationEntityComponent.Type.Stone;
         }
 
         public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Viewport viewport)

@@ -27,7 +27,7 @@ namespace CardStuff.Utils
         protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs)
         {
             var lendedCard = ChooseCardToLend(drs);
-            return new Details(QuestState.INACTIVE, drs.Floor, lendedCard);
+            return new Details(QuestState.Open, drs.Floor, lendedCard);
         }
 
         /// <summary>

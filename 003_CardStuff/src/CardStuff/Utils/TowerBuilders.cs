@@ -180,13 +180,13 @@ namespace CardStuff.Utils
             {
                 // The last floor has only one room, so it uses a single size whatever the room
                 // index is.
-                return RoomSize.XL;
+                return RoomSize.Large;
             }
 
             return room switch
             {
                 0 => RoomSize.Large,
-                _ => RoomSize.XL
+                _ => RoomSize.Large
             };
         }
 
@@ -494,14 +494,14 @@ namespace CardStuff.Utils
             }
             else if (floor == NumFloors() - 1)
             {
-                // The last floor has one room and always gets XL.
-                return RoomSize.XL;
+                // The last floor has one room and always gets Large.
+                return RoomSize.Large;
             }
 
             return room switch
             {
                 0 => RoomSize.Large,
-                _ => RoomSize.XL
+                _ => RoomSize.Large
             };
         }
 

@@ -125,10 +125,10 @@ namespace CardStuff.Utils
         public RoomSize GetRoomSize(DungeonRunState drs, int room)
         {
             int LFloor = drs.LoopingFloor(DungeonRunBuilder.NumFloors(drs.TargetID));
-            // Only the first room of the first floor is the narrow 1x3 board.
-            if (room == 0 && LFloor == 0) return RoomSize.OneByThree;
-            if (LFloor == NumFloors() - 1) return RoomSize.ThreeByThree;
-            return RoomSize.TwoByThree;
+            // Only the first room of the first floor is Small.
+            if (room == 0 && LFloor == 0) return RoomSize.Small;
+            if (LFloor == NumFloors() - 1) return RoomSize.Large;
+            return RoomSize.Medium;
         }
         #endregion
         #region =================================== other
@@ -363,13 +363,13 @@ namespace CardStuff.Utils
 
             if (LFloor == 0)
             {
-                if (room == 0) return RoomSize.OneByThree;
-                return RoomSize.TwoByThree;
+                if (room == 0) return RoomSize.Small;
+                return RoomSize.Medium;
             }
-            if (LFloor == NumFloors() - 1) return RoomSize.ThreeByThree;
-            // After floor 0, only the first room is 2x3 and the later rooms are 3x3.
-            if (room == 0) return RoomSize.TwoByThree;
-            return RoomSize.ThreeByThree;
+            if (LFloor == NumFloors() - 1) return RoomSize.Large;
+            // After floor 0, only the first room is Medium and the later rooms are Large.
+            if (room == 0) return RoomSize.Medium;
+            return RoomSize.Large;
         }
         #endregion
         #region =================================== other

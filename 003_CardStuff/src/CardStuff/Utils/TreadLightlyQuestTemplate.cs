@@ -21,7 +21,7 @@ namespace CardStuff.Utils
 
 		protected override IQuestDetails CreateInitialQuestDetails(DungeonRunState drs)
 		{
-			return new Details(QuestState.INACTIVE, drs.Floor);
+			return new Details(QuestState.Open, drs.Floor);
 		}
 
 		public class Details : BaseQuestDetails
@@ -92,7 +92,7 @@ namespace CardStuff.Utils
 						if (qd == null)
 							yield break;
 
-						if (qd.State != QuestState.INACTIVE)
+						if (qd.State != QuestState.Open)
 							yield break;
 				
 						// Monsters are counted as the room is exited; flipped ones are left out,
@@ -126,8 +126,8 @@ namespace CardStuff.Utils
 
 			public override QuestState ForceQuestStateCompletion(IQuestDetails qd, IGameOrSimContext context)
 			{
-				// A quest still New when forced to end fails; one already closed keeps its state.
-				if (qd.State == QuestState.INACTIVE)
+				// A quest still Open when forced to end fails; one already closed keeps its state.
+				if (qd.State == QuestState.Open)
 					return QuestState.Failed;
 				
 				return qd.State;

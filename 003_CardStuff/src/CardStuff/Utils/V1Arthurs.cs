@@ -56,7 +56,7 @@ namespace CardStuff.Utils
 
         internal override BoardLocationEntityComponent.Type BoardLocationType()
         {
-            return BoardLocationEntityComponent.Type.Dungeon;
+            return BoardLocationEntityComponent.Type.Stone;
         }
 
         public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Godot.Viewport viewport)

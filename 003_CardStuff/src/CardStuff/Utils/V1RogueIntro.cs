@@ -36,7 +36,7 @@ namespace CardStuff.Utils
 
         internal override BoardLocationEntityComponent.Type BoardLocationType()
         {
-            return BoardLocationEntityComponent.Type.Delta2;
+            return BoardLocationEntityComponent.Type.Stone;
         }
 
         public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Viewport viewport)

@@ -44,7 +44,7 @@ namespace CardStuff.Utils
 
         internal override BoardLocationEntityComponent.Type BoardLocationType()
         {
-            return BoardLocationEntityComponent.Type.Tunnel;
+            return BoardLocationEntityComponent.Type.Stone;
         }
 
         /// <summary>

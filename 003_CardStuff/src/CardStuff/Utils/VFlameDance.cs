@@ -24,7 +24,7 @@ public class VFlameDance : VideoInstanceBuilder
         CardUtils.CreateCardOnBoard(context, new CardDataID("rustyChest"), BoardLocation.Create(3, 3)).ReplaceHealth(7, 9);
     }
 
-    internal override BoardLocationEntityComponent.Type BoardLocationType() => BoardLocationEntityComponent.Type.Ensorcelled;
+    internal override BoardLocationEntityComponent.Type BoardLocationType() => BoardLocationEntityComponent.Type.Stone;
 
     public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Viewport viewport)
     {

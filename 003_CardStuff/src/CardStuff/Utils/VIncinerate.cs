@@ -39,7 +39,7 @@ namespace CardStuff.Utils
 
         internal override BoardLocationEntityComponent.Type BoardLocationType()
         {
-            return BoardLocationEntityComponent.Type.Enemy3;
+            return BoardLocationEntityComponent.Type.Stone;
         }
 
         public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Viewport viewport)

@@ -24,7 +24,7 @@ public class VIntermediate : VideoInstanceBuilder
 
     internal override BoardLocationEntityComponent.Type BoardLocationType()
     {
-        return BoardLocationEntityComponent.Type.Pist;
+        return BoardLocationEntityComponent.Type.Stone;
     }
 
     public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Viewport viewport)

@@ -60,7 +60,7 @@ public class VIntro : VideoInstanceBuilder
 
     internal override BoardLocationEntityComponent.Type BoardLocationType()
     {
-        return BoardLocationEntityComponent.Type.Pist;
+        return BoardLocationEntityComponent.Type.Stone;
     }
 
     public override IEnumerable<IActionData> PreRun(VideoGameState vgs, GameContext context, Viewport viewport)

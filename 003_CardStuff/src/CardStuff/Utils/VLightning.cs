@@ -53,7 +53,7 @@ namespace CardStuff.Utils
         internal override BoardLocationEntityComponent.Type BoardLocationType()
         {
             // Shrine backdrop, picked per scene through this override.
-            return BoardLocationEntityComponent.Type.Shrine;
+            return BoardLocationEntityComponent.Type.Stone;
         }
 
         public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Godot.Viewport viewport)

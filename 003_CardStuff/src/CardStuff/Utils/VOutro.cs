@@ -39,7 +39,7 @@ public class VOutro : VideoInstanceBuilder
 
     internal override BoardLocationEntityComponent.Type BoardLocationType()
     {
-        return BoardLocationEntityComponent.Type.Pist;
+        return BoardLocationEntityComponent.Type.Stone;
     }
 
     public override IEnumerable<IActionData> PreRun(VideoGameState vgs, GameContext context, Viewport viewport)

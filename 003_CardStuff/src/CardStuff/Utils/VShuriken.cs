@@ -23,7 +23,7 @@ public class VShuriken : VideoInstanceBuilder
         CardUtils.CreateCardOnBoard(context, new CardDataID("pillar"), BoardLocation.Create(0, 3));
     }
 
-    internal override BoardLocationEntityComponent.Type BoardLocationType() => BoardLocationEntityComponent.Type.Normal;
+    internal override BoardLocationEntityComponent.Type BoardLocationType() => BoardLocationEntityComponent.Type.Stone;
 
     public override IEnumerable<IActionData> Run(VideoGameState vgs, GameContext context, Viewport viewport)
     {

@@ -102,9 +102,9 @@ public abstract class VideoInstanceBuilder
 
     protected IActionData WaitUntilTurnDone(GameContext context)
     {
-        // Completes once no actions are executing in the queue named None, i.e. the previous click
+        // Completes once no actions are executing in the Game queue, i.e. the previous click
         // has fully resolved.
-        return new DelayUntilAction(() => !ActionService.AreQueueActionsExecuting(context, queue: ActionQueueName.None));
+        return new DelayUntilAction(() => !ActionService.AreQueueActionsExecuting(context, queue: ActionQueueName.Game));
     }
 
     protected IActionData WaitUntilTurnDone(GameContext context, int ticks)
@@ -135,10 +135,10 @@ public abstract class VideoInstanceBuilder
         return 12;
     }
 
-    // Normal by default
+    // Stone by default
     internal virtual BoardLocationEntityComponent.Type BoardLocationType()
     {
-        return BoardLocationEntityComponent.Type.Normal;
+        return BoardLocationEntityComponent.Type.Stone;
     }
 
     internal virtual string[] CompletedQuests()

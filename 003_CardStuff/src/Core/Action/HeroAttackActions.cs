@@ -711,11 +711,11 @@ namespace Core.Action
                 initialState = new MoveState(enemyV.position.value, 0, 0, 1);
                 var vecToTarget = enemyV.boardLocation.location.GetVectorDistance(targetV.boardLocation.location);
 
-                // Sweep and Groundpound keep the full board vector, so their lunge grows with
+                // Close-range attacks keep the full board vector, so their lunge grows with
                 // distance. Other attacks use a unit vector and lunge half a card plus margin
                 // toward the target. With a normalized vector of (1, 0), the offset is (margin +
                 // size) / 2 along x.
-                if (attackType != AttackType.Sweep && attackType != AttackType.Groundpound)
+                if (attackType != AttackType.CloseRange)
                 {
                     vecToTarget = vecToTarget.Normalized();
                 }
@@ -735,10 +735,10 @@ namespace Core.Action
 
                 var direction = vecToTarget.AngleTo(new Godot.Vector2(1, 0));
 
-                yield return AnimationUtils.StartAnimationAndWaitUntilFinished(enemyV, initialState, windUpState, new FixedInterpolation(13, EasingFunction.EaseInOutCubic), CardMoveComponent.MoveName.MeleeAttackTelegraph, (int) context.GameOrSimContext.IngameTick);
+                yield return AnimationUtils.StartAnimationAndWaitUntilFinished(enemyV, initialState, windUpState, new FixedInterpolation(13, EasingFunction.EaseInOutCubic), CardMoveComponent.MoveName.PreCombat, (int) context.GameOrSimContext.IngameTick);
                 // The infinite animation holds the wind-up pose while the before-attack hooks run,
                 // so the card does not snap back.
-                AnimationUtils.StartAnimation(enemyV, windUpState, windUpState, new InfiniteInterpolation(), CardMoveComponent.MoveName.MeleeAttackTelegraph, (int) context.GameOrSimContext.IngameTick);
+                AnimationUtils.StartAnimation(enemyV, windUpState, windUpState, new InfiniteInterpolation(), CardMoveComponent.MoveName.PreCombat, (int) context.GameOrSimContext.IngameTick);
                 
                 yield return new BeforeEnemyAttackPlaceholderAction();
                 
@@ -747,7 +747,7 @@ namespace Core.Action
                 enemyV = gc.GetEntityWithID(enemyID);
                 if (enemyV != null && !enemyV.isDestroyed)
                 {
-                    if (attackType == AttackType.Sweep || attackType == AttackType.Groundpound)
+                    if (attackType == AttackType.CloseRange)
                     {
                         yield return new TriggerSoundAction("enemyAttack");
                     }
@@ -756,10 +756,10 @@ namespace Core.Action
                         yield return new TriggerSoundAction("arrowShoot");
                     }
 
-                    yield return AnimationUtils.StartAnimationAndWaitUntilFinished(enemyV, windUpState, targetState, new FixedInterpolation(7, EasingFunction.EaseInCubic), CardMoveComponent.MoveName.MeleeAttackMain, (int) context.GameOrSimContext.IngameTick);
-                    AnimationUtils.StartAnimation(enemyV, targetState, targetState, new InfiniteInterpolation(), CardMoveComponent.MoveName.MeleeAttackMain, (int) context.GameOrSimContext.IngameTick);
+                    yield return AnimationUtils.StartAnimationAndWaitUntilFinished(enemyV, windUpState, targetState, new FixedInterpolation(7, EasingFunction.EaseInCubic), CardMoveComponent.MoveName.Combat, (int) context.GameOrSimContext.IngameTick);
+                    AnimationUtils.StartAnimation(enemyV, targetState, targetState, new InfiniteInterpolation(), CardMoveComponent.MoveName.Combat, (int) context.GameOrSimContext.IngameTick);
 
-                    if (attackType == AttackType.Sweep || attackType == AttackType.Groundpound)
+                    if (attackType == AttackType.CloseRange)
                     {
                         // The wrapper looks up the entity at the target's cell only when it
                         // executes, so it targets whatever occupies that cell at that time.
@@ -804,7 +804,7 @@ namespace Core.Action
                     // exited early or set both states, so the null-forgiving uses rely on that
                     // path. The return to rest takes 30 ticks.
                     yield return AnimationUtils.StartAnimationAndWaitUntilFinished(enemyAfterAttack, targetState!,
-                        initialState!, new FixedInterpolation(60/2, EasingFunction.EaseOutQuad), CardMoveComponent.MoveName.MeleeAttackMain,
+                        initialState!, new FixedInterpolation(60/2, EasingFunction.EaseOutQuad), CardMoveComponent.MoveName.Combat,
                         (int) context.GameOrSimContext.IngameTick);
                 }
             }

@@ -24,6 +24,5 @@ namespace Core.Action
         Spell,
         Loot,
         Potion,
-        Physical,
     }
 }

@@ -79,7 +79,7 @@ namespace Core.Action {
                         ignoreArmor = true;
                     }
 
-                    if (source == HurtSource.Physical
+                    if (source == HurtSource.Enemy
                         && target.isHero
                         && context.GameOrSimContext.FilterBuffs<MindOverMatterBuff>().Any()) {
                         // Halving rounds down, e.g. 5 becomes 2 and 1 becomes 0.
@@ -192,7 +192,7 @@ namespace Core.Action {
                         if (target.isHero) {
                             yield return new TriggerSoundAction("heroDamage");
 
-                            // The heroHurt animation is queued on the visual queue for every board
+                            // The heroHurt animation is queued on the HeroHurt queue for every board
                             // location, and only in the live game, not in a simulation.
                             if (context.GameOrSimContext is GameContext gameContext) {
                                 List<IActionData> subActions = new List<IActionData>();
@@ -204,7 +204,7 @@ namespace Core.Action {
                                 }
 
                                 ActionService.AddAction(gameContext, gameContext, new SequenceAction(subActions),
-                                    ActionQueueName.Visual);
+                                    ActionQueueName.HeroHurt);
                             }
                         } else if (target.isEnemy) {
                             yield return new TriggerSoundAction("enemyDamage");

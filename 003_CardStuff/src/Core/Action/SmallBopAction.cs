@@ -46,10 +46,10 @@ namespace Core.Action
                 // Six ticks out with an ease-in, then eight ticks back, so the card ends where it
                 // started.
                 yield return AnimationUtils.StartAnimationAndWaitUntilFinished(target, startState, midState,
-                    new FixedInterpolation(6, EasingFunction.EaseInCubic), CardMoveComponent.MoveName.None,
+                    new FixedInterpolation(6, EasingFunction.EaseInCubic), CardMoveComponent.MoveName.Reposition,
                     (int) context.GameOrSimContext.IngameTick);
                 yield return AnimationUtils.StartAnimationAndWaitUntilFinished(target, midState, startState,
-                    new FixedInterpolation(8, EasingFunction.EaseInOutCubic), CardMoveComponent.MoveName.None,
+                    new FixedInterpolation(8, EasingFunction.EaseInOutCubic), CardMoveComponent.MoveName.Reposition,
                     (int) context.GameOrSimContext.IngameTick);
             }
         }

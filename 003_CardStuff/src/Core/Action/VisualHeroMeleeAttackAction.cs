@@ -48,7 +48,7 @@ namespace Core.Action {
                                 new AnimationTrigger("cancelAttack", null));
                             yield return new VisualOnlyMoveCardAction(heroID, initialState,
                                 new FixedInterpolation(15, EasingFunction.EaseOutQuad),
-                                CardMoveComponent.MoveName.VisualHeroAttack);
+                                CardMoveComponent.MoveName.Combat);
                             break;
                         default:
                             yield return new ParallelAction(
@@ -57,7 +57,7 @@ namespace Core.Action {
                                     initialState,
                                     new FixedInterpolation(15,
                                         EasingFunction.EaseOutQuad),
-                                    CardMoveComponent.MoveName.VisualHeroAttack, context.GameOrSimContext.IngameTick)
+                                    CardMoveComponent.MoveName.Combat, context.GameOrSimContext.IngameTick)
                             );
                             yield break;
                     }
@@ -93,11 +93,11 @@ namespace Core.Action {
                                 windUpState,
                                 new FixedInterpolation(13,
                                     EasingFunction.EaseInOutCubic),
-                                CardMoveComponent.MoveName.VisualHeroAttackPre, context.GameOrSimContext.IngameTick);
+                                CardMoveComponent.MoveName.PreCombat, context.GameOrSimContext.IngameTick);
                             // The hero holds the wind-up pose with an endless animation until a
                             // later Main or MissPost replaces it.
                             AnimationUtils.StartAnimation(hero, windUpState, windUpState, new InfiniteInterpolation(),
-                                CardMoveComponent.MoveName.VisualHeroAttackPre, context.GameOrSimContext.IngameTick);
+                                CardMoveComponent.MoveName.PreCombat, context.GameOrSimContext.IngameTick);
 
                             break;
                         case Type.Main:
@@ -111,11 +111,11 @@ namespace Core.Action {
                                 targetState,
                                 new FixedInterpolation(7,
                                     EasingFunction.EaseInCubic),
-                                CardMoveComponent.MoveName.VisualHeroAttack, context.GameOrSimContext.IngameTick);
+                                CardMoveComponent.MoveName.Combat, context.GameOrSimContext.IngameTick);
                             // The hero holds the strike pose while the wrapped attack and the
                             // return run in parallel.
                             AnimationUtils.StartAnimation(hero, targetState, targetState, new InfiniteInterpolation(),
-                                CardMoveComponent.MoveName.VisualHeroAttack, context.GameOrSimContext.IngameTick);
+                                CardMoveComponent.MoveName.Combat, context.GameOrSimContext.IngameTick);
 
                             yield return new ParallelAction(
                                 wrappedAttackAction,
@@ -133,7 +133,7 @@ namespace Core.Action {
                                     AnimationUtils.StartAnimationAndWaitUntilFinished(hero, targetState, initialState,
                                         new FixedInterpolation(30,
                                             EasingFunction.EaseOutQuad),
-                                        CardMoveComponent.MoveName.VisualHeroAttack,
+                                        CardMoveComponent.MoveName.Combat,
                                         context.GameOrSimContext.IngameTick)
                                 )
                             );
@@ -144,7 +144,7 @@ namespace Core.Action {
                                 new AnimationTrigger("cancelAttack", null));
                             yield return new VisualOnlyMoveCardAction(heroID, initialState,
                                 new FixedInterpolation(15, EasingFunction.EaseOutQuad),
-                                CardMoveComponent.MoveName.VisualHeroAttack);
+                                CardMoveComponent.MoveName.Combat);
                             break;
                     }
                 }

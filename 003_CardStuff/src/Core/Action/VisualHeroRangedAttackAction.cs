@@ -57,16 +57,16 @@ namespace Core.Action {
                     targetState,
                     new FixedInterpolation(30,
                         EasingFunction.EaseInOutBackD),
-                    CardMoveComponent.MoveName.VisualHeroAttack, context.GameOrSimContext.IngameTick);
+                    CardMoveComponent.MoveName.Combat, context.GameOrSimContext.IngameTick);
                 AnimationUtils.StartAnimation(hero, targetState, targetState, new InfiniteInterpolation(),
-                    CardMoveComponent.MoveName.VisualHeroAttack, context.GameOrSimContext.IngameTick);
+                    CardMoveComponent.MoveName.Combat, context.GameOrSimContext.IngameTick);
 
                 yield return new ParallelAction(
                     wrappedAttackActionF.Invoke(),
                     AnimationUtils.StartAnimationAndWaitUntilFinished(hero, targetState, initialState,
                         new FixedInterpolation(30,
                             EasingFunction.EaseOutQuad),
-                        CardMoveComponent.MoveName.VisualHeroAttack,
+                        CardMoveComponent.MoveName.Combat,
                         context.GameOrSimContext.IngameTick)
                 );
             }

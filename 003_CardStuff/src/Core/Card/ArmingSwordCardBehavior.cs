@@ -17,7 +17,7 @@ namespace Core.Card
 
 		public override IEnumerable<KeywordID> GenerateKeywords(IGameOrSimEntity card, IGameOrSimContext context)
 		{
-			yield return KeywordID.Sticky;
+			yield return KeywordID.MultipleWeaponUses;
 		}
 		
 		public override void OnCreate(IGameOrSimEntity e, IGameOrSimContext context)

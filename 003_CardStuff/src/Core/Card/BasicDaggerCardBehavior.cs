@@ -11,7 +11,7 @@ namespace Core.Card
 	{
 		public override IEnumerable<CardTag> ProvidesTags()
 		{
-			yield return CardTag.CanApplyPoison;
+			yield return CardTag.Dagger;
 		}
 		
 		/// <summary>

@@ -87,7 +87,7 @@ namespace Core.Card
             return AttackType.CloseRange;
         }
 
-        public virtual ProjectileType ProjectileType => ProjectileType.Axe;
+        public virtual ProjectileType ProjectileType => ProjectileType.Arrow;
 
         public virtual MovementType MovementType => Core.Card.MovementType.WalkOnlyStraightTowardsHero4Neighbor;
 
@@ -478,10 +478,10 @@ namespace Core.Card
         {
             yield return new DelayAction(30);
             yield return new TriggerSoundAction("enemyDie");
-            // Fire damage destroys the card as burned; every other hurt type counts as killed.
+            // Fire damage destroys the card as Fire; every other hurt type counts as Other.
             yield return new DestroyCardAction(
                 card.iD.value,
-                hurtType == HurtType.Fire ? DestroyCardReason.Burned : DestroyCardReason.Killed,
+                hurtType == HurtType.Fire ? DestroyCardReason.Fire : DestroyCardReason.Other,
                 true,
                 true,
                 false

@@ -208,9 +208,9 @@ namespace Core.Card
         public IEnumerable<IActionData> OnTryToRemoveFromBoard(IGameOrSimEntity card, IGameOrSimContext context, RemoveFromBoardReason reason)
         {
             // Ethereal scrolls are destroyed instead of going back to the draw pile. Removal at
-            // end of round reports decay as the reason.
+            // end of round reports EndOfRoom as the reason.
             if (card.isEthereal)
-                yield return new DestroyCardAction(card.iD.value, reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.CardSurvivedAndDecayed : DestroyCardReason.Other);
+                yield return new DestroyCardAction(card.iD.value, reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.EndOfRoom : DestroyCardReason.Other);
             else
                 yield return new MoveCardToDrawPileAction(card.iD.value);
         }

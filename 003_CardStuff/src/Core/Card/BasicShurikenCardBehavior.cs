@@ -18,7 +18,7 @@ namespace Core.Card
 		
 		public override ProjectileType GetProjectileType()
 		{
-			return ProjectileType.Fast;
+			return ProjectileType.Shuriken;
 		}
 
 		public override string GenerateBaseDescriptionEN(int quality, bool isEthereal)
@@ -33,8 +33,7 @@ namespace Core.Card
 		
 		public override IEnumerable<CardTag> ProvidesTags()
 		{
-			yield return CardTag.Projectile;
-			yield return CardTag.CanApplyPermaPoison;
+			yield return CardTag.Shuriken;
 		}
 
 		public override bool IsQuickAttack => false;

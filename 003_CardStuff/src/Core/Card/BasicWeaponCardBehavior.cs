@@ -67,7 +67,7 @@ namespace Core.Card
 
         public virtual ProjectileType GetProjectileType()
         {
-            return ProjectileType.Normal;
+            return ProjectileType.Arrow;
         }
 
         public abstract int GetSimpleAttackValue(IGameOrSimEntity card);
@@ -105,10 +105,8 @@ namespace Core.Card
                     return target.hasApproachable8Neighbor ? target.approachable8Neighbor.smoothedPath : null;
                 case AttackType.Ranged:
                     return target.hasLineOfSightVia ? target.lineOfSightVia.smoothedPath : null;
-                case AttackType.Area:
-                    throw new Exception("Not supported yet");
-                // Certain attacks need no path, so no reachability component is read.
-                case AttackType.Certain: //the right action will do, it will seek out a hero to attack, targetable or not
+                // Omni attacks need no path, so no reachability component is read.
+                case AttackType.Omni: //the right action will do, it will seek out a hero to attack, targetable or not
                     return Array.Empty<BoardLocation>();
                 default:
                     throw new Exception("Unknown attack type");
@@ -330,14 +328,13 @@ namespace Core.Card
             IGameOrSimEntity target, IGameOrSimContext context)
         {
             // Each attack type moves the hero into a different kind of reach before attacking.
-            // Certain attacks don't move the hero.
+            // Omni attacks don't move the hero.
             yield return GetAttackType() switch
             {
                 AttackType.CloseRange => CombatService.MoveHeroNextToActions(hero, target),
                 AttackType.Diagonal => CombatService.MoveHeroNextTo8NeighborActions(hero, target),
                 AttackType.Ranged => CombatService.MoveHeroIntoLineOfSightActions(hero, target),
-                AttackType.Certain => NoopAction.Instance,
-                AttackType.Area => throw new Exception("Not supported yet"),
+                AttackType.Omni => NoopAction.Instance,
                 _ => throw new Exception("Unknown attack type")
             };
         }

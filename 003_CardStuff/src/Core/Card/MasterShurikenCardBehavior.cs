@@ -12,7 +12,7 @@ namespace Core.Card
 	{
 		public override Base.Card.AttackType GetSimpleAttackType()
 		{
-			return Base.Card.AttackType.Deadly;
+			return Base.Card.AttackType.Ranged;
 		}
 		
 		public override int GetSimpleAttackValue(IGameOrSimEntity card)
@@ -27,13 +27,13 @@ namespace Core.Card
 
 		public override IEnumerable<KeywordID> GenerateKeywords(IGameOrSimEntity card, IGameOrSimContext context)
 		{
-			yield return KeywordID.Permanent;
-			yield return KeywordID.Deadly;
+			yield return KeywordID.Equip;
+			yield return KeywordID.Ranged;
 		}
 
 		public override IEnumerable<CardTag> RequiresTags()
 		{
-			yield return CardTag.Projectile;
+			yield return CardTag.Shuriken;
 		}
 
 		public override IEnumerable<IActionData> OnAfterEquip(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)

@@ -61,7 +61,7 @@ namespace Core.Card
                 yield return new CollectGoldAction(1, point);
             }
             // Destruction is queued last, after damage and reward.
-            yield return new DestroyCardAction(card.iD.value, DestroyCardReason.Collected, runDestroyTriggers: true);
+            yield return new DestroyCardAction(card.iD.value, DestroyCardReason.Other, runDestroyTriggers: true);
         }
     }
 }

@@ -324,7 +324,7 @@ namespace Core.Service {
         }
       }
       var attackValue = 0;
-      var heroAttackType = AttackType.None;
+      var heroAttackType = AttackType.CloseRange;
       var quickAttackValue = false;
       var slowAttackValue = false;
       if (topWeapon != null)

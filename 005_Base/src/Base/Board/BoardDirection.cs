@@ -12,10 +12,6 @@ namespace Base.Board
         South,
         SouthWest,
         West,
-        NorthWest,
-        Up = North,
-        Right = East,
-        Down = South,
-        Left = West,
+        NorthWest
     }
 }

@@ -7,13 +7,6 @@ namespace Base.Board
     {
         Small,
         Medium,
-        Large,
-        Tiny,
-        XL,
-        OneByThree,
-        TwoByThree,
-        ThreeByThree,
-        Normal = Medium,
-        Big = Large,
+        Large
     }
 }

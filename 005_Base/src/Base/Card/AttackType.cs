@@ -10,12 +10,5 @@ namespace Base.Card
         Ranged,
         Omni,
         RangedDiagonal,
-        Area,
-        Certain,
-        Deadly,
-        Groundpound,
-        None,
-        Sweep,
-        Physical = CloseRange,
     }
 }

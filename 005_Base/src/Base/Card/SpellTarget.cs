@@ -9,12 +9,6 @@ namespace Base.Card
         Health,
         Scroll,
         Hero,
-        Teleport,
-        Other,
-        Monster = Health,
-        Nothing = Empty,
-        NearestScroll = Scroll,
-        NonHero = Hero,
-        AboveHeroMonster = Teleport,
+        Teleport
     }
 }

@@ -7,10 +7,6 @@ namespace Base.Utils
     {
         Open,
         Completed,
-        Failed,
-        INACTIVE,
-        Active = Open,
-        InProgress = Open,
-        Complete = Completed,
+        Failed
     }
 }

@@ -36,9 +36,6 @@ namespace CardStuff.Utils
     LingeringFlame,
     Shield,
     Retreat,
-    Dagger,
-    CanApplyPermaPoison,
-    CanApplyPoison,
-    Projectile,
+    Dagger
   }
 }

@@ -182,15 +182,14 @@ public abstract class BasicArmorCardBehavior : ICardBehavior, IEquipableGearCard
 	}
 
 	/// <summary>
-	/// Ethereal armor is destroyed; at end of round the reason is Other rather than Expire, so
-	/// expiry handling is not triggered by the round ending.
+	/// Ethereal armor is destroyed with reason Other, whatever the removal reason.
 	/// </summary>
 	public IEnumerable<IActionData> OnTryToRemoveFromBoard(IGameOrSimEntity card, IGameOrSimContext context, RemoveFromBoardReason reason)
 	{
 		if (card.isEthereal)
 		{
 			yield return new DestroyCardAction(card.iD.value,
-				reason == RemoveFromBoardReason.EndOfRound ? DestroyCardReason.Other : DestroyCardReason.Expire,
+				DestroyCardReason.Other,
 				false, 
 				true,
 				false);

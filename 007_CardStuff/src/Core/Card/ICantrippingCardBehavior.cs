@@ -13,8 +13,7 @@ namespace Core.Card
     public enum CantripTrigger
     {
       Interact,
-      CastSpell,
-      PlayCard
+      CastSpell
     }
     
     public enum CantripTarget

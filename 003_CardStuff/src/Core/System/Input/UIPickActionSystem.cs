@@ -53,7 +53,7 @@ namespace Core.System.Input
                     {
                         // Outside the fight phase a tap cancels every pending queued tap instead
                         // of adding one.
-                        if (contexts.game.roomPhase.phase != RoomPhase.FightPhase)
+                        if (contexts.game.roomPhase.phase != RoomPhase.Main)
                         {
                             clearQueue = true;
                         }
@@ -69,7 +69,7 @@ namespace Core.System.Input
                 {
                     clearQueue = true;
                 }
-                if (contexts.game.roomPhase.phase != RoomPhase.FightPhase)
+                if (contexts.game.roomPhase.phase != RoomPhase.Main)
                 {
                     clearQueue = true;
                 }
@@ -151,7 +151,7 @@ namespace Core.System.Input
                         {
                             // Taps made while actions are running are queued only during the fight
                             // phase.
-                            if (contexts.game.roomPhase.phase == RoomPhase.FightPhase)
+                            if (contexts.game.roomPhase.phase == RoomPhase.Main)
                             {
                                 QueueFutureAction(pressedEntity, contexts.game);
                             }
@@ -235,7 +235,7 @@ namespace Core.System.Input
                         yield return a;
                     }
                 }
-                if (hero.heroRoomState.state == HeroRoomState.Alive)
+                if (hero.heroRoomState.state == HeroRoomState.InRoom)
                 {
                     yield return CardFlipActions();
                 }
@@ -269,7 +269,7 @@ namespace Core.System.Input
         }
 
         /// <summary>
-        /// Only spells aimed at another target can make the hero's origin relevant.
+        /// Only spells cast on the hero can make the hero's origin relevant.
         /// </summary>
         public static bool IsOriginRelevantBecauseOfActiveSpell(IGameOrSimContext context)
         {
@@ -279,7 +279,7 @@ namespace Core.System.Input
                 var behavior = CardRepository.GenerateCardBehaviorFromData(spell.card.data) as BasicSpellCardBehavior;
                 if (behavior != null)
                 {
-                    if(behavior.SpellTarget == SpellTarget.Other)
+                    if(behavior.SpellTarget == SpellTarget.Hero)
                     {
                         return behavior.IsOriginRelevantWhenCasting(context);
                     }
@@ -333,14 +333,14 @@ namespace Core.System.Input
                 yield return action;
             }
 
-            if (hero.heroRoomState.state == HeroRoomState.Alive)
+            if (hero.heroRoomState.state == HeroRoomState.InRoom)
             {
                 yield return RecalculateReachableViaActions();
             }
 
             // Exit hooks on leaving the room run for board cards in sort order, then for trinkets
             // by BaseID. Enemies may heal, and the hero is flipped face down.
-            if (hero.heroRoomState.state == HeroRoomState.AtCampfire || hero.heroRoomState.state == HeroRoomState.GoToNextRoom)
+            if (hero.heroRoomState.state == HeroRoomState.ExitFloor || hero.heroRoomState.state == HeroRoomState.ExitRoom)
             {
                 List<IGameOrSimEntity> cardsOnBoardOrTrinkets = context._GetCardsWithCardArea(CardArea.Board)
                     .Where(c => c.hasBoardLocation)
@@ -437,7 +437,7 @@ namespace Core.System.Input
                 }
             }
 
-            if (hero.heroRoomState.state == HeroRoomState.Alive)
+            if (hero.heroRoomState.state == HeroRoomState.InRoom)
             {
                 yield return RecalculateReachableViaActions();
             }
@@ -462,7 +462,7 @@ namespace Core.System.Input
             // One teleport charge is spent before the hero moves.
             yield return new ModifyTeleportCounterAction(hero.iD.value, -1);
             yield return new MoveCardOnBoardAction(hero.iD.value, targetLocation, MoveReason.Teleport);
-            if (hero.heroRoomState.state == HeroRoomState.Alive)
+            if (hero.heroRoomState.state == HeroRoomState.InRoom)
             {
                 yield return RecalculateReachableViaActions();
             }
@@ -907,9 +907,9 @@ namespace Core.System.Input
                     yield return new ModifyStealthAction(c.iD.value, -1);
                 }
             }
-            // At a campfire the curtain closes and the run moves to the next floor. No room is
+            // On ExitFloor the curtain closes and the run moves to the next floor. No room is
             // rebuilt here.
-            if (hero.heroRoomState.state == HeroRoomState.AtCampfire)
+            if (hero.heroRoomState.state == HeroRoomState.ExitFloor)
             {
                 yield return new DelayAction(30);
                 int curtainTicks = 60;
@@ -920,14 +920,14 @@ namespace Core.System.Input
             }
             else
             {
-                // Any state other than Alive or AtCampfire means the hero left the room. The fight
+                // Any state other than InRoom or ExitFloor means the hero left the room. The fight
                 // phase ends, the board is cleared, equipment and discards are returned, and
                 // pathing, telegraphs and teleport state are reset before the next room is built.
-                if (hero.heroRoomState.state != HeroRoomState.Alive)
+                if (hero.heroRoomState.state != HeroRoomState.InRoom)
                 {
                     if (context is GameContext gameContext)
                     {
-                        gameContext.ReplaceRoomPhase(RoomPhase.EndFightPhase);
+                        gameContext.ReplaceRoomPhase(RoomPhase.Pre);
                     }
                     var cardsOnBoard = context._GetCardsWithCardArea(CardArea.Board)
                         .Where(c => c.hasBoardLocation)
@@ -976,7 +976,7 @@ namespace Core.System.Input
                         {
                             (context as GameContext).ReplaceRoom((context as GameContext).room.room + 1, (context as GameContext).room.numRooms, (context as GameContext).room.isBossRoom);
                         }
-                        if (hero.heroRoomState.state == HeroRoomState.GoToNextRoom)
+                        if (hero.heroRoomState.state == HeroRoomState.ExitRoom)
                         {
                             // Once the advanced index reaches or passes numRooms, a punishment is
                             // found instead of loot.
@@ -990,9 +990,9 @@ namespace Core.System.Input
                                 yield return new FindLootAction(doReward, 0, gameplayReward);
                             }
                         }
-                        else if (hero.heroRoomState.state != HeroRoomState.GoToPreviousRoom)
+                        else if (hero.heroRoomState.state != HeroRoomState.BossPhaseChange)
                         {
-                            // Only GoToNextRoom and GoToPreviousRoom may reach this point in a
+                            // Only ExitRoom and BossPhaseChange may reach this point in a
                             // dungeon run. Any other state ends the turn with an exception.
                             throw new Exception("unexpected room state");
                         }
@@ -1165,7 +1165,7 @@ namespace Core.System.Input
             IGameOrSimEntity hero = context.HeroEntity;
             var drs = gameState as DungeonRunState;
             bool isMezzanine = drs != null && drs.OnMezzanine;
-            yield return new ModifyHeroRoomStateAction(hero.iD.value, HeroRoomState.Alive);
+            yield return new ModifyHeroRoomStateAction(hero.iD.value, HeroRoomState.InRoom);
             // The hero is moved to the room's configured start only off the mezzanine, and only
             // when it is not already there.
             if (!isMezzanine && roomData != null && roomData.BaseRoomConfig.HeroLocation != hero.boardLocation.location)
@@ -1357,7 +1357,7 @@ namespace Core.System.Input
             }
             yield return new ParallelStaggeredAction(roomStartParallelActions, 8);
 
-            // FightPhase is set last. Until then Execute clears any queued taps and refuses new
+            // Main is set last. Until then Execute clears any queued taps and refuses new
             // ones.
             if (context as GameContext != null)
             {
@@ -1365,7 +1365,7 @@ namespace Core.System.Input
             }
             if (context as GameContext != null)
             {
-                (context as GameContext).ReplaceRoomPhase(RoomPhase.FightPhase);
+                (context as GameContext).ReplaceRoomPhase(RoomPhase.Main);
             }
         }
 
