@@ -246,7 +246,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 cardFocusHelperElsewhere.Bind(cardNode, e);
                 cardNode.Link(e, contexts.game);
 
-                if (e.cardArea.Area == CardArea.MonsterDrawPile)
+                if (e.cardArea.Area == CardArea.EnemyDrawPile)
                 {
                     enemyDrawPilePopup.GetNode("%InDeck").AddChild(cardNode);
                 }
@@ -268,7 +268,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 }
             });
         var linkingCardInDrawPileSystemA =
-            new LinkingCardOnDrawPileSystem(contexts, CardArea.OriginalHeroDeck, false, e =>
+            new LinkingCardOnDrawPileSystem(contexts, CardArea.OriginalDeck, false, e =>
             {
                 var cardNode = cardScene.Instance<CardNode>();
                 cardNode.PositionControlledByEntity = false;
@@ -611,7 +611,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
         {
             // A restored game skips setup and goes straight to the playing phase; only derived
             // state such as reachability, interactability and loss checks is rebuilt.
-            contexts.game.SetRoomPhase(RoomPhase.Playing);
+            contexts.game.SetRoomPhase(RoomPhase.Main);
 
             // On restore the undo button is assumed usable without touching the disk; a fresh room
             // instead clears any old undo state for this game type.
@@ -644,7 +644,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             var drawPileMonsterEntity = contexts.game.CreateEntity();
             drawPileMonsterEntity.isCardPile = true;
             drawPileMonsterEntity.AddCardsInPile(new EntityID[] { });
-            drawPileMonsterEntity.AddCardArea(CardArea.MonsterDrawPile);
+            drawPileMonsterEntity.AddCardArea(CardArea.EnemyDrawPile);
             var trinketsEntity = contexts.game.CreateEntity();
             trinketsEntity.isCardPile = true;
             trinketsEntity.AddCardsInPile(new EntityID[] { });
@@ -656,16 +656,16 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             var gearPileWeapons = contexts.game.CreateEntity();
             gearPileWeapons.isCardPile = true;
             gearPileWeapons.AddCardsInPile(new EntityID[] { });
-            gearPileWeapons.AddCardArea(CardArea.GearPileWeapons);
+            gearPileWeapons.AddCardArea(CardArea.HeroGearWeapon);
             var gearPileArmor = contexts.game.CreateEntity();
             gearPileArmor.isCardPile = true;
             gearPileArmor.AddCardsInPile(new EntityID[] { });
-            gearPileArmor.AddCardArea(CardArea.GearPileArmor);
+            gearPileArmor.AddCardArea(CardArea.HeroGearArmor);
 
             contexts.game.SetTurn(0);
             contexts.game.SetNumBacktracks(0);
             contexts.game.SetRoomStats(0, 0, 0);
-            contexts.game.SetRoomPhase(RoomPhase.Setup);
+            contexts.game.SetRoomPhase(RoomPhase.Pre);
             contexts.game.SetGlobalBuffs(new IBuff[] { });
             contexts.game.SetEnemiesDefeated(new CardDataID[] { });
             // Each new room grants one undo.
@@ -734,7 +734,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                     {
                         actions.Add(new SequenceAction(
                             new ShufflePileCardAction(CardArea.HeroDrawPile, true),
-                            new ShufflePileCardAction(CardArea.MonsterDrawPile, true)));
+                            new ShufflePileCardAction(CardArea.EnemyDrawPile, true)));
                     }
                 }
 
@@ -744,7 +744,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 {
                     foreach (var cdi in Core.Card.CardUtils.InNaturalOrder(drs3.Deck))
                     {
-                        ((ICardAreaEntity)Core.Card.CardUtils.CreateCard(contexts.game, cdi)).ReplaceCardArea(CardArea.OriginalHeroDeck);
+                        ((ICardAreaEntity)Core.Card.CardUtils.CreateCard(contexts.game, cdi)).ReplaceCardArea(CardArea.OriginalDeck);
                     }
                 }
 
@@ -768,7 +768,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
 
                 void SetupRoomChoice()
                 {
-                    var numMonsterCardsInDungeon = contexts.game._GetCardsWithCardArea(CardArea.MonsterDrawPile).Count;
+                    var numMonsterCardsInDungeon = contexts.game._GetCardsWithCardArea(CardArea.EnemyDrawPile).Count;
                     // Auto-equipping gear does not count as a hero card when room choices are
                     // sized.
                     var numHeroCardsInDungeon = contexts.game._GetCardsWithCardArea(CardArea.HeroDrawPile).Where(c => !(CardRepository.GenerateCardBehaviorFromData(((ICardEntity)c).card.data) is IEquipableGearCardBehavior ec && ec.IsAutoEquip())).Count();
@@ -839,9 +839,9 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             if (gameState is VideoGameState vgs2)
             {
                 // Video pre-run actions are put in front of the curtain opening. The scripted run
-                // goes on its own Video queue so it runs alongside the main queue.
+                // goes on its own VideoControl queue so it runs alongside the main queue.
                 actions.Insert(0, new SequenceAction(VideoBuilder.PreRunActions(vgs2, contexts.game, GetViewport())));
-                ActionService.AddAction(contexts.game, contexts.game, new SequenceAction(VideoBuilder.RunActions(vgs2, contexts.game, GetViewport())), ActionQueueName.Video);
+                ActionService.AddAction(contexts.game, contexts.game, new SequenceAction(VideoBuilder.RunActions(vgs2, contexts.game, GetViewport())), ActionQueueName.VideoControl);
             }
             if (gameState is PlayCustomLevelGameState lgs2)
             {
@@ -877,7 +877,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
         drawPileHero.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.HeroDrawPile), contexts.game);
         drawPileHero.GetNode<Control>("%InputCatcher").Connect("gui_input", this, nameof(InputOnDrawPileHero));
 
-        drawPileEnemy.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.MonsterDrawPile), contexts.game);
+        drawPileEnemy.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.EnemyDrawPile), contexts.game);
         drawPileEnemy.GetNode<Control>("%InputCatcher").Connect("gui_input", this, nameof(InputOnDrawPileEnemy));
 
         trinkets.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.Trinkets), contexts.game);
@@ -891,8 +891,8 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             quests.GetNode<Control>("%InputCatcher").Connect("gui_input", this, nameof(InputOnQuests));
         }
 
-        gearPileArmor.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.GearPileArmor), contexts.game);
-        gearPileWeapons.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.GearPileWeapons), contexts.game);
+        gearPileArmor.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.HeroGearArmor), contexts.game);
+        gearPileWeapons.Link(contexts.game.GetGroup(GameMatcher.CardPile).AsEnumerable().First(e => e.cardArea.Area == CardArea.HeroGearWeapon), contexts.game);
 
         if (gameState is DungeonRunState drs4)
         {
@@ -925,7 +925,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             // A training set whose first room has no monsters is treated as a tutorial by the room
             // indicator.
             var tut = numMonstersTo == 0;
-            roomIndicator.Init(Enumerable.Range(0, PuzzleBuilder.NumPuzzles(grp.TargetID)).Select(room => RoomSize.Normal).ToArray(), GameType.Puzzle, default, tut);
+            roomIndicator.Init(Enumerable.Range(0, PuzzleBuilder.NumPuzzles(grp.TargetID)).Select(room => RoomSize.Medium).ToArray(), GameType.Puzzle, default, tut);
             roomIndicator.SetCurrentRoom(grp.Index);
 
             trinkets.Visible = false;
@@ -940,7 +940,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             floorInfo.SetBannerBGFromGameType(GameType.DungeonRun);
 
             drawPileEnemy.Visible = true;
-            roomIndicator.Init(new[] { RoomSize.Normal, RoomSize.Big, RoomSize.Big }, GameType.DungeonRun, default, false);
+            roomIndicator.Init(new[] { RoomSize.Medium, RoomSize.Large, RoomSize.Large }, GameType.DungeonRun, default, false);
             roomIndicator.SetCurrentRoom(1);
             roomIndicator.Visible = true;
 
@@ -1325,7 +1325,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             // have no old entry and are skipped.
             if (oldQD != null && oldQD.State != qd.State)
             {
-                if (qd.State == QuestState.Complete)
+                if (qd.State == QuestState.Completed)
                 {
                     GodotAnalyticsHelper.CompleteQuest(this, qd.QuestID);
                 }
@@ -1442,22 +1442,22 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             if (e != null)
             {
                 var from = e.boardLocation.location;
-                var dir = BoardDirection.Right;
+                var dir = BoardDirection.East;
                 if (@event.IsActionReleased("ui_left"))
                 {
-                    dir = BoardDirection.Left;
+                    dir = BoardDirection.West;
                 }
                 if (@event.IsActionReleased("ui_right"))
                 {
-                    dir = BoardDirection.Right;
+                    dir = BoardDirection.East;
                 }
                 if (@event.IsActionReleased("ui_up"))
                 {
-                    dir = BoardDirection.Up;
+                    dir = BoardDirection.North;
                 }
                 if (@event.IsActionReleased("ui_down"))
                 {
-                    dir = BoardDirection.Down;
+                    dir = BoardDirection.South;
                 }
                 var trg = from + dir;
                 if (BoardUtils.IsValid(trg))
@@ -1548,7 +1548,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 else if (iek.Scancode == (int)KeyList.F6 && OS.IsDebugBuild())
                 {
                     ActionService.AddAction(contexts.game, contexts.game, new SequenceAction(
-                        new ModifyHeroRoomStateAction(contexts.game.heroEntity.iD.value, HeroRoomState.Active),
+                        new ModifyHeroRoomStateAction(contexts.game.heroEntity.iD.value, HeroRoomState.ExitRoom),
                         new SequenceAction(UIPickActionSystem.InteractWithCardActions(contexts.game.heroEntity, contexts.game.heroEntity, false, gameState, contexts.game))
                     ));
                 }
@@ -1610,7 +1610,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                     // Debug export of the original hero deck as C# source lines on the clipboard,
                     // one entry per card.
                     var clip = "";
-                    foreach (var c in contexts.game.GetEntitiesWithCardArea(CardArea.OriginalHeroDeck))
+                    foreach (var c in contexts.game.GetEntitiesWithCardArea(CardArea.OriginalDeck))
                     {
                         clip += $"Enumerable.Repeat(new CardDataID(\"{c.card.data.BaseID}\", {c.card.data.QualityModifier}), 1),\n";
                     }
@@ -1695,7 +1695,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             // Gold already counted in collectedGold but still flying as a projectile is held back,
             // so the indicator only ticks up when each coin lands. With 12 collected and 3 in
             // flight, it shows 9.
-            var projectilesToGold = contexts.game.GetGroup(GameMatcher.Projectile).AsEnumerable().Where(e => e.projectile.type == ProjectileType.Gold).Count();
+            var projectilesToGold = contexts.game.GetGroup(GameMatcher.Projectile).AsEnumerable().Where(e => e.projectile.type == ProjectileType.EmeraldCollect).Count();
             var currentGold = contexts.game.collectedGold.value - projectilesToGold;
             goldIndicator.Set(currentGold);
 
@@ -1735,7 +1735,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 }
             }
 
-            var hasBossDieProjectiles = contexts.game.GetGroup(GameMatcher.Projectile).AsEnumerable().Where(e => e.projectile.type == ProjectileType.Consume || e.projectile.type == ProjectileType.FlareBurst || e.projectile.type == ProjectileType.FlareBurstCompanion).Any();
+            var hasBossDieProjectiles = contexts.game.GetGroup(GameMatcher.Projectile).AsEnumerable().Where(e => e.projectile.type == ProjectileType.Objective).Any();
             // The indicator is hidden on a mezzanine and when there is nothing to defeat. After
             // the floor is won it stays visible only until the boss-death projectiles finish or
             // the winged key is spent.
@@ -1770,7 +1770,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
             // Anchors the pile by its bottom centre: subtracting half the width and the full
             // height turns that point into the top-left RectPosition.
             drawPileHero.RectPosition = ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(CardArea.HeroDrawPile) + drawPileHero.RectSize * new Vector2(-0.5f, -1.0f);
-            drawPileEnemy.RectPosition = ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(CardArea.MonsterDrawPile) + drawPileEnemy.RectSize * new Vector2(-0.5f, -1.0f);
+            drawPileEnemy.RectPosition = ScreenPositionUtils.CalculateDrawPileBottomCenterPositionScreen(CardArea.EnemyDrawPile) + drawPileEnemy.RectSize * new Vector2(-0.5f, -1.0f);
             goldIndicator.RectPosition = ScreenPositionUtils.CalculateGoldIndicatorPositionScreen() - goldIndicator.RectSize / 2f;
             keyIndicator.RectPosition = ScreenPositionUtils.CalculateKeyIndicatorPositionScreen() - keyIndicator.RectSize / 2f;
             wingedKeyIndicator.RectPosition = ScreenPositionUtils.CalculateWingedKeyIndicatorPositionScreen() - wingedKeyIndicator.RectSize / 2f;

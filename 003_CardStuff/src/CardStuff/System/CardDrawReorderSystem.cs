@@ -85,23 +85,13 @@ namespace CardStuff.System
                     }
 
                     var adjustedZIndex = 0;
-                    // Handle active card shot animation
-                    if (entity.hasCardMove && (entity.cardMove.Name ==
-                                               CardMoveComponent.MoveName.ActiveCardLeft
-                                               || entity.cardMove.Name ==
-                                               CardMoveComponent.MoveName.ActiveCardRight))
-                    {
-                        // Active card shot animation: 33, above piled cards whose highest value is
-                        // 31.
-                        adjustedZIndex = zInterleave * 11;
-                    }
-                    else if (entity.hasCardArea && (entity.cardArea.Area ==
-                                                    CardArea.Pile ||
+                    if (entity.hasCardArea && (entity.cardArea.Area ==
+                                                    CardArea.HeroGearWeapon ||
                                                     entity.cardArea.Area ==
                                                     CardArea
-                                                        .ExpandedGearPile))
+                                                        .HeroGearArmor))
                     {
-                        // Pile cards rank by pile index: index 0 gives 30, index 10 or more gives
+                        // Gear pile cards rank by pile index: index 0 gives 30, index 10 or more gives
                         // 0, and +1 if the card is active. Example: index 2 and active gives 3*8+1
                         // = 25.
                         adjustedZIndex = zInterleave * global::System.Math.Max(0,
@@ -113,8 +103,8 @@ namespace CardStuff.System
                                 : 0);
                     }
                     else if (entity.hasCardMove &&
-                             (entity.cardMove.Name == CardMoveComponent.MoveName.FlyingTo
-                              || entity.cardMove.Name == CardMoveComponent.MoveName.FlyingOut
+                             (entity.cardMove.Name == CardMoveComponent.MoveName.MoveOffBoard
+                              || entity.cardMove.Name == CardMoveComponent.MoveName.MoveToBoard
                              ))
                     {
                         // Cards flying to or out of a pile get 6.
@@ -126,7 +116,7 @@ namespace CardStuff.System
                                      !Invariants.IsMobile() &&
                                      entity.isUIMouseHovered &&
                                      entity.hasCardArea &&
-                                     entity.cardArea.Area == CardArea.Outside &&
+                                     entity.cardArea.Area == CardArea.Board &&
                                      entity.hasCardInteractable &&
                                      !areActionsExecuting
                                  )
@@ -135,7 +125,7 @@ namespace CardStuff.System
                              )
                             )
                     {
-                        // On desktop, the hovered interactable outside card is raised while no
+                        // On desktop, the hovered interactable board card is raised while no
                         // actions run, and the hero is raised while it moves or any action runs.
                         adjustedZIndex = zInterleave;
                     }
