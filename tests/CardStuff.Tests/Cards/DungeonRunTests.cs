@@ -129,7 +129,7 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
-        public void ArcherShootsAlongAFreeLineAndLackeySwapsPlacesAfterItsAttack()
+        public void ArcherShootsAlongAFreeLineAndFleesAttacksAndLackeySwapsPlacesAfterItsAttack()
         {
             var game = Room(out var hero);
             var archer = Place(game, "archer", 1, 4);
@@ -140,6 +140,9 @@ namespace CardStuff.Tests.Cards
             var barrel = Place(game, "barrel", 1, 3);
             Run(game, behavior.OnEnemyTurn(hero, archer, game).ToArray());
             Assert.Equal(8, hero.health.value);
+            game.SetRoom(0, 3, false);
+            Run(game, ((IAttackableByHeroCardBehavior)behavior).OnAfterGettingAttackedByHero(hero, archer, game).ToArray());
+            Assert.False(archer.hasBoardLocation);
 
             var lackey = Place(game, "lackey", 2, 1);
             Run(game, CardRepository.GenerateCardBehaviorFromData(lackey.card.data).OnEnemyTurn(hero, lackey, game).ToArray());
@@ -156,7 +159,7 @@ namespace CardStuff.Tests.Cards
             Assert.False(CanInteract(game, locked));
             game.isFloorWon = true;
             Interact(game, hero, locked);
-            Assert.Equal(HeroRoomState.AtCampfire, hero.heroRoomState.state);
+            Assert.Equal(HeroRoomState.ExitFloor, hero.heroRoomState.state);
             Assert.Equal(BoardLocation.Create(0, 1), hero.boardLocation.location);
             Assert.True(game.SpentWingedKey);
 

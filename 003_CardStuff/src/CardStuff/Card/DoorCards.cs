@@ -14,13 +14,13 @@ namespace CardStuff.Card
 {
     /// <summary>
     /// Base for the room's doors and exits: the hero walks onto the card and leaves the room. The
-    /// end of the turn then builds the next room (GoToNextRoom) or moves on to the next floor or
-    /// mezzanine (AtCampfire).
+    /// end of the turn then builds the next room (ExitRoom) or moves on to the next floor or
+    /// mezzanine (ExitFloor).
     /// </summary>
     public abstract class BasicDoorCardBehavior : ICardBehavior
     {
         public abstract CardType CardType { get; }
-        protected virtual HeroRoomState ExitState => HeroRoomState.AtCampfire;
+        protected virtual HeroRoomState ExitState => HeroRoomState.ExitFloor;
         public virtual InteractionType InteractionType => InteractionType.Move;
         public CardGlowType CardGlowType => CardGlowType.MoveOver;
         public bool ImmuneToBeingRemovedFromBoard => false;
@@ -109,7 +109,7 @@ namespace CardStuff.Card
     public class HallwayCardBehavior : BasicDoorCardBehavior
     {
         public override CardType CardType => CardType.Hallway;
-        protected override HeroRoomState ExitState => HeroRoomState.GoToNextRoom;
+        protected override HeroRoomState ExitState => HeroRoomState.ExitRoom;
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "[b]Find Loot[/b], [b]refill room[/b]";
     }
 
@@ -120,7 +120,7 @@ namespace CardStuff.Card
     public class TacticalRegroupCardBehavior : BasicDoorCardBehavior
     {
         public override CardType CardType => CardType.Backtrack;
-        protected override HeroRoomState ExitState => HeroRoomState.GoToNextRoom;
+        protected override HeroRoomState ExitState => HeroRoomState.ExitRoom;
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "[b]Refill room[/b], [b]pay the price[/b]";
     }
 
