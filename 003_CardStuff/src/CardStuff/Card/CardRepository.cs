@@ -310,6 +310,22 @@ namespace CardStuff.Card
                 new CardDefinition(new CardDataID("archer"), "Archer", new ArcherCardBehavior()),
                 new CardDefinition(new CardDataID("sentry"), "Sentry", new SentryCardBehavior()),
                 new CardDefinition(new CardDataID("orok"), "Orok", new OrokCardBehavior()),
+                new CardDefinition(new CardDataID("roomLarge"), "Large Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomArchway"), "Archway Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomHourglass"), "Hourglass Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomL"), "L-Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomRound"), "Round Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomS"), "S-Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomB"), "B-Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomArrow"), "Arrow Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomWide"), "Wide Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomSmallL"), "Small L-Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomDiagonal"), "Diagonal Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomA"), "A-Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomY"), "Y-Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomE"), "E-Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomTree"), "Tree Room", new RoomCardBehavior()),
+                new CardDefinition(new CardDataID("roomSmall"), "Small Room", new RoomCardBehavior()),
             })
             {
                 Register(d.ID, d.Name, d.Behavior, d.DropRate, d.ForHeroes, d.IsRegularPotion);

@@ -149,4 +149,12 @@ namespace CardStuff.Card
             yield return ("keyName", context.RoomEntity != null && context.RoomEntity.room.isBossRoom ? "Boss Key" : "Room Key");
         }
     }
+
+    /// <summary>
+    /// A room layout of BaseRoomConfigs as the room choice shows it, with the doors beside it.
+    /// </summary>
+    public class RoomCardBehavior : BasicDoorCardBehavior
+    {
+        public override CardType CardType => CardType.Hallway;
+    }
 }
