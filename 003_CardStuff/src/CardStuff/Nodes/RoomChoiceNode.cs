@@ -304,8 +304,22 @@ namespace CardStuff.Nodes
             ((GameEntity) w.r).isUIMouseHovered = false;
         }
 
+        /// <summary>
+        /// Destroys the entities Link created, so the monster shown for the choice does not stay
+        /// behind as a living enemy.
+        /// </summary>
         internal void Unlink()
         {
+            var cards = new[] { "%MonsterCard", "%HeroCard", "%RoomCard" }.Select(n => GetNode<CardNode>(n))
+                .Concat(GetNode<Control>("%LootCards").GetChildren<CardNode>()).Concat(GetNode<Control>("%DoorCards").GetChildren<CardNode>());
+            foreach (var card in cards.ToList())
+            {
+                var e = card.Unlink();
+                if (e != null)
+                {
+                    e.isDestroyed = true;
+                }
+            }
         }
         
         /// <summary>
