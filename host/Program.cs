@@ -112,6 +112,8 @@ public class GameHost
             case "press":
             case "click":
                 if (!(Find(arg) is Control c)) { output.AppendLine("no control " + arg); break; }
+                // A card takes clicks on its input catcher.
+                if (parts[0] == "click") c = Below(c).OfType<Control>().FirstOrDefault(n => n.Name == "InputCatcher") ?? c;
                 var at = c.GetGlobalRect().Position + c.RectSize / 2;
                 if (parts[0] == "press") Deliver(p => new InputEventAction { Action = "ui_accept", Pressed = p }, c);
                 else Deliver(p => new InputEventMouseButton { ButtonIndex = (int)ButtonList.Left, Pressed = p, Position = at, GlobalPosition = at }, c);
@@ -160,6 +162,7 @@ public class GameHost
             var text = n is Label l ? l.Text : n is RichTextLabel r ? r.Text : null;
             var name = n is Button b && b.Text != "" ? b.Text : n.Name;
             if (n is BaseButton bb) text = bb.Pressed ? "[x] " + name : "[" + name + "]";
+            if (n.Name.StartsWith("Card_")) output.AppendLine(n.Name);
             if (!string.IsNullOrWhiteSpace(text)) output.AppendLine(n.Name + ": " + text.Replace("\n", " "));
         }
     }
