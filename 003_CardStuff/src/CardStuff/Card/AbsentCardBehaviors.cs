@@ -5,8 +5,6 @@ namespace CardStuff.Card
     // Card behaviours the code names but the repository doesn't hold. Only the names and the members
     // the callers read are declared; nothing creates them and the catalogue doesn't list them. A boss
     // without a class has no phases.
-    public class ManaOrbCardBehavior { }
-
     public class ClimbingRopeCardBehavior { }
 
     public class ProtectorCardBehavior

@@ -314,6 +314,7 @@ namespace CardStuff.Card
                 new CardDefinition(new CardDataID("unstableEnergy"), "Unstable Energy", new UnstableEnergyAuraCardBehavior()).SetDropRate(),
                 new CardDefinition(new CardDataID("vainglory"), "Vainglory", new VaingloryCardBehavior()).SetDropRate(),
                 new CardDefinition(new CardDataID("vanity"), "Vanity", new VanitySinCardBehavior()),
+                new CardDefinition(new CardDataID("manaOrb"), "Mana Orb", new ManaOrbCardBehavior()),
             })
             {
                 Register(d.ID, d.Name, d.Behavior, d.DropRate, d.ForHeroes, d.IsRegularPotion);
