@@ -109,7 +109,7 @@ namespace CardStuff.Tests.Cards
             var game = Game();
             var hero = World.Hero(game, 20);
             foreach (var l in BoardUtils.GetAll())
-                CardUtils.CreateBoardLocation(game, l, BoardLocationEntityComponent.Type.Normal);
+                CardUtils.CreateBoardLocation(game, l, BoardLocationEntityComponent.Type.Stone);
             var orb = TrainingTests.Card(game, "lightningOrb", CardArea.Board, 2, 2);
             var monster = Monster(game, 2, 3);
             var behavior = orb.card.data.GenerateCardBehaviorFromData();

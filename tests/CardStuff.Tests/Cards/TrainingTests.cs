@@ -1,0 +1,163 @@
+using System.Linq;
+using Action;
+using Base.Board;
+using Base.Card;
+using CardStuff.Card;
+using CardStuff.Tests.Game;
+using Core.Action;
+using Core.Card;
+using Xunit;
+
+namespace CardStuff.Tests.Cards
+{
+    [Collection("ContextIDCreator")]
+    public class TrainingTests
+    {
+        // As World.Run, with the interceptors of the cards taking part.
+        internal static void Run(IGameOrSimContext context, params IActionData[] actions)
+        {
+            var executor = new ActionExecutor(new ActionExecutorStreamData(new SequenceAction(actions),
+                new ActionExecutionContext(context, ActionQueueName.Game)), _ => true);
+            for (var tick = 1; !executor.Exec(); tick++)
+            {
+                Assert.True(tick < 5000);
+                var game = (GameContext)context;
+                game.ReplaceIngameTick(tick);
+                foreach (var e in game.GetEntities().Where(e => e.hasCardMove))
+                    e.ReplaceCardMoveFraction(1);
+            }
+        }
+
+        internal static IGameOrSimEntity Card(GameContext game, string id, CardArea area, int row = -1, int col = -1)
+        {
+            var card = game.CreateCard(new CardDataID(id));
+            if (row >= 0) card.MoveCardToBoard(game, BoardLocation.Create(row, col));
+            else card.AddCardArea(area);
+            card.isCardFlipped = true;
+            return card;
+        }
+
+        [Fact]
+        public void GearInterceptorsActOnlyWhileEquipped()
+        {
+            var game = World.NewGame();
+            var hero = World.Hero(game, 10);
+            var worn = Card(game, "attunedRobe", CardArea.HeroGearArmor);
+            var packed = Card(game, "attunedRobe", CardArea.HeroDrawPile);
+            var wand = Card(game, "blinkWand", CardArea.HeroGearWeapon);
+            var monster = World.Monster(game, 5);
+
+            Run(game, new CastSpellPlaceholderAction(), new AfterTeleportPlaceholderAction(monster.iD.value, BoardLocation.Create(0, 0)));
+            Assert.Equal(1, worn.defenseValueModifier.modifier);
+            Assert.False(packed.hasDefenseValueModifier);
+            Assert.False(wand.hasAttackValueModifier);
+
+            Run(game, new AfterTeleportPlaceholderAction(hero.iD.value, BoardLocation.Create(0, 0)));
+            Assert.Equal(2, wand.attackValueModifier.modifier);
+        }
+
+        [Fact]
+        public void OrionsBlessingBlessesBowsOnlyWhileFlippedOnTheBoard()
+        {
+            var game = World.NewGame();
+            game.SetTurn(0);
+            game.SetGlobalBuffs(new IBuff[0]);
+            World.Hero(game, 10);
+            var blessing = Card(game, "orionsBlessing", CardArea.Board, 0, 0);
+            var bow = CardUtils.CreateCardInDrawPile(game, new CardDataID("powderKegBow"));
+            var wand = CardUtils.CreateCardInDrawPile(game, new CardDataID("flameWand"));
+            var laterBow = CardUtils.CreateCardInDrawPile(game, new CardDataID("powderKegBow"));
+
+            Run(game, new RequestEquipCardAction(bow.iD.value), new RequestEquipCardAction(wand.iD.value));
+            blessing.isCardFlipped = false;
+            Run(game, new RequestEquipCardAction(laterBow.iD.value));
+
+            Assert.Equal((1, -2), (bow.stickyOffset.offset, bow.attackValueModifier.modifier));
+            Assert.False(wand.hasStickyOffset || wand.hasAttackValueModifier);
+            Assert.False(laterBow.hasStickyOffset || laterBow.hasAttackValueModifier);
+        }
+
+        [Fact]
+        public void RangedAttacksPlaceCardsOnlyOnEmptySpots()
+        {
+            var game = World.NewGame();
+            var hero = World.Hero(game, 10, attack: 2);
+            var bow = Card(game, "powderKegBow", CardArea.HeroGearWeapon);
+            var near = World.Monster(game, 9, 1, 3);
+            var far = World.Monster(game, 9, 4, 1);
+            var behavior = (PowderKegBowCardBehavior)bow.card.data.GenerateCardBehaviorFromData();
+
+            // In front of the near monster stands the hero's neighbour cell (1,2): a barrel goes
+            // there. In front of the far one, (3,1), a wall stands in the way.
+            var wall = World.Monster(game, 9, 3, 1);
+            wall.isEnemy = false;
+            Run(game, behavior.OnAttackHits(hero, bow, near, game, AttackType.Ranged).ToArray());
+            Run(game, behavior.OnAttackHits(hero, bow, far, game, AttackType.Ranged).ToArray());
+
+            Assert.Equal(7, near.health.value);
+            Assert.Equal("oBarrel", game._GetCardsWithBoardLocation(BoardLocation.Create(1, 2)).Single().card.data.BaseID);
+            Assert.Equal(new[] { wall }, game._GetCardsWithBoardLocation(BoardLocation.Create(3, 1)));
+
+            var wand = Card(game, "flameWand", CardArea.HeroGearWeapon);
+            var wandBehavior = (FlameWandCardBehavior)wand.card.data.GenerateCardBehaviorFromData();
+            Run(game, wandBehavior.OnAttackHits(hero, wand, far, game, AttackType.Ranged).ToArray());
+            var flames = game._GetAllCards().Where(c => c.card.data.BaseID == "lingeringFlame" && c.hasBoardLocation)
+                .Select(c => c.boardLocation.location).OrderBy(l => l.GetSortIndex());
+            Assert.Equal(new[] { BoardLocation.Create(4, 0), BoardLocation.Create(4, 2) }, flames);
+        }
+
+        [Fact]
+        public void ExertStaffMultipliesOnlyWhenTheExertSucceeds()
+        {
+            var game = World.NewGame();
+            var hero = World.Hero(game, 10, attack: 3);
+            hero.AddDefenseValue(1);
+            var staff = Card(game, "exertStaff", CardArea.HeroGearWeapon);
+            var monster = World.Monster(game, 20);
+            var behavior = (ExertStaffCardBehavior)staff.card.data.GenerateCardBehaviorFromData();
+
+            Run(game, behavior.OnAttackHits(hero, staff, monster, game, AttackType.CloseRange).ToArray());
+            Assert.Equal(17, monster.health.value);
+
+            hero.ReplaceDefenseValue(2);
+            Run(game, behavior.OnAttackHits(hero, staff, monster, game, AttackType.CloseRange).ToArray());
+            Assert.Equal(11, monster.health.value);
+        }
+
+        [Fact]
+        public void FireSpellsBurnTheirRowOrColumnAndTheFlameBurnsOutOnItsTimer()
+        {
+            var game = World.NewGame();
+            var hero = (GameEntity)World.Hero(game, 10);
+            hero.AddCardArea(CardArea.Board);
+            var inRow = World.Monster(game, 10, 1, 3);
+            var below = World.Monster(game, 10, 2, 0);
+            var hidden = Card(game, "mimic", CardArea.Board, 4, 1);
+            hidden.ReplaceHealth(10, 10);
+            hidden.isCardFlipped = false;
+            var wall = Card(game, "flameWall", CardArea.HeroGearWeapon);
+            var wallBehavior = (FlameWallCardBehavior)wall.card.data.GenerateCardBehaviorFromData();
+
+            Assert.False(wallBehavior.IsValidTarget(hero, wall, inRow, BoardLocation.Create(1, 3), game));
+            Assert.True(wallBehavior.IsValidTarget(hero, wall, null, BoardLocation.Create(1, 0), game));
+            Run(game, wallBehavior.OnCast(hero, wall, BoardLocation.Create(1, 0), game).ToArray());
+            Assert.Equal(new[] { 7, 7, 10 }, new[] { hero.health.value, inRow.health.value, below.health.value });
+
+            // The flame on (1,0) burns the monster below it, not the hero beside it, three turns long.
+            var flame = game._GetCardsWithBoardLocation(BoardLocation.Create(1, 0)).Single();
+            var flameBehavior = flame.card.data.GenerateCardBehaviorFromData();
+            for (var turn = 0; turn < 3; turn++)
+                Run(game, flameBehavior.OnEnemyTurn(hero, flame, game).ToArray());
+            Assert.Equal(new[] { 7, 4 }, new[] { hero.health.value, below.health.value });
+            Assert.True(flame.isDestroyed);
+
+            var column = Card(game, "fireColumn", CardArea.HeroGearWeapon);
+            var columnBehavior = (FireColumnCardBehavior)column.card.data.GenerateCardBehaviorFromData();
+            Assert.False(columnBehavior.IsValidTarget(hero, column, inRow, BoardLocation.Create(1, 3), game));
+            Assert.True(columnBehavior.IsValidTarget(hero, column, hero, BoardLocation.Create(1, 1), game));
+            Run(game, columnBehavior.OnCast(hero, column, BoardLocation.Create(1, 1), game).ToArray());
+            Assert.Equal(new[] { 7, 7, 5 }, new[] { hero.health.value, inRow.health.value, hidden.health.value });
+            Assert.True(hidden.isCardFlipped);
+        }
+    }
+}
