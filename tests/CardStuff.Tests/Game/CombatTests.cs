@@ -62,6 +62,8 @@ namespace CardStuff.Tests.Game
                 game.ReplaceIngameTick(tick);
                 foreach (var e in game.GetEntities().Where(e => e.hasCardMove))
                     e.ReplaceCardMoveFraction(1);
+                foreach (var e in game.GetEntities().Where(e => e.hasProjectile))
+                    e.RemoveProjectile();
             }
         }
     }

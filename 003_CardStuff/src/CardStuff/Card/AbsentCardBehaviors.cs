@@ -7,8 +7,6 @@ namespace CardStuff.Card
     // without a class has no phases.
     public class ManaOrbCardBehavior { }
 
-    public class ClimbingRopeCardBehavior { }
-
     public class ProtectorCardBehavior
     {
         public bool WouldTakeDamageInstead(IGameOrSimEntity protector, IGameOrSimEntity target, IGameOrSimContext context) => false;

@@ -54,10 +54,10 @@ namespace CardStuff.Nodes {
 
         // Captured variants reuse the normal animated frames.
         if (AP.ContainsKey("rogue")) {
-          AP.Add("rogueCaptured", AP["rogue"]);
+          AP["rogueCaptured"] = AP["rogue"];
         }
         if (AP.ContainsKey("mage")) {
-          AP.Add("mageCaptured", AP["mage"]);
+          AP["mageCaptured"] = AP["mage"];
         }
 
         Instance = new Portraits(P, AP);
