@@ -262,7 +262,7 @@ namespace CardStuff.Card
                 new CardDefinition(new CardDataID("rogue"), "Rogue", new HeroCardBehavior()),
                 new CardDefinition(new CardDataID("mage"), "Mage", new HeroCardBehavior()),
                 new CardDefinition(new CardDataID("king"), "King", new PlainNPCCardBehavior()),
-                new CardDefinition(new CardDataID("kingStoned"), "Stoned King", new PlainNPCCardBehavior()),
+                new CardDefinition(new CardDataID("kingStoned"), "Petrified King", new PlainNPCCardBehavior()),
                 new CardDefinition(new CardDataID("quartermaster"), "Quartermaster", new PlainNPCCardBehavior()),
                 new CardDefinition(new CardDataID("taxCollector"), "Tax Collector", new PlainNPCCardBehavior()),
                 new CardDefinition(new CardDataID("sealOfFate"), "Seal Of Fate", new SealOfFateCardBehavior()),
