@@ -114,17 +114,22 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
-        public void EagerBlasphemyFlipsAtRoomStartAndMakesTheHeroLoseMore()
+        public void EagerBlasphemyMakesTheHeroLoseMoreUntilItIsPickedUp()
         {
             var (game, hero) = Board();
             var blasphemy = Place(game, "blasphemy", 3, 3);
             blasphemy.isCardFlipped = false;
+            var behavior = blasphemy.card.data.GenerateCardBehaviorFromData();
 
-            World.Run(game, new SequenceAction(blasphemy.card.data.GenerateCardBehaviorFromData().OnStartRoomOnBoardOrTrinket(hero, blasphemy, game)));
+            World.Run(game, new SequenceAction(behavior.OnStartRoomOnBoardOrTrinket(hero, blasphemy, game)));
             World.Run(game, new HurtTargetAction(hero.iD.value, 2, HurtSource.Enemy));
-
             Assert.True(blasphemy.isCardFlipped);
             Assert.Equal(17, hero.health.value);
+
+            World.Run(game, new SequenceAction(behavior.OnInteraction(hero, blasphemy, game)));
+            World.Run(game, new HurtTargetAction(hero.iD.value, 2, HurtSource.Enemy));
+            Assert.Equal(CardArea.HeroDrawPile, blasphemy.cardArea.Area);
+            Assert.Equal(15, hero.health.value);
         }
     }
 }
