@@ -32,8 +32,3 @@ namespace CardStuff.Card
     public static class RahotepBehavior { public const int NumPhasesStatic = 0; }
     public static class BansheeCardBehavior { public const int NumPhasesStatic = 0; }
 }
-
-namespace Core.Card
-{
-    public class ShurikenCardBehavior { }
-}

@@ -218,6 +218,8 @@ namespace CardStuff.Service
                         .RegisterSubtype<Utils.UntouchedQuestTemplate.Behavior.Interceptor>()
                         .RegisterSubtype<Utils.AbstinenceQuestTemplate.Behavior.Interceptor>()
                         .RegisterSubtype<Utils.PropHaterQuestTemplate.Behavior.Interceptor>()
+                        .RegisterSubtype<Card.ThinkersHatActionInterceptor>()
+                        .RegisterSubtype<Core.Card.HiddenBladeBehavior.Interceptor>()
                         .RegisterSubtype<Core.Card.HopliteSpearCardBehavior.Interceptor>()
                         .RegisterModInterceptors()
                         .SerializeDiscriminatorProperty()
