@@ -25,7 +25,7 @@ namespace CardStuff.Card
         public override IEnumerable<IActionData> OnAfterEquip(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
         {
             foreach (var prop in context._GetCardsWithCardArea(CardArea.Board)
-                         .Where(c => c.hasHealth && c.hasBoardLocation && CardUtils.GetCardType(c) == CardType.Prop)
+                         .Where(c => !c.isHero && c.hasHealth && c.hasBoardLocation && CardUtils.GetCardType(c) == CardType.Prop)
                          .OrderBy(c => c.boardLocation.location.GetSortIndex()).ToList())
                 yield return new HurtTargetAction(prop.iD.value, Damage, HurtSource.Armor);
         }
