@@ -281,18 +281,19 @@ namespace CardStuff.Card
 
     /// <summary>
     /// Cast on the Hero; the flame is placed on the Origin, where the Hero stood before the last
-    /// interaction, if that spot is empty.
+    /// interaction, if that spot is empty. The flame has no upgrades, so neither has the spell.
     /// </summary>
     public class ConjureFlamesSpellCardBehavior : BasicSpellCardBehavior
     {
         public override SpellTarget SpellTarget => SpellTarget.Hero;
         public override bool IsOriginRelevantWhenCasting(IGameOrSimContext context) => true;
+        public override int MaxUpgrade => 0;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "Place [b]{lingeringFlame}[/b] at [b]Origin[/b]";
 
         public override IEnumerable<(string, object)> GenerateStaticDescriptionPlaceholders(int quality)
         {
-            yield return ("lingeringFlame", CardNames.Generate(new CardDataID("lingeringFlame", quality)));
+            yield return ("lingeringFlame", CardNames.Generate(new CardDataID("lingeringFlame")));
         }
 
         public override IEnumerable<KeywordID> GenerateKeywords(IGameOrSimEntity card, IGameOrSimContext context)
@@ -302,7 +303,7 @@ namespace CardStuff.Card
 
         public override IEnumerable<CardDataID> GetRelatedCards(IGameOrSimEntity card, IGameOrSimContext context)
         {
-            yield return new CardDataID("lingeringFlame", card.card.data.QualityModifier);
+            yield return new CardDataID("lingeringFlame");
         }
 
         public override IEnumerable<CardStuff.Utils.CardTag> ProvidesTags()
@@ -317,8 +318,7 @@ namespace CardStuff.Card
         public override IEnumerable<IActionData> _OnCast(GameEntity hero, IGameOrSimEntity spell, BoardLocation targetLocation, GameContext context)
         {
             if (hero.hasPreviousBoardLocation && !context._GetCardsWithBoardLocation(hero.previousBoardLocation.location).Any())
-                yield return new CreateCardAtBoardLocationAction(new CardDataID("lingeringFlame", spell.card.data.QualityModifier),
-                    hero.previousBoardLocation.location, true);
+                yield return new CreateCardAtBoardLocationAction(new CardDataID("lingeringFlame"), hero.previousBoardLocation.location, true);
         }
     }
 }
