@@ -163,7 +163,7 @@ public class LeveleditorScene : Control
         // Every board location gets an entity up front, so every empty cell can be clicked or
         // navigated to.
         foreach (var a in BoardUtils.GetAll())
-            CardUtils.CreateBoardLocation(contexts.game, a, BoardLocationEntityComponent.Type.Normal);
+            CardUtils.CreateBoardLocation(contexts.game, a, BoardLocationEntityComponent.Type.Stone);
 
 
         FillCardSelector();
@@ -219,7 +219,7 @@ public class LeveleditorScene : Control
                                 .Concat(CardRepository.TrinketCards.Keys)
                                 .Concat(CardRepository.HeroCards.Keys)
                                 .Concat(CardRepository.EnemyCards.Keys)
-        .Concat(CardRepository.GetAllCardIDs().Where(c => CardUtils.GetCardType(c) == CardType.Room))
+        .Concat(CardRepository.GetAllCardIDs().Where(c => CardUtils.GetCardType(c) == CardType.Prop))
                                 .Where(c => !new string[] { "unidentifiedLoot", "deckInventory", "lostSword" }.Contains(c.BaseID))
                                 .Where(c => !c.BaseID.StartsWith("room"))
                                 .Concat(CardRepository.GetAllCardIDs().Where(c => c.BaseID == "lockedDoor"))
@@ -231,9 +231,9 @@ public class LeveleditorScene : Control
             var c = CardUtils.CreateCard(Contexts.sharedInstance.game, rawCard);
             c.isHero = false;
             c.isCardFlipped = true;
-            // Selector cards live in the Discard area, flipped, so they are kept apart from board
+            // Selector cards live in the Choose area, flipped, so they are kept apart from board
             // cards.
-            c.ReplaceCardArea(CardArea.Discard);
+            c.ReplaceCardArea(CardArea.Choose);
         }
         cardSelector.Populate(contexts.game);
     }
@@ -609,17 +609,17 @@ public class LeveleditorScene : Control
             {
                 var loc = hovered.boardLocation.location;
 
-                // Right is only a default. Exactly one of the checks below matches the released
+                // East is only a default. Exactly one of the checks below matches the released
                 // action.
-                BoardDirection dir = BoardDirection.Right;
+                BoardDirection dir = BoardDirection.East;
                 if (@event.IsActionReleased("ui_left"))
-                    dir = BoardDirection.Left;
+                    dir = BoardDirection.West;
                 if (@event.IsActionReleased("ui_right"))
-                    dir = BoardDirection.Right;
+                    dir = BoardDirection.East;
                 if (@event.IsActionReleased("ui_up"))
-                    dir = BoardDirection.Up;
+                    dir = BoardDirection.North;
                 if (@event.IsActionReleased("ui_down"))
-                    dir = BoardDirection.Down;
+                    dir = BoardDirection.South;
 
                 var targetLoc = loc + dir;
 
