@@ -80,7 +80,7 @@ namespace Core.Card
 
         public override IEnumerable<CardTag> ProvidesTags()
         {
-            yield return CardTag.CanApplyPoison;
+            yield return CardTag.Dagger;
             yield return CardTag.Disarm;
         }
 
@@ -110,7 +110,7 @@ namespace Core.Card
 
         public override IEnumerable<CardTag> ProvidesTags()
         {
-            yield return CardTag.CanApplyPoison;
+            yield return CardTag.Dagger;
             yield return CardTag.Push;
         }
 
