@@ -1,10 +1,14 @@
 using System;
+using System.IO;
 using System.Linq;
 using Action;
 using Base.Board;
 using Base.Card;
+using Base.Utils;
 using CardStuff.Card;
+using CardStuff.Service;
 using CardStuff.Tests.Game;
+using CardStuff.Utils;
 using Core.Action;
 using Core.Card;
 using Xunit;
@@ -456,6 +460,26 @@ namespace CardStuff.Tests.Cards
                 World.Run(game, Behavior<ICardBehavior>(ring).OnExitRoomWhileOnBoardOrTrinket(hero, ring, game).ToArray());
 
             Assert.Equal(7, hero.health.value);
+        }
+        [Fact]
+        public void TheInterceptorsOfHatAndBladeComeBackWithASavedRun()
+        {
+            Godot.OS.UserDataDir = Path.Combine(Path.GetTempPath(), "cardstuff-tests-" + Guid.NewGuid());
+            Directory.CreateDirectory(Path.Combine(Godot.OS.UserDataDir, "s0"));
+            var hat = Equipped("thinkersHat");
+            var blade = InPile("hiddenBlade");
+            var run = new DungeonRunState("mage", 1, 2, 0, null, new DungeonRunStatsV1(), 0, 1, 20, 30,
+                new[] { hat.card.data, blade.card.data }, new CardDataID[0], "paltryTower", 3, RunAccessibilityOptions.Default, null);
+
+            SaveSystem.SaveDungeonRun(run, IngameSaveSystem.MarshalIngameState(game));
+            var restored = new Contexts().game;
+            ContextIDCreator<GameEntity, GameContext>.Setup(restored);
+            IngameSaveSystem.UnmarshalIngameState(SaveSystem.LoadDungeonRun().Item2, restored, true);
+
+            var interceptors = restored.GetEntities().Where(e => e.hasActionInterceptorSource)
+                .ToDictionary(e => e.card.data.BaseID, e => Assert.Single(e.actionInterceptorSource.Interceptors));
+            Assert.Equal(hat.iD.value, Assert.IsType<ThinkersHatActionInterceptor>(interceptors["thinkersHat"]).cardID);
+            Assert.Equal(blade.iD.value, Assert.IsType<HiddenBladeBehavior.Interceptor>(interceptors["hiddenBlade"]).cardID);
         }
     }
 }

@@ -280,7 +280,6 @@ namespace Core.Card
         public override IEnumerable<CardTag> ProvidesTags()
         {
             yield return CardTag.Ranged;
-            yield return CardTag.Loot;
         }
 
         public override IEnumerable<IActionData> OnAttackHits(IGameOrSimEntity hero, IGameOrSimEntity weapon, IGameOrSimEntity target, IGameOrSimContext context, AttackType attackType)
