@@ -5,8 +5,6 @@ namespace CardStuff.Card
     // Card behaviours the code names but the repository doesn't hold. Only the names and the members
     // the callers read are declared; nothing creates them and the catalogue doesn't list them. A boss
     // without a class has no phases.
-    public class ClimbingRopeCardBehavior { }
-
     public class ProtectorCardBehavior
     {
         public bool WouldTakeDamageInstead(IGameOrSimEntity protector, IGameOrSimEntity target, IGameOrSimContext context) => false;
@@ -29,9 +27,4 @@ namespace CardStuff.Card
     public static class CoelescusCardBehavior { public const int NumPhasesStatic = 0; }
     public static class RahotepBehavior { public const int NumPhasesStatic = 0; }
     public static class BansheeCardBehavior { public const int NumPhasesStatic = 0; }
-}
-
-namespace Core.Card
-{
-    public class ShurikenCardBehavior { }
 }

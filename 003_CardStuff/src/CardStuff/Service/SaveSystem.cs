@@ -227,6 +227,8 @@ namespace CardStuff.Service
                         .RegisterSubtype<Card.EquivalenceRingBehavior.Interceptor>()
                         .RegisterSubtype<Card.BlinkWandCardBehavior.Interceptor>()
                         .RegisterSubtype<Card.OrionsBlessingBehavior.Interceptor>()
+                        .RegisterSubtype<Card.ThinkersHatActionInterceptor>()
+                        .RegisterSubtype<Core.Card.HiddenBladeBehavior.Interceptor>()
                         .RegisterSubtype<Core.Card.HopliteSpearCardBehavior.Interceptor>()
                         .RegisterModInterceptors()
                         .SerializeDiscriminatorProperty()
