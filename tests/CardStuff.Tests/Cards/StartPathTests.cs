@@ -4,6 +4,7 @@ using Base.Board;
 using Base.Card;
 using CardStuff.Card;
 using CardStuff.Tests.Game;
+using CardStuff.Utils;
 using Core.Action;
 using Core.Card;
 using Xunit;
@@ -32,6 +33,35 @@ namespace CardStuff.Tests.Cards
 
         static void Turn(GameContext game, IGameOrSimEntity hero, IGameOrSimEntity card) =>
             World.Run(game, new SequenceAction(card.card.data.GenerateCardBehaviorFromData().OnEnemyTurn(hero, card, game)));
+
+        /// <summary>
+        /// As ChooseScene builds it and the run's first floor creates it: the hero on the board and
+        /// every card of each deck on the hero's draw pile.
+        /// </summary>
+        [Fact]
+        public void EachHerosStartingDecksAreCreatedOnTheHeroDrawPile()
+        {
+            var decks = new[]
+            {
+                ("knight", new[] { "default", "shieldMaiden", "minimalist", "gourmand" }),
+                ("rogue", new[] { "default", "courtJester", "thief", "joker" }),
+                ("mage", new[] { "default", "volatileSorcerer", "aristocrat", "theorist" }),
+            };
+            foreach (var (heroClass, deckIDs) in decks)
+            foreach (var deckID in deckIDs)
+            {
+                var game = World.NewGame();
+                var hero = CardUtils.CreateHero(game, 20, 20, heroClass, BoardLocation.Create(2, 2));
+                var deck = StartingDeckBuilder.Build(heroClass, deckID, 9).InNaturalOrder().ToArray();
+                foreach (var id in deck)
+                    CardUtils.CreateCardInDrawPile(game, id, true);
+
+                Assert.Same(hero, game.heroEntity);
+                Assert.Equal(HeroRoomState.InRoom, hero.heroRoomState.state);
+                Assert.Contains(new CardDataID("futility"), deck);
+                Assert.Equal(deck.Length, game._GetCardsWithCardArea(CardArea.HeroDrawPile).Count);
+            }
+        }
 
         [Fact]
         public void TimerCountsDownThenFiresAndStartsAgain()
