@@ -325,6 +325,25 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
+        public void ShieldSlamEquipsAShieldAndHitsTheMonstersWithTheMostHPWithTheDefense()
+        {
+            var left = InPile("woodenShield");
+            InPile("bodyArmor");
+            var equipped = InPile("brokenShield");
+            var strongest = new[] { Monster(3, 3), Monster(0, 4) };
+            var weaker = Monster(4, 0);
+            weaker.ReplaceHealth(5, 9);
+            var scroll = OnBoard("shieldSlam", 4, 4);
+
+            World.Run(game, Behavior<BasicScrollCardBehavior>(scroll).OnCast(hero, scroll, game).ToArray());
+
+            Assert.Equal(CardArea.HeroGearArmor, equipped.cardArea.Area);
+            Assert.Equal(CardArea.HeroDrawPile, left.cardArea.Area);
+            Assert.All(strongest, m => Assert.Equal(6, m.health.value));
+            Assert.Equal(5, weaker.health.value);
+        }
+
+        [Fact]
         public void PreparationDrawsAnotherScrollOntoItsSpotAndUpgradesIt()
         {
             var other = InPile("incinerate");
