@@ -220,6 +220,7 @@ namespace CardStuff.Service
                         .RegisterSubtype<Utils.PropHaterQuestTemplate.Behavior.Interceptor>()
                         .RegisterSubtype<Card.ThinkersHatActionInterceptor>()
                         .RegisterSubtype<Core.Card.HiddenBladeBehavior.Interceptor>()
+                        .RegisterSubtype<Card.BloodyChestActionInterceptor>()
                         .RegisterSubtype<Core.Card.HopliteSpearCardBehavior.Interceptor>()
                         .RegisterModInterceptors()
                         .SerializeDiscriminatorProperty()
