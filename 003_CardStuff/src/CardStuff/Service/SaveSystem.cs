@@ -229,6 +229,7 @@ namespace CardStuff.Service
                         .RegisterSubtype<Card.OrionsBlessingBehavior.Interceptor>()
                         .RegisterSubtype<Card.ThinkersHatActionInterceptor>()
                         .RegisterSubtype<Core.Card.HiddenBladeBehavior.Interceptor>()
+                        .RegisterSubtype<Card.BloodyChestActionInterceptor>()
                         .RegisterSubtype<Core.Card.HopliteSpearCardBehavior.Interceptor>()
                         .RegisterModInterceptors()
                         .SerializeDiscriminatorProperty()
