@@ -237,6 +237,19 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
+        public void BrewmastersTunicPlacesBarrelsOnlyOnTheEmptyNeighbouringSpots()
+        {
+            var monster = Monster(1, 2);
+
+            World.Run(game, new RequestEquipCardAction(InPile("brewmastersTunic").iD.value));
+
+            var barrels = game._GetCardsWithCardArea(CardArea.Board).Where(c => c.card.data.BaseID == "barrel")
+                .Select(c => c.boardLocation.location).OrderBy(l => l.GetSortIndex());
+            Assert.Equal(new[] { BoardLocation.Create(0, 1), BoardLocation.Create(1, 0), BoardLocation.Create(2, 1) }, barrels);
+            Assert.Equal(BoardLocation.Create(1, 2), monster.boardLocation.location);
+        }
+
+        [Fact]
         public void PushInBootsPushOnlyTheNeighbouringMonstersAway()
         {
             var near = Monster(1, 2);
