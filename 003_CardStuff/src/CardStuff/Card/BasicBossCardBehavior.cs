@@ -163,7 +163,7 @@ namespace CardStuff.Card
 					
 					// After its sleeping-turn actions, the boss gets a chance to stay asleep or
 					// wake.
-					yield return new TrySleepAction(card.iD.value);
+					yield return new TrySleepAction(card.iD.value, -1);
 					
 					yield return new DelayAction(15);
 				}

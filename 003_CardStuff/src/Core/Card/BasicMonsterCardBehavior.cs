@@ -208,7 +208,7 @@ namespace Core.Card
                         yield return action;
                     // A sleeping card runs its subclass hook first, then the sleep attempt and a
                     // short pause.
-                    yield return new TrySleepAction(card.iD.value);
+                    yield return new TrySleepAction(card.iD.value, -1);
                     yield return new DelayAction(15);
                 }
                 else
