@@ -1,0 +1,244 @@
+using System.Linq;
+using Action;
+using Base.Board;
+using Base.Card;
+using CardStuff.Card;
+using CardStuff.Tests.Game;
+using Core.Action;
+using Core.Card;
+using Xunit;
+
+namespace CardStuff.Tests.Cards
+{
+    [Collection("ContextIDCreator")]
+    public class TowerTests
+    {
+        static GameContext NewGame()
+        {
+            var game = World.NewGame();
+            game.SetGlobalBuffs(new IBuff[0]);
+            game.SetCollectedGold(0);
+            return game;
+        }
+
+        // The game's own queue runs interceptors; World.Run leaves them out. Projectiles land at once.
+        static void Run(GameContext game, params IActionData[] actions)
+        {
+            var executor = new ActionExecutor(new ActionExecutorStreamData(new SequenceAction(actions),
+                new ActionExecutionContext(game, ActionQueueName.Game)), _ => true);
+            for (var tick = 1; !executor.Exec(); tick++)
+            {
+                Assert.True(tick < 5000);
+                game.ReplaceIngameTick(tick);
+                foreach (var e in game.GetEntities().Where(e => e.hasCardMove))
+                    e.ReplaceCardMoveFraction(1);
+                foreach (var e in game.GetEntities().Where(e => e.hasProjectile))
+                    e.RemoveProjectile();
+            }
+        }
+
+        static IGameOrSimEntity OnBoard(GameContext game, string id, int row, int col, bool flipped = true)
+        {
+            var card = CardUtils.CreateCardOnBoard(game, new CardDataID(id), BoardLocation.Create(row, col));
+            card.isCardFlipped = flipped;
+            return card;
+        }
+
+        static IGameOrSimEntity Hero(GameContext game, int health)
+        {
+            var hero = World.Hero(game, health);
+            hero.isCardFlipped = true;
+            return hero;
+        }
+
+        static IActionData[] EnemyTurn(IGameOrSimEntity hero, IGameOrSimEntity card, GameContext game) =>
+            card.card.data.GenerateCardBehaviorFromData().OnEnemyTurn(hero, card, game).ToArray();
+
+        [Fact]
+        public void TimerMonstersFlipEagerlyCountDownAndFire()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            var shaman = OnBoard(game, "shaman", 3, 3, false);
+            var orc = OnBoard(game, "orc", 3, 4);
+            var behavior = shaman.card.data.GenerateCardBehaviorFromData();
+
+            Run(game, behavior.OnStartRoomOnBoardOrTrinket(hero, shaman, game).ToArray());
+            Assert.True(shaman.isCardFlipped);
+            Assert.Equal(3, shaman.channelling.value);
+
+            Run(game, EnemyTurn(hero, shaman, game));
+            Run(game, EnemyTurn(hero, shaman, game));
+            Assert.Equal(1, shaman.channelling.value);
+            Assert.False(orc.hasDefenseValueModifier);
+
+            Run(game, EnemyTurn(hero, shaman, game));
+            Assert.Equal(2, orc.defenseValueModifier.modifier);
+            Assert.False(shaman.hasDefenseValueModifier);
+            Assert.Equal(3, shaman.channelling.value);
+        }
+
+        [Fact]
+        public void RangedMonstersShootAlongAFreeLineAndOtherwiseWalk()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            var pitati = OnBoard(game, "pitati", 1, 4);
+
+            Run(game, EnemyTurn(hero, pitati, game));
+            Assert.Equal(18, hero.health.value);
+            Assert.Equal(2, hero.poison.value);
+
+            var stalker = OnBoard(game, "stalker", 4, 1);
+            OnBoard(game, "orc", 3, 1);
+            stalker.AddTelegraphedMove(BoardDirection.East);
+            Run(game, EnemyTurn(hero, stalker, game));
+            Assert.Equal(18, hero.health.value);
+            Assert.Equal(BoardLocation.Create(4, 2), stalker.boardLocation.location);
+        }
+
+        [Fact]
+        public void ZombieSleepsAfterMovingAndWakesAGhoulHealsOnlyWhenStill()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            var zombie = OnBoard(game, "zombie", 4, 4);
+            zombie.AddTelegraphedMove(BoardDirection.West);
+
+            Run(game, EnemyTurn(hero, zombie, game));
+            Assert.Equal(BoardLocation.Create(4, 3), zombie.boardLocation.location);
+            Assert.Equal(1, zombie.sleeping.value);
+            Run(game, EnemyTurn(hero, zombie, game));
+            Assert.False(zombie.hasSleeping);
+
+            var ghoul = OnBoard(game, "ghoul", 0, 4);
+            var behavior = ghoul.card.data.GenerateCardBehaviorFromData();
+            ghoul.ReplaceHealth(10, 16);
+            Run(game, behavior.OnTurnEndWhileOnBoardAndFlippedOrTrinket(hero, ghoul, game).ToArray());
+            Assert.Equal(13, ghoul.health.value);
+            ghoul.isMovedThisTurn = true;
+            Run(game, behavior.OnTurnEndWhileOnBoardAndFlippedOrTrinket(hero, ghoul, game).ToArray());
+            Assert.Equal(13, ghoul.health.value);
+        }
+
+        [Fact]
+        public void ProtectorTakesTheDamageOfItsEightNeighbours()
+        {
+            var game = NewGame();
+            World.Hero(game, 20);
+            var protector = OnBoard(game, "protector", 2, 2, false);
+            var near = OnBoard(game, "orc", 3, 3);
+            var far = OnBoard(game, "orc", 4, 4);
+            var other = OnBoard(game, "protector", 2, 3);
+            Run(game, new FlipCardAction(protector.iD.value));
+
+            Run(game, new HurtTargetAction(near.iD.value, 5, HurtSource.Weapon), new HurtTargetAction(far.iD.value, 5, HurtSource.Weapon),
+                new HurtTargetAction(other.iD.value, 4, HurtSource.Weapon));
+
+            Assert.Equal(15, near.health.value);
+            Assert.Equal(10, far.health.value);
+            Assert.Equal(14 - 3, protector.health.value);
+            Assert.Equal(14 - 2, other.health.value);
+        }
+
+        static void TickTimerToOne(IGameOrSimEntity card) => card.ReplaceChannelling(1);
+
+        [Fact]
+        public void BossTimersSwapEmpowerAndBringStyxBack()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            var banshee = OnBoard(game, "banshee", 3, 3);
+            TickTimerToOne(banshee);
+            Run(game, EnemyTurn(hero, banshee, game));
+            Assert.Equal(17, hero.health.value);
+            Assert.Equal(BoardLocation.Create(3, 3), hero.boardLocation.location);
+            Assert.Equal(BoardLocation.Create(1, 1), banshee.boardLocation.location);
+            Assert.Equal(2, banshee.channelling.value);
+
+            var rahotep = OnBoard(game, "rahotep", 0, 4);
+            var mummy = OnBoard(game, "mummy", 4, 4, false);
+            mummy.ReplaceHealth(5, 12);
+            TickTimerToOne(rahotep);
+            Run(game, EnemyTurn(hero, rahotep, game));
+            Assert.True(mummy.isCardFlipped);
+            Assert.Equal(1, mummy.attackValueModifier.modifier);
+            Assert.Equal(8, mummy.health.value);
+
+            var styx = OnBoard(game, "styx", 4, 0);
+            TickTimerToOne(styx);
+            Run(game, EnemyTurn(hero, styx, game));
+            Assert.False(styx.hasBoardLocation);
+            var zombie = game._GetCardsWithBoardLocation(BoardLocation.Create(4, 0)).Single();
+            Assert.Equal("zombie", zombie.card.data.BaseID);
+
+            Run(game, new DestroyCardAction(zombie.iD.value, DestroyCardReason.Killed));
+            Assert.Equal(BoardLocation.Create(4, 0), styx.boardLocation.location);
+            Assert.True(styx.isCardFlipped);
+        }
+
+        [Fact]
+        public void HealerHealsOnlyForEnoughEmeralds()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            hero.ReplaceHealth(5, 20);
+            var healer = OnBoard(game, "healer", 1, 2);
+            var behavior = healer.card.data.GenerateCardBehaviorFromData();
+
+            game.ReplaceCollectedGold(9);
+            Run(game, behavior.OnInteraction(hero, healer, game).ToArray());
+            Assert.Equal(5, hero.health.value);
+            Assert.Equal(9, game.collectedGold.value);
+
+            game.ReplaceCollectedGold(12);
+            Run(game, behavior.OnInteraction(hero, healer, game).ToArray());
+            Assert.Equal(15, hero.health.value);
+            Assert.Equal(2, game.collectedGold.value);
+        }
+
+        [Fact]
+        public void VicariousShameHurtsMonstersThatAttackForNothing()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            var trinket = game.CreateCard(new CardDataID("vicariousShame"));
+            Run(game, ((IEquipableGearCardBehavior)trinket.card.data.GenerateCardBehaviorFromData()).OnAfterEquip(hero, trinket, game).ToArray());
+            var shaman = OnBoard(game, "shaman", 1, 2);
+            var orc = OnBoard(game, "orc", 2, 1);
+
+            Run(game, new EnemyAttackAction(3, orc.iD.value, hero.iD.value, AttackType.CloseRange, ProjectileType.Axe));
+            Assert.Equal(6, shaman.health.value);
+            Run(game, new EnemyAttackAction(0, shaman.iD.value, hero.iD.value, AttackType.CloseRange, ProjectileType.Axe));
+            Assert.Equal(1, shaman.health.value);
+            Assert.Equal(13, orc.health.value);
+            Assert.Equal(17, hero.health.value);
+        }
+
+        [Fact]
+        public void UnlockedWeaponsStrikeHarderOrWider()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            hero.ReplaceAttackValue(2, AttackType.CloseRange, false, false);
+            var sleeper = OnBoard(game, "orc", 1, 2);
+            var awake = OnBoard(game, "orc", 2, 1);
+            var blade = game.CreateCard(new CardDataID("nightmareBlade"));
+            var bladeBehavior = (IWeaponCardBehavior)blade.card.data.GenerateCardBehaviorFromData();
+            Run(game, new SleepAction(sleeper.iD.value, 2));
+            Run(game, bladeBehavior.OnAttackHits(hero, blade, sleeper, game, AttackType.CloseRange).ToArray());
+            Run(game, bladeBehavior.OnAttackHits(hero, blade, awake, game, AttackType.CloseRange).ToArray());
+            Assert.Equal(5, sleeper.health.value);
+            Assert.Equal(13, awake.health.value);
+
+            var staff = game.CreateCard(new CardDataID("focusStaff"));
+            var staffBehavior = (IWeaponCardBehavior)staff.card.data.GenerateCardBehaviorFromData();
+            hero.AddDefenseValue(2);
+            Run(game, staffBehavior.OnAttackHits(hero, staff, awake, game, AttackType.CloseRange).ToArray());
+            Assert.Equal((5, 11), (sleeper.health.value, awake.health.value));
+            hero.ReplaceDefenseValue(3);
+            Run(game, staffBehavior.OnAttackHits(hero, staff, awake, game, AttackType.CloseRange).ToArray());
+            Assert.Equal((3, 9), (sleeper.health.value, awake.health.value));
+        }
+    }
+}
