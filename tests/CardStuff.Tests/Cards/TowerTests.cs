@@ -18,6 +18,7 @@ namespace CardStuff.Tests.Cards
             var game = World.NewGame();
             game.SetGlobalBuffs(new IBuff[0]);
             game.SetCollectedGold(0);
+            game.SetTurn(0);
             return game;
         }
 
@@ -239,6 +240,106 @@ namespace CardStuff.Tests.Cards
             hero.ReplaceDefenseValue(3);
             Run(game, staffBehavior.OnAttackHits(hero, staff, awake, game, AttackType.CloseRange).ToArray());
             Assert.Equal((3, 9), (sleeper.health.value, awake.health.value));
+        }
+
+        [Fact]
+        public void UnlockedScrollsEquipFromTheDeckAndCopySpells()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            var armor = CardUtils.CreateCardInDrawPile(game, new CardDataID("bodyArmor"));
+            var hammer = CardUtils.CreateCardInDrawPile(game, new CardDataID("hammer"));
+            var spell = CardUtils.CreateCardInDrawPile(game, new CardDataID("rearrangement"));
+            Run(game, new MoveCardToHeroGearAction(armor.iD.value), new MoveCardToHeroGearAction(spell.iD.value));
+            var anvil = OnBoard(game, "hammerAndAnvil", 1, 2);
+
+            Run(game, ((BasicScrollCardBehavior)anvil.card.data.GenerateCardBehaviorFromData()).OnCast(hero, anvil, game).ToArray());
+            Assert.Equal(CardArea.HeroGearWeapon, hammer.cardArea.Area);
+            Assert.Equal(3, armor.defenseValueModifier.modifier);
+
+            var doublecast = OnBoard(game, "doublecast", 2, 1);
+            Run(game, ((BasicScrollCardBehavior)doublecast.card.data.GenerateCardBehaviorFromData()).OnCast(hero, doublecast, game).ToArray());
+            var copy = game._GetCardsWithCardArea(CardArea.HeroGearWeapon).Single(c => c.card.data.BaseID == "rearrangement" && c != spell);
+            Assert.Equal(1, copy.card.data.QualityModifier);
+            Assert.True(copy.isEthereal);
+        }
+
+        [Fact]
+        public void RearrangementTeleportsDrawACardOntoTheSpotLeft()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            var knife = CardUtils.CreateCardInDrawPile(game, new CardDataID("knife"));
+            var spell = CardUtils.CreateCardInDrawPile(game, new CardDataID("rearrangement"));
+
+            Run(game, new MoveCardOnBoardAction(hero.iD.value, BoardLocation.Create(3, 3), MoveReason.Teleport));
+            Assert.Equal(CardArea.HeroDrawPile, knife.cardArea.Area);
+
+            Run(game, new RequestEquipCardAction(spell.iD.value));
+            Assert.Equal(2, hero.teleportCounter.value);
+            Run(game, new MoveCardOnBoardAction(hero.iD.value, BoardLocation.Create(0, 0), MoveReason.Teleport));
+            Assert.Equal(BoardLocation.Create(3, 3), knife.boardLocation.location);
+        }
+
+        [Fact]
+        public void BlessedHammerStrikesItsNeighboursOnlyBehindAHammer()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            var aura = OnBoard(game, "blessedHammer", 1, 2);
+            var orc = OnBoard(game, "orc", 1, 3);
+            var behavior = aura.card.data.GenerateCardBehaviorFromData();
+            var knife = CardUtils.CreateCardInDrawPile(game, new CardDataID("knife"));
+            Run(game, new MoveCardToHeroGearAction(knife.iD.value));
+            Assert.Null(behavior.OnBeforeEnemyTurnWhileOnBoardAndFlipped((GameEntity)hero, aura, game));
+
+            var hammer = CardUtils.CreateCardInDrawPile(game, new CardDataID("hammer"));
+            Run(game, new MoveCardToHeroGearAction(hammer.iD.value));
+            Run(game, behavior.OnBeforeEnemyTurnWhileOnBoardAndFlipped((GameEntity)hero, aura, game).ToArray());
+            Assert.Equal(11, orc.health.value);
+            Assert.Equal(20, hero.health.value);
+        }
+
+        [Fact]
+        public void DefeatedMonstersLeaveACardOrDrawTheNextMonster()
+        {
+            var game = NewGame();
+            Hero(game, 20);
+            var orc = CardUtils.CreateCardInDrawPile(game, new CardDataID("orc"));
+            var nextRat = CardUtils.CreateCardInDrawPile(game, new CardDataID("packRat"));
+            var rat = OnBoard(game, "packRat", 2, 2);
+            var kidnapper = OnBoard(game, "kidnapper", 3, 3);
+
+            Run(game, new DestroyCardAction(rat.iD.value, DestroyCardReason.Killed), new DestroyCardAction(kidnapper.iD.value, DestroyCardReason.Killed));
+
+            Assert.Equal(BoardLocation.Create(2, 2), orc.boardLocation.location);
+            Assert.Equal(CardArea.EnemyDrawPile, nextRat.cardArea.Area);
+            Assert.Equal("brother", game._GetCardsWithBoardLocation(BoardLocation.Create(3, 3)).Single().card.data.BaseID);
+        }
+
+        [Fact]
+        public void BossComesBackForEachPhaseWithMoreMonstersThenFalls()
+        {
+            var game = NewGame();
+            Hero(game, 20);
+            game.SetFloor(7, 8);
+            game.SetRoom(0, 1, true);
+            game.SetFloorSeed(1);
+            var banshee = OnBoard(game, "banshee", 2, 2);
+            var behavior = (BasicBossCardBehavior)banshee.card.data.GenerateCardBehaviorFromData();
+            banshee.ReplaceHealth(0, 25);
+
+            Run(game, behavior.OnHPReducedToZero(banshee, HurtType.Regular, game).ToArray());
+            Assert.Equal(1, banshee.bossPhase.phase);
+            Assert.Equal(25, banshee.health.value);
+            Assert.Equal(CardArea.EnemyDrawPile, banshee.cardArea.Area);
+            Assert.Single(game._GetCardsWithCardArea(CardArea.EnemyDrawPile), c => c.card.data.BaseID == "armoredOrc");
+
+            banshee.ReplaceBossPhase(BansheeCardBehavior.NumPhasesStatic - 1);
+            var orc = OnBoard(game, "orc", 0, 0);
+            Run(game, behavior.OnHPReducedToZero(banshee, HurtType.Regular, game).ToArray());
+            Assert.True(orc.isDestroyed);
+            Assert.Equal(BansheeCardBehavior.NumPhasesStatic, banshee.bossPhase.phase);
         }
     }
 }
