@@ -49,7 +49,7 @@ namespace CardStuff.Card
                 yield return new EnemyAttackAction(CalculateFinalAttackValue(card), card.iD.value, hero.iD.value, AttackType, ProjectileType);
             if (TimerTurns <= 0)
                 yield break;
-            foreach (var action in BasicTimerMonsterCardBehavior.Tick(card, LoopingUtils.GetMonsterTimerModifier(TimerTurns, 1, context), OnTimer(hero, card, context)))
+            foreach (var action in BasicEagerTimerMonsterCardBehavior.Tick(card, LoopingUtils.GetMonsterTimerModifier(TimerTurns, 1, context), OnTimer(hero, card, context)))
                 yield return action;
         }
 

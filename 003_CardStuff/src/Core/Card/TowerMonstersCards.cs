@@ -14,7 +14,7 @@ namespace Core.Card
     /// Eager, Cowardly monsters whose Timer counts down once per active turn and fires OnTimer at
     /// 1, then starts over. They stay where they are drawn.
     /// </summary>
-    public abstract class BasicTimerMonsterCardBehavior : BasicMonsterCardBehavior
+    public abstract class BasicEagerTimerMonsterCardBehavior : BasicMonsterCardBehavior
     {
         protected abstract int TimerTurns { get; }
 
@@ -293,7 +293,7 @@ namespace Core.Card
         }
     }
 
-    public class ShamanCardBehavior : BasicTimerMonsterCardBehavior
+    public class ShamanCardBehavior : BasicEagerTimerMonsterCardBehavior
     {
         protected override int BaseBaseHealth => 6;
         protected override int BaseBaseAttack => 0;
@@ -309,7 +309,7 @@ namespace Core.Card
         }
     }
 
-    public class HekaPriestCardBehavior : BasicTimerMonsterCardBehavior
+    public class HekaPriestCardBehavior : BasicEagerTimerMonsterCardBehavior
     {
         protected override int BaseBaseHealth => 6;
         protected override int BaseBaseAttack => 0;
@@ -332,7 +332,7 @@ namespace Core.Card
         }
     }
 
-    public class RatConjurerCardBehavior : BasicTimerMonsterCardBehavior
+    public class RatConjurerCardBehavior : BasicEagerTimerMonsterCardBehavior
     {
         protected override int BaseBaseHealth => 6;
         protected override int BaseBaseAttack => 0;
@@ -352,7 +352,7 @@ namespace Core.Card
         }
     }
 
-    public class WizardCardBehavior : BasicTimerMonsterCardBehavior
+    public class WizardCardBehavior : BasicEagerTimerMonsterCardBehavior
     {
         protected override int BaseBaseHealth => 6;
         protected override int BaseBaseAttack => 3;
