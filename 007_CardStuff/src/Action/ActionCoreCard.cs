@@ -97,7 +97,7 @@ namespace Action
         public readonly CardMoveComponent.MoveName Name;
         private readonly MoveState start;
 
-        public VisualOnlyMoveCardAction(EntityID card, MoveState target, IInterpolation inter = null, CardMoveComponent.MoveName name = CardMoveComponent.MoveName.Linear, MoveState start = null)
+        public VisualOnlyMoveCardAction(EntityID card, MoveState target, IInterpolation inter = null, CardMoveComponent.MoveName name = CardMoveComponent.MoveName.Reposition, MoveState start = null)
         {
             Card = card;
             TargetState = target;
@@ -176,7 +176,7 @@ namespace Action
                 yield return AnimationUtils.StartAnimationAndWaitUntilFinished(g,
                     new MoveState(g.position.value, startAngle, 0), targetState,
                     new FixedInterpolation(20, EasingFunction.EaseInOutQuad),
-                    flip ? CardMoveComponent.MoveName.FlipUp : CardMoveComponent.MoveName.FlipDown,
+                    flip ? CardMoveComponent.MoveName.Flip : CardMoveComponent.MoveName.Unflip,
                     (int)context.GameOrSimContext.IngameTick);
             }
 
@@ -219,7 +219,7 @@ namespace Action
             // slot follows from the card's own gear area.
             yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(ScreenPositionUtils.CalculateHeroGearPositionScreen(a), 0, 0),
                 new InstantInterpolation(),
-                CardMoveComponent.MoveName.FromDeckPile);
+                CardMoveComponent.MoveName.Reposition);
             // The card is set face-up after the snap move is yielded, so that move starts from the
             // face-down angle.
             newCard.isCardFlipped = true;
@@ -334,7 +334,7 @@ namespace Action
                 // A 1-tick move to the card's own board slot.
                 yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(location), 0, 0),
                     new FixedInterpolation(1, EasingFunction.EaseInCirc),
-                    CardMoveComponent.MoveName.OutToBoard);
+                    CardMoveComponent.MoveName.MoveToBoard);
             }
 
             if (followUp != null)
@@ -345,7 +345,7 @@ namespace Action
     }
     
     /// <summary>
-    /// The new card is placed in DrawPileCaterpillar first, then snapped to screenPosition with a
+    /// The new card is placed in the Focus area first, then snapped to screenPosition with a
     /// 0-tick move and carried to the board from there.
     /// </summary>
     public class CreateCardAtBoardLocationStartingFromPositionAction : SimpleAction
@@ -365,13 +365,13 @@ namespace Action
         {
             var newCard = context.GameOrSimContext.CreateCard(cardDataID);
             // It starts outside the board and the hero deck.
-            newCard.AddCardArea(CardArea.DrawPileCaterpillar);
+            newCard.AddCardArea(CardArea.Focus);
             
             yield return new DelayAction(1);
             
             yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(screenPosition, 0, 0),
                 new FixedInterpolation(0, EasingFunction.EaseInOutCubic),
-                CardMoveComponent.MoveName.FromDeckPile);
+                CardMoveComponent.MoveName.Reposition);
 
             yield return new MoveCardToBoardAction(newCard.iD.value, location, false, false);
         }
@@ -410,7 +410,7 @@ namespace Action
                 newCard.MoveCardToDrawPile(drawPile, context.GameOrSimContext, true);
                 yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(location), 0, 0),
                     new FixedInterpolation(1, EasingFunction.EaseInCirc),
-                    CardMoveComponent.MoveName.OutToBoard);
+                    CardMoveComponent.MoveName.MoveToBoard);
             }
             else
             {
@@ -432,11 +432,11 @@ namespace Action
             {
                 yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(location), 0, 0),
                     new FixedInterpolation(1, EasingFunction.EaseInCirc),
-                    CardMoveComponent.MoveName.OutToBoard);
+                    CardMoveComponent.MoveName.MoveToBoard);
                 
                 yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(ScreenPositionUtils.CalculateBoardPositionScreen(location), 0, 0),
                     new FixedInterpolation(lingerTicks, EasingFunction.Linear),
-                    CardMoveComponent.MoveName.OutToBoard);
+                    CardMoveComponent.MoveName.MoveToBoard);
             }
             
             // The card always ends in the draw pile with a 20-tick move, whichever path was taken
@@ -475,12 +475,12 @@ namespace Action
         public override IEnumerable<IActionData> Act(ActionExecutionContext context)
         {
             var newCard = context.GameOrSimContext.CreateCard(cardDataID);
-            newCard.AddCardArea(CardArea.DrawPileCaterpillar);
+            newCard.AddCardArea(CardArea.Focus);
             newCard.isCardFlipped = flip;
 
             yield return new VisualOnlyMoveCardAction(newCard.iD.value, new MoveState(screenPosition, 0, 0),
                 new FixedInterpolation(1, EasingFunction.EaseInCirc),
-                CardMoveComponent.MoveName.FromDeckPile);
+                CardMoveComponent.MoveName.Reposition);
             
             yield return new MoveCardToDrawPileAction(newCard.iD.value, rotate, ticks);
 
@@ -503,15 +503,15 @@ namespace Action
         public override IEnumerable<IActionData> Act(ActionExecutionContext context)
         {
             var newCard = context.GameOrSimContext.CreateCard(cardDataID);
-            newCard.AddCardArea(CardArea.DrawPileCaterpillar);
+            newCard.AddCardArea(CardArea.Focus);
             // Moves the card with no rotation and 0 ticks, so it appears in the pile at once.
             yield return new MoveCardToDrawPileAction(newCard.iD.value, false, 0);
         }
     }
 
     /// <summary>
-    /// Appends to the run deck, which is kept across rooms, and adds a matching DeckBuilder entity.
-    /// It does nothing outside a GameContext or when no run deck exists.
+    /// Appends to the run deck, which is kept across rooms, and adds a matching OriginalDeck
+    /// entity. It does nothing outside a GameContext or when no run deck exists.
     /// </summary>
     public class PermanentlyAddCardToDeckAction : SimpleAction
     {
@@ -530,7 +530,7 @@ namespace Action
                 g.ReplaceDungeonRunDeck(g.dungeonRunDeck.cards.Append(cardDataID).ToArray());
 
                 var card = context.GameOrSimContext.CreateCard(cardDataID);
-                card.ReplaceCardArea(CardArea.DeckBuilder);
+                card.ReplaceCardArea(CardArea.OriginalDeck);
             }
             
             yield break;
@@ -547,7 +547,7 @@ namespace Action
         }
 
         /// <summary>
-        /// Removes one copy from the run deck and destroys one matching DeckBuilder entity. The id
+        /// Removes one copy from the run deck and destroys one matching OriginalDeck entity. The id
         /// must match exactly, quality included.
         /// </summary>
         public override IEnumerable<IActionData> Act(ActionExecutionContext context)
@@ -556,7 +556,7 @@ namespace Action
             {
                 g.ReplaceDungeonRunDeck(RemoveCard(g.dungeonRunDeck.cards, cardDataID).ToArray());
 
-                var card = g.GetEntitiesWithCardArea(CardArea.DeckBuilder).FirstOrDefault(c => c.card.data == cardDataID);
+                var card = g.GetEntitiesWithCardArea(CardArea.OriginalDeck).FirstOrDefault(c => c.card.data == cardDataID);
                 if (card != null)
                 {
                     card.isDestroyed = true;
