@@ -19,6 +19,8 @@ namespace CardStuff.Tests.Cards
             game.SetGlobalBuffs(new IBuff[0]);
             game.SetCollectedGold(0);
             game.SetTurn(0);
+            foreach (var l in BoardUtils.GetAll())
+                CardUtils.CreateBoardLocation(game, l, BoardLocationEntityComponent.Type.Stone);
             return game;
         }
 
@@ -173,7 +175,7 @@ namespace CardStuff.Tests.Cards
             var zombie = game._GetCardsWithBoardLocation(BoardLocation.Create(4, 0)).Single();
             Assert.Equal("zombie", zombie.card.data.BaseID);
 
-            Run(game, new DestroyCardAction(zombie.iD.value, DestroyCardReason.Killed));
+            Run(game, new DestroyCardAction(zombie.iD.value, DestroyCardReason.Other));
             Assert.Equal(BoardLocation.Create(4, 0), styx.boardLocation.location);
             Assert.True(styx.isCardFlipped);
         }
@@ -208,9 +210,9 @@ namespace CardStuff.Tests.Cards
             var shaman = OnBoard(game, "shaman", 1, 2);
             var orc = OnBoard(game, "orc", 2, 1);
 
-            Run(game, new EnemyAttackAction(3, orc.iD.value, hero.iD.value, AttackType.CloseRange, ProjectileType.Axe));
+            Run(game, new EnemyAttackAction(3, orc.iD.value, hero.iD.value, AttackType.CloseRange, ProjectileType.Arrow));
             Assert.Equal(6, shaman.health.value);
-            Run(game, new EnemyAttackAction(0, shaman.iD.value, hero.iD.value, AttackType.CloseRange, ProjectileType.Axe));
+            Run(game, new EnemyAttackAction(0, shaman.iD.value, hero.iD.value, AttackType.CloseRange, ProjectileType.Arrow));
             Assert.Equal(1, shaman.health.value);
             Assert.Equal(13, orc.health.value);
             Assert.Equal(17, hero.health.value);
@@ -310,7 +312,7 @@ namespace CardStuff.Tests.Cards
             var rat = OnBoard(game, "packRat", 2, 2);
             var kidnapper = OnBoard(game, "kidnapper", 3, 3);
 
-            Run(game, new DestroyCardAction(rat.iD.value, DestroyCardReason.Killed), new DestroyCardAction(kidnapper.iD.value, DestroyCardReason.Killed));
+            Run(game, new DestroyCardAction(rat.iD.value, DestroyCardReason.Other), new DestroyCardAction(kidnapper.iD.value, DestroyCardReason.Other));
 
             Assert.Equal(BoardLocation.Create(2, 2), orc.boardLocation.location);
             Assert.Equal(CardArea.EnemyDrawPile, nextRat.cardArea.Area);
@@ -340,6 +342,23 @@ namespace CardStuff.Tests.Cards
             Run(game, behavior.OnHPReducedToZero(banshee, HurtType.Regular, game).ToArray());
             Assert.True(orc.isDestroyed);
             Assert.Equal(BansheeCardBehavior.NumPhasesStatic, banshee.bossPhase.phase);
+        }
+
+        [Fact]
+        public void CowardlyMonstersRetreatWhenAttackedAndBreakMoraleHurtsTheDeck()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            game.SetRoom(0, 3, false);
+            var trinket = game.CreateCard(new CardDataID("breakMorale"));
+            Run(game, ((IEquipableGearCardBehavior)trinket.card.data.GenerateCardBehaviorFromData()).OnAfterEquip(hero, trinket, game).ToArray());
+            var orc = CardUtils.CreateCardInDrawPile(game, new CardDataID("orc"));
+            var wizard = OnBoard(game, "wizard", 1, 2);
+
+            Run(game, ((IAttackableByHeroCardBehavior)wizard.card.data.GenerateCardBehaviorFromData()).OnAfterGettingAttackedByHero(hero, wizard, game).ToArray());
+
+            Assert.Equal(CardArea.EnemyDrawPile, wizard.cardArea.Area);
+            Assert.Equal(12, orc.health.value);
         }
     }
 }

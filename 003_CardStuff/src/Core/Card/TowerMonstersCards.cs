@@ -85,8 +85,6 @@ namespace Core.Card
     {
         public override AttackType CalculateAttackType(IGameOrSimEntity card) => AttackType.Ranged;
 
-        public override ProjectileType ProjectileType => ProjectileType.Normal;
-
         public override IEnumerable<KeywordID> GenerateKeywords(IGameOrSimEntity card, IGameOrSimContext context)
         {
             yield return KeywordID.Ranged;
@@ -359,7 +357,7 @@ namespace Core.Card
         protected override int BaseBaseDefense => 0;
         protected override int TimerTurns => 2;
 
-        public override ProjectileType ProjectileType => ProjectileType.Wizard;
+        public override ProjectileType ProjectileType => ProjectileType.WizardBall;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "[b]Eager[/b], [b]Cowardly[/b]\n[b]Timer[/b]: attacks";
 
