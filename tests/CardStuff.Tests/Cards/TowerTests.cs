@@ -2,8 +2,11 @@ using System.Linq;
 using Action;
 using Base.Board;
 using Base.Card;
+using Base.Utils;
 using CardStuff.Card;
+using CardStuff.Service;
 using CardStuff.Tests.Game;
+using CardStuff.Utils;
 using Core.Action;
 using Core.Card;
 using Xunit;
@@ -359,6 +362,38 @@ namespace CardStuff.Tests.Cards
 
             Assert.Equal(CardArea.EnemyDrawPile, wizard.cardArea.Area);
             Assert.Equal(12, orc.health.value);
+        }
+
+        // Behind the edition check: the run is built as GameStateService.CreateDungeonRunDefault
+        // builds it and the room scene is opened directly.
+        static GameContext OpenRoom(string tower, int floor)
+        {
+            Godot.OS.UserDataDir = global::System.IO.Path.Combine(global::System.IO.Path.GetTempPath(), "cardstuff-towers-" + global::System.Guid.NewGuid());
+            global::System.IO.Directory.CreateDirectory(global::System.IO.Path.Combine(Godot.OS.UserDataDir, "s0"));
+            GameStateService.SetDungeonRun(GameStateService.CreateDungeonRunDefault("rogue", tower, 0, RunAccessibilityOptions.Default,
+                StartingDeckBuilder.GetDefaultDeckID("rogue"), 11).GoToFloor(floor));
+            Contexts.sharedInstance = new Contexts();
+            Godot.SceneTree.SceneTable["res://scenes/root.tscn"] = typeof(IngameScene);
+            var tree = new Godot.SceneTree();
+            tree.ChangeScene("res://scenes/root.tscn");
+            tree.Init();
+            var game = Contexts.sharedInstance.game;
+            for (var frame = 0; frame < 3000 && !(game.hasRoomPhase && game.roomPhase.phase == RoomPhase.Main); frame++)
+                tree.Iteration(1 / 60f);
+            Assert.True(game.roomPhase.phase == RoomPhase.Main, $"{tower} floor {floor}");
+            return game;
+        }
+
+        [Fact]
+        public void EachTowersFirstRoomAndBossFloorBuild()
+        {
+            foreach (var tower in new[] { "gatheringTower", "cemeteryTower", "desertTower", "shiftingTower", "darkTower" })
+            {
+                var first = OpenRoom(tower, 0);
+                Assert.NotEmpty(first._GetEnemyCardsOnBoard(false));
+                var boss = OpenRoom(tower, DungeonRunBuilder.NumFloors(tower) - 1);
+                Assert.Contains(boss._GetEnemyCardsOnBoard(false), e => e.isBoss);
+            }
         }
     }
 }
