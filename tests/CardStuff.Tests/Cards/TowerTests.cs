@@ -14,8 +14,14 @@ using Xunit;
 namespace CardStuff.Tests.Cards
 {
     [Collection("ContextIDCreator")]
-    public class TowerTests
+    public class TowerTests : global::System.IDisposable
     {
+        public void Dispose()
+        {
+            GameStateService.Reset();
+            Contexts.sharedInstance = null;
+        }
+
         static GameContext NewGame()
         {
             var game = World.NewGame();
