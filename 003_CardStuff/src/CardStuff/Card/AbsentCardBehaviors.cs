@@ -7,17 +7,10 @@ namespace CardStuff.Card
     // without a class has no phases.
     public class ManaOrbCardBehavior { }
 
-    public class ClimbingRopeCardBehavior { }
-
     public static class SoaringShieldsBehavior
     {
         public static int Multiplier(int quality) => quality + 2;
     }
 
     public static class OrokCardBehavior { public const int NumPhasesStatic = 0; }
-}
-
-namespace Core.Card
-{
-    public class ShurikenCardBehavior { }
 }

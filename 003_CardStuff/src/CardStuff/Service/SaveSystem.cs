@@ -222,6 +222,8 @@ namespace CardStuff.Service
                         .RegisterSubtype<Card.VicariousShameActionInterceptor>()
                         .RegisterSubtype<Card.StyxActionInterceptor>()
                         .RegisterSubtype<Card.RearrangementBehavior.Interceptor>()
+                        .RegisterSubtype<Card.ThinkersHatActionInterceptor>()
+                        .RegisterSubtype<Core.Card.HiddenBladeBehavior.Interceptor>()
                         .RegisterSubtype<Core.Card.HopliteSpearCardBehavior.Interceptor>()
                         .RegisterModInterceptors()
                         .SerializeDiscriminatorProperty()
