@@ -36,10 +36,11 @@ namespace CardStuff.Card
                 yield return KeywordID.Timer;
         }
 
-        public override IEnumerable<IActionData> OnAfterFlip(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
+        public override void OnCreate(IGameOrSimEntity e, IGameOrSimContext context)
         {
+            base.OnCreate(e, context);
             if (TimerTurns > 0)
-                yield return new ModifyChannelingAction(card.iD.value, LoopingUtils.GetMonsterTimerModifier(TimerTurns, 1, context), true);
+                e.ReplaceChannelling(LoopingUtils.GetMonsterTimerModifier(TimerTurns, 1, context));
         }
 
         protected override IEnumerable<IActionData> OnActiveEnemyTurn(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
@@ -49,7 +50,7 @@ namespace CardStuff.Card
                 yield return new EnemyAttackAction(CalculateFinalAttackValue(card), card.iD.value, hero.iD.value, AttackType, ProjectileType);
             if (TimerTurns <= 0)
                 yield break;
-            foreach (var action in BasicEagerTimerMonsterCardBehavior.Tick(card, LoopingUtils.GetMonsterTimerModifier(TimerTurns, 1, context), OnTimer(hero, card, context)))
+            foreach (var action in TimerUtils.Tick(card, LoopingUtils.GetMonsterTimerModifier(TimerTurns, 1, context), OnTimer(hero, card, context)))
                 yield return action;
         }
 

@@ -11,73 +11,6 @@ using Core.Service;
 namespace Core.Card
 {
     /// <summary>
-    /// Eager, Cowardly monsters whose Timer counts down once per active turn and fires OnTimer at
-    /// 1, then starts over. They stay where they are drawn.
-    /// </summary>
-    public abstract class BasicEagerTimerMonsterCardBehavior : BasicMonsterCardBehavior
-    {
-        protected abstract int TimerTurns { get; }
-
-        protected abstract IEnumerable<IActionData> OnTimer(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context);
-
-        public override MovementType MovementType => MovementType.None;
-
-        public override IEnumerable<KeywordID> GenerateKeywords(IGameOrSimEntity card, IGameOrSimContext context)
-        {
-            yield return KeywordID.Eager;
-            yield return KeywordID.Cowardly;
-            yield return KeywordID.Timer;
-        }
-
-        public override IEnumerable<IActionData> OnStartRoomOnBoardOrTrinket(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
-        {
-            yield return new FlipCardAction(card.iD.value, true);
-        }
-
-        public override IEnumerable<IActionData> OnAfterFlip(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
-        {
-            yield return new ModifyChannelingAction(card.iD.value, LoopingUtils.GetMonsterTimerModifier(TimerTurns, 1, context), true);
-        }
-
-        public override IEnumerable<IActionData> OnAfterGettingAttackedByHero(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
-        {
-            yield return new CowardlyOrShiftyRetreatMonsterAction(card.iD.value);
-        }
-
-        protected override IEnumerable<IActionData> OnActiveEnemyTurn(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
-        {
-            foreach (var action in base.OnActiveEnemyTurn(hero, card, context))
-                yield return action;
-            foreach (var action in Tick(card, LoopingUtils.GetMonsterTimerModifier(TimerTurns, 1, context), OnTimer(hero, card, context)))
-                yield return action;
-        }
-
-        /// <summary>
-        /// A card without a timer yet starts one; above 1 it ticks down; at 1 the effect runs and
-        /// the timer starts over.
-        /// </summary>
-        public static IEnumerable<IActionData> Tick(IGameOrSimEntity card, int turns, IEnumerable<IActionData> effect)
-        {
-            if (!card.hasChannelling)
-            {
-                yield return new ModifyChannelingAction(card.iD.value, turns, true);
-                yield break;
-            }
-            if (card.channelling.value > 1)
-            {
-                yield return new ModifyChannelingAction(card.iD.value, -1);
-                yield break;
-            }
-            foreach (var action in effect)
-                yield return action;
-            yield return new ModifyChannelingAction(card.iD.value, turns, true);
-        }
-
-        protected static IEnumerable<IGameOrSimEntity> OtherMonsters(IGameOrSimEntity card, IGameOrSimContext context, bool flippedOnly = true)
-            => context._GetEnemyCardsOnBoard(flippedOnly).Where(e => e.iD.value != card.iD.value).OrderBy(e => e.boardLocation.location.GetSortIndex());
-    }
-
-    /// <summary>
     /// Ranged monsters attack along a free row or column and walk only while they have no line of
     /// sight.
     /// </summary>
@@ -291,28 +224,26 @@ namespace Core.Card
         }
     }
 
-    public class ShamanCardBehavior : BasicEagerTimerMonsterCardBehavior
+    public class ShamanCardBehavior : BasicTimerMonsterCardBehavior
     {
         protected override int BaseBaseHealth => 6;
         protected override int BaseBaseAttack => 0;
         protected override int BaseBaseDefense => 0;
-        protected override int TimerTurns => 3;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "[b]Eager[/b], [b]Cowardly[/b], [b]Timer[/b]: other Monsters get +2 Defense";
 
         protected override IEnumerable<IActionData> OnTimer(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
         {
-            foreach (var e in OtherMonsters(card, context))
+            foreach (var e in context._GetEnemyCardsOnBoard(true).Where(e => e.iD.value != card.iD.value).OrderBy(e => e.boardLocation.location.GetSortIndex()))
                 yield return new ModifyDefenseValueModifierAction(e.iD.value, 2);
         }
     }
 
-    public class HekaPriestCardBehavior : BasicEagerTimerMonsterCardBehavior
+    public class HekaPriestCardBehavior : BasicTimerMonsterCardBehavior
     {
         protected override int BaseBaseHealth => 6;
         protected override int BaseBaseAttack => 0;
         protected override int BaseBaseDefense => 0;
-        protected override int TimerTurns => 3;
 
         private const int Heal = 3;
 
@@ -325,17 +256,16 @@ namespace Core.Card
 
         protected override IEnumerable<IActionData> OnTimer(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
         {
-            foreach (var e in OtherMonsters(card, context))
+            foreach (var e in context._GetEnemyCardsOnBoard(true).Where(e => e.iD.value != card.iD.value).OrderBy(e => e.boardLocation.location.GetSortIndex()))
                 yield return new HealTargetAction(e.iD.value, Heal, true);
         }
     }
 
-    public class RatConjurerCardBehavior : BasicEagerTimerMonsterCardBehavior
+    public class RatConjurerCardBehavior : BasicTimerMonsterCardBehavior
     {
         protected override int BaseBaseHealth => 6;
         protected override int BaseBaseAttack => 0;
         protected override int BaseBaseDefense => 0;
-        protected override int TimerTurns => 3;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "[b]Eager[/b], [b]Cowardly[/b] [b]Timer[/b]: add [b]Pack Rat[/b] to Deck";
 
@@ -350,12 +280,11 @@ namespace Core.Card
         }
     }
 
-    public class WizardCardBehavior : BasicEagerTimerMonsterCardBehavior
+    public class WizardCardBehavior : BasicTimerMonsterCardBehavior
     {
         protected override int BaseBaseHealth => 6;
         protected override int BaseBaseAttack => 3;
         protected override int BaseBaseDefense => 0;
-        protected override int TimerTurns => 2;
 
         public override ProjectileType ProjectileType => ProjectileType.WizardBall;
 
