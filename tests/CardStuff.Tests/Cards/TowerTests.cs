@@ -401,5 +401,36 @@ namespace CardStuff.Tests.Cards
                 Assert.Contains(boss._GetEnemyCardsOnBoard(false), e => e.isBoss);
             }
         }
+
+        [Fact]
+        public void TheRopeQuestRunsFromTheClimbingRopeToTheSkippedFloorsReward()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            Godot.OS.UserDataDir = global::System.IO.Path.Combine(global::System.IO.Path.GetTempPath(), "cardstuff-rope-" + global::System.Guid.NewGuid());
+            global::System.IO.Directory.CreateDirectory(global::System.IO.Path.Combine(Godot.OS.UserDataDir, "s0"));
+            var drs = GameStateService.CreateDungeonRunDefault("rogue", "gatheringTower", 0, RunAccessibilityOptions.Default,
+                StartingDeckBuilder.GetDefaultDeckID("rogue"), 11);
+            game.SetDungeonRunDeck(drs.Deck);
+            var quests = QuestBuilder.PickQuestBuilder(drs.TargetID);
+            var meta = MetaSaveSystem.LoadOrDefault();
+            Assert.Empty(quests.GetPreMainMezzanines(drs, meta, 0));
+
+            meta = meta.AddMiscTrigger(TheRopeQuestTemplate.BuildTriggerName(drs.TargetID, drs.Difficulty, drs.HeroClass));
+            quests.GetPreMainMezzanines(drs, meta, 0).Single().Build(drs, game, new CardDataID("stairs"));
+            var rope = game._GetCardsWithCardArea(CardArea.Board).Single(c => c.card.data.BaseID == "climbingRope");
+            Run(game, ((BasicLootCardBehavior)rope.card.data.GenerateCardBehaviorFromData()).OnCollect(hero, rope, game).ToArray());
+            Assert.Equal("theRope", game._GetCardsWithCardArea(CardArea.Quests).Single().card.data.BaseID);
+
+            var skipped = drs.SetDeck(game.dungeonRunDeck.cards);
+            Assert.Empty(quests.GetAfterMainMezzanines(drs));
+            Assert.Empty(quests.GetAfterMainMezzanines(skipped.GoToFloor(1)));
+            var reward = NewGame();
+            quests.GetAfterMainMezzanines(skipped).Single().Build(skipped, reward, new CardDataID("stairs"));
+            var loot = reward._GetCardsWithCardArea(CardArea.Board).Select(c => c.card.data.BaseID).ToList();
+            Assert.Equal(2, loot.Count(id => id == "unidentifiedLoot"));
+            Assert.Contains("emerald20", loot);
+            Assert.Contains("cellKey", loot);
+        }
     }
 }
