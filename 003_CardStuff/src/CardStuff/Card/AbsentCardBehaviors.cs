@@ -3,14 +3,11 @@ using Base.Card;
 namespace CardStuff.Card
 {
     // Card behaviours the code names but the repository doesn't hold. Only the names and the members
-    // the callers read are declared; nothing creates them and the catalogue doesn't list them. A boss
-    // without a class has no phases.
+    // the callers read are declared; nothing creates them and the catalogue doesn't list them.
     public class ManaOrbCardBehavior { }
 
     public static class SoaringShieldsBehavior
     {
         public static int Multiplier(int quality) => quality + 2;
     }
-
-    public static class OrokCardBehavior { public const int NumPhasesStatic = 0; }
 }

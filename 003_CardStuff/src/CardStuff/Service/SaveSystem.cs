@@ -224,6 +224,7 @@ namespace CardStuff.Service
                         .RegisterSubtype<Card.RearrangementBehavior.Interceptor>()
                         .RegisterSubtype<Card.ThinkersHatActionInterceptor>()
                         .RegisterSubtype<Core.Card.HiddenBladeBehavior.Interceptor>()
+                        .RegisterSubtype<Card.BloodyChestActionInterceptor>()
                         .RegisterSubtype<Core.Card.HopliteSpearCardBehavior.Interceptor>()
                         .RegisterModInterceptors()
                         .SerializeDiscriminatorProperty()
