@@ -187,6 +187,13 @@ namespace CardStuff.Tests.Cards
             Run(game, new DestroyCardAction(zombie.iD.value, DestroyCardReason.Other));
             Assert.Equal(BoardLocation.Create(4, 0), styx.boardLocation.location);
             Assert.True(styx.isCardFlipped);
+
+            var coelescus = OnBoard(game, "coelescus", 4, 3);
+            TickTimerToOne(coelescus);
+            Run(game, EnemyTurn(hero, coelescus, game));
+            var regroups = game._GetCardsWithCardArea(CardArea.Board).Where(c => c.card.data.BaseID == "tacticalRegroup")
+                .Select(c => c.boardLocation.location).OrderBy(l => l.GetSortIndex());
+            Assert.Equal(new[] { BoardLocation.Create(2, 3), BoardLocation.Create(3, 2), BoardLocation.Create(3, 4) }, regroups);
         }
 
         [Fact]
@@ -431,6 +438,54 @@ namespace CardStuff.Tests.Cards
             Assert.Equal(2, loot.Count(id => id == "unidentifiedLoot"));
             Assert.Contains("emerald20", loot);
             Assert.Contains("cellKey", loot);
+        }
+
+        [Fact]
+        public void AtonementAndSamsonsSwordConsumeSins()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            var sword = CardUtils.CreateCardInDrawPile(game, new CardDataID("samsonsSword"));
+            Run(game, new MoveCardToHeroGearAction(sword.iD.value));
+            var behavior = (IWeaponCardBehavior)sword.card.data.GenerateCardBehaviorFromData();
+            var deckSin = CardUtils.CreateCardInDrawPile(game, new CardDataID("rashness"));
+            var orc = OnBoard(game, "orc", 1, 2);
+
+            Run(game, behavior.OnBeforeAttack(hero, sword, orc, game).ToArray());
+            Assert.False(deckSin.isDestroyed);
+            Assert.False(sword.hasAttackValueModifier);
+
+            var secondSin = CardUtils.CreateCardInDrawPile(game, new CardDataID("rashness"));
+            Run(game, behavior.OnBeforeAttack(hero, sword, orc, game).ToArray());
+            Assert.True(deckSin.isDestroyed && secondSin.isDestroyed);
+            Assert.Equal(6, sword.attackValueModifier.modifier);
+            Assert.Equal(1, behavior.Sticky(sword, game));
+
+            var sins = new[] { OnBoard(game, "rashness", 3, 3, false), OnBoard(game, "rashness", 4, 4, false) };
+            var atonement = OnBoard(game, "atonement", 2, 1);
+            Run(game, ((BasicScrollCardBehavior)atonement.card.data.GenerateCardBehaviorFromData()).OnCast(hero, atonement, game).ToArray());
+            Assert.All(sins, sin => Assert.True(sin.isDestroyed));
+            Assert.Equal(15 - 2 * 4, orc.health.value);
+        }
+
+        [Fact]
+        public void TriboelectricityStrikesThroughLootAsOftenAsThereIsLoot()
+        {
+            var game = NewGame();
+            var hero = Hero(game, 20);
+            var trinket = CardUtils.CreateCardInDrawPile(game, new CardDataID("triboelectricity"));
+            var behavior = (BasicTrinketCardBehavior)trinket.card.data.GenerateCardBehaviorFromData();
+            Run(game, new MoveCardToTrinketsAction(trinket.iD.value));
+            Run(game, behavior.OnAfterEquip(hero, trinket, game).ToArray());
+            var orc = OnBoard(game, "orc", 1, 4);
+            Run(game, behavior.OnTurnEndWhileOnBoardAndFlippedOrTrinket(hero, trinket, game).ToArray());
+            Assert.Equal(15, orc.health.value);
+
+            OnBoard(game, "emerald01", 1, 2);
+            OnBoard(game, "emerald01", 1, 3);
+            Run(game, behavior.OnTurnEndWhileOnBoardAndFlippedOrTrinket(hero, trinket, game).ToArray());
+            Assert.Equal(13, orc.health.value);
+            Assert.Equal(20, hero.health.value);
         }
     }
 }
