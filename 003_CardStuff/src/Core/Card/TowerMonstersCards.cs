@@ -61,7 +61,7 @@ namespace Core.Card
 
     public class MummyCardBehavior : BasicMonsterCardBehavior
     {
-        protected override int BaseBaseHealth => 12;
+        protected override int BaseBaseHealth => 10;
         protected override int BaseBaseAttack => 3;
         protected override int BaseBaseDefense => 0;
     }
@@ -89,7 +89,7 @@ namespace Core.Card
 
     public class ZombieCardBehavior : BasicMonsterCardBehavior
     {
-        protected override int BaseBaseHealth => 14;
+        protected override int BaseBaseHealth => 10;
         protected override int BaseBaseAttack => 3;
         protected override int BaseBaseDefense => 0;
 
