@@ -1,11 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Action;
 using Base.Board;
 using Base.Card;
 using CardStuff.Card;
+using CardStuff.Service;
 using CardStuff.Tests.Game;
+using CardStuff.Utils;
 using Core.Action;
 using Core.Card;
+using Godot;
 using Xunit;
 
 namespace CardStuff.Tests.Cards
@@ -35,6 +41,91 @@ namespace CardStuff.Tests.Cards
             else card.AddCardArea(area);
             card.isCardFlipped = true;
             return card;
+        }
+
+        // The game as the host runs it, from the main menu; each state is then opened in the ingame
+        // scene as the game opens it, and the errors the game raises are collected.
+        internal static readonly List<Exception> Errors = new List<Exception>();
+
+        static TrainingTests() => GD.UnhandledException += (_, a) => Errors.Add(a.Exception);
+
+        internal static GameHost Host()
+        {
+            // A host of an earlier test may have left its scene's entities behind: start as the
+            // program starts, from empty contexts.
+            MyContextsExtensions.TeardownContextsOnly();
+            var dir = AppContext.BaseDirectory;
+            while (!global::System.IO.File.Exists(Path.Combine(dir, "project.godot"))) dir = Path.GetDirectoryName(dir);
+            var host = new GameHost(dir, Path.Combine(Path.GetTempPath(), "cardstuff-cards-" + Guid.NewGuid().ToString("N")));
+            host.Run("tick 5");
+            return host;
+        }
+
+        internal static void Open(GameHost host, IGameState state, string name)
+        {
+            Errors.Clear();
+            // Saved first, as the training cellar and the video reload do, so no earlier room is
+            // restored in its place.
+            if (state is PuzzleGameState puzzle) SaveSystem.SavePuzzle(GameStateService.SetPuzzle(puzzle));
+            else SaveSystem.SaveVideo(GameStateService.SetVideo((VideoGameState)state));
+            host.Tree.ChangeScene("res://scenes/root.tscn");
+            Settle(host);
+            Assert.True(Errors.Count == 0, name + ": " + string.Join("\n", Errors));
+            Assert.IsType<IngameScene>(host.Tree.CurrentScene);
+        }
+
+        // Runs frames until the game's action queue has nothing left to do, as a player waits
+        // before the next click.
+        static void Settle(GameHost host)
+        {
+            host.Run("tick 2");
+            for (var frame = 0; frame < 3000 && ActionService.AreQueueActionsExecuting(Contexts.sharedInstance.game); frame++)
+                host.Run("tick 1");
+        }
+
+        static void Click(GameHost host, BoardLocation location)
+        {
+            var node = host.Tree.CurrentScene.GetNode("%Cards").GetChildren().OfType<CardNode>()
+                .Single(n => n.Entity != null && n.Entity.hasBoardLocation && n.Entity.boardLocation.location == location);
+            var catcher = node.GetNode<Control>("%InputCatcher");
+            foreach (var pressed in new[] { true, false })
+                host.Tree.Root.Input(new InputEventMouseButton { ButtonIndex = (int)ButtonList.Left, Pressed = pressed }, catcher);
+            Settle(host);
+        }
+
+        [Fact]
+        public void EveryRoomOfEveryTrainingBuilds()
+        {
+            var host = Host();
+            foreach (var (target, hero) in new[] { ("tutorialKnightA", "knight"), ("tutorialRogueA", "rogue"), ("tutorialMageA", "mage"),
+                         ("fortOfChange", "knight"), ("tutorialRogueB", "rogue"), ("tutorialMageB", "mage") })
+            {
+                for (var index = 0; index < PuzzleBuilder.NumPuzzles(target); index++)
+                {
+                    Open(host, new PuzzleGameState(target, index, hero), target + " " + index);
+                    Assert.Equal(hero, Contexts.sharedInstance.game.heroEntity.card.data.BaseID);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheKnightsFirstRoomIsSolvedThroughItsIllusoryWallsAndLeadsToTheSecond()
+        {
+            var host = Host();
+            Open(host, new PuzzleGameState("tutorialKnightA", 0, "knight"), "tutorialKnightA 0");
+
+            foreach (var wall in new[] { BoardLocation.Create(3, 4), BoardLocation.Create(4, 1), BoardLocation.Create(1, 0) })
+            {
+                Click(host, wall);
+                Assert.Empty(Contexts.sharedInstance.game._GetCardsWithBoardLocation(wall));
+            }
+            Click(host, BoardLocation.Create(0, 1));
+            host.Run("tick 120");
+
+            Assert.Empty(Errors);
+            Assert.Equal(1, ((PuzzleGameState)GameStateService.Get()).Index);
+            Assert.IsType<IngameScene>(host.Tree.CurrentScene);
+            Assert.Equal(BoardLocation.Create(0, 0), Contexts.sharedInstance.game.heroEntity.boardLocation.location);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Linq;
 using Action;
+using CardStuff.Utils;
 using Base.Board;
 using Base.Card;
 using CardStuff.Card;
@@ -33,6 +34,44 @@ namespace CardStuff.Tests.Cards
         {
             foreach (var id in ids)
                 TrainingTests.Run(game, new RequestEquipCardAction(CardUtils.CreateCardInDrawPile(game, new CardDataID(id)).iD.value));
+        }
+
+        // The board as the ingame scene builds a video state: the builder places the hero and fills
+        // the piles, then the deal puts the cards on the board. Recording and the scripted clicks
+        // are left out.
+        static GameContext Board(global::System.Action<GameContext> build, global::System.Func<GameContext, global::System.Collections.Generic.IEnumerable<IActionData>> deal)
+        {
+            var game = Game();
+            foreach (var l in BoardUtils.GetAll())
+                CardUtils.CreateBoardLocation(game, l, BoardLocationEntityComponent.Type.Stone);
+            build(game);
+            TrainingTests.Run(game, deal(game).ToArray());
+            Assert.Single(game._GetCardsWithCardArea(CardArea.Board), c => c.isHero);
+            return game;
+        }
+
+        [Fact]
+        public void EveryVideoZoneBuildsItsBoard()
+        {
+            for (var zone = 0; zone < 20; zone++)
+            {
+                var state = new VideoGameState(zone);
+                var game = Board(g => VideoBuilder.Build(state, g), g => VideoBuilder.FillDeck(state, g));
+                Assert.True(game._GetCardsWithCardArea(CardArea.Board).Count > 1, "zone " + zone);
+            }
+        }
+
+        [Fact]
+        public void EveryScreenshotAndGifBuilderBuildsItsBoard()
+        {
+            foreach (var builder in new VideoInstanceBuilder[] { new Screenshot01(1920, 1080), new Screenshot02(1920, 1080), new Screenshot03(1920, 1080),
+                         new RegularGif02(), new V0(), new V1RogueIntro(), new VCrazyKnight(), new VBansheeEnd() })
+            {
+                var state = new VideoGameState(0);
+                builder.Init();
+                var game = Board(g => builder.Build(state, g), g => builder.FillDeck(state, g));
+                Assert.True(game._GetCardsWithCardArea(CardArea.Board).Count > 1, builder.GetType().Name);
+            }
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace HostTests
                 host.Run("tick 3");
                 var shown = host.Run("show");
                 Assert.Contains("scene: CardLibraryScene", shown);
-                Assert.Contains("Name: Aching Chest", shown);
+                Assert.Contains("Name: Blessed Hammer", shown);
                 Assert.Empty(thrown);
             }
             finally { GD.UnhandledException -= record; }
