@@ -182,8 +182,8 @@ namespace CardStuff.Tests.Cards
             // there. In front of the far one, (3,1), a wall stands in the way.
             var wall = World.Monster(game, 9, 3, 1);
             wall.isEnemy = false;
-            Run(game, behavior.OnAttackHits(hero, bow, near, game, AttackType.Ranged).ToArray());
-            Run(game, behavior.OnAttackHits(hero, bow, far, game, AttackType.Ranged).ToArray());
+            Run(game, new SequenceAction(behavior.OnAttackHits(hero, bow, near, game, AttackType.Ranged)));
+            Run(game, new SequenceAction(behavior.OnAttackHits(hero, bow, far, game, AttackType.Ranged)));
 
             Assert.Equal(7, near.health.value);
             Assert.Equal("oBarrel", game._GetCardsWithBoardLocation(BoardLocation.Create(1, 2)).Single().card.data.BaseID);
@@ -191,10 +191,40 @@ namespace CardStuff.Tests.Cards
 
             var wand = Card(game, "flameWand", CardArea.HeroGearWeapon);
             var wandBehavior = (FlameWandCardBehavior)wand.card.data.GenerateCardBehaviorFromData();
-            Run(game, wandBehavior.OnAttackHits(hero, wand, far, game, AttackType.Ranged).ToArray());
+            Run(game, new SequenceAction(wandBehavior.OnAttackHits(hero, wand, far, game, AttackType.Ranged)));
             var flames = game._GetAllCards().Where(c => c.card.data.BaseID == "lingeringFlame" && c.hasBoardLocation)
                 .Select(c => c.boardLocation.location).OrderBy(l => l.GetSortIndex());
             Assert.Equal(new[] { BoardLocation.Create(4, 0), BoardLocation.Create(4, 2) }, flames);
+        }
+
+        [Fact]
+        public void TheTrapAndTheShrineActOnTheBoardAroundThem()
+        {
+            var game = World.NewGame();
+            game.SetTurn(0);
+            game.SetGlobalBuffs(new IBuff[0]);
+            var hero = World.Hero(game, 10);
+            hero.AddCardArea(CardArea.Board);
+            var trap = Card(game, "improvisedTrap", CardArea.Board, 2, 1);
+            var wall = Card(game, "wall", CardArea.Board, 3, 1);
+            var monster = CardUtils.CreateCardInDrawPile(game, new CardDataID("skelegnon"));
+            var behavior = (ImprovisedTrapScrollCardBehavior)trap.card.data.GenerateCardBehaviorFromData();
+
+            // The hero casts from (1,1), above the scroll; the scroll is gone when the trap is set.
+            trap.MoveCardToGraveyard(game);
+            Run(game, new SequenceAction(behavior.OnAfterCast(hero, trap.iD.value, 0, game, BoardLocation.Create(2, 1))));
+
+            Assert.Equal(BoardLocation.Create(2, 1), monster.boardLocation.location);
+            Assert.Equal(2, monster.sleeping.value);
+            var barrels = game._GetAllCards().Where(c => c.card.data.BaseID == "oBarrel" && c.hasBoardLocation)
+                .Select(c => c.boardLocation.location).OrderBy(l => l.GetSortIndex());
+            Assert.Equal(new[] { BoardLocation.Create(2, 0), BoardLocation.Create(2, 2) }, barrels);
+
+            monster.isCardFlipped = wall.isCardFlipped = false;
+            var shrine = Card(game, "shrineRevelation", CardArea.Board, 4, 4);
+            Run(game, new SequenceAction(shrine.card.data.GenerateCardBehaviorFromData().OnInteraction(hero, shrine, game)));
+            Assert.True(monster.isCardFlipped && wall.isCardFlipped);
+            Assert.True(shrine.isDestroyed);
         }
 
         [Fact]
@@ -207,11 +237,11 @@ namespace CardStuff.Tests.Cards
             var monster = World.Monster(game, 20);
             var behavior = (ExertStaffCardBehavior)staff.card.data.GenerateCardBehaviorFromData();
 
-            Run(game, behavior.OnAttackHits(hero, staff, monster, game, AttackType.CloseRange).ToArray());
+            Run(game, new SequenceAction(behavior.OnAttackHits(hero, staff, monster, game, AttackType.CloseRange)));
             Assert.Equal(17, monster.health.value);
 
             hero.ReplaceDefenseValue(2);
-            Run(game, behavior.OnAttackHits(hero, staff, monster, game, AttackType.CloseRange).ToArray());
+            Run(game, new SequenceAction(behavior.OnAttackHits(hero, staff, monster, game, AttackType.CloseRange)));
             Assert.Equal(11, monster.health.value);
         }
 
@@ -231,14 +261,14 @@ namespace CardStuff.Tests.Cards
 
             Assert.False(wallBehavior.IsValidTarget(hero, wall, inRow, BoardLocation.Create(1, 3), game));
             Assert.True(wallBehavior.IsValidTarget(hero, wall, null, BoardLocation.Create(1, 0), game));
-            Run(game, wallBehavior.OnCast(hero, wall, BoardLocation.Create(1, 0), game).ToArray());
+            Run(game, new SequenceAction(wallBehavior.OnCast(hero, wall, BoardLocation.Create(1, 0), game)));
             Assert.Equal(new[] { 7, 7, 10 }, new[] { hero.health.value, inRow.health.value, below.health.value });
 
             // The flame on (1,0) burns the monster below it, not the hero beside it, three turns long.
             var flame = game._GetCardsWithBoardLocation(BoardLocation.Create(1, 0)).Single();
             var flameBehavior = flame.card.data.GenerateCardBehaviorFromData();
             for (var turn = 0; turn < 3; turn++)
-                Run(game, flameBehavior.OnEnemyTurn(hero, flame, game).ToArray());
+                Run(game, new SequenceAction(flameBehavior.OnEnemyTurn(hero, flame, game)));
             Assert.Equal(new[] { 7, 4 }, new[] { hero.health.value, below.health.value });
             Assert.True(flame.isDestroyed);
 
@@ -246,7 +276,7 @@ namespace CardStuff.Tests.Cards
             var columnBehavior = (FireColumnCardBehavior)column.card.data.GenerateCardBehaviorFromData();
             Assert.False(columnBehavior.IsValidTarget(hero, column, inRow, BoardLocation.Create(1, 3), game));
             Assert.True(columnBehavior.IsValidTarget(hero, column, hero, BoardLocation.Create(1, 1), game));
-            Run(game, columnBehavior.OnCast(hero, column, BoardLocation.Create(1, 1), game).ToArray());
+            Run(game, new SequenceAction(columnBehavior.OnCast(hero, column, BoardLocation.Create(1, 1), game)));
             Assert.Equal(new[] { 7, 7, 5 }, new[] { hero.health.value, inRow.health.value, hidden.health.value });
             Assert.True(hidden.isCardFlipped);
         }

@@ -1,6 +1,7 @@
 using System.Linq;
 using Action;
 using CardStuff.Utils;
+using Core.Service;
 using Base.Board;
 using Base.Card;
 using CardStuff.Card;
@@ -19,6 +20,8 @@ namespace CardStuff.Tests.Cards
             var game = World.NewGame();
             game.SetTurn(0);
             game.SetGlobalBuffs(new IBuff[0]);
+            foreach (var l in BoardUtils.GetAll())
+                CardUtils.CreateBoardLocation(game, l, BoardLocationEntityComponent.Type.Stone);
             return game;
         }
 
@@ -42,10 +45,8 @@ namespace CardStuff.Tests.Cards
         static GameContext Board(global::System.Action<GameContext> build, global::System.Func<GameContext, global::System.Collections.Generic.IEnumerable<IActionData>> deal)
         {
             var game = Game();
-            foreach (var l in BoardUtils.GetAll())
-                CardUtils.CreateBoardLocation(game, l, BoardLocationEntityComponent.Type.Stone);
             build(game);
-            TrainingTests.Run(game, deal(game).ToArray());
+            TrainingTests.Run(game, new SequenceAction(deal(game)));
             Assert.Single(game._GetCardsWithCardArea(CardArea.Board), c => c.isHero);
             return game;
         }
@@ -81,7 +82,7 @@ namespace CardStuff.Tests.Cards
             var hero = World.Hero(game, 20);
             hero.ReplaceHealth(10, 20);
             var monster = Monster(game, 0, 0);
-            Equip(game, "arthursPendant", "augustinsCharm", "intimidationRing", "sinnersMight");
+            Equip(game, "arthursPendant", "augustinsCharm", "intimidationRing", "sinnersMight", "equivalenceRing", "phoenixCharm");
 
             Equip(game, "knife");
             Assert.Equal(20, monster.health.value);
@@ -105,6 +106,96 @@ namespace CardStuff.Tests.Cards
             Assert.Equal(17, monster.health.value);
             TrainingTests.Run(game, new FlipCardAction(sin.iD.value), new AtoneSinPlaceholderAction());
             Assert.Equal(15, monster.health.value);
+
+            // A destroyed Prop prepares a missile, a destroyed Monster doesn't; a failed Exert
+            // equips a Mana Orb, a successful one doesn't.
+            TrainingTests.Run(game, new DestroyCardAction(TrainingTests.Card(game, "barrel", CardArea.Board, 4, 0).iD.value),
+                new DestroyCardAction(Monster(game, 3, 0).iD.value), new SuccessfulExertPlaceholderAction(1), new FailedExertPlaceholderAction(1));
+            var gear = game._GetCardsWithCardArea(CardArea.HeroGearWeapon).Concat(game._GetCardsWithCardArea(CardArea.HeroGearArmor))
+                .Select(c => c.card.data.BaseID).ToList();
+            Assert.Equal(1, gear.Count(id => id == "magicMissile"));
+            Assert.Equal(1, gear.Count(id => id == "manaOrb"));
+        }
+
+        [Fact]
+        public void ManaOrbWearsAwayOnlyOnTopAndIsDestroyedWhenUsedUp()
+        {
+            var game = Game();
+            var hero = World.Hero(game, 20);
+            Equip(game, "manaOrb", "bodyArmor");
+            var orb = game._GetCardsWithCardArea(CardArea.HeroGearArmor).Single(c => c.card.data.BaseID == "manaOrb");
+            var behavior = (ManaOrbCardBehavior)orb.card.data.GenerateCardBehaviorFromData();
+
+            CombatService.RecalculateAttackAndDefenseValues(game);
+            TrainingTests.Run(game, new SequenceAction(behavior.OnEndTurnWhileEquipped(hero, orb, game)));
+            Assert.False(orb.hasDefenseValueModifier);
+
+            TrainingTests.Run(game, new RequestDropCardAction(game._GetCardsWithCardArea(CardArea.HeroGearArmor).Single(c => c != orb).iD.value, RequestDropReason.ForceDrop));
+            for (var turn = 0; turn < 2; turn++)
+            {
+                CombatService.RecalculateAttackAndDefenseValues(game);
+                TrainingTests.Run(game, new SequenceAction(behavior.OnEndTurnWhileEquipped(hero, orb, game)));
+            }
+            Assert.True(orb.isDestroyed);
+        }
+
+        [Fact]
+        public void DefeatsUpgradeTheHolyBladeAndLeaveTheMimicsEmeralds()
+        {
+            var game = Game();
+            game.SetDungeonRunDeck(new[] { new CardDataID("holyBlade") });
+            var hero = World.Hero(game, 20, attack: 3);
+            var blade = TrainingTests.Card(game, "holyBlade", CardArea.HeroGearWeapon);
+            var tough = Monster(game, 0, 0);
+            var mimic = Monster(game, 2, 2);
+            mimic.ReplaceHealth(3, 10);
+            var behavior = (HolyBladeCardBehavior)blade.card.data.GenerateCardBehaviorFromData();
+
+            TrainingTests.Run(game, new SequenceAction(behavior.OnAttackHits(hero, blade, tough, game, AttackType.CloseRange)));
+            Assert.Equal(new CardDataID("holyBlade"), blade.card.data);
+
+            TrainingTests.Run(game, new SequenceAction(behavior.OnAttackHits(hero, blade, mimic, game, AttackType.CloseRange)));
+            Assert.Equal(new CardDataID("holyBlade", 1), blade.card.data);
+            Assert.Equal(new[] { new CardDataID("holyBlade", 1) }, game.dungeonRunDeck.cards);
+            Assert.Equal("emerald20", game._GetCardsWithBoardLocation(BoardLocation.Create(2, 2)).Single().card.data.BaseID);
+        }
+
+        [Fact]
+        public void SarcophagusGivesWayToAZealotWhenItsTimeIsUp()
+        {
+            var game = Game();
+            var hero = World.Hero(game, 20);
+            var sarcophagus = TrainingTests.Card(game, "sarcophagus", CardArea.Board, 3, 3);
+            var behavior = sarcophagus.card.data.GenerateCardBehaviorFromData();
+
+            for (var turn = 0; turn < 2; turn++)
+                TrainingTests.Run(game, new SequenceAction(behavior.OnEnemyTurn(hero, sarcophagus, game)));
+            Assert.Equal(1, sarcophagus.channelling.value);
+            TrainingTests.Run(game, new SequenceAction(behavior.OnEnemyTurn(hero, sarcophagus, game)));
+
+            Assert.True(sarcophagus.isDestroyed);
+            Assert.Equal("zealot", game._GetCardsWithBoardLocation(BoardLocation.Create(3, 3)).Single().card.data.BaseID);
+        }
+
+        [Fact]
+        public void AvoozlsDefendAfterAttackingAndTeleportAlongTheirLine()
+        {
+            var game = Game();
+            game.SetRunDifficulty(0);
+            var hero = World.Hero(game, 30);
+            hero.isCardFlipped = true;
+            var a = TrainingTests.Card(game, "avoozlA", CardArea.Board, 1, 2);
+            var b = TrainingTests.Card(game, "avoozlB", CardArea.Board, 4, 1);
+            var far = TrainingTests.Card(game, "avoozlB", CardArea.Board, 3, 3);
+            var farA = TrainingTests.Card(game, "avoozlA", CardArea.Board, 4, 4);
+
+            foreach (var boss in new[] { a, b, far, farA })
+                TrainingTests.Run(game, new SequenceAction(boss.card.data.GenerateCardBehaviorFromData().OnEnemyTurn(hero, boss, game)));
+
+            Assert.Equal(3, a.defenseValueModifier.modifier);
+            Assert.False(farA.hasDefenseValueModifier);
+            Assert.Equal(BoardLocation.Create(2, 1), b.boardLocation.location);
+            Assert.Equal(BoardLocation.Create(3, 3), far.boardLocation.location);
         }
 
         [Fact]
@@ -134,11 +225,11 @@ namespace CardStuff.Tests.Cards
             var behavior = (BladeFlurryScrollCardBehavior)flurry.card.data.GenerateCardBehaviorFromData();
 
             Equip(game, "knife");
-            TrainingTests.Run(game, behavior.OnCast(hero, flurry, game).ToArray());
+            TrainingTests.Run(game, new SequenceAction(behavior.OnCast(hero, flurry, game)));
             Assert.Equal(20, monster.health.value);
 
             Equip(game, "knife", "knife", "knife");
-            TrainingTests.Run(game, behavior.OnCast(hero, flurry, game).ToArray());
+            TrainingTests.Run(game, new SequenceAction(behavior.OnCast(hero, flurry, game)));
             Assert.Equal(14, monster.health.value);
         }
 
@@ -147,14 +238,12 @@ namespace CardStuff.Tests.Cards
         {
             var game = Game();
             var hero = World.Hero(game, 20);
-            foreach (var l in BoardUtils.GetAll())
-                CardUtils.CreateBoardLocation(game, l, BoardLocationEntityComponent.Type.Stone);
             var orb = TrainingTests.Card(game, "lightningOrb", CardArea.Board, 2, 2);
             var monster = Monster(game, 2, 3);
             var behavior = orb.card.data.GenerateCardBehaviorFromData();
 
             for (var turn = 0; turn < 3; turn++)
-                TrainingTests.Run(game, behavior.OnEnemyTurn(hero, orb, game).ToArray());
+                TrainingTests.Run(game, new SequenceAction(behavior.OnEnemyTurn(hero, orb, game)));
 
             Assert.Equal(20 - 3 - 2 - 1, monster.health.value);
             Assert.True(orb.isDestroyed);
