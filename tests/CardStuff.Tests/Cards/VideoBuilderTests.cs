@@ -118,6 +118,33 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
+        public void TheInterceptorsOfTheseCardsComeBackWithASavedRun()
+        {
+            Godot.OS.UserDataDir = global::System.IO.Path.Combine(global::System.IO.Path.GetTempPath(), "cardstuff-tests-" + global::System.Guid.NewGuid());
+            global::System.IO.Directory.CreateDirectory(global::System.IO.Path.Combine(Godot.OS.UserDataDir, "s0"));
+            var game = Game();
+            World.Hero(game, 20);
+            foreach (var id in new[] { "attunedRobe", "blinkWand", "orionsBlessing" })
+                CardUtils.CreateCardInDrawPile(game, new CardDataID(id));
+            var trinkets = new[] { "arthursPendant", "augustinsCharm", "intimidationRing", "phoenixCharm", "sinnersMight", "equivalenceRing" };
+            Equip(game, trinkets);
+            var run = new DungeonRunState("knight", 1, 2, 0, null, new global::Base.Utils.DungeonRunStatsV1(), 0, 1, 20, 30,
+                new CardDataID[0], new CardDataID[0], "paltryTower", 0, global::Base.Utils.RunAccessibilityOptions.Default, null);
+
+            Service.SaveSystem.SaveDungeonRun(run, Service.IngameSaveSystem.MarshalIngameState(game));
+            var restored = new Contexts().game;
+            ContextIDCreator<GameEntity, GameContext>.Setup(restored);
+            Service.IngameSaveSystem.UnmarshalIngameState(Service.SaveSystem.LoadDungeonRun().Item2, restored, true);
+
+            var interceptors = restored.GetEntities().Where(e => e.hasActionInterceptorSource)
+                .ToDictionary(e => e.card.data.BaseID, e => Assert.Single(e.actionInterceptorSource.Interceptors).GetType());
+            Assert.Equal(new[] { typeof(AttunedRobeActionInterceptor), typeof(BlinkWandCardBehavior.Interceptor), typeof(OrionsBlessingBehavior.Interceptor),
+                    typeof(ArthursPendantTrinketActionInterceptor), typeof(AugustinsCharmActionInterceptor), typeof(IntimidationRingActionInterceptor),
+                    typeof(PhoenixCharmActionInterceptor), typeof(SinnersMightTrinketActionInterceptor), typeof(EquivalenceRingBehavior.Interceptor) },
+                new[] { "attunedRobe", "blinkWand", "orionsBlessing" }.Concat(trinkets).Select(id => interceptors[id]));
+        }
+
+        [Fact]
         public void ManaOrbWearsAwayOnlyOnTopAndIsDestroyedWhenUsedUp()
         {
             var game = Game();
