@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Action;
 using Base.Board;
 using Base.Card;
+using Core.Action;
 using Core.Card;
 using Core.Service;
 
@@ -28,6 +29,7 @@ namespace CardStuff.Card
         public virtual IEnumerable<IActionData> OnInteraction(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
         {
             yield return CombatService.MoveHeroOntoActions(context, card);
+            yield return new ExitRoomPlaceholderAction();
             yield return new ModifyHeroRoomStateAction(hero.iD.value, ExitTo);
         }
 

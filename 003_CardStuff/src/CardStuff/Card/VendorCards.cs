@@ -6,7 +6,6 @@ using Base.Card;
 using CardStuff.Service;
 using CardStuff.Utils;
 using Core.Card;
-using Core.Service;
 
 namespace CardStuff.Card
 {
@@ -133,29 +132,5 @@ namespace CardStuff.Card
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "[b]Remove a trinket[/b], [b]gain another one[/b]";
         protected override IEnumerable<IActionData> OnDeal(CardDataID[] cards, DungeonRunState drs, BoardLocation location, IGameOrSimContext context) =>
             cards.SelectMany(id => RemoveFromDeck(id, context)).Concat(AddAll(RandomTrinkets(cards.Length, drs, cards), location));
-    }
-
-    /// <summary>
-    /// The mage held in a prison cell: the hero frees it, and from then on the mage can be chosen.
-    /// </summary>
-    public class MageCapturedCardBehavior : BasicDoorCardBehavior
-    {
-        public override CardType CardType => CardType.CapturedHero;
-        public override InteractionType InteractionType => InteractionType.Talk;
-
-        public override BoardLocation[] AllowsInteractionVia(IGameOrSimEntity card, IGameOrSimEntity currentWeapon, IGameOrSimEntity currentSpell, IGameOrSimContext context) =>
-            card.hasReachableVia ? card.reachableVia.smoothed4NeighborPath : null;
-
-        public override IEnumerable<IActionData> OnInteraction(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
-        {
-            yield return CombatService.MoveHeroNextToActions(hero, card);
-            MetaSaveSystem.Save(MetaSaveSystem.LoadOrDefault().AddUnlockedHero("mage"));
-            yield return new DestroyCardAction(card.iD.value);
-        }
-
-        public override IEnumerable<KeywordID> GenerateKeywords(IGameOrSimEntity card, IGameOrSimContext context)
-        {
-            yield break;
-        }
     }
 }
