@@ -1,9 +1,13 @@
+using System;
+using System.IO;
 using System.Linq;
 using Action;
 using Base.Board;
 using Base.Card;
 using CardStuff.Card;
+using Base.Utils;
 using CardStuff.Service;
+using CardStuff.Utils;
 using CardStuff.Tests.Game;
 using Core.Action;
 using Core.Card;
@@ -12,8 +16,11 @@ using Xunit;
 namespace CardStuff.Tests.Cards
 {
     [Collection("ContextIDCreator")]
-    public class DungeonRunTests
+    public class DungeonRunTests : IDisposable
     {
+        // The host's ingame scene leaves its entities in the shared contexts.
+        public void Dispose() => MyContextsExtensions.TeardownContextsOnly();
+
         static GameContext Room(out IGameOrSimEntity hero)
         {
             var game = World.NewGame();
@@ -83,7 +90,7 @@ namespace CardStuff.Tests.Cards
             Assert.Equal(0, game.collectedKeys.value);
             Assert.True(cell.isDestroyed);
         }
-    
+
         static IGameOrSimEntity At(GameContext game, int row, int col) =>
             game._GetCardsWithBoardLocation(BoardLocation.Create(row, col)).Single(c => !c.isDestroyed);
 
@@ -109,7 +116,7 @@ namespace CardStuff.Tests.Cards
             Assert.True(bloody.isDestroyed);
             Assert.Equal("emerald20", At(game, 3, 3).card.data.BaseID);
         }
-    
+
         [Fact]
         public void BrokenBarrelsHurtTheCardsTheirShapePicks()
         {
@@ -150,7 +157,7 @@ namespace CardStuff.Tests.Cards
             Assert.Equal(BoardLocation.Create(2, 1), hero.boardLocation.location);
             Assert.Equal(BoardLocation.Create(1, 1), lackey.boardLocation.location);
         }
-    
+
         [Fact]
         public void DoorsOpenOnlyWhenTheirPriceIsThere()
         {
@@ -176,6 +183,132 @@ namespace CardStuff.Tests.Cards
             Interact(game, hero, either);
             Assert.True(either.isDestroyed && other.isDestroyed);
             Assert.Equal("wall", At(game, 3, 3).card.data.BaseID);
+        }
+
+        /// <summary>
+        /// The program from its start, with a paltry-tower run for the knight made as ChooseScene
+        /// makes it on Embark, and the scene it changes to.
+        /// </summary>
+        static (GameHost, GameContext) Embark(int seed, Func<DungeonRunState, DungeonRunState> change = null)
+        {
+            MyContextsExtensions.TeardownContextsOnly();
+            var dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "project.godot"))) dir = Path.GetDirectoryName(dir);
+            var host = new GameHost(dir, Path.Combine(Path.GetTempPath(), "cardstuff-run-" + Guid.NewGuid().ToString("N")));
+            host.Run("tick 3");
+            var meta = MetaSaveSystem.LoadOrDefault();
+            var run = GameStateService.CreateDungeonRunDefault("knight", "paltryTower", 0, RunAccessibilityOptions.Default, meta.GetSelectedStartingDeck("knight"), seed);
+            run = run.SetMezzanineNumber(-DungeonRunBuilder.NumPreMezzanineNumberForFloor(run, 0, meta));
+            GameStateService.SetDungeonRun(change == null ? run : change(run));
+            SaveSystem.DeleteSave(GameType.DungeonRun);
+            host.Tree.ChangeScene(GameStateService._GetDungeonRunOrDefault().MezzanineNumber == 0 ? "res://scenes/floor_transition.tscn" : "res://scenes/root.tscn");
+            var game = Contexts.sharedInstance.game;
+            Settle(host, game);
+            return (host, game);
+        }
+
+        /// <summary>
+        /// Runs frames until the room waits for the player.
+        /// </summary>
+        static void Settle(GameHost host, GameContext game)
+        {
+            for (var i = 0; i < 400; i++)
+            {
+                host.Run("tick 10");
+                if (host.Tree.CurrentScene is IngameScene && game.hasRoomPhase && game.roomPhase.phase == RoomPhase.Main && !ActionService.AreActionsExecuting(game)) return;
+            }
+            Assert.Fail("the room never waits for the player");
+        }
+
+        static void Click(GameHost host, GameContext game, IGameOrSimEntity card)
+        {
+            Assert.Equal("", host.Run($"click Card_{card.card.data}_{card.iD.value}"));
+            host.Run("tick 10");
+        }
+
+        static IGameOrSimEntity Interactable(GameContext game, Func<IGameOrSimEntity, bool> which) =>
+            game.GetEntities().Where(e => e.hasCard && e.hasBoardLocation && !e.isDestroyed && e.hasCardInteractable && which(e))
+                .OrderBy(e => e.boardLocation.location.GetSortIndex()).FirstOrDefault();
+
+        [Fact]
+        public void PaltryRunFromEmbarkThroughAFightToTheNextRoom()
+        {
+            var (host, game) = Embark(1);
+            Assert.Equal(0, game.room.room);
+            Assert.Contains(game.GetEntities(), e => e.hasCard && e.hasBoardLocation && e.card.data.BaseID == "hallway");
+            Assert.Contains(game.GetEntities(), e => e.hasCard && e.hasBoardLocation && e.card.data.BaseID == "skelegnon");
+
+            IGameOrSimEntity monster = null;
+            for (var turn = 0; turn < 12 && (monster = Interactable(game, e => e.isEnemy)) == null; turn++)
+            {
+                Click(host, game, Interactable(game, e => !e.isEnemy && e.GetCardType() != CardType.Hallway));
+                Settle(host, game);
+            }
+            Assert.NotNull(monster);
+            var health = monster.health.value;
+            Click(host, game, monster);
+            Settle(host, game);
+            Assert.True(!monster.hasHealth || monster.health.value < health);
+
+            IGameOrSimEntity hallway = null;
+            for (var turn = 0; turn < 20 && (hallway = Interactable(game, e => e.card.data.BaseID == "hallway")) == null; turn++)
+            {
+                Click(host, game, Interactable(game, e => e.GetCardType() != CardType.Hallway));
+                Settle(host, game);
+            }
+            Click(host, game, hallway);
+            for (var i = 0; i < 100 && host.Run("click RoomCard") != ""; i++) host.Run("tick 10");
+            Settle(host, game);
+            Assert.Equal(1, game.room.room);
+            Assert.Equal(HeroRoomState.InRoom, game.heroEntity.heroRoomState.state);
+            Assert.Contains(game.GetEntities(), e => e.hasCard && e.hasBoardLocation && !e.isDestroyed && e.GetCardType() == CardType.Hallway);
+        }
+
+        static string PathInScene(GameHost host, Godot.Node node)
+        {
+            var names = new global::System.Collections.Generic.List<string>();
+            for (var n = node; n != host.Tree.CurrentScene; n = n.GetParent()) names.Insert(0, n.Name);
+            return string.Join("/", names);
+        }
+
+        [Fact]
+        public void CardsmithUpgradesOnlyWhatTheGoldPays()
+        {
+            var (host, game) = Embark(1, run => run.SetMezzanineNumber(1).SetKeys(1));
+            var cardsmith = game.GetEntities().Single(e => e.hasCard && e.hasBoardLocation && e.card.data.BaseID == "cardsmith");
+            var door = game.GetEntities().Single(e => e.hasCard && e.hasBoardLocation && e.card.data.BaseID == "cellDoor"
+                && BoardUtils.Are4Neighbors(e.boardLocation.location, cardsmith.boardLocation.location));
+            var doorAt = door.boardLocation.location;
+            Click(host, game, door);
+            Settle(host, game);
+            Assert.Equal(0, game.collectedKeys.value);
+            Assert.DoesNotContain(game._GetCardsWithBoardLocation(doorAt), c => c.card.data.BaseID == "cellDoor");
+
+            Click(host, game, cardsmith);
+            CardStuff.Nodes.UpgradeCardPopupNode popup = null;
+            for (var i = 0; i < 100 && popup == null; i++)
+            {
+                host.Run("tick 5");
+                popup = host.Tree.CurrentScene.GetNode("OnBoardPopups").GetChildren().OfType<CardStuff.Nodes.UpgradeCardPopupNode>().SingleOrDefault();
+            }
+            var confirm = popup.GetNode<Godot.Button>("%ConfirmButton");
+            Assert.True(popup.Visible);
+            var cards = popup.GetNode("%Cards").GetChildren().Cast<Godot.Node>().SelectMany(c => new[] { c }.Concat(c.GetChildren().Cast<Godot.Node>())).OfType<CardNode>().ToList();
+            var chosen = cards.Take(2).Select(c => c.Entity.card.data).ToArray();
+            foreach (var c in cards.Take(2)) Assert.Equal("", host.Run("click " + PathInScene(host, c)));
+            Assert.True(confirm.Disabled);
+            host.Run("press " + PathInScene(host, confirm));
+            host.Run("tick 30");
+            Assert.True(popup.Visible);
+            Assert.Equal(0, game.dungeonRunDeck.cards.Count(c => c.QualityModifier > 0));
+
+            host.Run("click " + PathInScene(host, cards[1]));
+            Assert.False(confirm.Disabled);
+            host.Run("press " + PathInScene(host, confirm));
+            Settle(host, game);
+            Assert.False(popup.IsInsideTree() && popup.Visible);
+            Assert.Equal(new[] { new CardDataID(chosen[0].BaseID, 1) }, game.dungeonRunDeck.cards.Where(c => c.QualityModifier > 0));
+            Assert.Equal(0, game.collectedGold.value);
         }
     }
 }
