@@ -487,5 +487,23 @@ namespace CardStuff.Tests.Cards
             Assert.Equal(13, orc.health.value);
             Assert.Equal(20, hero.health.value);
         }
+
+        [Fact]
+        public void MajesticArmorSurroundsTheHeroWithVanityAndZealotsLeaveASarcophagus()
+        {
+            var game = NewGame();
+            Hero(game, 20);
+            var orc = OnBoard(game, "orc", 1, 2);
+            var armor = CardUtils.CreateCardInDrawPile(game, new CardDataID("majesticArmor"));
+            var zealot = OnBoard(game, "zealot", 3, 3);
+
+            Run(game, new RequestEquipCardAction(armor.iD.value), new DestroyCardAction(zealot.iD.value));
+
+            var vanity = game._GetCardsWithCardArea(CardArea.Board).Where(c => c.card.data.BaseID == "vanity")
+                .Select(c => c.boardLocation.location).OrderBy(l => l.GetSortIndex());
+            Assert.Equal(new[] { BoardLocation.Create(0, 1), BoardLocation.Create(1, 0), BoardLocation.Create(2, 1) }, vanity);
+            Assert.Equal(BoardLocation.Create(1, 2), orc.boardLocation.location);
+            Assert.Equal("sarcophagus", game._GetCardsWithBoardLocation(BoardLocation.Create(3, 3)).Single().card.data.BaseID);
+        }
     }
 }
