@@ -73,13 +73,12 @@ namespace Core.Card
         }
     }
 
-    public class RangerCardBehavior : BasicMonsterCardBehavior
+    public class RangerCardBehavior : BasicRangedMonsterCardBehavior
     {
         protected override int BaseBaseHealth => 8;
         protected override int BaseBaseAttack => 3;
         protected override int BaseBaseDefense => 0;
 
-        public override AttackType CalculateAttackType(IGameOrSimEntity card) => AttackType.Ranged;
         public override ProjectileType ProjectileType => ProjectileType.Arrow;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "[b]Ranged[/b]\n[b]Shifty[/b]";
@@ -91,19 +90,11 @@ namespace Core.Card
         }
 
         /// <summary>
-        /// Shoots along a free row or column and then retreats; without a line of sight it walks.
+        /// Retreats after each shot along a free row or column.
         /// </summary>
-        protected override IEnumerable<IActionData> OnActiveEnemyTurn(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
+        protected override IEnumerable<IActionData> OnAfterRangedAttack(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
         {
-            if (CombatService.CanHeroBeTargetedByMonster(hero)
-                && BoardUtils.HasCardinalLineOfSight(card.boardLocation.location, hero.boardLocation.location, l => !context._GetCardsWithBoardLocation(l).Any()))
-            {
-                yield return new EnemyAttackAction(CalculateAttackValue(card), card.iD.value, hero.iD.value, AttackType.Ranged, ProjectileType);
-                yield return new CowardlyOrShiftyRetreatMonsterAction(card.iD.value);
-                yield break;
-            }
-            foreach (var action in CombatService.MoveAccordingToTelegraphed(card, context))
-                yield return action;
+            yield return new CowardlyOrShiftyRetreatMonsterAction(card.iD.value);
         }
     }
 
