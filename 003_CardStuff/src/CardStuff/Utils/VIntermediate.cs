@@ -4,7 +4,6 @@ using Base.Board;
 using Base.Card;
 using Core.Card;
 using CardStuff.Action;
-using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 using MoreLinq;

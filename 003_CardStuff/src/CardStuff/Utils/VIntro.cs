@@ -5,7 +5,6 @@ using Base.Card;
 using Core.Card;
 using Base.Utils;
 using CardStuff.Action;
-using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 

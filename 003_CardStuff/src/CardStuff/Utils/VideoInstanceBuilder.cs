@@ -7,7 +7,6 @@ using Base.Card;
 using Base.Utils;
 using Core.Card;
 using CardStuff.Action;
-using Core.Card;
 using CardStuff.Nodes;
 using Godot;
 using MoreLinq;
