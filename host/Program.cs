@@ -1,5 +1,6 @@
 // Does the engine's part that Godot plays and no more: reads project.godot, creates the autoloads under /root, maps each
-// scene path to the script class of that scene (the .tscn files are not in the repository; Scenes stands in for them),
+// scene path to the script class of that scene (the .tscn files are not in the repository; Scenes and the node tables
+// stand in for them),
 // starts the main scene and runs frames. Commands come on standard input, one a line:
 // tick N, press NODE, click NODE, key NAME, action NAME, show (a pressed toggle as "[x] Name"), quit.
 using System;
@@ -64,6 +65,20 @@ public class GameHost
         ["res://scenes/floating_damage_number.tscn"] = "CardStuff.Nodes.FloatingNode",
     };
 
+    // What the scene files hold beyond their roots' scripts, keyed "<scene class>/<unique name>": the script a named child
+    // carries, the popup a control sits in, and the level buttons of each accessibility row (levels 0 to 3, a plain choice).
+    public static readonly Dictionary<string, string> NodeScripts = new Dictionary<string, string>
+    {
+        ["OptionsScene/UnlockPopup"] = "CardStuff.Nodes.UnlockContentPopupNode",
+        ["IngameScene/MenuPopup"] = "CardStuff.Nodes.IngameMenuPopupNode",
+    };
+    public static readonly Dictionary<string, string> NodeParents =
+        new[] { "Surrender", "EditLevel", "ExitLevel", "ToMainMenu", "RestartRoom", "Continue" }.Select(n => "IngameScene/" + n)
+            .Concat(new[] { "LeveleditorScene/Exit", "LeveleditorScene/Continue" }).ToDictionary(k => k, _ => "MenuPopup");
+    public static readonly Dictionary<string, string[]> NodeButtons =
+        new[] { "MonsterAttack", "MonsterHealth", "NumMonsters", "AutoEquipStarterWeapon", "Backtracking", "HeroHealth" }
+            .ToDictionary(r => "RunAccessibilityOptionsPopupNode/" + r, r => Enumerable.Range(0, 4).Select(l => r + l).ToArray());
+
     public readonly SceneTree Tree;
     readonly StringBuilder output = new StringBuilder();
 
@@ -75,6 +90,9 @@ public class GameHost
         var types = System.Reflection.Assembly.Load("CardStuff").GetTypes().Concat(typeof(Node).Assembly.GetTypes()).ToList();
         Type Script(string name) => types.FirstOrDefault(t => (t.FullName == name || t.Name == name) && typeof(Node).IsAssignableFrom(t));
         foreach (var (path, cls) in Scenes) if (Script(cls) is Type t) SceneTree.SceneTable[path] = t;
+        foreach (var (key, cls) in NodeScripts) if (Script(cls) is Type t) SceneTree.NodeScripts[key] = t;
+        foreach (var (key, parent) in NodeParents) SceneTree.NodeParents[key] = parent;
+        foreach (var (key, buttons) in NodeButtons) SceneTree.NodeButtons[key] = buttons;
         Tree = new SceneTree();
         string section = "", mainScene = null;
         foreach (var raw in File.ReadAllLines(Path.Combine(projectDir, "project.godot")))
@@ -148,7 +166,9 @@ public class GameHost
     {
         var scene = Tree.CurrentScene;
         if (scene == null) return null;
-        return scene.GetNodeOrNull(name) ?? Below(Tree.Root).FirstOrDefault(n => n.Name == name && n.IsInsideTree() && (!(n is CanvasItem ci) || ci.IsVisibleInTree()));
+        // A player reaches only a control that is visible in the tree.
+        return new[] { scene.GetNodeOrNull(name) }.Concat(Below(Tree.Root).Where(n => n.Name == name))
+            .FirstOrDefault(n => n is Control c && c.IsVisibleInTree());
     }
 
     static IEnumerable<Node> Below(Node n) => n.GetChildren().Cast<Node>().SelectMany(c => new[] { c }.Concat(Below(c)));

@@ -44,7 +44,21 @@ namespace Godot
         public Viewport GetViewport() { for (var n = this; n != null; n = n.parent) if (n is Viewport v) return v; return null; }
         public bool IsInsideTree() => tree != null;
         public Node GetParent() => parent;
-        public T GetParent<T>() where T : class => parent as T;
+        // An auto-created node asked for its parent as a container type gets one between it and the node it hangs under.
+        public T GetParent<T>() where T : class
+        {
+            if (parent is T || !autoCreated || parent == null || !typeof(Node).IsAssignableFrom(typeof(T))) return parent as T;
+            var wrapper = (Node)Activator.CreateInstance(ConcreteType(typeof(T)));
+            wrapper.Name = typeof(T).Name;
+            wrapper.autoCreated = wrapper.readyDone = true;
+            wrapper.Owner = Owner;
+            wrapper.tree = tree;
+            wrapper.parent = parent;
+            parent.children[parent.children.IndexOf(this)] = wrapper;
+            wrapper.children.Add(this);
+            parent = wrapper;
+            return (T)(object)wrapper;
+        }
         public int GetChildCount() => children.Count;
         public Node GetChild(int idx) => children[idx < 0 ? children.Count + idx : idx];
         public T GetChild<T>(int idx) where T : class => (T)(object)GetChild(idx);
@@ -156,16 +170,23 @@ namespace Godot
                 if (seg == "..") { at = at.parent; continue; }
                 bool unique = seg.StartsWith("%");
                 var name = seg.TrimStart('%');
-                var parent = unique ? Scope(at) : at;
-                var next = parent.children.FirstOrDefault(c => c.Name == name && !unique)
-                    ?? (unique ? AllBelow(parent).FirstOrDefault(c => c.Name == name && c.Owner == parent) : null);
+                var scope = unique ? Scope(at) : at;
+                var next = at.children.FirstOrDefault(c => c.Name == name && !unique)
+                    ?? (unique ? AllBelow(scope).FirstOrDefault(c => c.Name == name && c.Owner == scope) : null);
                 if (next == null && create != null)
                 {
-                    next = (Node)Activator.CreateInstance(i == parts.Length - 1 ? create : typeof(CanvasItem).IsAssignableFrom(create) ? typeof(Control) : typeof(Node));
+                    // Created under the node that asks (a popup's controls hide with it), or where the node table puts it.
+                    var key = scope.GetType().Name + "/" + name;
+                    var type = i == parts.Length - 1 ? create : typeof(CanvasItem).IsAssignableFrom(create) ? typeof(Control) : typeof(Node);
+                    if (unique && SceneTree.NodeScripts.TryGetValue(key, out var script) && type.IsAssignableFrom(script)) type = script;
+                    var under = unique && SceneTree.NodeParents.TryGetValue(key, out var p2) ? scope.Walk("%" + p2, typeof(Control)) : at;
+                    next = (Node)Activator.CreateInstance(type);
                     next.Name = name;
                     next.autoCreated = true;
-                    next.Owner = unique ? parent : Scope(this);
-                    parent.AddChild(next);
+                    next.Owner = unique ? scope : Scope(this);
+                    if (unique && SceneTree.NodeButtons.TryGetValue(key, out var buttons))
+                        foreach (var b in buttons) next.AddChild(new Button { Name = b, autoCreated = true, Owner = scope });
+                    under.AddChild(next);
                 }
                 at = next;
             }

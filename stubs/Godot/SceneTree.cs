@@ -1,6 +1,6 @@
 // Stand-in for the Godot 3 engine API, which can't run here: the scene tree and its frame loop.
 // Host use: fill SceneTree.SceneTable (res:// scene path -> script class of the scene's root; no .tscn files exist),
-// create a SceneTree, add autoload nodes under Root, ChangeScene(main scene), Init() (the root enters the tree: every
+// and the three node tables below (what a scene file holds beyond its root's script), create a SceneTree, add autoload nodes under Root, ChangeScene(main scene), Init() (the root enters the tree: every
 // _EnterTree, then every _Ready, as Godot starts), then call Iteration(delta) once per frame until it returns true (Quit).
 // Input goes through Input.ParseInputEvent(ev) or Root.Input(ev, targetControl).
 using System;
@@ -13,6 +13,11 @@ namespace Godot
     public class SceneTree : MainLoop
     {
         public static readonly Dictionary<string, Type> SceneTable = new Dictionary<string, Type>();
+        // Keyed "<scene root class>/<unique name>", read when such a node is first created: the script class it carries,
+        // the unique name of the node it sits in, and the names of the buttons it holds.
+        public static readonly Dictionary<string, Type> NodeScripts = new Dictionary<string, Type>();
+        public static readonly Dictionary<string, string> NodeParents = new Dictionary<string, string>();
+        public static readonly Dictionary<string, string[]> NodeButtons = new Dictionary<string, string[]>();
         internal static SceneTree Instance;
         internal static readonly List<Node> deleteQueue = new List<Node>();
         readonly List<SceneTreeTimer> timers = new List<SceneTreeTimer>();

@@ -13,6 +13,7 @@ namespace HostTests
         [Fact]
         public void CardLibraryShowsEveryCardTypeWithoutThrowing()
         {
+            MyContextsExtensions.TeardownContextsOnly();
             var dir = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "project.godot"))) dir = Path.GetDirectoryName(dir);
             var host = new GameHost(dir, Path.Combine(Path.GetTempPath(), "cardstuff-library-" + Guid.NewGuid().ToString("N")));
