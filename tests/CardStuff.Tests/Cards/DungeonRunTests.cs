@@ -310,5 +310,20 @@ namespace CardStuff.Tests.Cards
             Assert.Equal(new[] { new CardDataID(chosen[0].BaseID, 1) }, game.dungeonRunDeck.cards.Where(c => c.QualityModifier > 0));
             Assert.Equal(0, game.collectedGold.value);
         }
+
+        [Fact]
+        public void ClickOnTheEmptyTileTheHeroLeftWalksItBack()
+        {
+            var (host, game) = Embark(1);
+            var start = game.heroEntity.boardLocation.location;
+            Click(host, game, Interactable(game, e => !e.isEnemy && e.GetCardType() != CardType.Hallway && BoardUtils.Are4Neighbors(e.boardLocation.location, start)));
+            Settle(host, game);
+            Assert.NotEqual(start, game.heroEntity.boardLocation.location);
+            Assert.Empty(game._GetCardsWithBoardLocation(start));
+
+            Assert.Equal("", host.Run($"click Tile_{start.Row}_{start.Col}"));
+            Settle(host, game);
+            Assert.Equal(start, game.heroEntity.boardLocation.location);
+        }
     }
 }
