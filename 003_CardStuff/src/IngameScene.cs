@@ -686,7 +686,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
                 contexts.game.SetRunAccessibilityOptions(drs3.RunAccessibilityOptions);
                 contexts.game.isOnMezzanine = drs3.OnMezzanine;
 
-                Core.Card.CardUtils.CreateHero(contexts.game, drs3.Health, drs3.MaxHealth, drs3.HeroClass, BoardLocation.Create(2, 2));
+                Core.Card.CardUtils.CreateHero(contexts.game, drs3.Health, drs3.MaxHealth, drs3.HeroClass, BoardLocation.Create(4, 2));
 
                 // Hero deck cards are created in natural order. Each stored quest detail then
                 // attaches to the first quest card that matches it and has no details yet, so

@@ -274,7 +274,9 @@ namespace CardStuff.Tests.Cards
         [Fact]
         public void CardsmithUpgradesOnlyWhatTheGoldPays()
         {
-            var (host, game) = Embark(1, run => run.SetMezzanineNumber(1).SetKeys(1));
+            var (host, game) = Embark(1, run => run.SetMezzanineNumber(1));
+            Click(host, game, game.GetEntities().Single(e => e.hasCard && e.hasBoardLocation && e.card.data.BaseID == "cellKey"));
+            Settle(host, game);
             var cardsmith = game.GetEntities().Single(e => e.hasCard && e.hasBoardLocation && e.card.data.BaseID == "cardsmith");
             var door = game.GetEntities().Single(e => e.hasCard && e.hasBoardLocation && e.card.data.BaseID == "cellDoor"
                 && BoardUtils.Are4Neighbors(e.boardLocation.location, cardsmith.boardLocation.location));
@@ -324,6 +326,17 @@ namespace CardStuff.Tests.Cards
             Assert.Equal("", host.Run($"click Tile_{start.Row}_{start.Col}"));
             Settle(host, game);
             Assert.Equal(start, game.heroEntity.boardLocation.location);
+        }
+
+        [Fact]
+        public void OnEveryMezzanineOfThePaltryTowerTheHeroStartsOnATileOfItsOwn()
+        {
+            // The prison, the two-sided room, the merchant, the apothecary.
+            foreach (var (floor, mezzanine) in new[] { (0, 1), (1, 1), (3, 1), (4, 2) })
+            {
+                var (_, game) = Embark(1, run => run.GoToFloor(floor).SetMezzanineNumber(mezzanine));
+                Assert.Equal(new[] { game.heroEntity }, game._GetCardsWithBoardLocation(game.heroEntity.boardLocation.location));
+            }
         }
     }
 }
