@@ -218,9 +218,30 @@ namespace Godot
             get => value;
             set { var v = Mathf.Clamp(value, MinValue, MaxValue); if (v == this.value) return; this.value = v; EmitSignal("value_changed", v); }
         }
+        public float Step { get; set; } = 1;
     }
 
-    public class Slider : Range { public Slider() { FocusMode = FocusModeEnum.All; } }
+    public class Slider : Range
+    {
+        float pressValue;
+        // The scenes that would lay it out are not loaded, so a slider starts with a plain width; its grabber has no art.
+        public Slider() { FocusMode = FocusModeEnum.All; RectSize = new Vector2(100, 16); }
+
+        // As the engine's horizontal slider: a left press sets the value from where it lands along the slider, its
+        // release ends the drag; ui_left / ui_right step the value while the slider has focus.
+        internal override void GuiEvent(InputEvent @event)
+        {
+            base.GuiEvent(@event);
+            if (@event is InputEventMouseButton mb)
+            {
+                if (mb.ButtonIndex != (int)ButtonList.Left) return;
+                if (mb.Pressed) { Value = MinValue + (mb.GlobalPosition.x - RectGlobalPosition.x) / RectSize.x * (MaxValue - MinValue); pressValue = Value; }
+                else EmitSignal("drag_ended", Value != pressValue);
+            }
+            else if (@event.IsActionPressed("ui_left", true)) { Value -= Step; AcceptEvent(); }
+            else if (@event.IsActionPressed("ui_right", true)) { Value += Step; AcceptEvent(); }
+        }
+    }
 
     public class Container : Control { }
     public class BoxContainer : Container { }

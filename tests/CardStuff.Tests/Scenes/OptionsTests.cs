@@ -60,5 +60,14 @@ namespace CardStuff.Tests.Scenes
             Assert.True(OS.WindowFullscreen);
             Assert.True(OpenFullscreenBox().Pressed);
         }
+
+        [Fact]
+        public void ClickOnTheMusicSliderSavesTheVolumeOfThatPosition()
+        {
+            var host = new GameHost(Project(), NewUserDir());
+            foreach (var command in new[] { "tick 5", "press Options", "tick 3", "click SliderMusicVolume", "press BackButton" }) host.Run(command);
+            // The host clicks at the slider's centre: half its range.
+            Assert.Equal(GD.Linear2Db(0.5f), OptionsPersistence.LoadOrDefault().MusicVolumeDB, 3);
+        }
     }
 }
