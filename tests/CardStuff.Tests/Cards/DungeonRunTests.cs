@@ -274,7 +274,9 @@ namespace CardStuff.Tests.Cards
         [Fact]
         public void CardsmithUpgradesOnlyWhatTheGoldPays()
         {
-            var (host, game) = Embark(1, run => run.SetMezzanineNumber(1).SetKeys(1));
+            var (host, game) = Embark(1, run => run.SetMezzanineNumber(1));
+            Click(host, game, game.GetEntities().Single(e => e.hasCard && e.hasBoardLocation && e.card.data.BaseID == "cellKey"));
+            Settle(host, game);
             var cardsmith = game.GetEntities().Single(e => e.hasCard && e.hasBoardLocation && e.card.data.BaseID == "cardsmith");
             var door = game.GetEntities().Single(e => e.hasCard && e.hasBoardLocation && e.card.data.BaseID == "cellDoor"
                 && BoardUtils.Are4Neighbors(e.boardLocation.location, cardsmith.boardLocation.location));
@@ -309,6 +311,32 @@ namespace CardStuff.Tests.Cards
             Assert.False(popup.IsInsideTree() && popup.Visible);
             Assert.Equal(new[] { new CardDataID(chosen[0].BaseID, 1) }, game.dungeonRunDeck.cards.Where(c => c.QualityModifier > 0));
             Assert.Equal(0, game.collectedGold.value);
+        }
+
+        [Fact]
+        public void ClickOnTheEmptyTileTheHeroLeftWalksItBack()
+        {
+            var (host, game) = Embark(1);
+            var start = game.heroEntity.boardLocation.location;
+            Click(host, game, Interactable(game, e => !e.isEnemy && e.GetCardType() != CardType.Hallway && BoardUtils.Are4Neighbors(e.boardLocation.location, start)));
+            Settle(host, game);
+            Assert.NotEqual(start, game.heroEntity.boardLocation.location);
+            Assert.Empty(game._GetCardsWithBoardLocation(start));
+
+            Assert.Equal("", host.Run($"click Tile_{start.Row}_{start.Col}"));
+            Settle(host, game);
+            Assert.Equal(start, game.heroEntity.boardLocation.location);
+        }
+
+        [Fact]
+        public void OnEveryMezzanineOfThePaltryTowerTheHeroStartsOnATileOfItsOwn()
+        {
+            // The prison, the two-sided room, the merchant, the apothecary.
+            foreach (var (floor, mezzanine) in new[] { (0, 1), (1, 1), (3, 1), (4, 2) })
+            {
+                var (_, game) = Embark(1, run => run.GoToFloor(floor).SetMezzanineNumber(mezzanine));
+                Assert.Equal(new[] { game.heroEntity }, game._GetCardsWithBoardLocation(game.heroEntity.boardLocation.location));
+            }
         }
     }
 }
