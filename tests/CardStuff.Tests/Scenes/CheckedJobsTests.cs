@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using APIBase;
+using APIBase.DTO;
+using Base.Board;
+using Base.Card;
+using CardStuff.Card;
+using CardStuff.Nodes;
+using CardStuff.Scene;
+using CardStuff.Service;
+using CardStuff.Tests.Cards;
+using CardStuff.Utils;
+using Godot;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp;
+using Xunit;
+
+namespace CardStuff.Tests.Scenes
+{
+    // Jobs behind the edition, platform and purchase checks, each begun behind its check.
+    [Collection("ContextIDCreator")]
+    public class CheckedJobsTests : IDisposable
+    {
+        // Each test starts its host in its body: the tree takes the thread's synchronization context.
+        GameHost host;
+        LevelServer server;
+
+        public void Dispose()
+        {
+            server?.Stop();
+            Environment.SetEnvironmentVariable("LEVELS_API_URL", null);
+            MyContextsExtensions.TeardownContextsOnly();
+        }
+
+        // The level server on a free loopback port, the game pointed at it.
+        void Serve()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            server = new LevelServer(port);
+            new Thread(server.Run) { IsBackground = true }.Start();
+            Environment.SetEnvironmentVariable("LEVELS_API_URL", "http://127.0.0.1:" + port);
+        }
+
+        T Wait<T>(Task<T> task)
+        {
+            while (!task.IsCompleted) host.Run("tick 1");
+            return task.Result;
+        }
+
+        LevelResponse[] Levels() => Wait(new APIClient().GetLevels(host.Tree.Root, LevelSortOrder.CreationDate));
+
+        static CardDataID[] Level()
+        {
+            var cards = new CardDataID[25];
+            cards[0] = new CardDataID("knight");
+            cards[12] = new CardDataID("packRat");
+            return cards;
+        }
+
+        void Open(string scene)
+        {
+            host.Tree.ChangeScene("res://scenes/" + scene + ".tscn");
+            host.Run("tick 10");
+        }
+
+        // ModAutoloader loads mods on Windows only: ModLoader.Load is called as it calls it.
+        [Fact]
+        public void ModInUserModsRegistersItsCard()
+        {
+            host = TrainingTests.Host();
+            const string source = @"public class M : Core.Utils.IModMain { public string Version => ""1.2"";
+                public void Register(Core.Utils.IModRegister r) => r.AddCard(new CardStuff.Card.CardDefinition(
+                    new Base.Card.CardDataID(""modRat""), ""Mod Rat"", new Core.Card.PackRatCardBehavior())); }";
+            var refs = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && a.Location != "").Select(a => MetadataReference.CreateFromFile(a.Location));
+            var dll = ProjectSettings.GlobalizePath("user://mods/ratMod.dll");
+            global::System.IO.Directory.CreateDirectory(Path.GetDirectoryName(dll));
+            Assert.True(CSharpCompilation.Create("ratMod", new[] { CSharpSyntaxTree.ParseText(source) }, refs,
+                new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary)).Emit(dll).Success);
+            try
+            {
+                ModLoader.Load(host.Tree.Root.GetNode("ModAutoloader"));
+                Assert.Equal("Mod Rat", CardRepository.EnemyCards[new CardDataID("modRat")].Item2);
+                Assert.Contains("modRat", CardRepository.ModCards);
+                Assert.Contains(ModLoader.LoadedMods, m => m.Name == "ratMod" && m.Version == "1.2");
+            }
+            finally
+            {
+                CardRepository.UnregisterCard("modRat");
+                ModLoader.LoadedMods.Clear();
+            }
+        }
+
+        // The tax collector is on the map in the in-app-purchase edition only: its scene is opened directly.
+        [Fact]
+        public void TaxCollectorDeniesAnUnpaidPurchase()
+        {
+            host = TrainingTests.Host();
+            var unlocked = MetaSaveSystem.LoadOrDefault().UnlockedTargets.SelectMany(t => t.Value).ToList();
+            Open("tax_collector");
+            for (var frame = 0; frame < 3000 && !host.Tree.CurrentScene.GetNode<Control>("%BuyWrapper").Visible; frame++) host.Run("tick 1");
+            host.Run("press Buy");
+            host.Run("tick 20");
+            Assert.Contains("Permission denied!", host.Tree.CurrentScene.GetNode("%SpeechBubbles").GetChildren().OfType<SpeechbubbleNode>().Select(b => b.Text));
+            Assert.False(IAPManager.HasBought(IAPManager.UnlockItemID));
+            Assert.Equal(unlocked, MetaSaveSystem.LoadOrDefault().UnlockedTargets.SelectMany(t => t.Value));
+        }
+
+        // The level browser opens from the main menu only where the level editor is allowed.
+        [Fact]
+        public void LevelBrowserListsTheServersLevelsAndPlaysOne()
+        {
+            host = TrainingTests.Host();
+            Serve();
+            Assert.True(Wait(new APIClient().SubmitLevel(host.Tree.Root, Level(), "Crypt of rats", new BoardLocation[0], MetaSaveSystem.LoadOrDefault())));
+            Open("level_browser");
+            Assert.Contains("LevelName: Crypt of rats", host.Run("show"));
+            host.Run("press PlayButton");
+            host.Run("tick 300");
+            Assert.IsType<IngameScene>(host.Tree.CurrentScene);
+            Assert.Equal(Levels().Single().Id, ((PlayCustomLevelGameState)GameStateService.Get()).ReleasedLevelID);
+            Assert.Equal(1, Levels().Single().Attempts);
+        }
+
+        // A won level of one's own returns to the level editor, which asks to submit it.
+        [Fact]
+        public void LevelSubmitPopupSendsTheLevel()
+        {
+            host = TrainingTests.Host();
+            Serve();
+            GameStateService.SetLevel(new PlayCustomLevelGameState(Level(), "knight", "Crypt of rats", null));
+            TmpLeveleditorSceneData.AskForSubmission = true;
+            Open("leveleditor");
+            host.Run("press YesButton");
+            host.Run("tick 10");
+            Assert.IsType<LevelBrowserScene>(host.Tree.CurrentScene);
+            Assert.Equal("Crypt of rats", Encodings.DecodeLevelName(Levels().Single().NameBase64));
+        }
+
+        // Options shows its username button only where the level editor is allowed: its press is emitted on it.
+        [Fact]
+        public void UsernamePopupRefusesAnEmptyNameAndTakesAGoodOne()
+        {
+            host = TrainingTests.Host();
+            host.Run("press Options");
+            host.Run("tick 3");
+            host.Tree.CurrentScene.GetNode<Button>("%UpdateUsernameButton").EmitSignal("pressed");
+            var popup = host.Tree.CurrentScene.GetChildren().OfType<UsernamePopupScene>().Single();
+            foreach (var name in new[] { "", "Rat King" })
+            {
+                popup.GetNode<LineEdit>("%Username").Text = name;
+                host.Run("press ChangeButton");
+                host.Run("tick 2");
+                Assert.Equal(name == "", popup.IsInsideTree());
+            }
+            Assert.Equal("Rat King", MetaSaveSystem.LoadOrDefault().FauxUsername);
+        }
+    }
+}
