@@ -344,20 +344,20 @@ namespace CardStuff.Tests.Cards
             game.SetRoom(0, 1, true);
             game.SetFloorSeed(1);
             var banshee = OnBoard(game, "banshee", 2, 2);
-            var behavior = (BasicBossCardBehavior)banshee.card.data.GenerateCardBehaviorFromData();
-            banshee.ReplaceHealth(0, 25);
+            for (var phase = 1; phase < BansheeCardBehavior.NumPhasesStatic; phase++)
+            {
+                Run(game, new ModifyHealthAction(banshee.iD.value, -25, false, HurtType.Regular));
+                Assert.Equal(phase, banshee.bossPhase.phase);
+                Assert.Equal(25, banshee.health.value);
+                Assert.Equal(CardArea.EnemyDrawPile, banshee.cardArea.Area);
+                Assert.Equal(phase * (phase + 1) / 2, game._GetCardsWithCardArea(CardArea.EnemyDrawPile).Count(c => c.card.data.BaseID == "armoredOrc"));
+                banshee.MoveCardToBoard(game, BoardLocation.Create(2, 2));
+            }
 
-            Run(game, behavior.OnHPReducedToZero(banshee, HurtType.Regular, game).ToArray());
-            Assert.Equal(1, banshee.bossPhase.phase);
-            Assert.Equal(25, banshee.health.value);
-            Assert.Equal(CardArea.EnemyDrawPile, banshee.cardArea.Area);
-            Assert.Single(game._GetCardsWithCardArea(CardArea.EnemyDrawPile), c => c.card.data.BaseID == "armoredOrc");
-
-            banshee.ReplaceBossPhase(BansheeCardBehavior.NumPhasesStatic - 1);
             var orc = OnBoard(game, "orc", 0, 0);
-            Run(game, behavior.OnHPReducedToZero(banshee, HurtType.Regular, game).ToArray());
+            Run(game, new ModifyHealthAction(banshee.iD.value, -25, false, HurtType.Regular));
             Assert.True(orc.isDestroyed);
-            Assert.Equal(BansheeCardBehavior.NumPhasesStatic, banshee.bossPhase.phase);
+            Assert.True(banshee.isDestroyed);
         }
 
         [Fact]

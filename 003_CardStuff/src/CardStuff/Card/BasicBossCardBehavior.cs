@@ -13,7 +13,7 @@ using Core.Service;
 
 namespace CardStuff.Card
 {
-	public abstract class BasicBossCardBehavior : IBossCardBehavior
+	public abstract class BasicBossCardBehavior : IBossCardBehavior, ICardBehaviorWithHP
 	{
 		public readonly int BaseHealth;
 		public readonly int BaseAttack;
