@@ -107,6 +107,10 @@ namespace Godot
         static readonly HashSet<int> mouseButtons = new HashSet<int>();
         internal static Vector2 mousePosition, lastMouseSpeed;
         static ulong Frame => SceneTree.Instance?.Frame ?? 0;
+        // A press holds for the frame it comes in, as a player's click lasts a frame at least, even where the host
+        // delivers its release before that frame runs.
+        static readonly Dictionary<string, ulong> pressFrames = new Dictionary<string, ulong>();
+        static bool PressedThisFrame(string key) => pressFrames.TryGetValue(key, out var f) && f == Frame;
 
         public static void ParseInputEvent(InputEvent @event)
         {
@@ -120,7 +124,8 @@ namespace Godot
             switch (e)
             {
                 case InputEventMouseButton mb:
-                    if (mb.Pressed) mouseButtons.Add(mb.ButtonIndex); else mouseButtons.Remove(mb.ButtonIndex);
+                    if (mb.Pressed) { mouseButtons.Add(mb.ButtonIndex); pressFrames["mouse" + mb.ButtonIndex] = Frame; }
+                    else mouseButtons.Remove(mb.ButtonIndex);
                     mousePosition = mb.Position;
                     break;
                 case InputEventMouseMotion mm: mousePosition = mm.Position; lastMouseSpeed = mm.Speed; break;
@@ -131,13 +136,14 @@ namespace Godot
         {
             if (actionStates.TryGetValue(action, out var s) && s.pressed == pressed) return;
             actionStates[action] = (pressed, Frame);
+            if (pressed) pressFrames[action] = Frame;
         }
 
         public static void ActionPress(string action, float strength = 1) => Set(action, true);
         public static void ActionRelease(string action) => Set(action, false);
-        public static bool IsActionPressed(string action) => actionStates.TryGetValue(action, out var s) && s.pressed;
-        public static bool IsActionJustPressed(string action) => actionStates.TryGetValue(action, out var s) && s.pressed && s.frame == Frame;
-        public static bool IsMouseButtonPressed(int button) => mouseButtons.Contains(button);
+        public static bool IsActionPressed(string action) => actionStates.TryGetValue(action, out var s) && s.pressed || PressedThisFrame(action);
+        public static bool IsActionJustPressed(string action) => PressedThisFrame(action);
+        public static bool IsMouseButtonPressed(int button) => mouseButtons.Contains(button) || PressedThisFrame("mouse" + button);
         public static Vector2 GetLastMouseSpeed() => lastMouseSpeed;
     }
 }
