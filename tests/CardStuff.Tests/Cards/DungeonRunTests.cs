@@ -310,5 +310,29 @@ namespace CardStuff.Tests.Cards
             Assert.Equal(new[] { new CardDataID(chosen[0].BaseID, 1) }, game.dungeonRunDeck.cards.Where(c => c.QualityModifier > 0));
             Assert.Equal(0, game.collectedGold.value);
         }
+
+        [Fact]
+        public void OrokFallsToTheHerosAttacksAndThePaltryTowerIsWon()
+        {
+            var (host, game) = Embark(9, run => run.GoToFloor(4));
+            // Armed, attack what can be hurt; else take up gear, attack, or hit a prop.
+            for (var turn = 0; turn < 30 && GameStateService.HasAliveBoss(game) != null; turn++)
+            {
+                var armed = game.heroEntity.attackValue.value > 0;
+                Click(host, game, Interactable(game, e => armed && e.isEnemy && !e.hasBossImmunity)
+                    ?? Interactable(game, e => !e.isEnemy && e.GetCardType() != CardType.Prop && e.GetCardType() != CardType.Backtrack)
+                    ?? Interactable(game, e => e.isEnemy) ?? Interactable(game, e => e.GetCardType() == CardType.Prop));
+                Settle(host, game);
+            }
+            Assert.DoesNotContain(game.GetEntities(), e => e.hasCard && e.card.data.BaseID == "orok");
+
+            Click(host, game, Interactable(game, e => e.GetCardType() == CardType.LockedDoor));
+            host.Run("tick 1500");
+            Assert.IsType<CardStuff.Scene.WinTargetScene>(host.Tree.CurrentScene);
+            Assert.Equal("", host.Run("click ClickToContinue"));
+            host.Run("tick 100");
+            Assert.IsType<CampfireScene>(host.Tree.CurrentScene);
+            Assert.True(MetaSaveSystem.LoadOrDefault().IsBeat("knight", "paltryTower"));
+        }
     }
 }
