@@ -1069,7 +1069,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
         }
     }
 
-    private void MouseEnteredOnBoardLocation(CardNode node, W w)
+    private void MouseEnteredOnBoardLocation(BoardLocationNode node, W w)
     {
         if (w.r is GameEntity ge)
         {
@@ -1077,7 +1077,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
         }
     }
 
-    private void MouseExitedOnBoardLocation(CardNode node, W w)
+    private void MouseExitedOnBoardLocation(BoardLocationNode node, W w)
     {
         if (w.r is GameEntity ge)
         {
@@ -1085,7 +1085,7 @@ public class IngameScene : Control, IAnimationTriggerListener, IGameRoomStatsLis
         }
     }
 
-    private void InputOnBoardLocation(InputEvent ie, CardNode node, W w)
+    private void InputOnBoardLocation(InputEvent ie, BoardLocationNode node, W w)
     {
         if (ie is InputEventMouseButton iemb && iemb.ButtonIndex == (int)ButtonList.Left)
         {
