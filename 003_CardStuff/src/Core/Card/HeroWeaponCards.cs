@@ -15,12 +15,12 @@ namespace Core.Card
     /// </summary>
     public class SwordCardBehavior : BasicSwordCardBehavior
     {
-        public override int GetSimpleAttackValue(IGameOrSimEntity card) => 7 + card.card.data.QualityModifier * 2;
+        public override int GetSimpleAttackValue(IGameOrSimEntity card) => 9 + card.card.data.QualityModifier * 2;
     }
 
     public class RustySwordCardBehavior : BasicSwordCardBehavior
     {
-        public override int GetSimpleAttackValue(IGameOrSimEntity card) => 5 + card.card.data.QualityModifier;
+        public override int GetSimpleAttackValue(IGameOrSimEntity card) => 6 + card.card.data.QualityModifier;
     }
 
     public class BowCardBehavior : BasicWeaponCardBehavior

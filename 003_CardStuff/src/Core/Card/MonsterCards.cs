@@ -31,7 +31,7 @@ namespace Core.Card
 
     public class SkeletonCardBehavior : BasicMonsterCardBehavior
     {
-        protected override int BaseBaseHealth => 6;
+        protected override int BaseBaseHealth => 12;
         protected override int BaseBaseAttack => 2;
         protected override int BaseBaseDefense => 0;
     }
