@@ -83,14 +83,41 @@ namespace CardStuff.Tests.Cards
                 host.Run("tick 1");
         }
 
+        // A click on a card, or on the tile of an empty spot (the hero steps there), as a player clicks.
         static void Click(GameHost host, BoardLocation location)
         {
-            var node = host.Tree.CurrentScene.GetNode("%Cards").GetChildren().OfType<CardNode>()
-                .Single(n => n.Entity != null && n.Entity.hasBoardLocation && n.Entity.boardLocation.location == location);
-            var catcher = node.GetNode<Control>("%InputCatcher");
+            var scene = host.Tree.CurrentScene;
+            var tile = Contexts.sharedInstance.game._GetBoardLocationEntity(location);
+            var catcher = (scene.GetNode("%Cards").GetChildren().OfType<CardNode>()
+                .FirstOrDefault(n => n.Entity != null && n.Entity.hasCard && n.Entity.hasBoardLocation && n.Entity.boardLocation.location == location)
+                ?? (Control)scene.GetNode("%BoardLocations").GetChildren().OfType<BoardLocationNode>()
+                    .Single(n => (n.RectPosition + n.RectSize / 2).DistanceTo(((GameEntity)tile).position.value) < 1)).GetNode<Control>("%InputCatcher");
             foreach (var pressed in new[] { true, false })
                 host.Tree.Root.Input(new InputEventMouseButton { ButtonIndex = (int)ButtonList.Left, Pressed = pressed }, catcher);
             Settle(host);
+        }
+
+        // Plays a training from its first room, one string of clicks per room ("31" is row 3,
+        // column 4 of the board... row 3, column 1), the last click on its door; the training is
+        // then beaten in the meta save.
+        static MetaSaveStateV10 Play(string target, string hero, params string[] rooms)
+        {
+            var host = Host();
+            Open(host, new PuzzleGameState(target, 0, hero), target);
+            for (var index = 0; index < rooms.Length; index++)
+            {
+                Assert.Equal(index, ((PuzzleGameState)GameStateService.Get()).Index);
+                foreach (var click in rooms[index].Split(' '))
+                    Click(host, BoardLocation.Create(click[0] - '0', click[1] - '0'));
+                Assert.False(Contexts.sharedInstance.game.isRunLost, target + " " + index);
+                host.Run("tick 120");
+                Settle(host);
+            }
+            Assert.Empty(Errors);
+            Assert.Null(GameStateService.Get());
+            var meta = MetaSaveSystem.LoadOrDefault();
+            Assert.True(meta.IsBeat(hero, target, 0));
+            return meta;
         }
 
         [Fact]
@@ -109,23 +136,35 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
-        public void TheKnightsFirstRoomIsSolvedThroughItsIllusoryWallsAndLeadsToTheSecond()
+        public void TheKnightsTrainingsAreSolvedAsTheirHintsSay()
         {
-            var host = Host();
-            Open(host, new PuzzleGameState("tutorialKnightA", 0, "knight"), "tutorialKnightA 0");
-
-            foreach (var wall in new[] { BoardLocation.Create(3, 4), BoardLocation.Create(4, 1), BoardLocation.Create(1, 0) })
-            {
-                Click(host, wall);
-                Assert.Empty(Contexts.sharedInstance.game._GetCardsWithBoardLocation(wall));
-            }
-            Click(host, BoardLocation.Create(0, 1));
-            host.Run("tick 120");
-
-            Assert.Empty(Errors);
-            Assert.Equal(1, ((PuzzleGameState)GameStateService.Get()).Index);
-            Assert.IsType<IngameScene>(host.Tree.CurrentScene);
-            Assert.Equal(BoardLocation.Create(0, 0), Contexts.sharedInstance.game.heroEntity.boardLocation.location);
+            var meta = Play("tutorialKnightA", "knight",
+                // Through the three illusory walls to the door.
+                "34 41 10 01",
+                // Knife, the barrels with it, the shield; the skelegnon falls to knife and shield.
+                "20 31 22 02 33 33 24",
+                // The knife breaks the barrel before the rusty sword, which, equipped last, fells
+                // the skelegnon in one blow; the knife's last uses break the barrels, the shield
+                // takes the sentry's blow before the hammer's slow strike, the knife the last barrel.
+                "03 01 00 30 41 42 32 22 42 34 24",
+                // Sword; step aside to face one skelegnon at a time, each sword one blow; lure
+                // the others onto the next swords.
+                "31 20 21 11 30 31 34 44 03 22 04",
+                // Flipped skelegnons only: the lower sword frees the lower skelegnon, then the
+                // upper ones in the order they come.
+                "32 42 34 10 12 02 14 02 24");
+            Assert.True(MetaProgressionService.IsEmbarkTargetUnlocked(meta, "knight", "fortOfChange"));
+            Play("fortOfChange", "knight",
+                // Knife, rusty sword, breastplate; the rusty sword fells the skelegnon, the knife
+                // breaks the barrels while the orc chases round the walls to the shield, the sword
+                // and knife fell the orc.
+                "32 31 30 32 01 10 20 04 02 02 02 44",
+                // Breastplate, knife, the barrel behind; the orc follows into the corner while the
+                // hero slips round to the scrolls: three fires leave orc and skeleton to the knife.
+                "41 40 30 24 14 13 03 34 34 41 01",
+                // Not the corner sword: the shield, the hammer past the orc, the hammer's slow
+                // strike on it; the sword and the fire, the swords fell the skeletons.
+                "01 33 32 34 44 32 40 22 04");
         }
 
         [Fact]
