@@ -97,9 +97,9 @@ namespace CardStuff.Tests.Cards
             Settle(host);
         }
 
-        // Plays a training from its first room, one string of clicks per room ("31" is row 3,
-        // column 4 of the board... row 3, column 1), the last click on its door; the training is
-        // then beaten in the meta save.
+        // Plays a training from its first room by clicks, one string per room ("31" is the spot in
+        // row 3, column 1; an empty spot steps the hero there), the last click on the room's door;
+        // the training is then beaten in the meta save.
         static MetaSaveStateV10 Play(string target, string hero, params string[] rooms)
         {
             var host = Host();
@@ -139,32 +139,55 @@ namespace CardStuff.Tests.Cards
         public void TheKnightsTrainingsAreSolvedAsTheirHintsSay()
         {
             var meta = Play("tutorialKnightA", "knight",
-                // Through the three illusory walls to the door.
+                // The three illusory walls dissolve, then the door.
                 "34 41 10 01",
-                // Knife, the barrels with it, the shield; the skelegnon falls to knife and shield.
+                // The knife breaks both barrels, the shield is put on, and two knife blows fell
+                // the skelegnon, whose one blow the shield takes.
                 "20 31 22 02 33 33 24",
                 // The knife breaks the barrel before the rusty sword, which, equipped last, fells
-                // the skelegnon in one blow; the knife's last uses break the barrels, the shield
-                // takes the sentry's blow before the hammer's slow strike, the knife the last barrel.
+                // the skelegnon in one blow; the knife breaks two more barrels, the shield is put
+                // on, the hammer's slow blow fells the sentry after the shield took its blow, the
+                // knife's last use breaks the barrel before the door.
                 "03 01 00 30 41 42 32 22 42 34 24",
-                // Sword; step aside to face one skelegnon at a time, each sword one blow; lure
-                // the others onto the next swords.
+                // Sword; a step aside to face one skelegnon at a time before each blow (each sword
+                // fells one), the next sword picked up where the followers can't strike.
                 "31 20 21 11 30 31 34 44 03 22 04",
-                // Flipped skelegnons only: the lower sword frees the lower skelegnon, then the
-                // upper ones in the order they come.
+                // Only flipped skelegnons strike: the lower sword frees the lower one, the upper
+                // ones come one by one, each felled by the sword picked up in the way.
                 "32 42 34 10 12 02 14 02 24");
             Assert.True(MetaProgressionService.IsEmbarkTargetUnlocked(meta, "knight", "fortOfChange"));
             Play("fortOfChange", "knight",
-                // Knife, rusty sword, breastplate; the rusty sword fells the skelegnon, the knife
-                // breaks the barrels while the orc chases round the walls to the shield, the sword
-                // and knife fell the orc.
+                // Knife, rusty sword, breastplate; the rusty sword fells the chasing skelegnon, the
+                // shield is put on, the knife breaks the barrels while the orc chases round the
+                // walls, the sword and two knife blows fell the orc, the armour taking its blows.
                 "32 31 30 32 01 10 20 04 02 02 02 44",
-                // Breastplate, knife, the barrel behind; the orc follows into the corner while the
-                // hero slips round to the scrolls: three fires leave orc and skeleton to the knife.
+                // Breastplate, knife, the barrel behind; the orc and skeleton follow into the
+                // corner while the hero slips round to the three scrolls, whose fire leaves both
+                // to the knife.
                 "41 40 30 24 14 13 03 34 34 41 01",
-                // Not the corner sword: the shield, the hammer past the orc, the hammer's slow
-                // strike on it; the sword and the fire, the swords fell the skeletons.
+                // Not the corner sword that traps: the shield (it takes the skeleton's blow), the
+                // hammer past the orc and its slow blow on it, the sword and the scroll's fire,
+                // then a sword blow fells each skeleton.
                 "01 33 32 34 44 32 40 22 04");
+        }
+
+        [Fact]
+        public void TheRoguesBasicTrainingIsSolvedAsItsHintsSay()
+        {
+            Play("tutorialRogueA", "rogue",
+                // A shuriken, a step back to throw it from afar; the next one fells the skeleton
+                // that came close. A bare-handed blow at the barrel lets the others come; each is
+                // felled by two shurikens, the first thrown from afar.
+                "32 42 22 43 32 24 03 01 20 22 21 30 40 20 30 04",
+                // The whip swaps with the skeleton and puts it to sleep, the shuriken and a
+                // second lash fell it; a lash swaps past the barrel to the rapier, which fells
+                // the archer in one blow, the last lash swaps past the barrel before the door.
+                "41 21 11 31 21 02 01 00 21 34 04",
+                // The whip swaps with the skelegnon, the dagger and the rapier on the way; the
+                // rapier and a dagger fell the orc, the shield and the other dagger come next,
+                // the dagger blunts the skelegnon, two lashes fell it, the last swaps past the
+                // barrel.
+                "21 22 32 33 22 22 43 42 32 32 42 34 24");
         }
 
         [Fact]

@@ -48,7 +48,7 @@ namespace Core.Card
     public class OrcCardBehavior : BasicMonsterCardBehavior
     {
         protected override int BaseBaseHealth => 15;
-        protected override int BaseBaseAttack => 1;
+        protected override int BaseBaseAttack => 0;
         protected override int BaseBaseDefense => 0;
     }
 
