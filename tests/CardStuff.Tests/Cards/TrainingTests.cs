@@ -159,7 +159,7 @@ namespace CardStuff.Tests.Cards
             Play("fortOfChange", "knight",
                 // Knife, rusty sword, breastplate; the rusty sword fells the chasing skelegnon, the
                 // shield is put on, the knife breaks the barrels while the orc chases round the
-                // walls, the sword and two knife blows fell the orc, the armour taking its blows.
+                // walls to the sword; the sword and two knife blows fell the orc.
                 "32 31 30 32 01 10 20 04 02 02 02 44",
                 // Breastplate, knife, the barrel behind; the orc and skeleton follow into the
                 // corner while the hero slips round to the three scrolls, whose fire leaves both
