@@ -103,7 +103,7 @@ namespace Godot
     public static class Input
     {
 
-        static readonly Dictionary<string, (bool pressed, ulong frame)> actionStates = new Dictionary<string, (bool, ulong)>();
+        static readonly HashSet<string> heldActions = new HashSet<string>();
         static readonly HashSet<int> mouseButtons = new HashSet<int>();
         internal static Vector2 mousePosition, lastMouseSpeed;
         static ulong Frame => SceneTree.Instance?.Frame ?? 0;
@@ -134,14 +134,13 @@ namespace Godot
 
         static void Set(string action, bool pressed)
         {
-            if (actionStates.TryGetValue(action, out var s) && s.pressed == pressed) return;
-            actionStates[action] = (pressed, Frame);
-            if (pressed) pressFrames[action] = Frame;
+            if (!pressed) heldActions.Remove(action);
+            else if (heldActions.Add(action)) pressFrames[action] = Frame;
         }
 
         public static void ActionPress(string action, float strength = 1) => Set(action, true);
         public static void ActionRelease(string action) => Set(action, false);
-        public static bool IsActionPressed(string action) => actionStates.TryGetValue(action, out var s) && s.pressed || PressedThisFrame(action);
+        public static bool IsActionPressed(string action) => heldActions.Contains(action) || PressedThisFrame(action);
         public static bool IsActionJustPressed(string action) => PressedThisFrame(action);
         public static bool IsMouseButtonPressed(int button) => mouseButtons.Contains(button) || PressedThisFrame("mouse" + button);
         public static Vector2 GetLastMouseSpeed() => lastMouseSpeed;

@@ -1,7 +1,8 @@
 // Stand-in for the Godot 3 engine API, which can't run here: the scene tree and its frame loop.
 // Host use: fill SceneTree.SceneTable (res:// scene path -> script class of the scene's root; no .tscn files exist),
-// and the three node tables below (what a scene file holds beyond its root's script), create a SceneTree, add autoload nodes under Root, ChangeScene(main scene), Init() (the root enters the tree: every
-// _EnterTree, then every _Ready, as Godot starts), then call Iteration(delta) once per frame until it returns true (Quit).
+// and the three node tables below (what a scene file holds beyond its root's script), create a SceneTree, add autoload
+// nodes under Root, ChangeScene(main scene), Init() (the root enters the tree: every _EnterTree, then every _Ready, as
+// Godot starts), then call Iteration(delta) once per frame until it returns true (Quit).
 // Input goes through Input.ParseInputEvent(ev) or Root.Input(ev, targetControl).
 using System;
 using System.Collections.Generic;
