@@ -26,14 +26,21 @@ namespace CardStuff.Tests.Levels
         readonly Node root = new Node();
         MetaSaveStateV10 meta;
 
-        public LevelSharingTests()
+        // The level server stand-in on a free loopback port.
+        internal static (LevelServer, int) StartServer()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             var port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            server = new LevelServer(port);
+            var server = new LevelServer(port);
             new Thread(server.Run) { IsBackground = true }.Start();
+            return (server, port);
+        }
+
+        public LevelSharingTests()
+        {
+            (server, var port) = StartServer();
             var old = Environment.GetEnvironmentVariable("LEVELS_API_URL");
             try
             {

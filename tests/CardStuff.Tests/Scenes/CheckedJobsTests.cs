@@ -1,9 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using System.Threading.Tasks;
 using APIBase;
 using APIBase.DTO;
@@ -40,12 +37,7 @@ namespace CardStuff.Tests.Scenes
         // The level server on a free loopback port, the game pointed at it.
         void Serve()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            server = new LevelServer(port);
-            new Thread(server.Run) { IsBackground = true }.Start();
+            (server, var port) = CardStuff.Tests.Levels.LevelSharingTests.StartServer();
             Environment.SetEnvironmentVariable("LEVELS_API_URL", "http://127.0.0.1:" + port);
         }
 
