@@ -361,6 +361,11 @@ namespace CardStuff.Tests.Cards
             host.Run("tick 100");
             Assert.IsType<CampfireScene>(host.Tree.CurrentScene);
             Assert.True(MetaSaveSystem.LoadOrDefault().IsBeat("knight", "paltryTower"));
+            // The ending goes on to the unlocks the win brings; their screen's Continue clears them.
+            host.Run("press Continue");
+            host.Run("tick 100");
+            Assert.Contains("Bestiary unlocked!", host.Run("show"));
+            host.Run("press Continue");
         }
     }
 }
