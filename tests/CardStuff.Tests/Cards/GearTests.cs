@@ -432,16 +432,17 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
-        public void RingOfFireFlipsAndBurnsOnlyTheCardsAroundTheHero()
+        public void RingOfFireFlipsAndBurnsOnlyTheCardsAroundTheScroll()
         {
-            var near = Monster(2, 2);
+            var near = Monster(3, 3);
             near.isCardFlipped = false;
-            var apart = Monster(3, 3);
+            var apart = Monster(2, 4);
+            var scroll = OnBoard("ringOfFire", 2, 2);
 
-            World.Run(game, Cast(Equipped("ringOfFire"), 1, 1));
+            World.Run(game, Behavior<BasicScrollCardBehavior>(scroll).OnCast(hero, scroll, game).ToArray());
 
             Assert.True(near.isCardFlipped);
-            Assert.Equal(new[] { 10, 5, 9 }, new[] { hero.health.value, near.health.value, apart.health.value });
+            Assert.Equal(new[] { 10, 3, 9 }, new[] { hero.health.value, near.health.value, apart.health.value });
         }
 
         [Fact]

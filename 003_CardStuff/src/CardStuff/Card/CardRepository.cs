@@ -419,7 +419,7 @@ namespace CardStuff.Card
                 new CardDefinition(new CardDataID("pushingDagger"), "Pushing Dagger", new PushingDaggerCardBehavior()).SetDropRate().Rogue(),
                 new CardDefinition(new CardDataID("quartermastersBelt"), "Quartermaster's Belt", new QuartermastersBeltCardBehavior()).SetDropRate().Rogue(),
                 new CardDefinition(new CardDataID("repossession"), "Repossession", new RepossessionScrollCardBehavior()).SetDropRate().Rogue(),
-                new CardDefinition(new CardDataID("ringOfFire"), "Ring Of Fire", new RingOfFireSpellCardBehavior()).SetDropRate().Mage(),
+                new CardDefinition(new CardDataID("ringOfFire"), "Ring Of Fire", new RingOfFireScrollCardBehavior()).SetDropRate().Mage(),
                 new CardDefinition(new CardDataID("ringOfHealth"), "Ring Of Health", new RingOfHealthTrinketCardBehavior()).SetDropRate(),
                 new CardDefinition(new CardDataID("rustySword"), "Rusty Sword", new RustySwordCardBehavior()).SetDropRate().Knight(),
                 new CardDefinition(new CardDataID("shieldSlam"), "Shield Slam", new ShieldSlamScrollCardBehavior()).SetDropRate().Knight(),

@@ -134,14 +134,13 @@ namespace CardStuff.Card
     }
 
     /// <summary>
-    /// Cast on the Hero; the cards around the Hero burn.
+    /// A Scroll, as the name tables list it; the cards around the scroll burn.
     /// </summary>
-    public class RingOfFireSpellCardBehavior : BasicSpellCardBehavior
+    public class RingOfFireScrollCardBehavior : BasicScrollCardBehavior
     {
-        public override SpellTarget SpellTarget => SpellTarget.Hero;
         public override bool IsSlowCast => true;
 
-        int Damage(int quality) => 4 + quality;
+        int Damage(int quality) => 6 + quality;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) =>
             "[b]Slow Cast[/b], [b]flip[/b] 8-neighboring cards, deal [b]{damage} damage[/b] to each";
@@ -160,24 +159,21 @@ namespace CardStuff.Card
 
         public override IEnumerable<CardStuff.Utils.CardTag> ProvidesTags()
         {
-            yield return CardStuff.Utils.CardTag.Spell;
+            yield return CardStuff.Utils.CardTag.Scroll;
             yield return CardStuff.Utils.CardTag.FireDamage;
         }
 
-        public override bool IsValidTarget(IGameOrSimEntity hero, IGameOrSimEntity spell, IGameOrSimEntity target, BoardLocation targetLocation, IGameOrSimContext context) =>
-            target != null && target.isHero;
-
-        public override IEnumerable<IActionData> _OnCast(GameEntity hero, IGameOrSimEntity spell, BoardLocation targetLocation, GameContext context)
+        public override IEnumerable<IActionData> OnCast(IGameOrSimEntity hero, IGameOrSimEntity card, IGameOrSimContext context)
         {
-            if (!hero.hasBoardLocation)
+            if (!card.hasBoardLocation)
                 yield break;
-            var damage = Damage(spell.card.data.QualityModifier);
-            foreach (var l in BoardUtils.Get8Neighbors(hero.boardLocation.location).OrderBy(l => l.GetSortIndex()).ToList())
+            var damage = Damage(card.card.data.QualityModifier);
+            foreach (var l in BoardUtils.Get8Neighbors(card.boardLocation.location).OrderBy(l => l.GetSortIndex()).ToList())
             {
                 foreach (var c in context._GetCardsWithBoardLocation(l).Where(c => c.hasCard && !c.isCardFlipped).ToList())
                     yield return new FlipCardAction(c.iD.value);
                 yield return new AffectCardAndLocationAction(l, false, e => e.hasHealth && !e.isHero,
-                    e => new HurtTargetAction(e.iD.value, damage, HurtSource.Spell, HurtType.Fire), e => NoopAction.Instance);
+                    e => new HurtTargetAction(e.iD.value, damage, HurtSource.Scroll, HurtType.Fire), e => NoopAction.Instance);
             }
         }
     }
