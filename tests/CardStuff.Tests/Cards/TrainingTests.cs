@@ -191,6 +191,21 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
+        public void TheMagesBasicTrainingIsSolvedAsItsHintsSay()
+        {
+            Play("tutorialMageA", "mage",
+                // The missile, cast from out of the barrel's column, breaks the I-barrel; Owl Vision
+                // flips the Ring Of Fire scroll and casts it from afar: it fells the three skelegnons.
+                "21 10 41 42 13 02",
+                // Robe; each missile cast gains focus, the first skelegnon's blow takes some; at
+                // focus 3 the imbued staff fells the other in one blow, the exerted staff the sentry.
+                "30 20 21 10 11 20 01 03 13 23 24 34 44",
+                // Chain lightning on the hero breaks the only exit, the second cast beside the
+                // barrels sets them off; the other lightning fells the last skelegnon.
+                "10 00 00 14 14 34 33 33 40");
+        }
+
+        [Fact]
         public void GearInterceptorsActOnlyWhileEquipped()
         {
             var game = World.NewGame();
@@ -201,7 +216,7 @@ namespace CardStuff.Tests.Cards
             var monster = World.Monster(game, 5);
 
             Run(game, new CastSpellPlaceholderAction(), new AfterTeleportPlaceholderAction(monster.iD.value, BoardLocation.Create(0, 0)));
-            Assert.Equal(1, worn.defenseValueModifier.modifier);
+            Assert.Equal(2, worn.defenseValueModifier.modifier);
             Assert.False(packed.hasDefenseValueModifier);
             Assert.False(wand.hasAttackValueModifier);
 

@@ -14,7 +14,7 @@ namespace CardStuff.Card
     /// </summary>
     public class AttunedRobeArmorCardBehavior : BasicMageArcana
     {
-        public int FocusGain(int quality) => 1;
+        public int FocusGain(int quality) => 2;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal)
         {

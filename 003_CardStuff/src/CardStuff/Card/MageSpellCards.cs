@@ -60,6 +60,7 @@ namespace CardStuff.Card
         public override SpellTarget SpellTarget => SpellTarget.Hero;
 
         int Damage(int quality) => 3 + quality;
+        protected override int StickyBase(IGameOrSimEntity card, IGameOrSimContext context) => 1;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "Trigger [b]Lightning {damage}[/b]";
 

@@ -16,7 +16,7 @@ namespace Core.Card
 
         public int Multiplier(int quality) => 2;
 
-        public override int GetSimpleAttackValue(IGameOrSimEntity card) => 3 + card.card.data.QualityModifier;
+        public override int GetSimpleAttackValue(IGameOrSimEntity card) => 4 + card.card.data.QualityModifier;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal)
         {
