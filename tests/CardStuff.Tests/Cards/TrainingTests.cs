@@ -191,6 +191,21 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
+        public void TheMagesAdvancedTrainingsFirstRoomIsSolvedAsItsHintsSay()
+        {
+            var host = Host();
+            Open(host, new PuzzleGameState("tutorialMageB", 0, "mage"), "tutorialMageB");
+            // Fire first, while the deck is empty; the missile, once cast, is in the deck, and the
+            // poison re-draws it: a missile fells each of two sentries, fire and poison the third.
+            foreach (var click in "21 22 40 23 23 00 30".Split(' '))
+                Click(host, BoardLocation.Create(click[0] - '0', click[1] - '0'));
+            host.Run("tick 120");
+            Settle(host);
+            Assert.Empty(Errors);
+            Assert.Equal(1, ((PuzzleGameState)GameStateService.Get()).Index);
+        }
+
+        [Fact]
         public void GearInterceptorsActOnlyWhileEquipped()
         {
             var game = World.NewGame();
