@@ -8,7 +8,7 @@ namespace CardStuff.Card
 {
     public class PotionOfFireCardBehavior : BasicPotionCardBehavior
     {
-        public int Damage(int quality) => 3 + quality;
+        public int Damage(int quality) => 5 + quality;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal)
         {

@@ -11,7 +11,7 @@ namespace Core.Card
     /// </summary>
     public class PoisonCloudScrollCardBehavior : BasicScrollCardBehavior
     {
-        public int Poison(int quality) => 2 + quality;
+        public int Poison(int quality) => 4 + quality;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal)
         {
