@@ -99,7 +99,7 @@ namespace CardStuff.Tests.Cards
 
         // Plays a training from its first room by clicks, one string per room ("31" is the spot in
         // row 3, column 1; an empty spot steps the hero there), the last click on the room's door;
-        // the training is then beaten in the meta save.
+        // the training is then beaten in the meta save (given fewer rooms, the next room is open).
         static MetaSaveStateV10 Play(string target, string hero, params string[] rooms)
         {
             var host = Host();
@@ -114,6 +114,11 @@ namespace CardStuff.Tests.Cards
                 Settle(host);
             }
             Assert.Empty(Errors);
+            if (rooms.Length < PuzzleBuilder.NumPuzzles(target))
+            {
+                Assert.Equal(rooms.Length, ((PuzzleGameState)GameStateService.Get()).Index);
+                return null;
+            }
             Assert.Null(GameStateService.Get());
             var meta = MetaSaveSystem.LoadOrDefault();
             Assert.True(meta.IsBeat(hero, target, 0));
@@ -188,6 +193,23 @@ namespace CardStuff.Tests.Cards
                 // the dagger blunts the skelegnon, two lashes fell it, the last swaps past the
                 // barrel.
                 "21 22 32 33 22 22 43 42 32 32 42 34 24");
+        }
+
+        [Fact]
+        public void TheRoguesAdvancedTrainingsFirstTwoRoomsAreSolvedAsTheirHintsSay()
+        {
+            // The third room can't be played: the sentry's first step leaves it where every push
+            // of the pushing dagger slides it off the board, and nothing else is in reach.
+            Play("tutorialRogueB", "rogue",
+                // Two illusory walls, the dagger, the third wall and the whip while the first
+                // skelegnon follows; a lash swaps with another, the cloud is cast from the pocket
+                // where none can strike; three lashes dodge while its poison fells the two, the
+                // dagger fells the first.
+                "30 30 20 40 20 10 00 03 04 22 12 02 03 14 13 04 14 43 42 11",
+                // The bow breaks the O-barrel from afar; the powder keg bow's shot from afar puts
+                // its barrel in the upper sentry's way, the potion of fire fells that one and
+                // draws the used bow back, whose shot fells the other.
+                "41 44 40 12 13 11 23 24 24 22 34");
         }
 
         [Fact]
