@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Action;
 using Base.Board;
@@ -191,11 +190,7 @@ namespace CardStuff.Tests.Cards
         /// </summary>
         static (GameHost, GameContext) Embark(int seed, Func<DungeonRunState, DungeonRunState> change = null)
         {
-            MyContextsExtensions.TeardownContextsOnly();
-            var dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "project.godot"))) dir = Path.GetDirectoryName(dir);
-            var host = new GameHost(dir, Path.Combine(Path.GetTempPath(), "cardstuff-run-" + Guid.NewGuid().ToString("N")));
-            host.Run("tick 3");
+            var host = TrainingTests.Host();
             var meta = MetaSaveSystem.LoadOrDefault();
             var run = GameStateService.CreateDungeonRunDefault("knight", "paltryTower", 0, RunAccessibilityOptions.Default, meta.GetSelectedStartingDeck("knight"), seed);
             run = run.SetMezzanineNumber(-DungeonRunBuilder.NumPreMezzanineNumberForFloor(run, 0, meta));
