@@ -97,6 +97,12 @@ namespace Core.Card
             yield return KeywordID.Sleep;
         }
 
+        public override IEnumerable<IActionData> OnPreAttack(IGameOrSimEntity hero, IGameOrSimEntity weapon, IGameOrSimEntity target, IGameOrSimContext context)
+        {
+            foreach (var action in base.OnPreAttack(hero, weapon, target, context)) yield return action;
+            foreach (var action in BasicQuickWeaponCardBehavior.QuickTurnActions(hero)) yield return action;
+        }
+
         public override IEnumerable<IActionData> OnAttackHits(IGameOrSimEntity hero, IGameOrSimEntity weapon, IGameOrSimEntity target, IGameOrSimContext context, AttackType attackType)
         {
             yield return CreateHurtTargetAction(target, hero.attackValue.value * (target.hasSleeping ? 5 : 1), false, context);

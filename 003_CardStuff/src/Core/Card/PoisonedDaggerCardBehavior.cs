@@ -40,6 +40,12 @@ namespace Core.Card
             yield return CardTag.Poison;
         }
 
+        public override IEnumerable<IActionData> OnPreAttack(IGameOrSimEntity hero, IGameOrSimEntity weapon, IGameOrSimEntity target, IGameOrSimContext context)
+        {
+            foreach (var action in base.OnPreAttack(hero, weapon, target, context)) yield return action;
+            foreach (var action in BasicQuickWeaponCardBehavior.QuickTurnActions(hero)) yield return action;
+        }
+
         public override IEnumerable<IActionData> OnAttackHits(IGameOrSimEntity hero, IGameOrSimEntity weapon, IGameOrSimEntity target,
             IGameOrSimContext context, AttackType attackType)
         {
