@@ -335,6 +335,36 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
+        public void AQuickWeaponsAttackLeavesTheMonstersNoTurnAndAPlainOneDoesNot()
+        {
+            var (host, game) = Embark(1);
+            var hero = game.heroEntity;
+            var health = hero.health.value;
+            // Two lackeys beside the hero; the trader's nightmare blade on top of the knight's knife.
+            var lackeys = BoardUtils.GetAll().Where(l => BoardUtils.Are4Neighbors(l, hero.boardLocation.location)).Take(2).Select(l =>
+            {
+                foreach (var card in game._GetCardsWithBoardLocation(l).ToList()) Run(game, new DestroyCardAction(card.iD.value));
+                return Place(game, "lackey", l.Row, l.Col);
+            }).ToList();
+            Run(game, new MoveCardToHeroGearAction(CardUtils.CreateCardInDrawPile(game, new CardDataID("nightmareBlade")).iD.value));
+            Run(game, Core.System.Input.UIPickActionSystem.RecalculateReachableViaActions(), Core.System.Input.UIPickActionSystem.CalculateTelegraphedMovesAction(),
+                Core.System.Input.UIPickActionSystem.RecalculateInteractableActions());
+            Settle(host, game);
+            var spots = lackeys.Select(l => l.boardLocation.location).ToList();
+
+            Click(host, game, lackeys[0]);
+            Settle(host, game);
+            Assert.True(lackeys[0].health.value < 4);
+            Assert.Equal(health, hero.health.value);
+            Assert.Equal(spots, lackeys.Select(l => l.boardLocation.location));
+
+            Assert.Equal("knife", Core.Service.CombatService.GetTopHeroWeapon(game, true).card.data.BaseID);
+            Click(host, game, lackeys[1]);
+            Settle(host, game);
+            Assert.True(hero.health.value < health);
+        }
+
+        [Fact]
         public void OrokFallsToTheHerosAttacksAndThePaltryTowerIsWon()
         {
             var (host, game) = Embark(9, run => run.GoToFloor(4));
