@@ -136,6 +136,50 @@ namespace CardStuff.Tests.Scenes
             Assert.Equal("Crypt of rats", Encodings.DecodeLevelName(Levels().Single().NameBase64));
         }
 
+        // The level editor opens from the level browser's Create: a click on a tile opens the card selector, a card
+        // picked there stands on that tile and is selected; Play wants one hero on the board. No monster's behaviour
+        // is upgradeable, so Upgrade stays disabled on the skelegnon; the sword takes the upgrade.
+        [Fact]
+        public void LevelEditorPlacesCardsAndPlaysTheBoard()
+        {
+            host = TrainingTests.Host();
+            // No game state, as a new program starts: the editor would show an earlier test's custom level.
+            GameStateService.SetDungeonRun(null);
+            Open("leveleditor");
+            var scene = host.Tree.CurrentScene;
+            void Click(Control control)
+            {
+                foreach (var pressed in new[] { true, false })
+                    host.Tree.Root.Input(new InputEventMouseButton { ButtonIndex = (int)ButtonList.Left, Pressed = pressed }, control.GetNode<Control>("%InputCatcher"));
+                host.Run("tick 2");
+            }
+            void Place(string id, BoardLocation location)
+            {
+                var tile = Contexts.sharedInstance.game._GetBoardLocationEntity(location);
+                Click(scene.GetNode("%BoardLocations").GetChildren().OfType<BoardLocationNode>()
+                    .Single(n => (n.RectPosition + n.RectSize / 2).DistanceTo(((GameEntity)tile).position.value) < 1));
+                Click(new[] { "%Base", "%Gear", "%Monsters" }.SelectMany(t => scene.GetNode("%CardSelector").GetNode<ScrollableCardGridNode>(t).GetCards())
+                    .Single(n => n.IsVisibleInTree() && n.Entity.card.data == new CardDataID(id)));
+            }
+            Place("skelegnon", BoardLocation.Create(1, 2));
+            host.Run("press UpgradeCardButton");
+            Place("rustySword", BoardLocation.Create(2, 1));
+            host.Run("press UpgradeCardButton");
+            // No hero yet: Play does nothing.
+            host.Run("press PlayButton");
+            host.Run("tick 10");
+            Assert.IsType<LeveleditorScene>(host.Tree.CurrentScene);
+            Place("knight", BoardLocation.Create(3, 2));
+            host.Run("press PlayButton");
+            host.Run("tick 300");
+            Assert.IsType<IngameScene>(host.Tree.CurrentScene);
+            var game = Contexts.sharedInstance.game;
+            Assert.Equal(new CardDataID("skelegnon", 0), game._GetCardsWithBoardLocation(BoardLocation.Create(1, 2)).Single().card.data);
+            Assert.Equal(new CardDataID("rustySword", 1), game._GetCardsWithBoardLocation(BoardLocation.Create(2, 1)).Single().card.data);
+            Assert.Equal("knight", game.heroEntity.card.data.BaseID);
+            Assert.Equal(BoardLocation.Create(3, 2), game.heroEntity.boardLocation.location);
+        }
+
         // Options shows its username button only where the level editor is allowed: its press is emitted on it.
         [Fact]
         public void UsernamePopupRefusesAnEmptyNameAndTakesAGoodOne()
