@@ -252,7 +252,7 @@ namespace CardStuff.Tests.Cards
             Assert.False(wand.hasAttackValueModifier);
 
             Run(game, new AfterTeleportPlaceholderAction(hero.iD.value, BoardLocation.Create(0, 0)));
-            Assert.Equal(2, wand.attackValueModifier.modifier);
+            Assert.Equal(3, wand.attackValueModifier.modifier);
         }
 
         [Fact]

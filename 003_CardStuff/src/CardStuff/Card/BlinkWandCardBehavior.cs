@@ -13,7 +13,7 @@ namespace CardStuff.Card
     /// </summary>
     public class BlinkWandCardBehavior : BasicWeaponCardBehavior
     {
-        public int AttackGain(int quality) => 2 + quality;
+        public int AttackGain(int quality) => 3 + quality;
 
         public override AttackType GetAttackType() => AttackType.Ranged;
 

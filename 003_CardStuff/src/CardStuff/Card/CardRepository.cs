@@ -439,7 +439,7 @@ namespace CardStuff.Card
                 new CardDefinition(new CardDataID("tacticalRegroup"), "Tactical Regroup", new BacktrackCardBehavior()),
                 new CardDefinition(new CardDataID("lockedDoor"), "Locked Door", new LockedDoorCardBehavior()),
                 new CardDefinition(new CardDataID("wall"), "Wall", new WallCardBehavior()),
-                new CardDefinition(new CardDataID("pillar"), "Pillar", new WallCardBehavior()),
+                new CardDefinition(new CardDataID("pillar"), "Pillar", new PillarCardBehavior()),
                 new CardDefinition(new CardDataID("oldPillar"), "Old Pillar", new OldPillarCardBehavior()),
                 new CardDefinition(new CardDataID("barrel"), "Barrel", new BarrelCardBehavior()),
                 new CardDefinition(new CardDataID("iBarrel"), "I Barrel", new IBarrelCardBehavior()),

@@ -70,7 +70,7 @@ namespace CardStuff.Card
     }
 
     /// <summary>
-    /// Walls and pillars stand in the room's way: nothing interacts with them.
+    /// Walls stand in the room's way: nothing interacts with them.
     /// </summary>
     public class WallCardBehavior : BasicPropCardBehavior
     {
@@ -80,6 +80,15 @@ namespace CardStuff.Card
         public override void OnCreate(IGameOrSimEntity e, IGameOrSimContext context)
         {
         }
+    }
+
+    /// <summary>
+    /// Unlike walls, pillars are plain props: the hero attacks them, they have hit points.
+    /// </summary>
+    public class PillarCardBehavior : BasicBreakablePropCardBehavior
+    {
+        protected override int Health => 12;
+        public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "";
     }
 
     public class BarrelCardBehavior : BasicBreakablePropCardBehavior

@@ -11,7 +11,7 @@ namespace CardStuff.Card
     /// </summary>
     public class StrangeRobeArmorCardBehavior : BasicMageArcana
     {
-        public int NumCharges(int quality) => 1 + quality;
+        public int NumCharges(int quality) => 3 + quality;
 
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal)
         {
