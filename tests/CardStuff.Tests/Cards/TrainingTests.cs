@@ -100,11 +100,15 @@ namespace CardStuff.Tests.Cards
         // Plays a training from its first room by clicks, one string per room ("31" is the spot in
         // row 3, column 1; an empty spot steps the hero there), the last click on the room's door;
         // the training is then beaten in the meta save (given fewer rooms, the next room is open).
-        static MetaSaveStateV10 Play(string target, string hero, params string[] rooms)
+        // From a later room, the training is opened there, as the game resumes a saved training.
+        static MetaSaveStateV10 Play(string target, string hero, params string[] rooms) => Play(target, hero, 0, rooms);
+
+        static MetaSaveStateV10 Play(string target, string hero, int first, params string[] rooms)
         {
             var host = Host();
-            Open(host, new PuzzleGameState(target, 0, hero), target);
-            for (var index = 0; index < rooms.Length; index++)
+            Open(host, new PuzzleGameState(target, first, hero), target);
+            rooms = new string[first].Concat(rooms).ToArray();
+            for (var index = first; index < rooms.Length; index++)
             {
                 Assert.Equal(index, ((PuzzleGameState)GameStateService.Get()).Index);
                 foreach (var click in rooms[index].Split(' '))
@@ -211,12 +215,22 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
-        public void TheMagesAdvancedTrainingsFirstRoomIsSolvedAsItsHintsSay()
+        public void TheMagesAdvancedTrainingIsSolvedAsItsHintsSay()
         {
+            // The second room can't be played: picking up the flame wall puts the hero in the
+            // orc's row, where every cast of it burns him, and no other cast reaches the orc, the
+            // only way on.
             Play("tutorialMageB", "mage",
                 // Fire first, while the deck is empty; the missile, once cast, is in the deck, and
                 // the poison re-draws it: a missile fells each of two sentries, fire and poison the third.
                 "21 22 40 23 23 00 30");
+            Play("tutorialMageB", "mage", 2,
+                // The staff frees the robe, whose Teleport Charges reach the shrine: it flips every
+                // card; the illusory walls dissolve before the blink wand. A teleport to where the
+                // moving wall was, the vandal's cape breaks the pillars; the teleport back down
+                // raises the wand to 8, whose shot from afar fells the lower sentry, the exerted
+                // staff the upper one.
+                "42 43 04 03 02 12 22 24 34 40 20 00 01");
         }
 
         [Fact]
