@@ -70,11 +70,11 @@ namespace CardStuff.Card
     }
 
     /// <summary>
-    /// Walls and pillars stand in the room's way: nothing interacts with them.
+    /// Walls and pillars stand in the room's way: the hero attacks them as every prop, but they
+    /// have no hit points, so only a push moves them (off the board too).
     /// </summary>
     public class WallCardBehavior : BasicPropCardBehavior
     {
-        public override BoardLocation[] AllowsInteractionVia(IGameOrSimEntity card, IGameOrSimEntity currentWeapon, IGameOrSimEntity currentSpell, IGameOrSimContext context) => null;
         public override string GenerateBaseDescriptionEN(int quality, bool isEthereal) => "";
 
         public override void OnCreate(IGameOrSimEntity e, IGameOrSimContext context)
