@@ -222,8 +222,9 @@ namespace CardStuff.Tests.Cards
         [Fact]
         public void TheRoguesAdvancedTrainingsFirstTwoRoomsAreSolvedAsTheirHintsSay()
         {
-            // The third room can't be played: the sentry's first step leaves it where every push
-            // of the pushing dagger slides it off the board, and nothing else is in reach.
+            // The third room can't be played: each pushing dagger pushes once, and both pushes go
+            // to the second dagger and the room's other half, so the trap draws no monster and the
+            // orc outlasts the shuriken and the trap's barrels.
             Play("tutorialRogueB", "rogue",
                 // Two illusory walls, the dagger, the third wall and the whip while the first
                 // skelegnon follows; a lash swaps with another, the cloud is cast from the pocket
