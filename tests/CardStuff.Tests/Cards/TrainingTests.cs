@@ -87,15 +87,23 @@ namespace CardStuff.Tests.Cards
         static void Click(GameHost host, BoardLocation location)
         {
             var scene = host.Tree.CurrentScene;
-            var tile = Contexts.sharedInstance.game._GetBoardLocationEntity(location);
-            var catcher = (scene.GetNode("%Cards").GetChildren().OfType<CardNode>()
+            Press(host, scene.GetNode("%Cards").GetChildren().OfType<CardNode>()
                 .FirstOrDefault(n => n.Entity != null && n.Entity.hasCard && n.Entity.hasBoardLocation && n.Entity.boardLocation.location == location)
-                ?? (Control)scene.GetNode("%BoardLocations").GetChildren().OfType<BoardLocationNode>()
-                    .Single(n => (n.RectPosition + n.RectSize / 2).DistanceTo(((GameEntity)tile).position.value) < 1)).GetNode<Control>("%InputCatcher");
-            foreach (var pressed in new[] { true, false })
-                host.Tree.Root.Input(new InputEventMouseButton { ButtonIndex = (int)ButtonList.Left, Pressed = pressed }, catcher);
+                ?? (Control)Tile(scene, location));
             Settle(host);
         }
+
+        // A mouse press and release on a card's or tile's input catcher.
+        internal static void Press(GameHost host, Control control)
+        {
+            foreach (var pressed in new[] { true, false })
+                host.Tree.Root.Input(new InputEventMouseButton { ButtonIndex = (int)ButtonList.Left, Pressed = pressed }, control.GetNode<Control>("%InputCatcher"));
+        }
+
+        // The scene's tile node of a board location, found by the tile's position.
+        internal static BoardLocationNode Tile(Node scene, BoardLocation location) =>
+            scene.GetNode("%BoardLocations").GetChildren().OfType<BoardLocationNode>().Single(n =>
+                (n.RectPosition + n.RectSize / 2).DistanceTo(((GameEntity)Contexts.sharedInstance.game._GetBoardLocationEntity(location)).position.value) < 1);
 
         // Plays a training from its first room by clicks, one string per room ("31" is the spot in
         // row 3, column 1; an empty spot steps the hero there), the last click on the room's door;

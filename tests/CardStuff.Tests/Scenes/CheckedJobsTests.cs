@@ -149,15 +149,12 @@ namespace CardStuff.Tests.Scenes
             var scene = host.Tree.CurrentScene;
             void Click(Control control)
             {
-                foreach (var pressed in new[] { true, false })
-                    host.Tree.Root.Input(new InputEventMouseButton { ButtonIndex = (int)ButtonList.Left, Pressed = pressed }, control.GetNode<Control>("%InputCatcher"));
+                TrainingTests.Press(host, control);
                 host.Run("tick 2");
             }
             void Place(string id, BoardLocation location)
             {
-                var tile = Contexts.sharedInstance.game._GetBoardLocationEntity(location);
-                Click(scene.GetNode("%BoardLocations").GetChildren().OfType<BoardLocationNode>()
-                    .Single(n => (n.RectPosition + n.RectSize / 2).DistanceTo(((GameEntity)tile).position.value) < 1));
+                Click(TrainingTests.Tile(scene, location));
                 Click(new[] { "%Base", "%Gear", "%Monsters" }.SelectMany(t => scene.GetNode("%CardSelector").GetNode<ScrollableCardGridNode>(t).GetCards())
                     .Single(n => n.IsVisibleInTree() && n.Entity.card.data == new CardDataID(id)));
             }
