@@ -1401,6 +1401,12 @@ public class CardNode : Godot.Control, ILinkable, ICardMoveListener, ICardMoveRe
 			if (entity.hasAnimationTriggerListener) {
 				entity.RemoveAnimationTriggerListener(this, forceRemoval: true);
 			}
+			if (entity.hasGameCardActiveListener) {
+				entity.RemoveGameCardActiveListener(this, forceRemoval: true);
+			}
+			if (entity.hasGameCardActiveRemovedListener) {
+				entity.RemoveGameCardActiveRemovedListener(this, forceRemoval: true);
+			}
 			entity = null;
 			context = null;
 			return temp;

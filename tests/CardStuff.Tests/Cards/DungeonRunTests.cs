@@ -257,6 +257,9 @@ namespace CardStuff.Tests.Cards
             Assert.Equal(1, game.room.room);
             Assert.Equal(HeroRoomState.InRoom, game.heroEntity.heroRoomState.state);
             Assert.Contains(game.GetEntities(), e => e.hasCard && e.hasBoardLocation && !e.isDestroyed && e.GetCardType() == CardType.Hallway);
+            // A card node that was unlinked from its card, as a card leaving the board is, hears no more of it.
+            Assert.All(game.GetEntities().Where(e => e.hasGameCardActiveListener).SelectMany(e => e.gameCardActiveListener.value),
+                l => Assert.True(((Godot.Node)l).IsInsideTree()));
         }
 
         static string PathInScene(GameHost host, Godot.Node node)
