@@ -365,7 +365,7 @@ namespace CardStuff.Card
             { "oilOfSharpness", "一番上の武器の攻撃力 +{additionalAttack}" },
             { "potionOfPoison", "すべてのモンスターに[b]毒 {poison}[/b]を付与" },
             { "potionOfFire", "すべてのモンスターに[b]{damage} ダメージ[/b]" },
-            { "smallHPPotion", "[b]熱望[/b], [b]臆病[/b] [b]時限効果[/b]: 他者に[b]回復 {heal}[/b]" },
+            { "smallHPPotion", "[b]回復 {heal}[/b]" },
             { "manaPotion", "[b]{manaOrb}[/b]を[b]装備[/b] " },
             { "blinkPotion", "[b]テレポートチャージ {num}[/b]を得る" },
             { "potionOfSleep", "すべてのモンスターに[b]睡眠 {sleep}[/b]を付与" },
