@@ -89,7 +89,9 @@ namespace CardStuff.Nodes {
 
 			if (numRelayouts > 0) {
 				// Important: Keep visible characters 0 until text size was corrected!
-				if (CardTextSizeAutoloader.GetDescriptionSize(text, RectSize, crispScale, forceLarge, out var correctSize)) {
+				// Cached sizes are keyed by the container width (which reflects the margins) and the node height.
+				var cacheSize = new Vector2(container.RectSize.x, RectSize.y);
+				if (CardTextSizeAutoloader.GetDescriptionSize(text, cacheSize, crispScale, forceLarge, out var correctSize)) {
 					label.SetFontSize(correctSize);
 					numRelayouts = 0;
 				} else {
@@ -110,7 +112,7 @@ namespace CardStuff.Nodes {
 								}
 							} else {
 								// fits, useful time to try caching it
-								CardTextSizeAutoloader.SetDescriptionSize(text, RectSize, crispScale, forceLarge, currentFontSize);
+								CardTextSizeAutoloader.SetDescriptionSize(text, cacheSize, crispScale, forceLarge, currentFontSize);
 							}
 						}
 					}
