@@ -266,7 +266,10 @@ namespace CardStuff.Nodes {
           animatedPortrait.FlipH = flipH;
         }
       } else if (portraitTexture != null) {
-        this.flipH = flipH;
+        if (this.flipH != flipH) {
+          this.flipH = flipH;
+          Update();
+        }
       }
     }
 
