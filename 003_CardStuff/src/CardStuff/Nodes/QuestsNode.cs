@@ -16,6 +16,7 @@ namespace CardStuff.Nodes
         private int hash;
         private int updateInvariants;
         private (GameEntity, QuestIconNode)[] current = new (GameEntity, QuestIconNode)[] { };
+        private EntityID[] currentIDs = new EntityID[] { };
 
         private GameEntity pileEntity;
 
@@ -126,13 +127,14 @@ namespace CardStuff.Nodes
 
 
         /// <summary>
-        /// Icons are rebuilt only when the number of cards changes; the same count with different
-        /// cards keeps the old icons.
+        /// Icons are rebuilt when the number of cards changes or the card IDs differ from the
+        /// last update.
         /// </summary>
         public void OnCardsInPile(GameEntity entity, EntityID[] cardEntityIDs)
         {
-            if (cardEntityIDs.Length != current.Length)
+            if (cardEntityIDs.Length != current.Length || !cardEntityIDs.SequenceEqual(currentIDs))
             {
+                currentIDs = cardEntityIDs.ToArray();
                 var questWrapper = GetNode<Control>("%QuestsWrapper");
                 foreach (object obj in questWrapper.GetChildren())
                 {
