@@ -73,8 +73,6 @@ namespace CardStuff.Nodes
         {
             this.text = text;
             this.smallText = smallText;
-            // Clearing the room sizes makes the strip empty once text is shown.
-            this.roomSizes = Array.Empty<RoomSize>();
         }
 
         int currentRoom;
@@ -177,7 +175,7 @@ namespace CardStuff.Nodes
                     AtlasTexture lockTexture;
                     if (gameType == GameType.DungeonRun)
                     {
-                        if (hasBoss)
+                        if (hasBoss && index >= roomSizes.Length - 1)
                         {
                             lockTexture = this.bossLockTexture;
                             // A boss lock or winged lock is shifted 5 art pixels left, so it
