@@ -79,9 +79,9 @@ namespace CardStuff.Nodes
         internal void AddCard(Control node)
         {
             cardGrid.AddChild(node);
-            // A new card gets the top neighbour here only while the child count stays below
+            // A new card gets the top neighbour here only while the child count stays at most
             // Columns.
-            if (cardGrid.GetChildCount() < cardGrid.Columns)
+            if (cardGrid.GetChildCount() <= cardGrid.Columns)
                 node.FocusNeighbourTop = focusNeighborTop;
         }
 
