@@ -120,7 +120,7 @@ namespace CardStuff.System
                     }
                     if(deferred)
                     {
-                        addList.Add(e);
+                        if (!addList.Contains(e)) addList.Add(e);
                     }
                     else
                     {
