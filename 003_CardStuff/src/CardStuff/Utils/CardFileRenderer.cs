@@ -100,6 +100,7 @@ namespace CardStuff.Utils {
             img.SavePng("user://cards/" + (overrideName ?? cardID.BaseID) + ".png");
             root.RemoveChild(baseNode);
             cardEntity.Destroy();
+            baseNode.QueueFree();
             // Waits one more frame after removal, so the next render does not overlap this one.
             await root.GetTree().ToSignal(root.GetTree(), "idle_frame");
             return true;
