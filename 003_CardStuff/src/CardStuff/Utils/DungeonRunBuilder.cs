@@ -373,7 +373,7 @@ namespace CardStuff.Utils {
 			if (numSpecialFeaturesLeft > 0) {
 				// Fills the remaining slots with plain barrels. The loop stops at the first spot
 				// that cannot be placed, since later tries draw from the same free tiles.
-				for (int i = 0; i < numSpecialFeaturesLeft; i++) {
+				for (int i = numSpecialFeaturesLeft; i > 0; i--) {
 					//only neighbors that are empty
 					var pickedLocation =
 						availableLocations.TryRemoveRandom(random,
