@@ -55,8 +55,8 @@ namespace CardStuff.Utils
             }
 
             imagePool.Clear();
-            // Preallocates crop-sized images; each cropped frame takes one from the queue. Dequeue
-            // throws once the queue is empty.
+            // Preallocates crop-sized images; each cropped frame takes one from the queue. Once the
+            // queue is empty, new images are created as needed.
             for (var i = 0; i < 1000; i++)
             {
                 var img = new Image();
@@ -91,7 +91,14 @@ namespace CardStuff.Utils
                 // Crop, if we need to
                 if (crop.Size.x > 0f)
                 {
-                    var imgCrop = imagePool.Dequeue();
+                    Image imgCrop;
+                    if (imagePool.Count > 0)
+                        imgCrop = imagePool.Dequeue();
+                    else
+                    {
+                        imgCrop = new Image();
+                        imgCrop.Create((int)crop.Size.x, (int)crop.Size.y, false, Image.Format.Rgba8);
+                    }
                     imgCrop.BlitRect(img, crop, Vector2.Zero);
                     img = imgCrop;
                 }
