@@ -146,8 +146,11 @@ namespace CardStuff.Tests.Cards
             {
                 for (var index = 0; index < PuzzleBuilder.NumPuzzles(target); index++)
                 {
-                    Open(host, new PuzzleGameState(target, index, hero), target + " " + index);
+                    var state = new PuzzleGameState(target, index, hero);
+                    Open(host, state, target + " " + index);
                     Assert.Equal(hero, Contexts.sharedInstance.game.heroEntity.card.data.BaseID);
+                    // The winged key's progress counts down from this number.
+                    Assert.Equal(PuzzleBuilder.NumMonsters(state), Contexts.sharedInstance.game._GetEnemyCardsOnBoard(false).Count());
                 }
             }
         }

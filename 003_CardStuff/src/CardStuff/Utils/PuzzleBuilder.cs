@@ -72,18 +72,18 @@ namespace CardStuff.Utils {
           1 => 1,
           2 => 2,
           3 => 4,
-          4 => 3,
+          4 => 4,
           _ => 0
         },
         "fortOfChange" => index switch {
           0 => 2,
-          1 => 3,
+          1 => 2,
           2 => 3,
           _ => 0
         },
         "tutorialMageB" => index switch {
           0 => 3,
-          1 => 2,
+          1 => 3,
           2 => 2,
           _ => 0
         },
