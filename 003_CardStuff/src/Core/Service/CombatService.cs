@@ -242,6 +242,7 @@ namespace Core.Service {
           // Replace is only called on a real change, because in Entitas a replace raises change
           // events even when the value is equal.
           if (!weapon.hasFinalAttackValue || weapon.finalAttackValue.value != postModifier ||
+              weapon.finalAttackValue.attackType != attackType ||
               weapon.finalAttackValue.quickAttack != quickAttack || weapon.finalAttackValue.slowAttack != slowAttack)
           {
             weapon.ReplaceFinalAttackValue(postModifier, attackType, quickAttack, slowAttack);
