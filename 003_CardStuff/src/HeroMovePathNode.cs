@@ -94,9 +94,8 @@ public class HeroMovePathNode : Control
 
                 for (; i < amount; ++i)
                 {
-                    // With amount equal to 1 this divides by zero, giving a non-finite
-                    // interpolation factor.
-                    var p = start.LinearInterpolate(end, i/(float)(amount-1));
+                    // With amount equal to 1 the single dot is placed at the segment end.
+                    var p = start.LinearInterpolate(end, amount > 1 ? i/(float)(amount-1) : 1f);
                     // The final dot of the whole path is drawn as the larger footsteps icon,
                     // centred on its 32 pixel size.
                     if (i == amount-1 && window.Last() == this._pathLocations.Last())
