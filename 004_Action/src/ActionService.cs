@@ -51,7 +51,7 @@ public static class ActionService
     {
         return context.GetGroup(GameMatcher.AnyOf(GameMatcher.ActionExecutor, GameMatcher.ActionData))
             .AsEnumerable()
-            .Any(a => a.actionData.RequestedQueue == queue);
+            .Any(a => a.hasActionData && a.actionData.RequestedQueue == queue);
     }
 
     // Runs all actions in parallel, each one delayed by its index times the stagger ticks
