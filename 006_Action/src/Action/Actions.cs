@@ -242,7 +242,7 @@ namespace Action
             if (result.IsFinished)
                 return result;
             // Parallel streams from the check result are started alongside RA.
-            return new ActionResultFinished(new List<IActionData>{RA}, result.GetParallelStreams);
+            return new ActionResultFinished(new List<IActionData>{RA, this}, result.GetParallelStreams);
         }
     }
     
