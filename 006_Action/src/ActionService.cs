@@ -36,7 +36,7 @@ public static class ActionService
         // Matches on the queue each entity asked for, not on which executor is running it.
         return context.GetGroup(GameMatcher.AnyOf(GameMatcher.ActionExecutor, GameMatcher.ActionData))
             .AsEnumerable()
-            .Any(a => a.actionData.RequestedQueue == queue);
+            .Any(a => a.hasActionData && a.actionData.RequestedQueue == queue);
     }
 
     public static IActionData CreateStaggeredParallelAction(IEnumerable<IActionData> actions, int staggerTicks)
