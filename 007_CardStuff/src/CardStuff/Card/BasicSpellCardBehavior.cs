@@ -80,7 +80,7 @@ namespace CardStuff.Card
         protected virtual int StickyBase(IGameOrSimEntity card, IGameOrSimContext context) => 0;
         /// <summary>
         /// Remaining reuses. The base value comes from the subclass and the offset from the card
-        /// entity; each forced drop that is absorbed lowers the offset by one, so the total counts
+        /// entity; each drop that is absorbed lowers the offset by one, so the total counts
         /// down toward zero.
         /// </summary>
         public int Sticky(IGameOrSimEntity card, IGameOrSimContext context) => StickyBase(card, context) + StickyOffset(card);
@@ -290,11 +290,11 @@ namespace CardStuff.Card
             IGameOrSimContext context
         )
         {
-            // Only a forced drop can be absorbed by Sticky; a drop after use
-            // (RequestDropReason.Used) always goes to the ethereal/drop branches. Example: Sticky
-            // 2 with offset 0 becomes offset -1 and Sticky 1 after one forced drop; the card stays
+            // A forced drop or a drop after use (RequestDropReason.Used) can be absorbed by
+            // Sticky. Example: Sticky
+            // 2 with offset 0 becomes offset -1 and Sticky 1 after one absorbed drop; the card stays
             // equipped and only plays the re-use animation.
-            if (reason == RequestDropReason.Forced
+            if ((reason == RequestDropReason.Forced || reason == RequestDropReason.Used)
                 && Sticky(card, context) > 0)
             {
                 ((IStickyOffsetEntity)card).ReplaceStickyOffset(StickyOffset(card) - 1);
@@ -378,7 +378,7 @@ namespace CardStuff.Card
         )
         {
             // By default a cast spell asks to be dropped with reason Used, which OnDropRequest
-            // never absorbs through Sticky.
+            // absorbs through Sticky while it is above zero.
             yield return new RequestDropCardAction(spell.iD.value, RequestDropReason.Used);
         }
         public bool RequiresAttention(IGameOrSimEntity card)
