@@ -22,6 +22,7 @@ namespace Godot
         public static float Db2Linear(float db) => (float)Math.Exp(db * 0.11512925464970228420089957273422);
         public static float Linear2Db(float linear) => (float)(Math.Log(linear) * 8.6858896380650365530225783783321);
         public static void PrintErr(params object[] what) => Console.Error.WriteLine(string.Concat(what));
+        public static void PushError(string message) => Console.Error.WriteLine(message);
     }
 
     public class RandomNumberGenerator : Reference

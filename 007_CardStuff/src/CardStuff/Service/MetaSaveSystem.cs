@@ -53,7 +53,12 @@ namespace CardStuff.Service
             new Directory().MakeDirRecursive("user://" + slot);
             // Always writes slot s0 and the latest version, so older version files are left in
             // place and still reachable by the fallback loaders.
-            writer.Open(GetSavegamePath(slot, LatestVersion, false), File.ModeFlags.Write);
+            var openResult = writer.Open(GetSavegamePath(slot, LatestVersion, false), File.ModeFlags.Write);
+            if (openResult != Error.Ok)
+            {
+                GD.PushError($"Could not open save file for writing: {openResult}");
+                return;
+            }
             writer.StoreBuffer(CardStuff.Utils.ZipUtils.Zip(output));
             writer.Close();
 
