@@ -406,7 +406,7 @@ namespace CardStuff.Utils
 			{
 				// Plain barrels fill the slots that are still free and stop early once no tile
 				// passes the spacing and path checks.
-				for (var i = 0; i < numExtraProps; i++)
+				for (var i = numExtraProps; i > 0; i--)
 				{
 					var barrelLocation = availableLocations.TryRemoveRandom(random, AreNotTooCloseToNeighbor);
 					if (barrelLocation != null)
