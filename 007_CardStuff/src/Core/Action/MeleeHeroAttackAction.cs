@@ -54,9 +54,8 @@ namespace Core.Action
             else
             {
                 var targetType = CardType.Monster;
-                // This branch does not null-check target; target must exist whenever a weapon is
-                // present.
-                if (target.hasCard)
+                // The target may already have been removed, so it is checked for null here.
+                if (target != null && target.hasCard)
                 {
                     targetType = target.card.data.GetCardType();
                 }
