@@ -511,7 +511,7 @@ namespace Core.Service
             // each card, which the armour loop above only sets when the card resolves a defence
             // value.
             var currentHeroArmor = context._GetCardsWithCardArea(global::Base.Card.CardArea.HeroArmorStack)
-                .Sum(c => c.finalDefenseValue.value);
+                .Sum(c => c.hasFinalDefenseValue ? c.finalDefenseValue.value : 0);
             if (!context.HeroEntity.hasDefenseValue || context.HeroEntity.defenseValue.value != currentHeroArmor)
             {
                 context.HeroEntity.ReplaceDefenseValue(currentHeroArmor);
@@ -604,8 +604,8 @@ namespace Core.Service
                     resolvedAttackValue = 0;
                 }
 
-                // This reads attackValue even for enemies where hasAttackValue was false above.
-                var attackType = entity.attackValue.attackType;
+                // Enemies without an attack value fall back to Physical.
+                var attackType = entity.hasAttackValue ? entity.attackValue.attackType : AttackType.Physical;
 
                 if (!entity.hasFinalAttackValue
                     || entity.finalAttackValue.value != resolvedAttackValue
