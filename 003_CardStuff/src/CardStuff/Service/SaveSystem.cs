@@ -310,8 +310,12 @@ namespace CardStuff.Service
 
 
             File file = new File();
-            // The result of Open is not checked here, unlike on the load path.
-            file.Open("user://" + fileName, File.ModeFlags.Write);
+            var openResult = file.Open("user://" + fileName, File.ModeFlags.Write);
+            if (openResult != Error.Ok)
+            {
+                GD.PushError($"Could not open save file for writing: {openResult}");
+                return;
+            }
             file.StoreBuffer(bytes);
             file.Close();
 

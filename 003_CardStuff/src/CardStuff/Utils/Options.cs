@@ -140,7 +140,12 @@ namespace CardStuff.Utils
             var json = Newtonsoft.Json.JsonConvert.SerializeObject(options, Newtonsoft.Json.Formatting.Indented, jsonSettings);
             
             var f = new File();
-            f.Open("user://options" + fileNameVersion + ".json", File.ModeFlags.Write);
+            var openResult = f.Open("user://options" + fileNameVersion + ".json", File.ModeFlags.Write);
+            if (openResult != Error.Ok)
+            {
+                GD.PushError($"Could not open options file for writing: {openResult}");
+                return;
+            }
             f.StoreString(json);
             f.Close();
         }
