@@ -170,8 +170,7 @@ namespace CardStuff.Nodes
 
                 if (index < roomSizes.Length)
                 {
-                    int xxx = 0;
-                    int yyy = 0;
+                    int lockShiftX = 0;
                     AtlasTexture lockTexture;
                     if (gameType == GameType.DungeonRun)
                     {
@@ -180,7 +179,7 @@ namespace CardStuff.Nodes
                             lockTexture = this.bossLockTexture;
                             // A boss lock or winged lock is shifted 5 art pixels left, so it
                             // overlaps the room before it.
-                            xxx = -5;
+                            lockShiftX = -5;
                         }
                         else if (index >= roomSizes.Length - 1)
                         {
@@ -192,7 +191,7 @@ namespace CardStuff.Nodes
                             {
                                 lockTexture = this.wingedLockTexture;
                             }
-                            xxx = -5;
+                            lockShiftX = -5;
                         }
                         else
                         {
@@ -219,7 +218,7 @@ namespace CardStuff.Nodes
                         modulate = new Color(0, 1, 0, 0.5f);
                     }
 
-                    DrawSetTransform(new Vector2((posCounter + xxx) * Invariants.PixelartScale, yyy * Invariants.PixelartScale), 0f, new Vector2(pixelartScale, pixelartScale));
+                    DrawSetTransform(new Vector2((posCounter + lockShiftX) * Invariants.PixelartScale, 0), 0f, new Vector2(pixelartScale, pixelartScale));
                     DrawTexture(lockTexture, Vector2.Zero, modulate);
                     posCounter += hallwayWidth;
                 }

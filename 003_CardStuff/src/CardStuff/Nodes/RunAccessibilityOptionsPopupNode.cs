@@ -69,26 +69,26 @@ namespace CardStuff.Nodes
 
             // Only Button children join a group, in child order, so the N-th button is level N.
             // Other nodes in a row are skipped and do not shift the indexes.
-            foreach (object wtf in GetNode<Godot.Control>("%MonsterAttack").GetChildren())
-                if (wtf is Godot.Button btn)
+            foreach (object child in GetNode<Godot.Control>("%MonsterAttack").GetChildren())
+                if (child is Godot.Button btn)
                     monsterAttackBG.Add(btn);
-            foreach (object wtf in GetNode<Godot.Control>("%MonsterHealth").GetChildren())
-                if (wtf is Godot.Button btn)
+            foreach (object child in GetNode<Godot.Control>("%MonsterHealth").GetChildren())
+                if (child is Godot.Button btn)
                     monsterHealthBG.Add(btn);
 
-            foreach (object wtf in GetNode<Godot.Control>("%NumMonsters").GetChildren())
-                if (wtf is Godot.Button btn)
+            foreach (object child in GetNode<Godot.Control>("%NumMonsters").GetChildren())
+                if (child is Godot.Button btn)
                     numMonstersBG.Add(btn);
-            foreach (object wtf in GetNode<Godot.Control>("%AutoEquipStarterWeapon").GetChildren())
-                if (wtf is Godot.Button btn)
+            foreach (object child in GetNode<Godot.Control>("%AutoEquipStarterWeapon").GetChildren())
+                if (child is Godot.Button btn)
                     starterWeaponBG.Add(btn);
 
-            foreach (object wtf in GetNode<Godot.Control>("%Backtracking").GetChildren())
-                if (wtf is Godot.Button btn)
+            foreach (object child in GetNode<Godot.Control>("%Backtracking").GetChildren())
+                if (child is Godot.Button btn)
                     backtrackingAO.Add(btn);
 
-            foreach (object wtf in GetNode<Godot.Control>("%HeroHealth").GetChildren())
-                if (wtf is Godot.Button btn)
+            foreach (object child in GetNode<Godot.Control>("%HeroHealth").GetChildren())
+                if (child is Godot.Button btn)
                     heroHealthBG.Add(btn);
         }
 

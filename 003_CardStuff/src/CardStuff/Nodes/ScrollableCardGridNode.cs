@@ -94,8 +94,8 @@ namespace CardStuff.Nodes
         {
             // Free rather than QueueFree, so the child count is already correct when cards are
             // added next.
-            foreach (object wtf in GetNode<Godot.Node>("%CardGrid").GetChildren())
-                if (wtf is Godot.Control child)
+            foreach (object node in GetNode<Godot.Node>("%CardGrid").GetChildren())
+                if (node is Godot.Control child)
                     child.Free();
         }
 

@@ -42,57 +42,57 @@ namespace CardStuff.Utils {
             var extraPixelartMargin = Invariants.PixelartScale * 4;
             var extraSizeJust = Invariants.PixelartScale * 1;
             var extraPixelartMarginVector = new Vector2(extraPixelartBorder * 2, extraPixelartMargin + extraSizeJust);
-            var sizenoo = Invariants.CardSizeScreen + extraPixelartMarginVector;
+            var viewportSize = Invariants.CardSizeScreen + extraPixelartMarginVector;
             cardNode.RectPosition = new Vector2(extraPixelartBorder, extraPixelartMargin);
-            viewportNode.Size = sizenoo;
-            var yo = root.GetTree();
+            viewportNode.Size = viewportSize;
+            var tree = root.GetTree();
 
             for (int i = 0; i < delay; i++)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
 
             // Each part is waited for in turn until it reports settled; capturing earlier would
             // save half-laid-out text or indicators.
             while (!cardNode.GetNode<CardNameNode>("%NameWrapper").IsSettled)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
             while (!cardNode.GetNode<CardDescriptionNode>("%Description").IsSettled)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
 
             // Indicators this card lacks give null, and null == false is false, so a missing one
             // is skipped without waiting.
             while (cardNode
                        .GetNodeOrNull<SpellTargetIndicatorNode>("Front/Foreground/Indicators/SpellTargetIndicator")
                        ?.IsSettled == false)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
             while (cardNode.GetNodeOrNull<AttackIndicatorNode>("Front/Foreground/Indicators/AttackIndicator")
                        ?.IsSettled == false)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
 
             while (cardNode
                        .GetNodeOrNull<DefaultIndicatorNode>("Front/Foreground/Indicators/ReplaceableIndicator")
                        ?.IsSettled == false)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
 
 
             while (cardNode.GetNodeOrNull<DefaultIndicatorNode>("Front/Foreground/Indicators/MovementIndicator")
                        ?.IsSettled == false)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
 
             while (cardNode
                        .GetNodeOrNull<DefaultIndicatorNode>("Front/Foreground/Indicators/ChannelingIndicator")
                        ?.IsSettled == false)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
             while (cardNode
                        .GetNodeOrNull<DefaultIndicatorNode>("Front/Foreground/Indicators/ActiveEffectIndicator")
                        ?.IsSettled == false)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
 
             while (cardNode.GetNodeOrNull<DefaultIndicatorNode>("Front/Foreground/Indicators/FinalIndicator")
                        ?.IsSettled == false)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
 
             while (cardNode.GetNodeOrNull<DefaultIndicatorNode>("Front/Foreground/Indicators/StickyIndicator")
                        ?.IsSettled == false)
-                await yo.ToSignal(yo, "idle_frame");
+                await tree.ToSignal(tree, "idle_frame");
 
             // The texture is captured only after all waits, so it shows the final frame.
             var img = viewportNode.GetTexture().GetData();
