@@ -40,15 +40,15 @@ namespace Action
             // Cards without a pile index sort as index 0, so they come first beside the card at
             // index 0 before the shuffle. OrderBy is stable, which keeps the input order stable
             // for a given seed.
-            var (regularCards, swissKnives) = context.GameOrSimContext._GetCardsWithCardArea(pile)
+            var (swissKnives, regularCards) = context.GameOrSimContext._GetCardsWithCardArea(pile)
                 .OrderBy(c => c.hasCardInPileIndex ? c.cardInPileIndex.index : 0)
                 .Partition(c => settings.Any() && c.GetCardType() == CardType.Trinket);
             
-            // The regular cards are shuffled first and the trinkets after them with the same
-            // generator, so the trinkets always end at the highest indices. For example, 5 regular
-            // cards and 2 trinkets get indices 0-4 and 5-6. Swapping the two shuffles changes the
-            // result for a given seed.
-            var orderedCards = regularCards.ToList().ShuffleInPlace(rng).Concat(swissKnives.ToList().ShuffleInPlace(rng)).ToList();
+            // The trinkets are shuffled first and the regular cards after them with the same
+            // generator, so the trinkets always end at the lowest indices, the top of the pile that
+            // cards are drawn from. For example, 2 trinkets and 5 regular cards get indices 0-1 and
+            // 2-6. Swapping the two shuffles changes the result for a given seed.
+            var orderedCards = swissKnives.ToList().ShuffleInPlace(rng).Concat(regularCards.ToList().ShuffleInPlace(rng)).ToList();
 
             var index = 0;
 
