@@ -40,7 +40,7 @@ namespace Action
             // Cards without a pile index sort as index 0, so they come first beside the card at
             // index 0 before the shuffle. OrderBy is stable, which keeps the input order stable
             // for a given seed.
-            var (swissKnives, regularCards) = context.GameOrSimContext._GetCardsWithCardArea(pile)
+            var (trinkets, regularCards) = context.GameOrSimContext._GetCardsWithCardArea(pile)
                 .OrderBy(c => c.hasCardInPileIndex ? c.cardInPileIndex.index : 0)
                 .Partition(c => settings.Any() && c.GetCardType() == CardType.Trinket);
             
@@ -48,7 +48,7 @@ namespace Action
             // generator, so the trinkets always end at the lowest indices, the top of the pile that
             // cards are drawn from. For example, 2 trinkets and 5 regular cards get indices 0-1 and
             // 2-6. Swapping the two shuffles changes the result for a given seed.
-            var orderedCards = swissKnives.ToList().ShuffleInPlace(rng).Concat(regularCards.ToList().ShuffleInPlace(rng)).ToList();
+            var orderedCards = trinkets.ToList().ShuffleInPlace(rng).Concat(regularCards.ToList().ShuffleInPlace(rng)).ToList();
 
             var index = 0;
 
