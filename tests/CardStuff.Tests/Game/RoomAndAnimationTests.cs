@@ -54,12 +54,14 @@ namespace CardStuff.Tests.Game
 
                         Assert.True(game.roomStats.numProps > 0, $"{tower} floor {floor} room {room}");
                         // Below floor 1 every feature slot left after the layout's props is a plain barrel.
-                        var config = choice.BaseRoomConfig;
-                        var slots = config.Size == RoomSize.Small ? 1 : Math.Max(0, (config.Size == RoomSize.Large ? 4 : 7) - config.Props.Length);
-                        var free = BoardUtils.GetAll().Where(l => l != config.HeroLocation).ToList();
                         if (floor == 0)
+                        {
+                            var config = choice.BaseRoomConfig;
+                            var slots = config.Size == RoomSize.Small ? 1 : Math.Max(0, (config.Size == RoomSize.Large ? 4 : 7) - config.Props.Length);
+                            var free = BoardUtils.GetAll().Where(l => l != config.HeroLocation).ToList();
                             Assert.Equal(slots + config.Props.Count(p => p.Item1.BaseID == "barrel"),
                                 DungeonRunBuilder.BuildBaseRoom(new MyRandom(room), drs, choice, free).Count(p => p.Item1.BaseID == "barrel"));
+                        }
                     }
                 }
             }
