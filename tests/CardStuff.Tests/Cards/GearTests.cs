@@ -201,6 +201,19 @@ namespace CardStuff.Tests.Cards
         }
 
         [Fact]
+        public void SoaringShieldThrowsTheTopShieldFromAfar()
+        {
+            Equipped("woodenShield");
+            game.ReplaceGlobalBuffs(new IBuff[] { new SoaringShieldsBuff(0, hero.iD.value) });
+
+            World.Run(game, Core.Service.CombatService.RecalculateSoaringShields(game).ToArray());
+            Core.Service.CombatService.RecalculateAttackAndDefenseValues(game);
+
+            var thrown = game._GetCardsWithCardArea(CardArea.HeroGearWeapon).Single(c => c.card.data.BaseID == "soaringShield");
+            Assert.Equal(AttackType.Ranged, thrown.finalAttackValue.attackType);
+        }
+
+        [Fact]
         public void GauntletAndHeavyHandPickTheirWeapon()
         {
             var armor = InPile("bodyArmor");

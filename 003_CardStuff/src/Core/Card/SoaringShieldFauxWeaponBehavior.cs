@@ -74,7 +74,7 @@ namespace Core.Card
             // Example: shield defense 4 with multiplier 3 gives 12.
             value *= DamageMultiplier(card.card.data.QualityModifier);
 
-            return (value, AttackType.CloseRange);
+            return (value, AttackType.Ranged);
         }
 
         public override IEnumerable<IActionData> OnAfterAttacksHaveHit(IGameOrSimEntity hero, IGameOrSimEntity weapon, IGameOrSimEntity target, IGameOrSimContext context, CardType targetType)
