@@ -40,6 +40,7 @@ namespace CardStuff.Nodes
             GameContext context = Contexts.sharedInstance.game;
             
             var cardScene = (PackedScene)ResourceLoader.Load("res://scenes/card.tscn");
+            Random random = new Random();
 
             for (int i = 0; i < cardIDs.Length; i++)
             {
@@ -57,7 +58,6 @@ namespace CardStuff.Nodes
                 card.Link(cardEntity, context);
                 AddChild(card);
 
-                Random random = new Random();
                 // Spin is 0.3 to 0.5 rad/s in a random direction.
                 float angularVelocity = (random.NextDouble() > 0.5f ? 1f : -1f) * (0.3f + (float)random.NextDouble() * 0.2f);
 
