@@ -25,7 +25,7 @@ namespace Action
 
         public void DoInParallelSync(params IActionData[] actions)
         {
-            var evt = ActionData<ActionDataComponent>.SequentialEvent(GameOrSimContext,
+            var evt = ActionData<ActionDataComponent>.ParallelEvent(GameOrSimContext,
                                                                              actions,
                                                                              ActionQueueName.EntityAction);
             // Loop is set to the length of one simulation tick.
@@ -33,13 +33,9 @@ namespace Action
             OnEntityAction(evt);
         }
 
-        /// <summary>
-        /// Despite its name, this builds a ParallelEvent, while DoInParallelSync builds a
-        /// SequentialEvent.
-        /// </summary>
         public void DoInSequenceSync(params IActionData[] actions)
         {
-            var evt = ActionData<ActionDataComponent>.ParallelEvent(GameOrSimContext,
+            var evt = ActionData<ActionDataComponent>.SequentialEvent(GameOrSimContext,
                                                                            actions,
                                                                            ActionQueueName.EntityAction);
             evt.Loop = SimulationTime.MillisecondsPerTick;
