@@ -92,9 +92,9 @@ namespace Core.Action
                 internalIgnoreArmor = true;
             }
 
-            if (source == HurtSource.Weapon && target.isHero && context.GameOrSimContext.FilterBuffs<MindOverMatterBuff>().Any())
+            if (source == HurtSource.Monster && target.isHero && context.GameOrSimContext.FilterBuffs<MindOverMatterBuff>().Any())
             {
-                // Halves weapon damage to the hero, rounding down, and skips armour: 7 becomes 3,
+                // Halves monster damage to the hero, rounding down, and skips armour: 7 becomes 3,
                 // 1 becomes 0.
                 baseAmount = Mathf.FloorToInt(baseAmount / 2f);
                 internalIgnoreArmor = true;
@@ -183,8 +183,9 @@ namespace Core.Action
             if (finalDamage > 0 && target.hasID)
             {
                 // The first protector willing to take the hit, by board sort order, receives a
-                // fresh hurt with the original amount and armour flag, so its own buffs and armour
-                // are applied anew; the original target takes nothing.
+                // fresh hurt with the damage the target's armour let through and the original
+                // armour flag, so its own buffs and armour are applied anew; the original target
+                // takes nothing more.
                 if (context.GameOrSimContext.FilterBuffs<ProtectorBuff>().Any())
                 {
                     var protector = context.GameOrSimContext.FilterBuffs<ProtectorBuff>()
@@ -194,7 +195,7 @@ namespace Core.Action
 
                     if (protector != null)
                     {
-                        yield return new HurtTargetAction(protector.iD.value, amount, source, hurtType, ignoreArmor);
+                        yield return new HurtTargetAction(protector.iD.value, finalDamage, source, hurtType, ignoreArmor);
                         yield break;
                     }
                 }
