@@ -33,7 +33,7 @@ namespace CardStuff.Utils
         /// <summary>
         /// A quest returns null when it has no room for this floor; those are dropped.
         /// </summary>
-        public IEnumerable<MezzanineData> GetPreMainMezzanines(DungeonRunState drs, MetaSaveStateV9 m, int forFloor)
+        public IEnumerable<MezzanineData> GetPreMainMezzanines(DungeonRunState drs, MetaSaveStateV10 m, int forFloor)
             => PickQuests(drs)
                 .Select(t => t.Quest.GetPreMainRoom(drs, t.StartFloor, forFloor, m))
                 .Where(d => d!= null)
